@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Fenrivel.BikePlayer;
+using Fenrivel.BikePlayer.BikeInAir;
+
+namespace Fenrivel.BikePlayer.BikeInAir
+{
+	public enum EBikeInAirState
+	{
+		/// <summary>
+		/// NONE is 0, the default before any in-air state is set.
+		/// </summary>
+		NONE,
+		JUMP,
+		TAKE_OFF,
+	}
+}

@@ -1,0 +1,148 @@
+using UnityEngine;
+using Fenrivel.Level;
+
+namespace Fenrivel.BikePlayer
+{
+    /// <summary>
+    /// Shrinks the player's capsule while ducking, and restores it only after the bend time has
+    /// elapsed, input has been released, and no obstacle fills the standing-height capsule.
+    /// </summary>
+    public class PlayerBendState
+    {
+        #region Variables
+        private CapsuleCollider _playerCapsule;
+        private PlayerAnimation _playerAnim;
+        private readonly float _bendingTime;
+        private float _currentBendingTime;
+        private float _cachHeight;
+        private float _targetHeight;
+        private bool _bendingInputEnd;
+        private bool _stopBending;
+        private int _obstacleLayerMask;
+        private Transform _capsuleTransform;
+        private float _playerCapsuleRadius;
+        #endregion Variables
+
+        #region Encapsulation Properties
+        public bool m_canBending
+        {
+            get { return _playerAnim.m_canPlayDuckingAnim; }
+        }
+
+        public bool m_IsBending
+        {
+            get;
+            private set;
+        }
+        #endregion Encapsulation Properties
+
+        #region Constructor
+        public PlayerBendState(
+            PlayerAnimation playerAnim,
+            CapsuleCollider playerCapsule, 
+            float bendingTime, 
+            ILevelInfo levelInfo)
+        {
+            _playerCapsule = playerCapsule;
+            _playerAnim = playerAnim;
+            _bendingTime = bendingTime;
+            m_IsBending = false;
+            _obstacleLayerMask = 1 << levelInfo.m_obstacleLayerIndex;
+            _capsuleTransform = _playerCapsule.transform;
+            // The radius is scaled by the magnitude of the whole lossy scale, not by a single
+            // axis. A uniform scale of 1 gives a factor of about 1.73.
+            _playerCapsuleRadius = _playerCapsule.radius * _capsuleTransform.lossyScale.magnitude;
+        }
+        #endregion Constructor
+
+        #region Public function
+        public void StartBend()
+        {
+            _bendingInputEnd = false;
+            
+            if (!m_IsBending)
+            {
+                // The standing height is cached only on the first press. A re-press mid-bend must
+                // not capture the already-shrunk height.
+                _cachHeight = _playerCapsule.height;
+            }
+
+            m_IsBending = true;
+            _stopBending = false;
+            _currentBendingTime = _bendingTime;
+            // Target duck height is fixed at 1.5 regardless of the cached standing height.
+            _targetHeight = 1.5f;
+        }
+                    
+        public void EndBend()
+        {
+            _bendingInputEnd = true;
+        }
+        #endregion Public function
+
+        #region Private function
+        private void AdjustPlayerCapsuleHeightAndPos(float targetHeight)
+        {
+            float height = Mathf.Lerp(_playerCapsule.height, targetHeight, 12.0f * Time.deltaTime);
+            float deltaHeight = targetHeight - height;
+            // Snaps within 0.01 so that the exact equality checks in Update eventually succeed.
+            if (deltaHeight < 0.01f && deltaHeight > -0.01f)
+            {
+                height = targetHeight;
+            }
+
+            _playerCapsule.height = height;
+
+            Vector3 center = _playerCapsule.center;
+            // Moves the centre down by half of the lost height, which keeps the capsule's bottom
+            // where it was while it shrinks.
+            center.y = 0.5f * (_playerCapsule.height - _cachHeight);
+            _playerCapsule.center = center;
+        }
+
+        private bool isThereObstacleWhenStopBending
+        {
+            get 
+            {
+                Vector3 playerCapsuleUp = _capsuleTransform.up;
+                Vector3 centerPos = _capsuleTransform.TransformPoint(_playerCapsule.center);
+                // The endpoints lie a full cached height either side of the centre, so the probe
+                // is taller than the standing capsule.
+                Vector3 p1 = centerPos + _cachHeight * playerCapsuleUp;
+                Vector3 p2 = centerPos - _cachHeight * playerCapsuleUp;
+                return Physics.CheckCapsule(p1, p2, _playerCapsuleRadius, _obstacleLayerMask);
+            }
+        }
+
+        public void Update()
+        {
+            if (m_IsBending)
+            {
+                _currentBendingTime -= Time.deltaTime;
+                // Standing up requires all three conditions: the minimum time elapsed, the input
+                // released, and no headroom obstacle. Otherwise the rider keeps ducking.
+                if (_currentBendingTime <= 0.0f && !isThereObstacleWhenStopBending && _bendingInputEnd)
+                {
+                    m_IsBending = false;
+                    _stopBending = true;
+                }
+                else
+                {
+                    if (_playerCapsule.height != _targetHeight)
+                    {
+                        AdjustPlayerCapsuleHeightAndPos(_targetHeight);
+                    }
+                }
+            }
+            else if (_stopBending)
+            {
+                AdjustPlayerCapsuleHeightAndPos(_cachHeight);
+                if (_playerCapsule.height == _cachHeight)
+                {
+                    _stopBending = false;
+                }
+            }
+        }
+        #endregion Private function
+    }
+}

@@ -1,0 +1,10 @@
+namespace ChartboostSDK {
+	/// <summary>
+	/// Members take the implicit values 0, 1 and 2, so reordering them changes those values.
+	/// </summary>
+	public enum CBStatusBarBehavior {
+		Ignore,
+		RespectButtons,
+		Respect
+	}
+}

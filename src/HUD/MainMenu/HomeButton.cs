@@ -1,0 +1,23 @@
+using UnityEngine;
+using Fenrivel.BikeData;
+using Fenrivel.BikePlayer;
+using Fenrivel.BikePlayer.Input;
+using Fenrivel.Level;
+using Fenrivel.Scene;
+
+namespace Fenrivel.HUD.MainMenu
+{
+	public class HomeButton : MonoBehaviour
+	{
+		
+		/// <summary>
+		/// Releasing loads the main menu scene; this button has the same behavior as FriendButton.
+		/// </summary>
+		private void OnPress(bool isPress)
+		{
+			if (isPress == false)
+				Application.LoadLevel (SceneCollection.NewMainMenuScene);
+		}
+		
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Fenrivel.Level;
+
+using Fenrivel.Events;
+using Fenrivel.Events.Trigger;
+
+using FenrivelInputHUD.Controls;
+using Fenrivel.IGP.IAP;
+using Fenrivel.ProgressData;
+namespace Fenrivel.HUD.Tutorial
+{
+    /// <summary>
+    /// JUMP is 0 and therefore the default press type.
+    /// </summary>
+    public enum ETutorialButtonPressType
+    {
+        JUMP,
+        DUCK
+    }
+}

@@ -1,0 +1,14 @@
+using Fenrivel.ProgressData;
+
+namespace Fenrivel.IGP.IAP
+{
+    /// <summary>
+    /// CONSUMABLE is 0, so an unset product type defaults to CONSUMABLE.
+    /// </summary>
+    public enum EIAPProductType
+    {
+        CONSUMABLE,
+        NONCONSUMABLE,
+        SUBSCRIPTION
+    }
+}

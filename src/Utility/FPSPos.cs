@@ -1,0 +1,16 @@
+using Fenrivel.MetaData;
+using UnityEngine;
+
+namespace Fenrivel.Utility
+{
+    /// <summary>
+    /// TopLeft is 0 and is the default corner.
+    /// </summary>
+    public enum FPSPos
+    {
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}

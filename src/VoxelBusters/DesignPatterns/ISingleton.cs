@@ -1,0 +1,7 @@
+namespace VoxelBusters.DesignPatterns
+{
+	public interface ISingleton
+	{
+		void ForceDestroy ();
+	}
+}
