@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Fenrivel.Level;
-using Fenrivel.GamePlay.LuckyWrench;
 
 namespace Fenrivel
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Fenrivel.BikePlayer;
 using Fenrivel.Level;
-using Fenrivel.Level.Block;
-using Fenrivel.GamePlay.LuckyWrench;
 
 namespace Fenrivel
 {

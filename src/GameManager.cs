@@ -24,7 +24,6 @@ using Fenrivel.HUD.WhilePlayHUD;
 using Fenrivel.Items;
 using Fenrivel.Level;
 using Fenrivel.Online;
-using Fenrivel.Sound;
 using Fenrivel.Scene;
 using Fenrivel.Trick;
 using Fenrivel.Utility;

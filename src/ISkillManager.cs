@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Fenrivel.Items;
-using Fenrivel.GamePlay;
 
 namespace Fenrivel
 {

@@ -5,7 +5,6 @@ using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using Fenrivel.Config;
 using Fenrivel.Factory;
-using Fenrivel.UI;
 
 namespace Fenrivel.AdNetwork {
 	/// <summary>

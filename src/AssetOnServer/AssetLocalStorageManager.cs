@@ -118,7 +118,7 @@ namespace Fenrivel.AssetOnServer
             {
                 switch (_currentSaveProcess.m_state)
                 {
-                    case ESaveProcessState.NOT_START_YET:
+                    case ESaveProcessState.IDLE:
                         _currentSaveProcess.StartSaveProcess();
                         break;
                     case ESaveProcessState.FINISH_SAVING:

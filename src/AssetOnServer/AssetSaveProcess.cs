@@ -51,7 +51,7 @@ namespace Fenrivel.AssetOnServer {
 		public void StartSaveProcess() {
 			// A failed save can be retried; a queued, running or finished save is not started
 			// again.
-			if (m_state == ESaveProcessState.NOT_START || m_state == ESaveProcessState.FAIL_SAVING) {
+			if (m_state == ESaveProcessState.IDLE || m_state == ESaveProcessState.FAIL_SAVING) {
 				if (ThreadPool.QueueUserWorkItem(new WaitCallback(SaveProcess))) {
 					// State is set after queuing, so a fast worker's SAVING or later state can be
 					// overwritten by QUEUED_THREAD.

@@ -6,6 +6,7 @@ using Fenrivel.HUD.WhilePlayHUD;
 
 namespace Fenrivel.BikePlayer
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Rival rider with no input of its own: it follows the road spline, carries a friend's profile
     /// picture on the NGUI layer, and leaves the scene after losing.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Fenrivel.GamePlay;
 
 namespace Fenrivel.BikePlayer
 {

@@ -9,7 +9,6 @@ using Fenrivel.Events.Trigger;
 using Fenrivel.Utility;
 using Fenrivel.Trick;
 using Fenrivel.Setting;
-using Fenrivel.BikePlayer.Skill;
 using GameAnalyticsSDK;
 using GameAnalyticsSDK.Events;
 

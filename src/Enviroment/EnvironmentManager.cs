@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using Fenrivel.Level;
-using Fenrivel.Level.Piece;
-using Fenrivel.Level.LevelLoader;
-using Fenrivel.Character;
 
 namespace Fenrivel.Enviroment
 {

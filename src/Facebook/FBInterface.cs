@@ -4,8 +4,6 @@ using UnityEngine;
 
 using Fenrivel.Level;
 using Fenrivel.Customization;
-using Fenrivel.ProgressData.Session;
-using Fenrivel.ProgressData;
 using Fenrivel.Facebook;
 using Fenrivel.Online;
 using Fenrivel.Facebook.Request;

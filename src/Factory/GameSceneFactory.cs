@@ -6,6 +6,7 @@ using Fenrivel.HUD.WhilePlayHUD;
 
 namespace Fenrivel.Factory
 {
+	using Camera = UnityEngine.Camera;
 	/// <summary>
 	/// Lazily looks up and caches scene objects by tag in static fields, so the cache outlives a
 	/// scene unless ClearAllObjects is called before the next scene's objects are queried.

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using Fenrivel.Common;
 using Fenrivel.Config;
 using Fenrivel.Factory;
 using Fenrivel.HUD;
@@ -11,6 +10,7 @@ using UnityEngine;
 
 namespace Fenrivel.GameReview
 {
+    using Version = System.Version;
     /// <summary>
     /// Counts play time in configured scenes and shows the rate-the-app popup once a threshold is
     /// passed, unless the player opted out.

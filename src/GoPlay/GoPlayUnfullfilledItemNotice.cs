@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Factory = Fenrivel.Factory.ApplicationFactory;
 using Fenrivel.Online;
 using Fenrivel.IGP;
 using Fenrivel.IGP.IAP;
@@ -8,9 +7,9 @@ using Fenrivel.BikePlayer.Profile;
 using Fenrivel.HUD;
 using Fenrivel.HUD.RedeemCode;
 using Fenrivel.GameLocalization;
-using Fenrivel.Achievement;
 
 namespace Fenrivel.GoPlay {
+	using Factory = Fenrivel.Factory.ApplicationFactory;
 	/// <summary>
 	/// Polls every REQUEST_FULLFILLED_DELAY seconds for unfulfilled exchanges, credits diamonds,
 	/// then shows one notice per pack at least 0.5 s apart.

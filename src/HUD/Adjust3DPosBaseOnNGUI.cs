@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 namespace Fenrivel.HUD {
+	using Camera = UnityEngine.Camera;
 	/// <summary>
 	/// Moves this 3D object so that it appears at the same screen spot as an NGUI reference,
 	/// keeping its depth along the 3D camera.

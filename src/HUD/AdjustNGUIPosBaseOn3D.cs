@@ -1,6 +1,7 @@
 using UnityEngine;
 
 namespace Fenrivel.HUD {
+	using Camera = UnityEngine.Camera;
 	/// <summary>
 	/// Moves this NGUI element over a 3D reference as seen by the 3D camera, changing only the
 	/// chosen axes.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Fenrivel.Factory;
 using Fenrivel.GameLocalization;
-using Fenrivel.Goals;
 using Object = UnityEngine.Object;
 
 namespace Fenrivel.HUD

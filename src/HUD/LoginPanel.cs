@@ -107,7 +107,7 @@ namespace Fenrivel.HUD
 
         private void OnFacebookLoginClick()
         {
-            Facebook.FacebookManager facebookManager = _gameOnlineManager.m_facebookManager;
+            Fenrivel.Facebook.FacebookManager facebookManager = _gameOnlineManager.m_facebookManager;
             // Login is requested only when the Facebook manager exists and has finished
             // initialising. Otherwise the click does nothing.
             if (facebookManager != null && facebookManager.m_isInitialize)

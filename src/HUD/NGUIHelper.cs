@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD
 {
+    using Camera = UnityEngine.Camera;
     public class NGUIHelper : MonoBehaviour
     {
         /// <summary>

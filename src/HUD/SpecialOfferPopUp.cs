@@ -23,9 +23,9 @@ namespace Fenrivel.HUD
 		private UILabel _detailLabel;
 
 
-		private IGP.IAP.IIAPProvider _iapManager;
+		private Fenrivel.IGP.IAP.IIAPProvider _iapManager;
 
-		private IGP.IAP.IAPShopItem _specialShopItem;
+		private Fenrivel.IGP.IAP.IAPShopItem _specialShopItem;
 
 
 		/// <summary>
@@ -53,13 +53,13 @@ namespace Fenrivel.HUD
 
 			if (setting.Length >= 1) 
 			{
-				_specialShopItem = (IGP.IAP.IAPShopItem)setting [0];
+				_specialShopItem = (Fenrivel.IGP.IAP.IAPShopItem)setting [0];
 
 				_titleLabel.text = GameLocalization.GameLocalizationManager.GetTranslateText(_specialShopItem.m_itemStringKey);
 				_detailLabel.text = GameLocalization.GameLocalizationManager.GetTranslateText(_specialShopItem.m_itemDetailStringKey);
 				_itemIcon.mainTexture = _specialShopItem.m_icon;
 
-				IGP.IAP.IProduct prod = _iapManager.GetProduct (_specialShopItem.m_id);
+				Fenrivel.IGP.IAP.IProduct prod = _iapManager.GetProduct (_specialShopItem.m_id);
 				if (null != prod) 
 				{
 					_priceLabel.text = prod.m_localizePriceStr;
@@ -74,7 +74,7 @@ namespace Fenrivel.HUD
 			_iapManager.me_onPurchaseResult -= OnPurchaseResult;
 		}
 
-		void OnPurchaseResult (string error, IGP.IAP.IProduct product)
+		void OnPurchaseResult (string error, Fenrivel.IGP.IAP.IProduct product)
 		{
             if (string.IsNullOrEmpty(error))
             {
@@ -106,7 +106,7 @@ namespace Fenrivel.HUD
 
 		void OnBuyButtonClick()
 		{
-			IGP.IAP.IIAPProvider iapMgr = Factory.ApplicationFactory.GetIAPManager ();
+			Fenrivel.IGP.IAP.IIAPProvider iapMgr = Factory.ApplicationFactory.GetIAPManager ();
 			if (null != iapMgr) 
 			{
 				// The purchase is started only; its result comes through OnPurchaseResult.

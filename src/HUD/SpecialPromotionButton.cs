@@ -11,7 +11,7 @@ namespace Fenrivel.HUD
 		private PopupManager _popupManager;
 
 		[SerializeField]
-		private IGP.IAP.IAPShopItem _starterPack = null;
+		private Fenrivel.IGP.IAP.IAPShopItem _starterPack = null;
 
 		[SerializeField]
 		private UILabel _label;

@@ -6,7 +6,6 @@ using Fenrivel.Events;
 using Fenrivel.Enviroment;
 using Fenrivel.Factory;
 using Fenrivel.Setting;
-using Fenrivel.Utilities;
 using Fenrivel.Items;
 
 namespace Fenrivel.Level

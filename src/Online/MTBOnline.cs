@@ -2,9 +2,7 @@ using UnityEngine;
 using VoxelBusters.NativePlugins;
 
 using Fenrivel.Facebook.Request;
-using Fenrivel.Cache;
 using Fenrivel.Facebook;
-using Fenrivel.IGP.VirtualEconomic.Goods;
 
 namespace Fenrivel.Online
 {

@@ -2,7 +2,6 @@ using VoxelBusters.NativePlugins;
 
 using Fenrivel.Facebook;
 using Fenrivel.Facebook.Request;
-using Fenrivel.File;
 using Fenrivel.Utility;
 using Fenrivel.Version;
 

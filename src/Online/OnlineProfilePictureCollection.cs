@@ -2,8 +2,6 @@ using UnityEngine;
 using VoxelBusters.NativePlugins;
 
 using Fenrivel.Facebook;
-using Fenrivel.Cache;
-using Fenrivel.App;
 using Fenrivel.Utility;
 
 namespace Fenrivel.Online

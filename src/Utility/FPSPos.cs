@@ -1,4 +1,3 @@
-using Fenrivel.MetaData;
 using UnityEngine;
 
 namespace Fenrivel.Utility

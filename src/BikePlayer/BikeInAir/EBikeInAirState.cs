@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Fenrivel.BikePlayer;
 using Fenrivel.BikePlayer.BikeInAir;
 

@@ -4,7 +4,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Fenrivel.AWS;
 using Fenrivel.Customization;
 using Fenrivel.ContentLock;
-using SimpleJson;
 
 namespace Fenrivel.BikePlayer.Profile
 {

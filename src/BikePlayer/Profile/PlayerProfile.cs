@@ -11,14 +11,10 @@ using JsonFx.Json;
 using Fenrivel.AWS;
 
 using Fenrivel.Online;
-using Fenrivel.Action;
 using Fenrivel.Trick;
 
-using Fenrivel.Score;
 
 using Fenrivel.Brooster;
-using Fenrivel.Bike;
-using Fenrivel.Debug.Console;
 
 using Fenrivel.IGP.VirtualEconomic;
 

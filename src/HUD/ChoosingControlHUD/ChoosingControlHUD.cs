@@ -1,14 +1,11 @@
 using UnityEngine;
-using Factory = Fenrivel.Factory.ApplicationFactory;
 using Fenrivel.HUD;
 using Fenrivel.Setting;
 using Fenrivel.Scene;
 using Fenrivel.HUD.Loading;
-using Fenrivel.TimeProfiler;
-using Fenrivel.Logger;
-using Fenrivel.Tracking;
 
 namespace Fenrivel.HUD.ChoosingControlHUD {
+	using Factory = Fenrivel.Factory.ApplicationFactory;
 	public class ChoosingControlHUD : MonoBehaviour {
 		public PopupManager m_popupManager;
 		public LoadingSceneHUD m_loadingSceneHUD;

@@ -2,10 +2,8 @@ using UnityEngine;
 using Fenrivel.Scene;
 using Fenrivel.Setting;
 using Fenrivel.Factory;
-using Fenrivel.Network;
 using Fenrivel.Utility;
 using Fenrivel.AWS;
-using Fenrivel.BikePlayer.Item;
 using Fenrivel.BikePlayer.Profile;
 using Fenrivel.GameLocalization;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fenrivel.AWS.Response;
 using Fenrivel.AWS;
 using Fenrivel.Factory;
 using System;

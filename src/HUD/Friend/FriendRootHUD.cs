@@ -1,11 +1,10 @@
 namespace Fenrivel.HUD.Friend {
 	using UnityEngine;
 	using Fenrivel.Factory;
-	using Fenrivel.HUD.Option;
 	using Fenrivel.HUD.Online;
 	using Fenrivel.Online;
 	using Fenrivel.Facebook;
-	using Facebook.Unity;
+	using global::Facebook.Unity;
 
 	/// <summary>
 	/// Root of the friends panel; its background tint and login/logout buttons follow the social

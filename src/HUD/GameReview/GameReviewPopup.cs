@@ -1,6 +1,5 @@
 using System;
 
-using Fenrivel.Common;
 using Fenrivel.Config;
 using Fenrivel.Factory;
 using Fenrivel.HUD;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.MainMenu
 {
+	using Camera = UnityEngine.Camera;
 	public class AdjustModelPositionBaseOn2D : MonoBehaviour
 	{
 		public Camera m_camera2D;

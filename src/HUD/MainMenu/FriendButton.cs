@@ -1,7 +1,5 @@
 using UnityEngine;
-using Fenrivel.BikeData;
 using Fenrivel.BikePlayer;
-using Fenrivel.BikePlayer.Input;
 using Fenrivel.Level;
 using Fenrivel.Scene;
 

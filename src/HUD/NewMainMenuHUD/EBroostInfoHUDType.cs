@@ -1,13 +1,7 @@
-using AssemblyCSharpfirstpass;
 using Fenrivel.Customization;
-using Fenrivel.GoPlay.IAP;
-using Fenrivel.HUD.Controls;
-using Fenrivel.HUD.NewMainMenuHUD.Leaderboard;
 using Fenrivel.HUD.NewMainMenuHUD.Outfitter;
 using Fenrivel.IGP.IAP;
-using FenrivelInputHUD.Controls;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {

@@ -1,13 +1,7 @@
 using Fenrivel.Facebook;
 using Fenrivel.Facebook.Request;
-using Fenrivel.HUD.Controls;
-using Fenrivel.NetworkInteraction.File;
 using Fenrivel.Online;
-using Fenrivel.Framework.App;
-using Fenrivel.Framework.Online;
-using Fenrivel.Framework.Utility;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {

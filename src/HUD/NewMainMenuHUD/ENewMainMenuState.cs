@@ -1,12 +1,8 @@
-using Fenrivel.Game;
-using Fenrivel.HUD.NewMainMenuHUD.Leaderboard;
 using Fenrivel.HUD.NewMainMenuHUD.Outfitter;
-using Fenrivel.HUD.TrickShop;
 using Fenrivel.IGP.IAP;
 using Fenrivel.IGP.VirtualEconomic;
 using Fenrivel.Online;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {

@@ -3,7 +3,6 @@ using Fenrivel.BikePlayer.Profile;
 using Fenrivel.Factory;
 using Fenrivel.GameLocalization;
 using Fenrivel;
-using Fenrivel.Achievement;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {

@@ -8,6 +8,7 @@ using Fenrivel.HUD.Online;
 using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Serializable plain class with no MonoBehaviour of its own, so its owner must call
     /// Initialize, Update and OnDestroy on it.

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {
+    using Online = Fenrivel.Online;
     /// <summary>
     /// Shows a leaderboard entry's name, score and 3D model. The model uses the local player's skin
     /// for their own entry, or a friend's skin once that friend's character info has loaded.

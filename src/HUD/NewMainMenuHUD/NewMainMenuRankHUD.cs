@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {
+    using Online = Fenrivel.Online;
     /// <summary>
     /// One leaderboard row: rank, name, score, level, picture, and background sprites chosen by
     /// whether the row is a friend or the local player.

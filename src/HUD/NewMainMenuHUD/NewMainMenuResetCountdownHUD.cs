@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {
+    using Online = Fenrivel.Online;
     /// <summary>
     /// Shows the time left until the leaderboard score reset, or a loading text until that time is
     /// known.

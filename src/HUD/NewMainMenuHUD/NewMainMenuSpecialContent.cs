@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {
+    using IGP = Fenrivel.IGP;
     /// <summary>
     /// Decides once per play session whether to offer the ad-removal purchase, then shows it about
     /// 2 seconds later when no other popup is open.

@@ -2,6 +2,7 @@ using Fenrivel.Brooster;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {
+    using Setting = Fenrivel.Setting;
     /// <summary>
     /// Plain class that wires the ad network's reward video and interstitial events to muting
     /// music, blocking UI input, and a random booster reward. The owner has to call OnDestroy.

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD
 {
+    using Setting = Fenrivel.Setting;
     /// <summary>
     /// AdColony booster wrapper that restores the mute state around video playback.
     /// </summary>

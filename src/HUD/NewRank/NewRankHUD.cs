@@ -8,6 +8,7 @@ using Fenrivel.Scene;
 
 namespace Fenrivel.HUD.NewRank
 {
+    using Camera = UnityEngine.Camera;
     public class NewRankHUD : MonoBehaviour
     {
         [SerializeField]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Fenrivel.Online;
-using Fenrivel.Graphics;
 using Fenrivel.HUD.Online;
 
 namespace Fenrivel.HUD.NewSummaryScoreHUD

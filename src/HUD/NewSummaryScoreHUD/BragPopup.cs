@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Fenrivel.Facebook;
 using VoxelBusters.NativePlugins;
-using Fenrivel.Graphics;
-using Fenrivel.Animation;
 using Fenrivel.Factory;
 using VoxelBusters.NativePlugins.Sharing;
 using Fenrivel.Audios;

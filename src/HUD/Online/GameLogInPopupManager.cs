@@ -1,13 +1,10 @@
 using UnityEngine;
-using Fenrivel.Debug;
 using Fenrivel.Utility;
 using Fenrivel.Factory;
 using System;
 using Fenrivel.Setting;
 using Fenrivel.Facebook;
 using Fenrivel.AWS;
-using Fenrivel.AWS.Request;
-using Fenrivel.AWS.Response;
 using Fenrivel.Online;
 using Fenrivel.GameLocalization;
 using Fenrivel.HUD.Facebook;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Fenrivel.Factory;
 using Fenrivel.BikePlayer;
-using Fenrivel.BikePlayer.Item;
-using Fenrivel.PlayerCommand;
 using Fenrivel.BikePlayer.Profile;
 
 namespace Fenrivel.HUD.TestHelper

@@ -4,9 +4,7 @@ using Fenrivel.Level;
 using Fenrivel.Events;
 using Fenrivel.Events.Trigger;
 
-using FenrivelInputHUD.Controls;
 using Fenrivel.IGP.IAP;
-using Fenrivel.ProgressData;
 namespace Fenrivel.HUD.Tutorial
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using Fenrivel.Online;
+using Fenrivel.Events;
 using UnityEngine;
 
 namespace Fenrivel.HUD.WhilePlayHUD

@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.WhilePlayHUD
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Left-half thumbstick that maps a finger's horizontal offset from the inner widget into a
     /// LEFT, RIGHT or NONE steer direction.

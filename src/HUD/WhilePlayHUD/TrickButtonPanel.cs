@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Fenrivel.UI;
 using Fenrivel.Events;
 using Fenrivel.BikePlayer;
 using Fenrivel.Trick;

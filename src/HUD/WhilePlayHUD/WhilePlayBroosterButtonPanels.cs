@@ -1,9 +1,6 @@
 using UnityEngine;
 using Fenrivel.Brooster;
-using Fenrivel.Save;
-using Fenrivel.Analysis;
 using Fenrivel.HUD;
-using Fenrivel.HUD.Scoreboard;
 using Fenrivel.Online;
 using Fenrivel.Events;
 

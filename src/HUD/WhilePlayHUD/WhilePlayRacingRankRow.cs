@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fenrivel.Game;
 using Fenrivel.Online;
 
 namespace Fenrivel.HUD.WhilePlayHUD

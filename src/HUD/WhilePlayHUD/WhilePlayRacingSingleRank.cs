@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace Fenrivel.HUD.WhilePlayHUD
 {
+    using Online = Fenrivel.Online;
+    using Facebook = Fenrivel.Facebook;
     public class WhilePlayRacingSingleRank : MonoBehaviour
     {
         private enum EState

@@ -1,4 +1,3 @@
-using Fenrivel.ProgressData;
 
 namespace Fenrivel.IGP.IAP
 {

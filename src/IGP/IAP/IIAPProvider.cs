@@ -6,10 +6,7 @@ using VoxelBusters.Utility;
 
 using VoxelBusters.NativePlugins;
 
-using FenrivelInputHUD.Controls.Tilting;
 using Fenrivel.Customization;
-using Fenrivel.Framework.UI;
-using Fenrivel.Framework.Utility;
 
 namespace Fenrivel.IGP.IAP
 {

@@ -1,7 +1,4 @@
-using AssemblyCSharpfirstpass;
-using Fenrivel.UI;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Fenrivel.HUD.IGP.IAP
 {    

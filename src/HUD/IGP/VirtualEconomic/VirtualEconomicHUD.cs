@@ -1,6 +1,5 @@
 using Fenrivel.BikePlayer.Profile;
 using Fenrivel.Factory;
-using Fenrivel.customize;
 using Fenrivel.Customization;
 using Fenrivel.GameLocalization;
 using Fenrivel.IGP.VirtualEconomic;

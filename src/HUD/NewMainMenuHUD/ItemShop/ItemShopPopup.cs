@@ -2,7 +2,6 @@ using System;
 using Fenrivel.BikePlayer.Profile;
 using Fenrivel.Factory;
 using Fenrivel.Facebook;
-using Fenrivel.Game;
 using Fenrivel.IGP.IAP;
 using Fenrivel.IGP;
 using Fenrivel.GameLocalization;

@@ -1,5 +1,4 @@
 using Fenrivel.Customization;
-using FenrivelInputHUD.Controls;
 using UnityEngine;
 
 namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter

@@ -1,4 +1,3 @@
-using AssemblyCSharpfirstpass;
 using Fenrivel.Customization;
 using Fenrivel.HUD.NewMainMenuHUD.Outfitter;
 using UnityEngine;

@@ -1,0 +1,579 @@
+// Stand-in for the Unity engine's Animator (not the real engine): parameters and the state set by Play/CrossFade are kept; there is no state machine.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum AnimatorCullingMode
+	{
+		AlwaysAnimate = 0,
+		CullUpdateTransforms = 1,
+		CullCompletely = 2
+	}
+
+	public enum AnimatorUpdateMode
+	{
+		Normal = 0,
+		AnimatePhysics = 1,
+		UnscaledTime = 2
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+	}
+
+	public class Avatar : Object
+	{
+		public bool isValid
+		{
+			get { return true; }
+		}
+
+		public bool isHuman
+		{
+			get { return false; }
+		}
+	}
+
+	/// <summary>Information about an Animator layer's current state.</summary>
+	public struct AnimatorStateInfo
+	{
+		internal int m_FullPath;
+
+		internal int m_ShortName;
+
+		internal float m_NormalizedTime;
+
+		internal float m_Length;
+
+		internal float m_Speed;
+
+		internal int m_Tag;
+
+		internal bool m_Loop;
+
+		public bool IsName(string name)
+		{
+			int h = Animator.StringToHash(name);
+			return h == m_FullPath || h == m_ShortName;
+		}
+
+		public bool IsTag(string tag)
+		{
+			return Animator.StringToHash(tag) == m_Tag;
+		}
+
+		public int fullPathHash
+		{
+			get { return m_FullPath; }
+		}
+
+		public int nameHash
+		{
+			get { return m_FullPath; }
+		}
+
+		public int shortNameHash
+		{
+			get { return m_ShortName; }
+		}
+
+		public float normalizedTime
+		{
+			get { return m_NormalizedTime; }
+		}
+
+		public float length
+		{
+			get { return m_Length; }
+		}
+
+		public float speed
+		{
+			get { return m_Speed; }
+		}
+
+		public float speedMultiplier
+		{
+			get { return 1f; }
+		}
+
+		public int tagHash
+		{
+			get { return m_Tag; }
+		}
+
+		public bool loop
+		{
+			get { return m_Loop; }
+		}
+	}
+
+	public struct AnimatorTransitionInfo
+	{
+		public int fullPathHash
+		{
+			get { return 0; }
+		}
+
+		public int nameHash
+		{
+			get { return 0; }
+		}
+
+		public float normalizedTime
+		{
+			get { return 0f; }
+		}
+
+		public bool IsName(string name)
+		{
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// Keeps bool/int/float/trigger parameters and, per layer, the state last set by Play or
+	/// CrossFade; that state's normalizedTime advances with time (1 second per loop). No
+	/// transitions ever happen on their own.
+	/// </summary>
+	public class Animator : Behaviour
+	{
+		private struct LayerState
+		{
+			public int FullPath;
+
+			public int ShortName;
+
+			public float NormalizedTime;
+
+			public float Weight;
+		}
+
+		private Dictionary<int, object> m_Params = new Dictionary<int, object>();
+
+		private Dictionary<int, LayerState> m_Layers = new Dictionary<int, LayerState>();
+
+		private RuntimeAnimatorController m_Controller;
+
+		private Avatar m_Avatar;
+
+		private float m_Speed = 1f;
+
+		private bool m_ApplyRootMotion;
+
+		private AnimatorCullingMode m_CullingMode;
+
+		private AnimatorUpdateMode m_UpdateMode;
+
+		private const float StateLength = 1f;
+
+		/// <summary>A stable hash of the name (CRC-32 of its UTF-8 bytes).</summary>
+		public static int StringToHash(string name)
+		{
+			return (int)Crc32.Compute(Encoding.UTF8.GetBytes(name ?? ""));
+		}
+
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return m_Controller; }
+			set { m_Controller = value; }
+		}
+
+		public Avatar avatar
+		{
+			get { return m_Avatar; }
+			set { m_Avatar = value; }
+		}
+
+		public float speed
+		{
+			get { return m_Speed; }
+			set { m_Speed = value; }
+		}
+
+		public bool applyRootMotion
+		{
+			get { return m_ApplyRootMotion; }
+			set { m_ApplyRootMotion = value; }
+		}
+
+		public AnimatorCullingMode cullingMode
+		{
+			get { return m_CullingMode; }
+			set { m_CullingMode = value; }
+		}
+
+		public AnimatorUpdateMode updateMode
+		{
+			get { return m_UpdateMode; }
+			set { m_UpdateMode = value; }
+		}
+
+		public bool isHuman
+		{
+			get { return false; }
+		}
+
+		public bool hasRootMotion
+		{
+			get { return false; }
+		}
+
+		public bool isInitialized
+		{
+			get { return true; }
+		}
+
+		public int layerCount
+		{
+			get
+			{
+				int n = 1;
+				foreach (int k in m_Layers.Keys)
+				{
+					n = Math.Max(n, k + 1);
+				}
+				return n;
+			}
+		}
+
+		// ---- parameters -------------------------------------------------------------------
+
+		private T Get<T>(int id, T fallback)
+		{
+			object v;
+			return m_Params.TryGetValue(id, out v) && v is T t ? t : fallback;
+		}
+
+		public void SetBool(string name, bool value)
+		{
+			m_Params[StringToHash(name)] = value;
+		}
+
+		public void SetBool(int id, bool value)
+		{
+			m_Params[id] = value;
+		}
+
+		public bool GetBool(string name)
+		{
+			return Get(StringToHash(name), false);
+		}
+
+		public bool GetBool(int id)
+		{
+			return Get(id, false);
+		}
+
+		public void SetFloat(string name, float value)
+		{
+			m_Params[StringToHash(name)] = value;
+		}
+
+		public void SetFloat(int id, float value)
+		{
+			m_Params[id] = value;
+		}
+
+		public void SetFloat(string name, float value, float dampTime, float deltaTime)
+		{
+			SetFloat(StringToHash(name), value, dampTime, deltaTime);
+		}
+
+		/// <summary>Moves the float toward the value as a critically damped step would.</summary>
+		public void SetFloat(int id, float value, float dampTime, float deltaTime)
+		{
+			if (dampTime <= 0f)
+			{
+				m_Params[id] = value;
+				return;
+			}
+			float current = Get(id, 0f);
+			float k = Mathf.Clamp01(deltaTime / dampTime);
+			m_Params[id] = current + (value - current) * k;
+		}
+
+		public float GetFloat(string name)
+		{
+			return Get(StringToHash(name), 0f);
+		}
+
+		public float GetFloat(int id)
+		{
+			return Get(id, 0f);
+		}
+
+		public void SetInteger(string name, int value)
+		{
+			m_Params[StringToHash(name)] = value;
+		}
+
+		public void SetInteger(int id, int value)
+		{
+			m_Params[id] = value;
+		}
+
+		public int GetInteger(string name)
+		{
+			return Get(StringToHash(name), 0);
+		}
+
+		public int GetInteger(int id)
+		{
+			return Get(id, 0);
+		}
+
+		public void SetTrigger(string name)
+		{
+			m_Params[StringToHash(name)] = true;
+		}
+
+		public void SetTrigger(int id)
+		{
+			m_Params[id] = true;
+		}
+
+		public void ResetTrigger(string name)
+		{
+			m_Params[StringToHash(name)] = false;
+		}
+
+		public void ResetTrigger(int id)
+		{
+			m_Params[id] = false;
+		}
+
+		public bool IsParameterControlledByCurve(string name)
+		{
+			return false;
+		}
+
+		// ---- layers and states ------------------------------------------------------------
+
+		private LayerState Layer(int layer)
+		{
+			LayerState s;
+			if (!m_Layers.TryGetValue(layer, out s))
+			{
+				s = new LayerState();
+				s.Weight = layer == 0 ? 1f : 0f;
+			}
+			return s;
+		}
+
+		public string GetLayerName(int layerIndex)
+		{
+			return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
+		}
+
+		public int GetLayerIndex(string layerName)
+		{
+			if (layerName == "Base Layer")
+			{
+				return 0;
+			}
+			if (layerName != null && layerName.StartsWith("Layer ") && int.TryParse(layerName.Substring(6), out int i))
+			{
+				return i;
+			}
+			return -1;
+		}
+
+		public float GetLayerWeight(int layerIndex)
+		{
+			return Layer(layerIndex).Weight;
+		}
+
+		public void SetLayerWeight(int layerIndex, float weight)
+		{
+			LayerState s = Layer(layerIndex);
+			s.Weight = weight;
+			m_Layers[layerIndex] = s;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			LayerState s = Layer(layerIndex);
+			AnimatorStateInfo info = new AnimatorStateInfo();
+			info.m_FullPath = s.FullPath;
+			info.m_ShortName = s.ShortName;
+			info.m_NormalizedTime = s.NormalizedTime;
+			info.m_Length = StateLength;
+			info.m_Speed = 1f;
+			info.m_Loop = true;
+			return info;
+		}
+
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo();
+		}
+
+		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
+		{
+			return new AnimatorTransitionInfo();
+		}
+
+		public bool IsInTransition(int layerIndex)
+		{
+			return false;
+		}
+
+		public bool HasState(int layerIndex, int stateID)
+		{
+			return true;
+		}
+
+		private void SetState(string stateName, int layer, float normalizedTime)
+		{
+			if (layer < 0)
+			{
+				layer = 0;
+			}
+			LayerState s = Layer(layer);
+			if (stateName.IndexOf('.') >= 0)
+			{
+				s.FullPath = StringToHash(stateName);
+				s.ShortName = StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
+			}
+			else
+			{
+				s.FullPath = StringToHash(GetLayerName(layer) + "." + stateName);
+				s.ShortName = StringToHash(stateName);
+			}
+			s.NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+			m_Layers[layer] = s;
+		}
+
+		private void SetState(int stateHash, int layer, float normalizedTime)
+		{
+			if (layer < 0)
+			{
+				layer = 0;
+			}
+			LayerState s = Layer(layer);
+			s.FullPath = stateHash;
+			s.ShortName = stateHash;
+			s.NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+			m_Layers[layer] = s;
+		}
+
+		public void Play(string stateName)
+		{
+			SetState(stateName, 0, 0f);
+		}
+
+		public void Play(string stateName, int layer)
+		{
+			SetState(stateName, layer, 0f);
+		}
+
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			SetState(stateName, layer, normalizedTime);
+		}
+
+		public void Play(int stateNameHash)
+		{
+			SetState(stateNameHash, 0, 0f);
+		}
+
+		public void Play(int stateNameHash, int layer)
+		{
+			SetState(stateNameHash, layer, 0f);
+		}
+
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			SetState(stateNameHash, layer, normalizedTime);
+		}
+
+		public void CrossFade(string stateName, float transitionDuration)
+		{
+			SetState(stateName, 0, 0f);
+		}
+
+		public void CrossFade(string stateName, float transitionDuration, int layer)
+		{
+			SetState(stateName, layer, 0f);
+		}
+
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
+		{
+			SetState(stateName, layer, normalizedTime);
+		}
+
+		public void CrossFade(int stateNameHash, float transitionDuration)
+		{
+			SetState(stateNameHash, 0, 0f);
+		}
+
+		public void CrossFade(int stateNameHash, float transitionDuration, int layer)
+		{
+			SetState(stateNameHash, layer, 0f);
+		}
+
+		public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime)
+		{
+			SetState(stateNameHash, layer, normalizedTime);
+		}
+
+		public void Rebind()
+		{
+			m_Layers.Clear();
+		}
+
+		public void StopPlayback()
+		{
+		}
+
+		/// <summary>Advances the states by deltaTime seconds (the frame loop calls this with Time.deltaTime).</summary>
+		public void Update(float deltaTime)
+		{
+			float step = deltaTime * m_Speed / StateLength;
+			foreach (int key in new List<int>(m_Layers.Keys))
+			{
+				LayerState s = m_Layers[key];
+				s.NormalizedTime += step;
+				m_Layers[key] = s;
+			}
+		}
+
+		internal void EngineTick()
+		{
+			float dt = m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+			Update(dt);
+		}
+
+		public Transform GetBoneTransform(HumanBodyBones humanBoneId)
+		{
+			return null;
+		}
+	}
+
+	public enum HumanBodyBones
+	{
+		Hips = 0,
+		LeftUpperLeg = 1,
+		RightUpperLeg = 2,
+		LeftLowerLeg = 3,
+		RightLowerLeg = 4,
+		LeftFoot = 5,
+		RightFoot = 6,
+		Spine = 7,
+		Chest = 8,
+		Neck = 9,
+		Head = 10,
+		LeftShoulder = 11,
+		RightShoulder = 12,
+		LeftUpperArm = 13,
+		RightUpperArm = 14,
+		LeftLowerArm = 15,
+		RightLowerArm = 16,
+		LeftHand = 17,
+		RightHand = 18
+	}
+}

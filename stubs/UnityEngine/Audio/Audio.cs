@@ -1,0 +1,413 @@
+// Stand-in for the Unity engine's audio (not the real engine): sources remember what they play and for how long; no sound is made.
+using System;
+
+namespace UnityEngine
+{
+	public enum AudioRolloffMode
+	{
+		Logarithmic = 0,
+		Linear = 1,
+		Custom = 2
+	}
+
+	public enum AudioDataLoadState
+	{
+		Unloaded = 0,
+		Loading = 1,
+		Loaded = 2,
+		Failed = 3
+	}
+
+	/// <summary>A sound asset: a name and a length (1 second for the stand-in's placeholders).</summary>
+	public sealed class AudioClip : Object
+	{
+		private float m_Length = 1f;
+
+		private int m_Frequency = 44100;
+
+		private int m_Channels = 2;
+
+		internal AudioClip()
+		{
+		}
+
+		internal static AudioClip Placeholder(string name, float length)
+		{
+			AudioClip c = new AudioClip();
+			c.m_Name = name ?? "";
+			c.m_Length = length;
+			return c;
+		}
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			AudioClip c = new AudioClip();
+			c.m_Name = name ?? "";
+			c.m_Channels = Math.Max(1, channels);
+			c.m_Frequency = Math.Max(1, frequency);
+			c.m_Length = (float)lengthSamples / c.m_Frequency;
+			return c;
+		}
+
+		public float length
+		{
+			get { return m_Length; }
+		}
+
+		public int samples
+		{
+			get { return (int)(m_Length * m_Frequency); }
+		}
+
+		public int frequency
+		{
+			get { return m_Frequency; }
+		}
+
+		public int channels
+		{
+			get { return m_Channels; }
+		}
+
+		public AudioDataLoadState loadState
+		{
+			get { return AudioDataLoadState.Loaded; }
+		}
+
+		public bool isReadyToPlay
+		{
+			get { return true; }
+		}
+
+		public bool LoadAudioData()
+		{
+			return true;
+		}
+
+		public bool UnloadAudioData()
+		{
+			return true;
+		}
+
+		public bool GetData(float[] data, int offsetSamples)
+		{
+			Array.Clear(data, 0, data.Length);
+			return true;
+		}
+
+		public bool SetData(float[] data, int offsetSamples)
+		{
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Plays clips silently: isPlaying stays true for the clip's length (real time, scaled by pitch)
+	/// or until stopped; looping sources play until stopped.
+	/// </summary>
+	public class AudioSource : Behaviour
+	{
+		private AudioClip m_Clip;
+
+		private float m_Volume = 1f;
+
+		private float m_Pitch = 1f;
+
+		private bool m_Loop;
+
+		private bool m_Mute;
+
+		private bool m_PlayOnAwake = true;
+
+		private int m_Priority = 128;
+
+		private float m_SpatialBlend;
+
+		private float m_MinDistance = 1f;
+
+		private float m_MaxDistance = 500f;
+
+		private float m_DopplerLevel = 1f;
+
+		private float m_PanStereo;
+
+		private AudioRolloffMode m_RolloffMode;
+
+		private bool m_BypassEffects;
+
+		private bool m_IgnoreListenerPause;
+
+		private bool m_IgnoreListenerVolume;
+
+		[NonSerialized]
+		private bool m_Playing;
+
+		[NonSerialized]
+		private bool m_Paused;
+
+		[NonSerialized]
+		private double m_StartRealtime;
+
+		[NonSerialized]
+		private float m_PausedAt;
+
+		/// <summary>Number of Play/PlayOneShot calls, for tests.</summary>
+		[NonSerialized]
+		internal int m_PlayCount;
+
+		public AudioClip clip
+		{
+			get { return m_Clip; }
+			set { m_Clip = value; }
+		}
+
+		public float volume
+		{
+			get { return m_Volume; }
+			set { m_Volume = Mathf.Clamp01(value); }
+		}
+
+		public float pitch
+		{
+			get { return m_Pitch; }
+			set { m_Pitch = value; }
+		}
+
+		public bool loop
+		{
+			get { return m_Loop; }
+			set { m_Loop = value; }
+		}
+
+		public bool mute
+		{
+			get { return m_Mute; }
+			set { m_Mute = value; }
+		}
+
+		public bool playOnAwake
+		{
+			get { return m_PlayOnAwake; }
+			set { m_PlayOnAwake = value; }
+		}
+
+		public int priority
+		{
+			get { return m_Priority; }
+			set { m_Priority = value; }
+		}
+
+		public float spatialBlend
+		{
+			get { return m_SpatialBlend; }
+			set { m_SpatialBlend = value; }
+		}
+
+		public float minDistance
+		{
+			get { return m_MinDistance; }
+			set { m_MinDistance = value; }
+		}
+
+		public float maxDistance
+		{
+			get { return m_MaxDistance; }
+			set { m_MaxDistance = value; }
+		}
+
+		public float dopplerLevel
+		{
+			get { return m_DopplerLevel; }
+			set { m_DopplerLevel = value; }
+		}
+
+		public float panStereo
+		{
+			get { return m_PanStereo; }
+			set { m_PanStereo = value; }
+		}
+
+		public AudioRolloffMode rolloffMode
+		{
+			get { return m_RolloffMode; }
+			set { m_RolloffMode = value; }
+		}
+
+		public bool bypassEffects
+		{
+			get { return m_BypassEffects; }
+			set { m_BypassEffects = value; }
+		}
+
+		public bool ignoreListenerPause
+		{
+			get { return m_IgnoreListenerPause; }
+			set { m_IgnoreListenerPause = value; }
+		}
+
+		public bool ignoreListenerVolume
+		{
+			get { return m_IgnoreListenerVolume; }
+			set { m_IgnoreListenerVolume = value; }
+		}
+
+		private float Elapsed
+		{
+			get
+			{
+				if (m_Paused)
+				{
+					return m_PausedAt;
+				}
+				return (float)(Time.s_Realtime - m_StartRealtime) * Mathf.Abs(m_Pitch);
+			}
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (!m_Playing || m_Paused)
+				{
+					return false;
+				}
+				if (m_Loop)
+				{
+					return true;
+				}
+				float len = m_Clip != null ? m_Clip.length : 0f;
+				if (Elapsed < len)
+				{
+					return true;
+				}
+				m_Playing = false;
+				return false;
+			}
+		}
+
+		/// <summary>Playback position in seconds.</summary>
+		public float time
+		{
+			get
+			{
+				if (!m_Playing)
+				{
+					return 0f;
+				}
+				float len = m_Clip != null ? m_Clip.length : 0f;
+				float e = Elapsed;
+				return m_Loop && len > 0f ? e % len : Mathf.Min(e, len);
+			}
+			set
+			{
+				m_StartRealtime = Time.s_Realtime - value / Mathf.Max(0.0001f, Mathf.Abs(m_Pitch));
+			}
+		}
+
+		public void Play()
+		{
+			m_Playing = m_Clip != null;
+			m_Paused = false;
+			m_StartRealtime = Time.s_Realtime;
+			m_PlayCount++;
+		}
+
+		public void Play(ulong delay)
+		{
+			PlayDelayed(delay / 44100f);
+		}
+
+		public void PlayDelayed(float delay)
+		{
+			Play();
+			m_StartRealtime = Time.s_Realtime + delay;
+		}
+
+		public void PlayScheduled(double time)
+		{
+			Play();
+		}
+
+		public void PlayOneShot(AudioClip clip)
+		{
+			PlayOneShot(clip, 1f);
+		}
+
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			m_PlayCount++;
+		}
+
+		public void Stop()
+		{
+			m_Playing = false;
+			m_Paused = false;
+		}
+
+		public void Pause()
+		{
+			if (m_Playing && !m_Paused)
+			{
+				m_PausedAt = Elapsed;
+				m_Paused = true;
+			}
+		}
+
+		public void UnPause()
+		{
+			if (m_Paused)
+			{
+				m_Paused = false;
+				m_StartRealtime = Time.s_Realtime - m_PausedAt / Mathf.Max(0.0001f, Mathf.Abs(m_Pitch));
+			}
+		}
+
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+		{
+		}
+
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+		{
+		}
+
+		internal override void OnEngineActivation(bool active)
+		{
+			if (active)
+			{
+				if (m_PlayOnAwake && m_Enabled && m_Clip != null)
+				{
+					Play();
+				}
+			}
+			else
+			{
+				Stop();
+			}
+		}
+	}
+
+	public class AudioListener : Behaviour
+	{
+		private static float s_Volume = 1f;
+
+		private static bool s_Pause;
+
+		public static float volume
+		{
+			get { return s_Volume; }
+			set { s_Volume = value; }
+		}
+
+		public static bool pause
+		{
+			get { return s_Pause; }
+			set { s_Pause = value; }
+		}
+
+		internal static void Reset()
+		{
+			s_Volume = 1f;
+			s_Pause = false;
+		}
+	}
+}

@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine's small enums and exception types (not the real engine).
+using System;
+
+namespace UnityEngine
+{
+	[Flags]
+	public enum HideFlags
+	{
+		None = 0,
+		HideInHierarchy = 1,
+		HideInInspector = 2,
+		DontSaveInEditor = 4,
+		NotEditable = 8,
+		DontSaveInBuild = 16,
+		DontUnloadUnusedAsset = 32,
+		DontSave = 52,
+		HideAndDontSave = 61
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+
+	public enum Space
+	{
+		World = 0,
+		Self = 1
+	}
+
+	public enum PrimitiveType
+	{
+		Sphere = 0,
+		Capsule = 1,
+		Cylinder = 2,
+		Cube = 3,
+		Plane = 4,
+		Quad = 5
+	}
+
+	/// <summary>Thrown by the engine for misuse, like Unity's UnityException.</summary>
+	public class UnityException : Exception
+	{
+		public UnityException()
+		{
+		}
+
+		public UnityException(string message) : base(message)
+		{
+		}
+
+		public UnityException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
+	}
+
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException()
+		{
+		}
+
+		public MissingReferenceException(string message) : base(message)
+		{
+		}
+	}
+
+	public class MissingComponentException : Exception
+	{
+		public MissingComponentException()
+		{
+		}
+
+		public MissingComponentException(string message) : base(message)
+		{
+		}
+	}
+}

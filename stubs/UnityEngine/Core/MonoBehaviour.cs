@@ -1,0 +1,89 @@
+// Stand-in for the Unity engine's MonoBehaviour (not the real engine): script base class; messages are found by reflection and run by the frame loop.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Base class of game scripts. The frame loop (Engine.Step) calls Awake, OnEnable, Start,
+	/// FixedUpdate, Update, LateUpdate, OnDisable and OnDestroy when the class declares them
+	/// (public or private), and runs the coroutines started here.
+	/// </summary>
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized]
+		internal bool m_Awoken;
+
+		[NonSerialized]
+		internal bool m_Started;
+
+		[NonSerialized]
+		internal bool m_StartQueued;
+
+		[NonSerialized]
+		internal long m_Order;
+
+		private bool m_UseGUILayout = true;
+
+		public bool useGUILayout
+		{
+			get { return m_UseGUILayout; }
+			set { m_UseGUILayout = value; }
+		}
+
+		/// <summary>Starts a coroutine: runs it to its first yield now, then resumes it from the frame loop.</summary>
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return CoroutineScheduler.Start(this, routine, null);
+		}
+
+		/// <summary>Starts the coroutine method of this name (it may take one argument).</summary>
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			IEnumerator routine = Messages.InvokeForEnumerator(this, methodName, value);
+			if (routine == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such coroutine method on " + GetType().Name);
+				return null;
+			}
+			return CoroutineScheduler.Start(this, routine, methodName);
+		}
+
+		[Obsolete("Use StartCoroutine")]
+		public Coroutine StartCoroutine_Auto(IEnumerator routine)
+		{
+			return StartCoroutine(routine);
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			CoroutineScheduler.Stop(this, routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			CoroutineScheduler.Stop(this, routine);
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			CoroutineScheduler.Stop(this, methodName);
+		}
+
+		public void StopAllCoroutines()
+		{
+			CoroutineScheduler.StopAll(this);
+		}
+
+		/// <summary>Logs a message (same as Debug.Log).</summary>
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}

@@ -1,0 +1,181 @@
+// Stand-in for UnityEngine's Rect (not the real engine): plain maths for the game's code.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// An axis-aligned 2D rectangle given by its corner (x, y) and its width and height
+	/// (screen rectangles, GUI areas, texture reads).
+	/// </summary>
+	[Serializable]
+	public struct Rect : IEquatable<Rect>
+	{
+		float m_XMin;
+		float m_YMin;
+		float m_Width;
+		float m_Height;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			m_XMin = x;
+			m_YMin = y;
+			m_Width = width;
+			m_Height = height;
+		}
+
+		public Rect(Vector2 position, Vector2 size)
+		{
+			m_XMin = position.x;
+			m_YMin = position.y;
+			m_Width = size.x;
+			m_Height = size.y;
+		}
+
+		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
+
+		public float x
+		{
+			get { return m_XMin; }
+			set { m_XMin = value; }
+		}
+
+		public float y
+		{
+			get { return m_YMin; }
+			set { m_YMin = value; }
+		}
+
+		public float width
+		{
+			get { return m_Width; }
+			set { m_Width = value; }
+		}
+
+		public float height
+		{
+			get { return m_Height; }
+			set { m_Height = value; }
+		}
+
+		public Vector2 position
+		{
+			get { return new Vector2(m_XMin, m_YMin); }
+			set
+			{
+				m_XMin = value.x;
+				m_YMin = value.y;
+			}
+		}
+
+		public Vector2 size
+		{
+			get { return new Vector2(m_Width, m_Height); }
+			set
+			{
+				m_Width = value.x;
+				m_Height = value.y;
+			}
+		}
+
+		public Vector2 center
+		{
+			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
+			set
+			{
+				m_XMin = value.x - m_Width / 2f;
+				m_YMin = value.y - m_Height / 2f;
+			}
+		}
+
+		/// <summary>Setting it moves the left edge and keeps the right edge.</summary>
+		public float xMin
+		{
+			get { return m_XMin; }
+			set
+			{
+				float oldMax = xMax;
+				m_XMin = value;
+				m_Width = oldMax - m_XMin;
+			}
+		}
+
+		/// <summary>Setting it moves the bottom edge and keeps the top edge.</summary>
+		public float yMin
+		{
+			get { return m_YMin; }
+			set
+			{
+				float oldMax = yMax;
+				m_YMin = value;
+				m_Height = oldMax - m_YMin;
+			}
+		}
+
+		public float xMax
+		{
+			get { return m_XMin + m_Width; }
+			set { m_Width = value - m_XMin; }
+		}
+
+		public float yMax
+		{
+			get { return m_YMin + m_Height; }
+			set { m_Height = value - m_YMin; }
+		}
+
+		/// <summary>True when point lies inside; the min edges count as inside, the max edges do not.</summary>
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		/// <summary>Same as Contains(Vector2), ignoring z.</summary>
+		public bool Contains(Vector3 point)
+		{
+			return Contains(new Vector2(point.x, point.y));
+		}
+
+		/// <summary>True when the two rectangles overlap (touching edges do not count).</summary>
+		public bool Overlaps(Rect other)
+		{
+			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+		}
+
+		public static bool operator ==(Rect lhs, Rect rhs)
+		{
+			return lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin
+				&& lhs.m_Width == rhs.m_Width && lhs.m_Height == rhs.m_Height;
+		}
+
+		public static bool operator !=(Rect lhs, Rect rhs)
+		{
+			return !(lhs == rhs);
+		}
+
+		public bool Equals(Rect other)
+		{
+			return m_XMin.Equals(other.m_XMin) && m_YMin.Equals(other.m_YMin)
+				&& m_Width.Equals(other.m_Width) && m_Height.Equals(other.m_Height);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Rect && Equals((Rect)other);
+		}
+
+		public override int GetHashCode()
+		{
+			return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1);
+		}
+
+		/// <summary>"(x:0.00, y:0.00, width:10.00, height:5.00)".</summary>
+		public override string ToString()
+		{
+			return "(x:" + m_XMin.ToString("F2", CultureInfo.InvariantCulture)
+				+ ", y:" + m_YMin.ToString("F2", CultureInfo.InvariantCulture)
+				+ ", width:" + m_Width.ToString("F2", CultureInfo.InvariantCulture)
+				+ ", height:" + m_Height.ToString("F2", CultureInfo.InvariantCulture) + ")";
+		}
+	}
+}

@@ -1,0 +1,184 @@
+// Stand-in for the Unity engine's Application (not the real engine): paths and platform from the host's Engine settings; level loads queued for the frame loop.
+using System;
+using System.IO;
+using UnityEngine.Host;
+
+namespace UnityEngine
+{
+	/// <summary>Result of an asynchronous engine operation; the stand-in's operations finish by the end of the frame.</summary>
+	public class AsyncOperation : YieldInstruction, IYieldWait
+	{
+		internal bool m_IsDone;
+
+		public bool isDone
+		{
+			get { return m_IsDone; }
+		}
+
+		public float progress
+		{
+			get { return m_IsDone ? 1f : 0f; }
+		}
+
+		public int priority { get; set; }
+
+		public bool allowSceneActivation { get; set; } = true;
+
+		bool IYieldWait.KeepWaiting
+		{
+			get { return !m_IsDone; }
+		}
+	}
+
+	public static class Application
+	{
+		/// <summary>Folder for the game's saved files (Engine.PersistentDataPath; created on first use).</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				string p = Engine.PersistentDataPath;
+				try
+				{
+					Directory.CreateDirectory(p);
+				}
+				catch (Exception)
+				{
+				}
+				return p;
+			}
+		}
+
+		public static string dataPath
+		{
+			get { return Engine.DataPath; }
+		}
+
+		public static string streamingAssetsPath
+		{
+			get { return Path.Combine(Engine.DataPath, "StreamingAssets"); }
+		}
+
+		public static string temporaryCachePath
+		{
+			get { return Path.Combine(Engine.PersistentDataPath, "cache"); }
+		}
+
+		public static RuntimePlatform platform
+		{
+			get { return Engine.Platform; }
+		}
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static bool isMobilePlatform
+		{
+			get { return Engine.Platform == RuntimePlatform.Android || Engine.Platform == RuntimePlatform.IPhonePlayer; }
+		}
+
+		public static string version { get; set; } = "1.0";
+
+		public static string bundleIdentifier { get; set; } = "com.fenrivel.game";
+
+		public static string identifier
+		{
+			get { return bundleIdentifier; }
+		}
+
+		public static string productName { get; set; } = "Fenrivel";
+
+		public static string companyName { get; set; } = "Fenrivel";
+
+		public static string unityVersion
+		{
+			get { return "5.4.0f3"; }
+		}
+
+		public static int targetFrameRate { get; set; } = -1;
+
+		public static bool runInBackground { get; set; }
+
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+
+		public static bool isLoadingLevel
+		{
+			get { return World.s_SceneLoadPending; }
+		}
+
+		public static int levelCount
+		{
+			get { return Engine.SceneNames.Count; }
+		}
+
+		/// <summary>Index of the loaded level in Engine.SceneNames (-1 when it is not listed).</summary>
+		public static int loadedLevel
+		{
+			get { return World.s_LoadedLevel; }
+		}
+
+		public static string loadedLevelName
+		{
+			get { return World.s_LoadedLevelName; }
+		}
+
+		/// <summary>Records the URL in Engine.OpenedUrls; nothing is opened.</summary>
+		public static void OpenURL(string url)
+		{
+			Engine.OpenedUrls.Add(url);
+		}
+
+		/// <summary>Sets Engine.QuitRequested; the host decides what to do.</summary>
+		public static void Quit()
+		{
+			Engine.QuitRequested = true;
+		}
+
+		/// <summary>Queues a load of the named level at the end of this frame.</summary>
+		public static void LoadLevel(string name)
+		{
+			World.QueueSceneLoad(name, Engine.SceneNames.IndexOf(name));
+		}
+
+		public static void LoadLevel(int index)
+		{
+			if (index < 0 || index >= Engine.SceneNames.Count)
+			{
+				Debug.LogError("Level " + index + " couldn't be loaded because it is not in Engine.SceneNames");
+				return;
+			}
+			World.QueueSceneLoad(Engine.SceneNames[index], index);
+		}
+
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			LoadLevel(name);
+			return SceneManagement.SceneManager.TrackLoad();
+		}
+
+		public static AsyncOperation LoadLevelAsync(int index)
+		{
+			LoadLevel(index);
+			return SceneManagement.SceneManager.TrackLoad();
+		}
+
+		public static bool CanStreamedLevelBeLoaded(string levelName)
+		{
+			return Engine.SceneNames.Contains(levelName);
+		}
+
+		public static bool CanStreamedLevelBeLoaded(int levelIndex)
+		{
+			return levelIndex >= 0 && levelIndex < Engine.SceneNames.Count;
+		}
+	}
+}

@@ -1,0 +1,472 @@
+// Stand-in for the Unity engine's Input (not the real engine): keys, mouse, touches, accelerometer and axes fed by the host through Engine.Set*.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public enum TouchType
+	{
+		Direct = 0,
+		Indirect = 1,
+		Stylus = 2
+	}
+
+	/// <summary>One finger on the screen (the host builds these and passes them to Engine.SetTouches).</summary>
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+
+		public Vector2 position { get; set; }
+
+		public Vector2 rawPosition { get; set; }
+
+		public Vector2 deltaPosition { get; set; }
+
+		public float deltaTime { get; set; }
+
+		public int tapCount { get; set; }
+
+		public TouchPhase phase { get; set; }
+
+		public TouchType type { get; set; }
+
+		public float pressure { get; set; }
+
+		public float maximumPossiblePressure { get; set; }
+
+		public float radius { get; set; }
+
+		public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
+		{
+			this.fingerId = fingerId;
+			this.position = position;
+			this.rawPosition = position;
+			this.phase = phase;
+			this.tapCount = 1;
+		}
+	}
+
+	public enum DeviceOrientation
+	{
+		Unknown = 0,
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		LandscapeRight = 4,
+		FaceUp = 5,
+		FaceDown = 6
+	}
+
+	/// <summary>
+	/// Input state for the current frame. GetKeyDown/GetKeyUp (and the mouse/button forms) are true
+	/// only during the frame that follows the change made by the host.
+	/// </summary>
+	public static class Input
+	{
+		private sealed class EdgeSet<T>
+		{
+			public readonly HashSet<T> Held = new HashSet<T>();
+
+			public readonly HashSet<T> PendingDown = new HashSet<T>();
+
+			public readonly HashSet<T> PendingUp = new HashSet<T>();
+
+			public readonly HashSet<T> Down = new HashSet<T>();
+
+			public readonly HashSet<T> Up = new HashSet<T>();
+
+			public void Set(T key, bool down)
+			{
+				if (down && Held.Add(key))
+				{
+					PendingDown.Add(key);
+				}
+				else if (!down && Held.Remove(key))
+				{
+					PendingUp.Add(key);
+				}
+			}
+
+			public void NextFrame()
+			{
+				Down.Clear();
+				Up.Clear();
+				Down.UnionWith(PendingDown);
+				Up.UnionWith(PendingUp);
+				PendingDown.Clear();
+				PendingUp.Clear();
+			}
+
+			public void Clear()
+			{
+				Held.Clear();
+				PendingDown.Clear();
+				PendingUp.Clear();
+				Down.Clear();
+				Up.Clear();
+			}
+		}
+
+		private static readonly EdgeSet<KeyCode> s_Keys = new EdgeSet<KeyCode>();
+
+		private static readonly EdgeSet<int> s_Mouse = new EdgeSet<int>();
+
+		private static readonly EdgeSet<string> s_Buttons = new EdgeSet<string>();
+
+		private static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+
+		private static Touch[] s_Touches = new Touch[0];
+
+		private static Vector3 s_MousePosition;
+
+		private static Vector3 s_Acceleration = new Vector3(0f, 0f, -1f);
+
+		private static bool s_MultiTouchEnabled = true;
+
+		private static bool s_SimulateMouseWithTouches = true;
+
+		private static DeviceOrientation s_DeviceOrientation = DeviceOrientation.LandscapeLeft;
+
+		private static string s_InputString = "";
+
+		private static string s_PendingInputString = "";
+
+		// ---- host side --------------------------------------------------------------------
+
+		internal static void SetKey(KeyCode key, bool down)
+		{
+			s_Keys.Set(key, down);
+			if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6)
+			{
+				s_Mouse.Set(key - KeyCode.Mouse0, down);
+			}
+		}
+
+		internal static void SetMouse(Vector3 position, int button, bool down)
+		{
+			s_MousePosition = position;
+			if (button >= 0)
+			{
+				s_Mouse.Set(button, down);
+				if (button <= 6)
+				{
+					s_Keys.Set(KeyCode.Mouse0 + button, down);
+				}
+			}
+		}
+
+		internal static void SetTouches(Touch[] touches)
+		{
+			s_Touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
+		}
+
+		internal static void SetAcceleration(Vector3 a)
+		{
+			s_Acceleration = a;
+		}
+
+		internal static void SetAxis(string name, float value)
+		{
+			s_Axes[name] = value;
+		}
+
+		internal static void SetButton(string name, bool down)
+		{
+			s_Buttons.Set(name, down);
+		}
+
+		internal static void SetDeviceOrientation(DeviceOrientation o)
+		{
+			s_DeviceOrientation = o;
+		}
+
+		internal static void AddInputString(string text)
+		{
+			s_PendingInputString += text;
+		}
+
+		/// <summary>Start of a frame: the changes made since the last frame become this frame's down/up events.</summary>
+		internal static void NextFrame()
+		{
+			s_Keys.NextFrame();
+			s_Mouse.NextFrame();
+			s_Buttons.NextFrame();
+			s_InputString = s_PendingInputString;
+			s_PendingInputString = "";
+		}
+
+		internal static void Reset()
+		{
+			s_Keys.Clear();
+			s_Mouse.Clear();
+			s_Buttons.Clear();
+			s_Axes.Clear();
+			s_Touches = new Touch[0];
+			s_MousePosition = Vector3.zero;
+			s_Acceleration = new Vector3(0f, 0f, -1f);
+			s_MultiTouchEnabled = true;
+			s_DeviceOrientation = DeviceOrientation.LandscapeLeft;
+			s_InputString = "";
+			s_PendingInputString = "";
+		}
+
+		// ---- keys -------------------------------------------------------------------------
+
+		public static bool GetKey(KeyCode key)
+		{
+			return s_Keys.Held.Contains(key);
+		}
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return s_Keys.Down.Contains(key);
+		}
+
+		public static bool GetKeyUp(KeyCode key)
+		{
+			return s_Keys.Up.Contains(key);
+		}
+
+		public static bool GetKey(string name)
+		{
+			return GetKey(KeyFromName(name));
+		}
+
+		public static bool GetKeyDown(string name)
+		{
+			return GetKeyDown(KeyFromName(name));
+		}
+
+		public static bool GetKeyUp(string name)
+		{
+			return GetKeyUp(KeyFromName(name));
+		}
+
+		private static KeyCode KeyFromName(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+			{
+				return KeyCode.None;
+			}
+			string n = name.Trim().ToLowerInvariant();
+			switch (n)
+			{
+				case "escape": return KeyCode.Escape;
+				case "space": return KeyCode.Space;
+				case "return": case "enter": return KeyCode.Return;
+				case "backspace": return KeyCode.Backspace;
+				case "tab": return KeyCode.Tab;
+				case "up": return KeyCode.UpArrow;
+				case "down": return KeyCode.DownArrow;
+				case "left": return KeyCode.LeftArrow;
+				case "right": return KeyCode.RightArrow;
+				case "left shift": return KeyCode.LeftShift;
+				case "right shift": return KeyCode.RightShift;
+				case "left ctrl": return KeyCode.LeftControl;
+				case "right ctrl": return KeyCode.RightControl;
+				case "left alt": return KeyCode.LeftAlt;
+				case "right alt": return KeyCode.RightAlt;
+				case "delete": return KeyCode.Delete;
+				case "home": return KeyCode.Home;
+				case "end": return KeyCode.End;
+				case "page up": return KeyCode.PageUp;
+				case "page down": return KeyCode.PageDown;
+			}
+			if (n.Length == 1)
+			{
+				char ch = n[0];
+				if (ch >= 'a' && ch <= 'z')
+				{
+					return (KeyCode)ch;
+				}
+				if (ch >= '0' && ch <= '9')
+				{
+					return KeyCode.Alpha0 + (ch - '0');
+				}
+			}
+			if (n.StartsWith("[") && n.EndsWith("]") && n.Length == 3 && char.IsDigit(n[1]))
+			{
+				return KeyCode.Keypad0 + (n[1] - '0');
+			}
+			if (n.Length >= 2 && n[0] == 'f' && int.TryParse(n.Substring(1), out int f) && f >= 1 && f <= 12)
+			{
+				return KeyCode.F1 + (f - 1);
+			}
+			KeyCode parsed;
+			if (Enum.TryParse(name, true, out parsed))
+			{
+				return parsed;
+			}
+			throw new ArgumentException("Input Key named: " + name + " is unknown");
+		}
+
+		public static bool anyKey
+		{
+			get { return s_Keys.Held.Count > 0 || s_Mouse.Held.Count > 0; }
+		}
+
+		public static bool anyKeyDown
+		{
+			get { return s_Keys.Down.Count > 0 || s_Mouse.Down.Count > 0; }
+		}
+
+		public static string inputString
+		{
+			get { return s_InputString; }
+		}
+
+		// ---- mouse ------------------------------------------------------------------------
+
+		public static bool GetMouseButton(int button)
+		{
+			return s_Mouse.Held.Contains(button);
+		}
+
+		public static bool GetMouseButtonDown(int button)
+		{
+			return s_Mouse.Down.Contains(button);
+		}
+
+		public static bool GetMouseButtonUp(int button)
+		{
+			return s_Mouse.Up.Contains(button);
+		}
+
+		public static Vector3 mousePosition
+		{
+			get { return s_MousePosition; }
+		}
+
+		public static Vector2 mouseScrollDelta
+		{
+			get { return Vector2.zero; }
+		}
+
+		public static bool mousePresent
+		{
+			get { return true; }
+		}
+
+		// ---- touches ----------------------------------------------------------------------
+
+		public static int touchCount
+		{
+			get { return s_Touches.Length; }
+		}
+
+		public static Touch[] touches
+		{
+			get { return (Touch[])s_Touches.Clone(); }
+		}
+
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= s_Touches.Length)
+			{
+				throw new ArgumentException("Index out of bounds.");
+			}
+			return s_Touches[index];
+		}
+
+		public static bool multiTouchEnabled
+		{
+			get { return s_MultiTouchEnabled; }
+			set { s_MultiTouchEnabled = value; }
+		}
+
+		public static bool simulateMouseWithTouches
+		{
+			get { return s_SimulateMouseWithTouches; }
+			set { s_SimulateMouseWithTouches = value; }
+		}
+
+		public static bool touchSupported
+		{
+			get { return true; }
+		}
+
+		// ---- sensors ----------------------------------------------------------------------
+
+		public static Vector3 acceleration
+		{
+			get { return s_Acceleration; }
+		}
+
+		public static DeviceOrientation deviceOrientation
+		{
+			get { return s_DeviceOrientation; }
+		}
+
+		// ---- axes and buttons -------------------------------------------------------------
+
+		/// <summary>
+		/// The value the host set with Engine.SetAxis; otherwise "Horizontal"/"Vertical" follow the
+		/// arrow and WASD keys (-1, 0 or 1).
+		/// </summary>
+		public static float GetAxis(string axisName)
+		{
+			float v;
+			if (axisName != null && s_Axes.TryGetValue(axisName, out v))
+			{
+				return v;
+			}
+			if (axisName == "Horizontal")
+			{
+				return KeyAxis(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D);
+			}
+			if (axisName == "Vertical")
+			{
+				return KeyAxis(KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W);
+			}
+			return 0f;
+		}
+
+		public static float GetAxisRaw(string axisName)
+		{
+			return GetAxis(axisName);
+		}
+
+		private static float KeyAxis(KeyCode neg1, KeyCode neg2, KeyCode pos1, KeyCode pos2)
+		{
+			float v = 0f;
+			if (GetKey(neg1) || GetKey(neg2))
+			{
+				v -= 1f;
+			}
+			if (GetKey(pos1) || GetKey(pos2))
+			{
+				v += 1f;
+			}
+			return v;
+		}
+
+		public static bool GetButton(string buttonName)
+		{
+			return s_Buttons.Held.Contains(buttonName);
+		}
+
+		public static bool GetButtonDown(string buttonName)
+		{
+			return s_Buttons.Down.Contains(buttonName);
+		}
+
+		public static bool GetButtonUp(string buttonName)
+		{
+			return s_Buttons.Up.Contains(buttonName);
+		}
+
+		public static void ResetInputAxes()
+		{
+			s_Axes.Clear();
+		}
+	}
+}

@@ -1,0 +1,139 @@
+// Stand-in for the Unity engine's SceneManagement (not the real engine): scene loads queued for the end of the frame; the host builds the scene.
+using System.Collections.Generic;
+using UnityEngine.Host;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode
+	{
+		Single = 0,
+		Additive = 1
+	}
+
+	/// <summary>The loaded scene: its name and its index in Engine.SceneNames.</summary>
+	public struct Scene
+	{
+		private readonly string m_Name;
+
+		private readonly int m_BuildIndex;
+
+		internal Scene(string name, int buildIndex)
+		{
+			m_Name = name;
+			m_BuildIndex = buildIndex;
+		}
+
+		public string name
+		{
+			get { return m_Name ?? ""; }
+		}
+
+		public int buildIndex
+		{
+			get { return m_BuildIndex; }
+		}
+
+		public bool isLoaded
+		{
+			get { return m_Name != null; }
+		}
+
+		public string path
+		{
+			get { return "Assets/Scenes/" + name + ".unity"; }
+		}
+
+		public bool IsValid()
+		{
+			return m_Name != null;
+		}
+
+		public static bool operator ==(Scene a, Scene b)
+		{
+			return a.m_Name == b.m_Name && a.m_BuildIndex == b.m_BuildIndex;
+		}
+
+		public static bool operator !=(Scene a, Scene b)
+		{
+			return !(a == b);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Scene && this == (Scene)other;
+		}
+
+		public override int GetHashCode()
+		{
+			return (m_Name ?? "").GetHashCode() ^ m_BuildIndex;
+		}
+	}
+
+	public static class SceneManager
+	{
+		private static readonly List<AsyncOperation> s_Loads = new List<AsyncOperation>();
+
+		public static int sceneCount
+		{
+			get { return 1; }
+		}
+
+		public static int sceneCountInBuildSettings
+		{
+			get { return Engine.SceneNames.Count; }
+		}
+
+		public static Scene GetActiveScene()
+		{
+			return new Scene(World.s_AnyLevelLoaded ? World.s_LoadedLevelName : null, World.s_LoadedLevel);
+		}
+
+		/// <summary>Queues a load of the named scene at the end of this frame.</summary>
+		public static void LoadScene(string sceneName)
+		{
+			Application.LoadLevel(sceneName);
+		}
+
+		public static void LoadScene(int sceneBuildIndex)
+		{
+			Application.LoadLevel(sceneBuildIndex);
+		}
+
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			Application.LoadLevel(sceneName);
+		}
+
+		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+		{
+			Application.LoadLevel(sceneBuildIndex);
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			return Application.LoadLevelAsync(sceneName);
+		}
+
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+		{
+			return Application.LoadLevelAsync(sceneBuildIndex);
+		}
+
+		internal static AsyncOperation TrackLoad()
+		{
+			AsyncOperation op = new AsyncOperation();
+			s_Loads.Add(op);
+			return op;
+		}
+
+		/// <summary>Marks the async loads done (after the frame's scene load ran).</summary>
+		internal static void CompleteLoads()
+		{
+			foreach (AsyncOperation op in s_Loads)
+			{
+				op.m_IsDone = true;
+			}
+			s_Loads.Clear();
+		}
+	}
+}

@@ -1,0 +1,143 @@
+// Stand-in for the Unity engine's Screen (not the real engine): a screen size the host sets (Engine.SetScreen), 1280x720 by default.
+namespace UnityEngine
+{
+	public enum ScreenOrientation
+	{
+		Unknown = 0,
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		Landscape = 3,
+		LandscapeRight = 4,
+		AutoRotation = 5
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+
+		public const int SystemSetting = -2;
+	}
+
+	public struct Resolution
+	{
+		public int width { get; set; }
+
+		public int height { get; set; }
+
+		public int refreshRate { get; set; }
+
+		public override string ToString()
+		{
+			return width + " x " + height + " @ " + refreshRate + "Hz";
+		}
+	}
+
+	public static class Screen
+	{
+		internal const int DefaultWidth = 1280;
+
+		internal const int DefaultHeight = 720;
+
+		internal const float DefaultDpi = 320f;
+
+		internal static int s_Width = DefaultWidth;
+
+		internal static int s_Height = DefaultHeight;
+
+		internal static float s_Dpi = DefaultDpi;
+
+		private static ScreenOrientation s_Orientation = ScreenOrientation.LandscapeLeft;
+
+		private static int s_SleepTimeout = SleepTimeout.SystemSetting;
+
+		private static bool s_FullScreen = true;
+
+		public static int width
+		{
+			get { return s_Width; }
+		}
+
+		public static int height
+		{
+			get { return s_Height; }
+		}
+
+		public static float dpi
+		{
+			get { return s_Dpi; }
+		}
+
+		public static ScreenOrientation orientation
+		{
+			get { return s_Orientation; }
+			set { s_Orientation = value; }
+		}
+
+		public static bool autorotateToPortrait { get; set; }
+
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+
+		public static bool autorotateToLandscapeLeft { get; set; } = true;
+
+		public static bool autorotateToLandscapeRight { get; set; } = true;
+
+		public static int sleepTimeout
+		{
+			get { return s_SleepTimeout; }
+			set { s_SleepTimeout = value; }
+		}
+
+		public static bool fullScreen
+		{
+			get { return s_FullScreen; }
+			set { s_FullScreen = value; }
+		}
+
+		public static bool showCursor { get; set; } = true;
+
+		public static Resolution currentResolution
+		{
+			get
+			{
+				Resolution r = new Resolution();
+				r.width = s_Width;
+				r.height = s_Height;
+				r.refreshRate = 60;
+				return r;
+			}
+		}
+
+		public static Resolution[] resolutions
+		{
+			get { return new Resolution[] { currentResolution }; }
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			s_Width = width;
+			s_Height = height;
+			s_FullScreen = fullscreen;
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+		{
+			SetResolution(width, height, fullscreen);
+		}
+
+		internal static void Reset()
+		{
+			s_Width = DefaultWidth;
+			s_Height = DefaultHeight;
+			s_Dpi = DefaultDpi;
+			s_Orientation = ScreenOrientation.LandscapeLeft;
+			s_SleepTimeout = SleepTimeout.SystemSetting;
+			s_FullScreen = true;
+			autorotateToPortrait = false;
+			autorotateToPortraitUpsideDown = false;
+			autorotateToLandscapeLeft = true;
+			autorotateToLandscapeRight = true;
+			showCursor = true;
+		}
+	}
+}

@@ -1,0 +1,466 @@
+// Stand-in for the Unity engine's Camera (not the real engine): no rendering, but real projection maths from its transform and the Screen size.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		Color = 2,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	public enum RenderingPath
+	{
+		UsePlayerSettings = -1,
+		VertexLit = 0,
+		Forward = 1,
+		DeferredLighting = 2,
+		DeferredShading = 3
+	}
+
+	/// <summary>
+	/// A camera: projection settings plus the conversions between world, viewport and screen
+	/// points. Screen space uses Screen.width/height and the camera's normalized rect.
+	/// </summary>
+	public class Camera : Behaviour
+	{
+		private float m_FieldOfView = 60f;
+
+		private float m_NearClipPlane = 0.3f;
+
+		private float m_FarClipPlane = 1000f;
+
+		private bool m_Orthographic;
+
+		private float m_OrthographicSize = 5f;
+
+		private float m_Aspect = -1f;
+
+		private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
+
+		private float m_Depth;
+
+		private int m_CullingMask = -1;
+
+		private int m_EventMask = -1;
+
+		private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
+
+		private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+		private RenderTexture m_TargetTexture;
+
+		private bool m_UseOcclusionCulling = true;
+
+		private bool m_Hdr;
+
+		private RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
+
+		/// <summary>The first enabled, active camera tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in EnumerateCameras())
+				{
+					if (c.m_GameObject.m_Tag == "MainCamera")
+					{
+						return c;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>The camera rendering right now: never, so always null.</summary>
+		public static Camera current
+		{
+			get { return null; }
+		}
+
+		/// <summary>Enabled cameras on active objects, by depth.</summary>
+		public static Camera[] allCameras
+		{
+			get
+			{
+				List<Camera> list = new List<Camera>(EnumerateCameras());
+				return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(list, c => c.m_Depth));
+			}
+		}
+
+		public static int allCamerasCount
+		{
+			get { return new List<Camera>(EnumerateCameras()).Count; }
+		}
+
+		public static int GetAllCameras(Camera[] cameras)
+		{
+			Camera[] all = allCameras;
+			int n = Math.Min(all.Length, cameras.Length);
+			Array.Copy(all, cameras, n);
+			return n;
+		}
+
+		private static IEnumerable<Camera> EnumerateCameras()
+		{
+			foreach (Object o in World.EnumerateObjectsOfType(typeof(Camera)))
+			{
+				Camera c = (Camera)o;
+				if (c.m_Enabled)
+				{
+					yield return c;
+				}
+			}
+		}
+
+		// ---- settings ---------------------------------------------------------------------
+
+		public float fieldOfView
+		{
+			get { return m_FieldOfView; }
+			set { m_FieldOfView = value; }
+		}
+
+		public float nearClipPlane
+		{
+			get { return m_NearClipPlane; }
+			set { m_NearClipPlane = value; }
+		}
+
+		public float farClipPlane
+		{
+			get { return m_FarClipPlane; }
+			set { m_FarClipPlane = value; }
+		}
+
+		public bool orthographic
+		{
+			get { return m_Orthographic; }
+			set { m_Orthographic = value; }
+		}
+
+		[Obsolete("Use orthographic")]
+		public bool isOrthoGraphic
+		{
+			get { return m_Orthographic; }
+			set { m_Orthographic = value; }
+		}
+
+		public float orthographicSize
+		{
+			get { return m_OrthographicSize; }
+			set { m_OrthographicSize = value; }
+		}
+
+		/// <summary>Width over height: the value set, else the pixel rect's.</summary>
+		public float aspect
+		{
+			get
+			{
+				if (m_Aspect > 0f)
+				{
+					return m_Aspect;
+				}
+				Rect p = pixelRect;
+				return p.height > 0f ? p.width / p.height : 1f;
+			}
+			set { m_Aspect = value; }
+		}
+
+		public void ResetAspect()
+		{
+			m_Aspect = -1f;
+		}
+
+		/// <summary>Viewport rectangle in normalized screen coordinates.</summary>
+		public Rect rect
+		{
+			get { return m_Rect; }
+			set { m_Rect = value; }
+		}
+
+		public Rect pixelRect
+		{
+			get
+			{
+				float w = TargetWidth;
+				float h = TargetHeight;
+				return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h);
+			}
+			set
+			{
+				float w = TargetWidth;
+				float h = TargetHeight;
+				m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+			}
+		}
+
+		private float TargetWidth
+		{
+			get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; }
+		}
+
+		private float TargetHeight
+		{
+			get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; }
+		}
+
+		public int pixelWidth
+		{
+			get { return (int)pixelRect.width; }
+		}
+
+		public int pixelHeight
+		{
+			get { return (int)pixelRect.height; }
+		}
+
+		public float depth
+		{
+			get { return m_Depth; }
+			set { m_Depth = value; }
+		}
+
+		public int cullingMask
+		{
+			get { return m_CullingMask; }
+			set { m_CullingMask = value; }
+		}
+
+		public int eventMask
+		{
+			get { return m_EventMask; }
+			set { m_EventMask = value; }
+		}
+
+		public CameraClearFlags clearFlags
+		{
+			get { return m_ClearFlags; }
+			set { m_ClearFlags = value; }
+		}
+
+		public Color backgroundColor
+		{
+			get { return m_BackgroundColor; }
+			set { m_BackgroundColor = value; }
+		}
+
+		public RenderTexture targetTexture
+		{
+			get { return m_TargetTexture; }
+			set { m_TargetTexture = value; }
+		}
+
+		public bool useOcclusionCulling
+		{
+			get { return m_UseOcclusionCulling; }
+			set { m_UseOcclusionCulling = value; }
+		}
+
+		public bool hdr
+		{
+			get { return m_Hdr; }
+			set { m_Hdr = value; }
+		}
+
+		public RenderingPath renderingPath
+		{
+			get { return m_RenderingPath; }
+			set { m_RenderingPath = value; }
+		}
+
+		public Vector3 velocity
+		{
+			get { return Vector3.zero; }
+		}
+
+		public void Render()
+		{
+		}
+
+		public void RenderWithShader(Shader shader, string replacementTag)
+		{
+		}
+
+		public void SetReplacementShader(Shader shader, string replacementTag)
+		{
+		}
+
+		public void ResetReplacementShader()
+		{
+		}
+
+		public void CopyFrom(Camera other)
+		{
+			if (other == null)
+			{
+				return;
+			}
+			m_FieldOfView = other.m_FieldOfView;
+			m_NearClipPlane = other.m_NearClipPlane;
+			m_FarClipPlane = other.m_FarClipPlane;
+			m_Orthographic = other.m_Orthographic;
+			m_OrthographicSize = other.m_OrthographicSize;
+			m_Aspect = other.m_Aspect;
+			m_Rect = other.m_Rect;
+			m_Depth = other.m_Depth;
+			m_CullingMask = other.m_CullingMask;
+			m_ClearFlags = other.m_ClearFlags;
+			m_BackgroundColor = other.m_BackgroundColor;
+			m_TargetTexture = other.m_TargetTexture;
+			transform.position = other.transform.position;
+			transform.rotation = other.transform.rotation;
+		}
+
+		// ---- matrices ---------------------------------------------------------------------
+
+		/// <summary>World to camera space (camera looks down -Z, as in Unity).</summary>
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get { return cameraToWorldMatrix.inverse; }
+		}
+
+		public Matrix4x4 cameraToWorldMatrix
+		{
+			get
+			{
+				Transform t = transform;
+				return Matrix4x4.TRS(t.position, t.rotation, new Vector3(1f, 1f, -1f));
+			}
+		}
+
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				Matrix4x4 m = new Matrix4x4();
+				float n = m_NearClipPlane;
+				float f = m_FarClipPlane;
+				if (m_Orthographic)
+				{
+					float h = m_OrthographicSize;
+					float w = h * aspect;
+					m.m00 = 1f / w;
+					m.m11 = 1f / h;
+					m.m22 = -2f / (f - n);
+					m.m23 = -(f + n) / (f - n);
+					m.m33 = 1f;
+				}
+				else
+				{
+					float cot = 1f / Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+					m.m00 = cot / aspect;
+					m.m11 = cot;
+					m.m22 = -(f + n) / (f - n);
+					m.m23 = -2f * f * n / (f - n);
+					m.m32 = -1f;
+				}
+				return m;
+			}
+			set
+			{
+			}
+		}
+
+		public void ResetProjectionMatrix()
+		{
+		}
+
+		public void ResetWorldToCameraMatrix()
+		{
+		}
+
+		// ---- conversions ------------------------------------------------------------------
+
+		/// <summary>Point relative to the camera: x right, y up, z forward (distance in front).</summary>
+		private Vector3 ToLocal(Vector3 world)
+		{
+			Transform t = transform;
+			return Quaternion.Inverse(t.rotation) * (world - t.position);
+		}
+
+		private Vector3 FromLocal(Vector3 local)
+		{
+			Transform t = transform;
+			return t.position + t.rotation * local;
+		}
+
+		private float HalfHeightAt(float z)
+		{
+			if (m_Orthographic)
+			{
+				return m_OrthographicSize;
+			}
+			return z * Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+		}
+
+		/// <summary>World point to viewport (0..1 across the camera's rect; z = distance in front).</summary>
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 local = ToLocal(position);
+			float halfH = HalfHeightAt(local.z);
+			float halfW = halfH * aspect;
+			if (halfH == 0f)
+			{
+				return new Vector3(0.5f, 0.5f, local.z);
+			}
+			return new Vector3(local.x / halfW * 0.5f + 0.5f, local.y / halfH * 0.5f + 0.5f, local.z);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			float z = position.z;
+			float halfH = HalfHeightAt(z);
+			float halfW = halfH * aspect;
+			Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfW, (position.y - 0.5f) * 2f * halfH, z);
+			return FromLocal(local);
+		}
+
+		public Vector3 ViewportToScreenPoint(Vector3 position)
+		{
+			Rect p = pixelRect;
+			return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
+		}
+
+		public Vector3 ScreenToViewportPoint(Vector3 position)
+		{
+			Rect p = pixelRect;
+			return new Vector3(p.width != 0f ? (position.x - p.x) / p.width : 0f, p.height != 0f ? (position.y - p.y) / p.height : 0f, position.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			return ViewportToScreenPoint(WorldToViewportPoint(position));
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			return ViewportToWorldPoint(ScreenToViewportPoint(position));
+		}
+
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			float n = m_NearClipPlane;
+			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, n));
+			Vector3 direction;
+			if (m_Orthographic)
+			{
+				direction = transform.forward;
+			}
+			else
+			{
+				direction = (origin - transform.position).normalized;
+			}
+			return new Ray(origin, direction);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			return ViewportPointToRay(ScreenToViewportPoint(position));
+		}
+	}
+}

@@ -1,0 +1,408 @@
+// Stand-in for the Unity engine's ParticleSystem (not the real engine): play state and settings over game time; no particles are simulated.
+using System;
+
+namespace UnityEngine
+{
+	public enum ParticleSystemSimulationSpace
+	{
+		Local = 0,
+		World = 1
+	}
+
+	/// <summary>
+	/// Keeps its settings and a play clock: isPlaying holds from Play until duration plus
+	/// startLifetime have passed (forever when looping) or Stop. Simulate moves the clock and
+	/// pauses, like Unity.
+	/// </summary>
+	public class ParticleSystem : Component
+	{
+		private float m_Duration = 5f;
+
+		private bool m_Loop = true;
+
+		private bool m_PlayOnAwake = true;
+
+		private float m_StartLifetime = 5f;
+
+		private float m_StartSpeed = 5f;
+
+		private float m_StartSize = 1f;
+
+		private float m_StartDelay;
+
+		private float m_StartRotation;
+
+		private Color m_StartColor = Color.white;
+
+		private float m_GravityModifier;
+
+		private float m_EmissionRate = 10f;
+
+		private bool m_EnableEmission = true;
+
+		private float m_PlaybackSpeed = 1f;
+
+		private int m_MaxParticles = 1000;
+
+		private ParticleSystemSimulationSpace m_SimulationSpace;
+
+		private uint m_RandomSeed;
+
+		[NonSerialized]
+		private bool m_Playing;
+
+		[NonSerialized]
+		private bool m_Paused;
+
+		[NonSerialized]
+		private bool m_Emitting;
+
+		[NonSerialized]
+		private double m_ClockStart;
+
+		[NonSerialized]
+		private float m_PausedTime;
+
+		[NonSerialized]
+		private double m_StopTime;
+
+		[NonSerialized]
+		private int m_Emitted;
+
+		public float duration
+		{
+			get { return m_Duration; }
+			set { m_Duration = value; }
+		}
+
+		public bool loop
+		{
+			get { return m_Loop; }
+			set { m_Loop = value; }
+		}
+
+		public bool playOnAwake
+		{
+			get { return m_PlayOnAwake; }
+			set { m_PlayOnAwake = value; }
+		}
+
+		public float startLifetime
+		{
+			get { return m_StartLifetime; }
+			set { m_StartLifetime = value; }
+		}
+
+		public float startSpeed
+		{
+			get { return m_StartSpeed; }
+			set { m_StartSpeed = value; }
+		}
+
+		public float startSize
+		{
+			get { return m_StartSize; }
+			set { m_StartSize = value; }
+		}
+
+		public float startDelay
+		{
+			get { return m_StartDelay; }
+			set { m_StartDelay = value; }
+		}
+
+		public float startRotation
+		{
+			get { return m_StartRotation; }
+			set { m_StartRotation = value; }
+		}
+
+		public Color startColor
+		{
+			get { return m_StartColor; }
+			set { m_StartColor = value; }
+		}
+
+		public float gravityModifier
+		{
+			get { return m_GravityModifier; }
+			set { m_GravityModifier = value; }
+		}
+
+		public float emissionRate
+		{
+			get { return m_EmissionRate; }
+			set { m_EmissionRate = value; }
+		}
+
+		public bool enableEmission
+		{
+			get { return m_EnableEmission; }
+			set { m_EnableEmission = value; }
+		}
+
+		public float playbackSpeed
+		{
+			get { return m_PlaybackSpeed; }
+			set { m_PlaybackSpeed = value; }
+		}
+
+		public int maxParticles
+		{
+			get { return m_MaxParticles; }
+			set { m_MaxParticles = value; }
+		}
+
+		public ParticleSystemSimulationSpace simulationSpace
+		{
+			get { return m_SimulationSpace; }
+			set { m_SimulationSpace = value; }
+		}
+
+		public uint randomSeed
+		{
+			get { return m_RandomSeed; }
+			set { m_RandomSeed = value; }
+		}
+
+		/// <summary>Seconds since Play (game time, scaled by playbackSpeed).</summary>
+		public float time
+		{
+			get
+			{
+				if (m_Paused)
+				{
+					return m_PausedTime;
+				}
+				if (!m_Playing)
+				{
+					return 0f;
+				}
+				float t = (float)(Time.s_Time - m_ClockStart) * m_PlaybackSpeed;
+				return m_Loop && m_Duration > 0f ? t % m_Duration : Mathf.Min(t, m_Duration);
+			}
+			set
+			{
+				if (m_Paused)
+				{
+					m_PausedTime = value;
+				}
+				else
+				{
+					m_ClockStart = Time.s_Time - value / (m_PlaybackSpeed == 0f ? 1f : m_PlaybackSpeed);
+				}
+			}
+		}
+
+		private float RawTime
+		{
+			get { return m_Paused ? m_PausedTime : (float)(Time.s_Time - m_ClockStart) * m_PlaybackSpeed; }
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (!m_Playing || m_Paused)
+				{
+					return false;
+				}
+				if (!m_Emitting)
+				{
+					if ((float)(Time.s_Time - m_StopTime) >= m_StartLifetime)
+					{
+						m_Playing = false;
+						return false;
+					}
+					return true;
+				}
+				if (m_Loop)
+				{
+					return true;
+				}
+				if (RawTime >= m_StartDelay + m_Duration + m_StartLifetime)
+				{
+					m_Playing = false;
+					return false;
+				}
+				return true;
+			}
+		}
+
+		public bool isPaused
+		{
+			get { return m_Paused; }
+		}
+
+		public bool isStopped
+		{
+			get { return !isPlaying && !m_Paused; }
+		}
+
+		public bool isEmitting
+		{
+			get { return isPlaying && m_Emitting && (m_Loop || RawTime < m_StartDelay + m_Duration); }
+		}
+
+		public int particleCount
+		{
+			get { return isPlaying ? Math.Max(m_Emitted, m_EnableEmission ? 1 : 0) : m_Emitted; }
+		}
+
+		private ParticleSystem[] Systems(bool withChildren)
+		{
+			if (!withChildren || gameObject == null)
+			{
+				return new ParticleSystem[] { this };
+			}
+			return gameObject.GetComponentsInChildren<ParticleSystem>(true);
+		}
+
+		public void Play()
+		{
+			Play(true);
+		}
+
+		public void Play(bool withChildren)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				p.PlaySelf();
+			}
+		}
+
+		private void PlaySelf()
+		{
+			if (m_Paused)
+			{
+				m_Paused = false;
+				m_ClockStart = Time.s_Time - m_PausedTime / (m_PlaybackSpeed == 0f ? 1f : m_PlaybackSpeed);
+			}
+			else if (!m_Playing || !m_Emitting)
+			{
+				m_ClockStart = Time.s_Time;
+			}
+			m_Playing = true;
+			m_Emitting = true;
+		}
+
+		public void Stop()
+		{
+			Stop(true);
+		}
+
+		public void Stop(bool withChildren)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				if (p.m_Playing && p.m_Emitting)
+				{
+					p.m_Emitting = false;
+					p.m_StopTime = Time.s_Time;
+				}
+				p.m_Paused = false;
+			}
+		}
+
+		public void Pause()
+		{
+			Pause(true);
+		}
+
+		public void Pause(bool withChildren)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				if (p.m_Playing && !p.m_Paused)
+				{
+					p.m_PausedTime = p.RawTime;
+					p.m_Paused = true;
+				}
+			}
+		}
+
+		public void Clear()
+		{
+			Clear(true);
+		}
+
+		public void Clear(bool withChildren)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				p.m_Emitted = 0;
+				if (!p.m_Emitting)
+				{
+					p.m_Playing = false;
+				}
+			}
+		}
+
+		public void Emit(int count)
+		{
+			m_Emitted += Math.Max(0, count);
+		}
+
+		public bool IsAlive()
+		{
+			return IsAlive(true);
+		}
+
+		public bool IsAlive(bool withChildren)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				if (p.isPlaying || p.m_Paused)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public void Simulate(float t)
+		{
+			Simulate(t, true, true);
+		}
+
+		public void Simulate(float t, bool withChildren)
+		{
+			Simulate(t, withChildren, true);
+		}
+
+		/// <summary>Moves the clock by t seconds (from 0 when restart) and leaves the system paused.</summary>
+		public void Simulate(float t, bool withChildren, bool restart)
+		{
+			Simulate(t, withChildren, restart, true);
+		}
+
+		public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				float start = restart || !(p.m_Playing || p.m_Paused) ? 0f : p.RawTime;
+				p.m_Playing = true;
+				p.m_Emitting = true;
+				p.m_Paused = true;
+				p.m_PausedTime = start + t;
+			}
+		}
+
+		internal override void OnEngineActivation(bool active)
+		{
+			if (active)
+			{
+				if (m_PlayOnAwake)
+				{
+					PlaySelf();
+				}
+			}
+			else
+			{
+				m_Playing = false;
+				m_Paused = false;
+				m_Emitted = 0;
+			}
+		}
+	}
+}

@@ -1,0 +1,1007 @@
+// Stand-in for the Unity engine's renderers, meshes, lights and projectors (not the real engine): plain holders of their values; nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ShadowCastingMode
+	{
+		Off = 0,
+		On = 1,
+		TwoSided = 2,
+		ShadowsOnly = 3
+	}
+
+	/// <summary>Base of the renderers: enabled flag, materials and bounds.</summary>
+	public class Renderer : Component
+	{
+		private bool m_Enabled = true;
+
+		private Material[] m_Materials = new Material[0];
+
+		[NonSerialized]
+		private bool m_MaterialsInstanced;
+
+		private bool m_ReceiveShadows = true;
+
+		private ShadowCastingMode m_ShadowCastingMode = ShadowCastingMode.On;
+
+		private int m_SortingOrder;
+
+		private string m_SortingLayerName = "Default";
+
+		private int m_LightmapIndex = -1;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
+
+		/// <summary>True while enabled on an active object (there is no view frustum to leave).</summary>
+		public bool isVisible
+		{
+			get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; }
+		}
+
+		public Material sharedMaterial
+		{
+			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set
+			{
+				if (m_Materials.Length == 0)
+				{
+					m_Materials = new Material[1];
+				}
+				m_Materials[0] = value;
+				m_MaterialsInstanced = false;
+			}
+		}
+
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])m_Materials.Clone(); }
+			set
+			{
+				m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
+				m_MaterialsInstanced = false;
+			}
+		}
+
+		/// <summary>This renderer's own copy of its first material (made on first use, like Unity).</summary>
+		public Material material
+		{
+			get
+			{
+				InstanceMaterials();
+				return m_Materials.Length > 0 ? m_Materials[0] : null;
+			}
+			set
+			{
+				if (m_Materials.Length == 0)
+				{
+					m_Materials = new Material[1];
+				}
+				m_Materials[0] = value;
+			}
+		}
+
+		public Material[] materials
+		{
+			get
+			{
+				InstanceMaterials();
+				return (Material[])m_Materials.Clone();
+			}
+			set
+			{
+				m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
+				m_MaterialsInstanced = true;
+			}
+		}
+
+		private void InstanceMaterials()
+		{
+			if (m_MaterialsInstanced)
+			{
+				return;
+			}
+			m_MaterialsInstanced = true;
+			for (int i = 0; i < m_Materials.Length; i++)
+			{
+				if (m_Materials[i] != null)
+				{
+					Material copy = new Material(m_Materials[i]);
+					copy.name = m_Materials[i].name + " (Instance)";
+					m_Materials[i] = copy;
+				}
+			}
+			if (m_Materials.Length == 0)
+			{
+				m_Materials = new Material[] { new Material(Shader.Find("Standard")) { name = "Default-Material (Instance)" } };
+			}
+		}
+
+		/// <summary>World-space box: from the mesh bounds when known, else a point at the transform.</summary>
+		public virtual Bounds bounds
+		{
+			get
+			{
+				Mesh mesh = LocalMesh();
+				Transform t = transform;
+				if (mesh == null)
+				{
+					return new Bounds(t.position, Vector3.zero);
+				}
+				Bounds local = mesh.bounds;
+				Vector3 c = t.TransformPoint(local.center);
+				Vector3 e = local.extents;
+				Matrix4x4 m = t.localToWorldMatrix;
+				Vector3 ax = m.MultiplyVector(new Vector3(e.x, 0f, 0f));
+				Vector3 ay = m.MultiplyVector(new Vector3(0f, e.y, 0f));
+				Vector3 az = m.MultiplyVector(new Vector3(0f, 0f, e.z));
+				Vector3 ext = new Vector3(
+					Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
+					Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
+					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+				return new Bounds(c, ext * 2f);
+			}
+		}
+
+		internal virtual Mesh LocalMesh()
+		{
+			MeshFilter f = gameObject != null ? gameObject.GetComponent<MeshFilter>() : null;
+			return f != null ? f.sharedMesh : null;
+		}
+
+		public bool receiveShadows
+		{
+			get { return m_ReceiveShadows; }
+			set { m_ReceiveShadows = value; }
+		}
+
+		public bool castShadows
+		{
+			get { return m_ShadowCastingMode != ShadowCastingMode.Off; }
+			set { m_ShadowCastingMode = value ? ShadowCastingMode.On : ShadowCastingMode.Off; }
+		}
+
+		public ShadowCastingMode shadowCastingMode
+		{
+			get { return m_ShadowCastingMode; }
+			set { m_ShadowCastingMode = value; }
+		}
+
+		public int sortingOrder
+		{
+			get { return m_SortingOrder; }
+			set { m_SortingOrder = value; }
+		}
+
+		public string sortingLayerName
+		{
+			get { return m_SortingLayerName; }
+			set { m_SortingLayerName = value; }
+		}
+
+		public int lightmapIndex
+		{
+			get { return m_LightmapIndex; }
+			set { m_LightmapIndex = value; }
+		}
+
+		public bool useLightProbes { get; set; }
+
+		public Matrix4x4 localToWorldMatrix
+		{
+			get { return transform.localToWorldMatrix; }
+		}
+
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get { return transform.worldToLocalMatrix; }
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public enum SkinQuality
+	{
+		Auto = 0,
+		Bone1 = 1,
+		Bone2 = 2,
+		Bone4 = 4
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		private Transform[] m_Bones = new Transform[0];
+
+		private Mesh m_SharedMesh;
+
+		private Transform m_RootBone;
+
+		private SkinQuality m_Quality;
+
+		private bool m_UpdateWhenOffscreen;
+
+		private Bounds m_LocalBounds;
+
+		public Transform[] bones
+		{
+			get { return (Transform[])m_Bones.Clone(); }
+			set { m_Bones = value == null ? new Transform[0] : (Transform[])value.Clone(); }
+		}
+
+		public Mesh sharedMesh
+		{
+			get { return m_SharedMesh; }
+			set { m_SharedMesh = value; }
+		}
+
+		public Transform rootBone
+		{
+			get { return m_RootBone; }
+			set { m_RootBone = value; }
+		}
+
+		public SkinQuality quality
+		{
+			get { return m_Quality; }
+			set { m_Quality = value; }
+		}
+
+		public bool updateWhenOffscreen
+		{
+			get { return m_UpdateWhenOffscreen; }
+			set { m_UpdateWhenOffscreen = value; }
+		}
+
+		public Bounds localBounds
+		{
+			get { return m_LocalBounds; }
+			set { m_LocalBounds = value; }
+		}
+
+		internal override Mesh LocalMesh()
+		{
+			return m_SharedMesh;
+		}
+
+		public void BakeMesh(Mesh mesh)
+		{
+			if (mesh != null && m_SharedMesh != null)
+			{
+				mesh.vertices = m_SharedMesh.vertices;
+				mesh.triangles = m_SharedMesh.triangles;
+			}
+		}
+
+		public float GetBlendShapeWeight(int index)
+		{
+			return 0f;
+		}
+
+		public void SetBlendShapeWeight(int index, float value)
+		{
+		}
+	}
+
+	/// <summary>A polyline: positions, widths and colours are kept; nothing is drawn.</summary>
+	public class LineRenderer : Renderer
+	{
+		private Vector3[] m_Positions = new Vector3[0];
+
+		private float m_StartWidth = 1f;
+
+		private float m_EndWidth = 1f;
+
+		private Color m_StartColor = Color.white;
+
+		private Color m_EndColor = Color.white;
+
+		private bool m_UseWorldSpace = true;
+
+		public bool useWorldSpace
+		{
+			get { return m_UseWorldSpace; }
+			set { m_UseWorldSpace = value; }
+		}
+
+		public int positionCount
+		{
+			get { return m_Positions.Length; }
+			set { SetVertexCount(value); }
+		}
+
+		public int numPositions
+		{
+			get { return positionCount; }
+			set { positionCount = value; }
+		}
+
+		public void SetVertexCount(int count)
+		{
+			Vector3[] p = new Vector3[Math.Max(0, count)];
+			Array.Copy(m_Positions, p, Math.Min(p.Length, m_Positions.Length));
+			m_Positions = p;
+		}
+
+		public void SetPosition(int index, Vector3 position)
+		{
+			if (index < 0 || index >= m_Positions.Length)
+			{
+				Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+				return;
+			}
+			m_Positions[index] = position;
+		}
+
+		public Vector3 GetPosition(int index)
+		{
+			return index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
+		}
+
+		public void SetPositions(Vector3[] positions)
+		{
+			if (positions == null)
+			{
+				return;
+			}
+			if (positions.Length > m_Positions.Length)
+			{
+				SetVertexCount(positions.Length);
+			}
+			Array.Copy(positions, m_Positions, positions.Length);
+		}
+
+		public int GetPositions(Vector3[] positions)
+		{
+			int n = Math.Min(positions.Length, m_Positions.Length);
+			Array.Copy(m_Positions, positions, n);
+			return n;
+		}
+
+		public void SetWidth(float start, float end)
+		{
+			m_StartWidth = start;
+			m_EndWidth = end;
+		}
+
+		public void SetColors(Color start, Color end)
+		{
+			m_StartColor = start;
+			m_EndColor = end;
+		}
+
+		public float startWidth
+		{
+			get { return m_StartWidth; }
+			set { m_StartWidth = value; }
+		}
+
+		public float endWidth
+		{
+			get { return m_EndWidth; }
+			set { m_EndWidth = value; }
+		}
+
+		public Color startColor
+		{
+			get { return m_StartColor; }
+			set { m_StartColor = value; }
+		}
+
+		public Color endColor
+		{
+			get { return m_EndColor; }
+			set { m_EndColor = value; }
+		}
+	}
+
+	/// <summary>A trail: settings are kept; no trail is produced.</summary>
+	public class TrailRenderer : Renderer
+	{
+		private float m_Time = 5f;
+
+		private float m_StartWidth = 1f;
+
+		private float m_EndWidth = 1f;
+
+		private bool m_Autodestruct;
+
+		private float m_MinVertexDistance = 0.1f;
+
+		private Color m_StartColor = Color.white;
+
+		private Color m_EndColor = Color.white;
+
+		public float time
+		{
+			get { return m_Time; }
+			set { m_Time = value; }
+		}
+
+		public float startWidth
+		{
+			get { return m_StartWidth; }
+			set { m_StartWidth = value; }
+		}
+
+		public float endWidth
+		{
+			get { return m_EndWidth; }
+			set { m_EndWidth = value; }
+		}
+
+		public bool autodestruct
+		{
+			get { return m_Autodestruct; }
+			set { m_Autodestruct = value; }
+		}
+
+		public float minVertexDistance
+		{
+			get { return m_MinVertexDistance; }
+			set { m_MinVertexDistance = value; }
+		}
+
+		public Color startColor
+		{
+			get { return m_StartColor; }
+			set { m_StartColor = value; }
+		}
+
+		public Color endColor
+		{
+			get { return m_EndColor; }
+			set { m_EndColor = value; }
+		}
+
+		public int positionCount
+		{
+			get { return 0; }
+		}
+
+		public void Clear()
+		{
+		}
+	}
+
+	/// <summary>Vertex and index data; bounds are computed from the vertices.</summary>
+	public sealed class Mesh : Object
+	{
+		private Vector3[] m_Vertices = new Vector3[0];
+
+		private Vector3[] m_Normals = new Vector3[0];
+
+		private Vector4[] m_Tangents = new Vector4[0];
+
+		private Vector2[] m_Uv = new Vector2[0];
+
+		private Vector2[] m_Uv2 = new Vector2[0];
+
+		private Color[] m_Colors = new Color[0];
+
+		private List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
+
+		private Bounds m_Bounds;
+
+		private Matrix4x4[] m_BindPoses = new Matrix4x4[0];
+
+		public Mesh()
+		{
+			m_Name = "";
+		}
+
+		public bool isReadable
+		{
+			get { return true; }
+		}
+
+		public int vertexCount
+		{
+			get { return m_Vertices.Length; }
+		}
+
+		public int subMeshCount
+		{
+			get { return m_SubMeshes.Count; }
+			set
+			{
+				while (m_SubMeshes.Count < value)
+				{
+					m_SubMeshes.Add(new int[0]);
+				}
+				while (m_SubMeshes.Count > Math.Max(1, value))
+				{
+					m_SubMeshes.RemoveAt(m_SubMeshes.Count - 1);
+				}
+			}
+		}
+
+		public Vector3[] vertices
+		{
+			get { return (Vector3[])m_Vertices.Clone(); }
+			set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+		}
+
+		public Vector3[] normals
+		{
+			get { return (Vector3[])m_Normals.Clone(); }
+			set { m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+		}
+
+		public Vector4[] tangents
+		{
+			get { return (Vector4[])m_Tangents.Clone(); }
+			set { m_Tangents = value == null ? new Vector4[0] : (Vector4[])value.Clone(); }
+		}
+
+		public Vector2[] uv
+		{
+			get { return (Vector2[])m_Uv.Clone(); }
+			set { m_Uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
+		}
+
+		public Vector2[] uv2
+		{
+			get { return (Vector2[])m_Uv2.Clone(); }
+			set { m_Uv2 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
+		}
+
+		public Color[] colors
+		{
+			get { return (Color[])m_Colors.Clone(); }
+			set { m_Colors = value == null ? new Color[0] : (Color[])value.Clone(); }
+		}
+
+		public Color32[] colors32
+		{
+			get
+			{
+				Color32[] r = new Color32[m_Colors.Length];
+				for (int i = 0; i < r.Length; i++)
+				{
+					r[i] = m_Colors[i];
+				}
+				return r;
+			}
+			set
+			{
+				if (value == null)
+				{
+					m_Colors = new Color[0];
+					return;
+				}
+				m_Colors = new Color[value.Length];
+				for (int i = 0; i < value.Length; i++)
+				{
+					m_Colors[i] = value[i];
+				}
+			}
+		}
+
+		public int[] triangles
+		{
+			get
+			{
+				List<int> all = new List<int>();
+				foreach (int[] s in m_SubMeshes)
+				{
+					all.AddRange(s);
+				}
+				return all.ToArray();
+			}
+			set
+			{
+				m_SubMeshes = new List<int[]> { value == null ? new int[0] : (int[])value.Clone() };
+				RecalculateBounds();
+			}
+		}
+
+		public Matrix4x4[] bindposes
+		{
+			get { return (Matrix4x4[])m_BindPoses.Clone(); }
+			set { m_BindPoses = value == null ? new Matrix4x4[0] : (Matrix4x4[])value.Clone(); }
+		}
+
+		public Bounds bounds
+		{
+			get { return m_Bounds; }
+			set { m_Bounds = value; }
+		}
+
+		public int[] GetTriangles(int submesh)
+		{
+			return submesh >= 0 && submesh < m_SubMeshes.Count ? (int[])m_SubMeshes[submesh].Clone() : new int[0];
+		}
+
+		public void SetTriangles(int[] triangles, int submesh)
+		{
+			if (submesh < 0)
+			{
+				return;
+			}
+			subMeshCount = Math.Max(subMeshCount, submesh + 1);
+			m_SubMeshes[submesh] = triangles == null ? new int[0] : (int[])triangles.Clone();
+			RecalculateBounds();
+		}
+
+		public void SetTriangles(List<int> triangles, int submesh)
+		{
+			SetTriangles(triangles == null ? null : triangles.ToArray(), submesh);
+		}
+
+		public int[] GetIndices(int submesh)
+		{
+			return GetTriangles(submesh);
+		}
+
+		public void SetVertices(List<Vector3> inVertices)
+		{
+			vertices = inVertices == null ? null : inVertices.ToArray();
+		}
+
+		public void SetUVs(int channel, List<Vector2> uvs)
+		{
+			if (channel == 0)
+			{
+				uv = uvs == null ? null : uvs.ToArray();
+			}
+			else if (channel == 1)
+			{
+				uv2 = uvs == null ? null : uvs.ToArray();
+			}
+		}
+
+		public void SetColors(List<Color> inColors)
+		{
+			colors = inColors == null ? null : inColors.ToArray();
+		}
+
+		public void SetNormals(List<Vector3> inNormals)
+		{
+			normals = inNormals == null ? null : inNormals.ToArray();
+		}
+
+		public void Clear()
+		{
+			Clear(true);
+		}
+
+		public void Clear(bool keepVertexLayout)
+		{
+			m_Vertices = new Vector3[0];
+			m_Normals = new Vector3[0];
+			m_Tangents = new Vector4[0];
+			m_Uv = new Vector2[0];
+			m_Uv2 = new Vector2[0];
+			m_Colors = new Color[0];
+			m_SubMeshes = new List<int[]> { new int[0] };
+			m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
+		}
+
+		public void MarkDynamic()
+		{
+		}
+
+		public void RecalculateBounds()
+		{
+			if (m_Vertices.Length == 0)
+			{
+				m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
+				return;
+			}
+			Vector3 min = m_Vertices[0];
+			Vector3 max = m_Vertices[0];
+			foreach (Vector3 v in m_Vertices)
+			{
+				min = Vector3.Min(min, v);
+				max = Vector3.Max(max, v);
+			}
+			m_Bounds = new Bounds((min + max) * 0.5f, max - min);
+		}
+
+		public void RecalculateNormals()
+		{
+			Vector3[] n = new Vector3[m_Vertices.Length];
+			foreach (int[] tris in m_SubMeshes)
+			{
+				for (int i = 0; i + 2 < tris.Length; i += 3)
+				{
+					int a = tris[i];
+					int b = tris[i + 1];
+					int c = tris[i + 2];
+					if (a >= n.Length || b >= n.Length || c >= n.Length)
+					{
+						continue;
+					}
+					Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
+					n[a] += face;
+					n[b] += face;
+					n[c] += face;
+				}
+			}
+			for (int i = 0; i < n.Length; i++)
+			{
+				n[i] = n[i].normalized;
+			}
+			m_Normals = n;
+		}
+
+		public void RecalculateTangents()
+		{
+		}
+
+		public void Optimize()
+		{
+		}
+
+		public void UploadMeshData(bool markNoLogerReadable)
+		{
+		}
+	}
+
+	public class MeshFilter : Component
+	{
+		private Mesh m_Mesh;
+
+		[NonSerialized]
+		private bool m_Instanced;
+
+		public Mesh sharedMesh
+		{
+			get { return m_Mesh; }
+			set
+			{
+				m_Mesh = value;
+				m_Instanced = false;
+			}
+		}
+
+		/// <summary>This filter's own copy of its mesh (made on first use, like Unity).</summary>
+		public Mesh mesh
+		{
+			get
+			{
+				if (!m_Instanced)
+				{
+					m_Instanced = true;
+					m_Mesh = m_Mesh == null ? new Mesh() : (Mesh)Object.Instantiate(m_Mesh);
+				}
+				return m_Mesh;
+			}
+			set
+			{
+				m_Mesh = value;
+				m_Instanced = true;
+			}
+		}
+	}
+
+	/// <summary>Immediate drawing calls: they do nothing.</summary>
+	public static class Graphics
+	{
+		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
+		{
+		}
+
+		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera)
+		{
+		}
+
+		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex)
+		{
+		}
+
+		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer)
+		{
+		}
+
+		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera)
+		{
+		}
+
+		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix)
+		{
+		}
+
+		public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation)
+		{
+		}
+
+		public static void DrawTexture(Rect screenRect, Texture texture)
+		{
+		}
+
+		public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
+		{
+		}
+
+		public static void Blit(Texture source, RenderTexture dest)
+		{
+		}
+
+		public static void Blit(Texture source, RenderTexture dest, Material mat)
+		{
+		}
+	}
+
+	public enum LightType
+	{
+		Spot = 0,
+		Directional = 1,
+		Point = 2,
+		Area = 3
+	}
+
+	public enum LightShadows
+	{
+		None = 0,
+		Hard = 1,
+		Soft = 2
+	}
+
+	public class Light : Behaviour
+	{
+		private LightType m_Type = LightType.Point;
+
+		private Color m_Color = Color.white;
+
+		private float m_Intensity = 1f;
+
+		private float m_Range = 10f;
+
+		private float m_SpotAngle = 30f;
+
+		private LightShadows m_Shadows;
+
+		private float m_ShadowStrength = 1f;
+
+		private int m_CullingMask = -1;
+
+		public LightType type
+		{
+			get { return m_Type; }
+			set { m_Type = value; }
+		}
+
+		public Color color
+		{
+			get { return m_Color; }
+			set { m_Color = value; }
+		}
+
+		public float intensity
+		{
+			get { return m_Intensity; }
+			set { m_Intensity = value; }
+		}
+
+		public float range
+		{
+			get { return m_Range; }
+			set { m_Range = value; }
+		}
+
+		public float spotAngle
+		{
+			get { return m_SpotAngle; }
+			set { m_SpotAngle = value; }
+		}
+
+		public LightShadows shadows
+		{
+			get { return m_Shadows; }
+			set { m_Shadows = value; }
+		}
+
+		public float shadowStrength
+		{
+			get { return m_ShadowStrength; }
+			set { m_ShadowStrength = value; }
+		}
+
+		public int cullingMask
+		{
+			get { return m_CullingMask; }
+			set { m_CullingMask = value; }
+		}
+	}
+
+	public class Projector : Behaviour
+	{
+		private float m_NearClipPlane = 0.1f;
+
+		private float m_FarClipPlane = 100f;
+
+		private float m_FieldOfView = 60f;
+
+		private float m_AspectRatio = 1f;
+
+		private bool m_Orthographic;
+
+		private float m_OrthographicSize = 2f;
+
+		private int m_IgnoreLayers;
+
+		private Material m_Material;
+
+		public float nearClipPlane
+		{
+			get { return m_NearClipPlane; }
+			set { m_NearClipPlane = value; }
+		}
+
+		public float farClipPlane
+		{
+			get { return m_FarClipPlane; }
+			set { m_FarClipPlane = value; }
+		}
+
+		public float fieldOfView
+		{
+			get { return m_FieldOfView; }
+			set { m_FieldOfView = value; }
+		}
+
+		public float aspectRatio
+		{
+			get { return m_AspectRatio; }
+			set { m_AspectRatio = value; }
+		}
+
+		public bool orthographic
+		{
+			get { return m_Orthographic; }
+			set { m_Orthographic = value; }
+		}
+
+		public float orthographicSize
+		{
+			get { return m_OrthographicSize; }
+			set { m_OrthographicSize = value; }
+		}
+
+		public int ignoreLayers
+		{
+			get { return m_IgnoreLayers; }
+			set { m_IgnoreLayers = value; }
+		}
+
+		public Material material
+		{
+			get { return m_Material; }
+			set { m_Material = value; }
+		}
+	}
+
+	public static class RenderSettings
+	{
+		public static bool fog { get; set; }
+
+		public static Color fogColor { get; set; } = Color.gray;
+
+		public static float fogDensity { get; set; } = 0.01f;
+
+		public static float fogStartDistance { get; set; }
+
+		public static float fogEndDistance { get; set; } = 300f;
+
+		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+
+		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+
+		public static Material skybox { get; set; }
+	}
+
+	public enum FogMode
+	{
+		Linear = 1,
+		Exponential = 2,
+		ExponentialSquared = 3
+	}
+}
