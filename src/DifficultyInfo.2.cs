@@ -7,6 +7,7 @@ namespace Fenrivel
 	public enum EDifficultyScore
 	{
 		SCORE_0,
+		EASY = SCORE_0,
 		SCORE_1,
 		SCORE_2,
 		SCORE_3,

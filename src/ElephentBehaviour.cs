@@ -77,7 +77,7 @@ namespace Fenrivel
             GraphicsSetting gfx = ApplicationFactory.GetGraphicSetting();
 			if (_runSmoke != null)
 			{
-				_runSmoke.enableEmission = (EGraphicLevel.EGL_HIGH <= gfx.m_currentGraphicLevel);
+				_runSmoke.enableEmission = (EGraphicLevel.HIGH <= gfx.m_currentGraphicLevel);
 			}
         }		
 

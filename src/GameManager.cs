@@ -620,7 +620,7 @@ namespace Fenrivel
 			// An empty file name in the inspector falls back to the test data files.
 			if (_difficultyFileName == string.Empty)
 			{
-				_difficultyFileName = "test_difficulty_data.xml";
+				_difficultyFileName = "test_difficulty_data";
 			}
 			
 			_gameDifficultyManager.LoadXML(_difficultyFileName);
@@ -650,7 +650,7 @@ namespace Fenrivel
 			
 			if (_environmentFileName == string.Empty)
 			{
-				_environmentFileName = "test_environment_data.xml";
+				_environmentFileName = "test_environment_data";
 			}
 			
 			_environmentManager.LoadPackXML(_patternPackFileName);

@@ -454,7 +454,7 @@ namespace Fenrivel.Level {
 
             // Regular energy is placed only on easy blocks that allow special items, at the last
             // safe point, or the last plain point when the block has no safe points.
-            if (BlockInfo.CanPlaceSpecialItems(latestInstanceBlock.m_blockType) && latestInstanceBlock.m_difficulty == BlockInfo.EBlockDifficulty.EASY) {
+            if (BlockInfo.CanPlaceSpecialItems(latestInstanceBlock.m_blockType) && latestInstanceBlock.m_difficulty == EDifficultyScore.EASY) {
 
                 Transform newEnergyItem = _itemPool.Spawn(m_energyItemPrefab);
                 newEnergyItem.parent = latestInstanceBlock.m_blockTransform;
@@ -532,7 +532,7 @@ namespace Fenrivel.Level {
             }
 
             InstanceBlockInfo latestInstanceBlock = path.m_blockInstanceList[path.m_blockInstanceList.Count - 1];
-            if (BlockInfo.CanPlaceSpecialItems(latestInstanceBlock.m_blockType) && latestInstanceBlock.m_prefabBlockInfo.m_difficultyScore == BlockInfo.EBlockDifficulty.EASY) {
+            if (BlockInfo.CanPlaceSpecialItems(latestInstanceBlock.m_blockType) && latestInstanceBlock.m_prefabBlockInfo.m_difficultyScore == EDifficultyScore.EASY) {
                 int itemIndex = UnityEngine.Random.Range(0, m_itemPrefabs.Length);
                 // The item goes on a random block point, lifted 0.1. The rotation below faces it
                 // along the direction from point 0 to point 1.

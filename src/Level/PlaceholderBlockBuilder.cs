@@ -1,0 +1,218 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Fenrivel.Level
+{
+	/// <summary>
+	/// Builds blank placeholder block prefabs (the block art is missing), laid out as the level
+	/// reads them: BeginPosition, EndPosition, Point, SafeLoc, Coin, Item and Obstacle children
+	/// along a straight road 20 long or a quarter turn; a junction has one EndPosition per
+	/// branch, left first, each holding its branch's Points. For every category asked for there
+	/// are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
+	/// and right, trick and junction, all from the category's connection to itself, and one plain
+	/// entry group from the connection of each other category asked for.
+	/// </summary>
+	public static class PlaceholderBlockBuilder
+	{
+		public const string OBSTACLE_NAME = "Barrier";
+		public const float BLOCK_LENGTH = 20.0f;
+		private const float TURN_RADIUS = 15.0f;
+
+		public static readonly BlockInfo.EBlockCategory[] ENVIRONMENT_CATEGORIES =
+		{
+			BlockInfo.EBlockCategory.FOREST_FLAT, BlockInfo.EBlockCategory.FOREST_UPHILL, BlockInfo.EBlockCategory.FOREST_DOWNHILL,
+			BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT, BlockInfo.EBlockCategory.CAVE, BlockInfo.EBlockCategory.CASTLE,
+			BlockInfo.EBlockCategory.CASTLE_INDOOR, BlockInfo.EBlockCategory.MOUNTAIN_TOP, BlockInfo.EBlockCategory.VOLCANO,
+		};
+
+		public static BlockInfo.EConnectionType GetConnection(BlockInfo.EBlockCategory category)
+		{
+			switch(category)
+			{
+			case BlockInfo.EBlockCategory.FOREST_UPHILL: return BlockInfo.EConnectionType.HILL_UP;
+			case BlockInfo.EBlockCategory.FOREST_DOWNHILL: return BlockInfo.EConnectionType.HILL_DOWN;
+			case BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT: return BlockInfo.EConnectionType.GRASS_FLAT;
+			case BlockInfo.EBlockCategory.CAVE: return BlockInfo.EConnectionType.CAVE_FLAT;
+			case BlockInfo.EBlockCategory.CASTLE: return BlockInfo.EConnectionType.CASTLE_FLAT;
+			case BlockInfo.EBlockCategory.CASTLE_INDOOR: return BlockInfo.EConnectionType.CASTLE_INDOOR_FLAT;
+			case BlockInfo.EBlockCategory.MOUNTAIN_TOP: return BlockInfo.EConnectionType.MOUTAIN_TOP_FLAT;
+			case BlockInfo.EBlockCategory.VOLCANO: return BlockInfo.EConnectionType.VOLCANO;
+			default: return BlockInfo.EConnectionType.FOREST_FLAT;
+			}
+		}
+
+		/// <summary>
+		/// The groups for LevelConstructor.m_debugBlockGroupList; all environment categories when
+		/// none are given.
+		/// </summary>
+		public static GameObject[] BuildBlockGroups(params BlockInfo.EBlockCategory[] categories)
+		{
+			if(categories == null || categories.Length == 0)
+			{
+				categories = ENVIRONMENT_CATEGORIES;
+			}
+			List<GameObject> groups = new List<GameObject>();
+			foreach(BlockInfo.EBlockCategory category in categories)
+			{
+				BlockInfo.EConnectionType connection = GetConnection(category);
+				BlockInfo.EBlockType plainType = category == BlockInfo.EBlockCategory.FOREST_UPHILL ? BlockInfo.EBlockType.HILL_UP :
+					category == BlockInfo.EBlockCategory.FOREST_DOWNHILL ? BlockInfo.EBlockType.HILL_DOWN : BlockInfo.EBlockType.FLAT;
+				groups.Add(BuildGroup(category, plainType, EDifficultyScore.SCORE_0, connection, connection));
+				groups.Add(BuildGroup(category, plainType, EDifficultyScore.SCORE_1, connection, connection));
+				groups.Add(BuildGroup(category, plainType, EDifficultyScore.SCORE_2, connection, connection));
+				groups.Add(BuildGroup(category, BlockInfo.EBlockType.TURN_LEFT, EDifficultyScore.SCORE_0, connection, connection));
+				groups.Add(BuildGroup(category, BlockInfo.EBlockType.TURN_RIGHT, EDifficultyScore.SCORE_0, connection, connection));
+				groups.Add(BuildGroup(category, BlockInfo.EBlockType.TRICK, EDifficultyScore.SCORE_0, connection, connection));
+				groups.Add(BuildGroup(category, BlockInfo.EBlockType.JUNCTION, EDifficultyScore.SCORE_0, connection, connection));
+				HashSet<BlockInfo.EConnectionType> entries = new HashSet<BlockInfo.EConnectionType>();
+				foreach(BlockInfo.EBlockCategory other in categories)
+				{
+					if(GetConnection(other) != connection && entries.Add(GetConnection(other)))
+					{
+						groups.Add(BuildGroup(category, plainType, EDifficultyScore.SCORE_0, GetConnection(other), connection));
+					}
+				}
+			}
+			return groups.ToArray();
+		}
+
+		/// <summary>
+		/// A plain STARTUP block, for LevelConstructor.m_startupBlockList.
+		/// </summary>
+		public static GameObject BuildStartupBlock()
+		{
+			return BuildBlock(BlockInfo.EBlockCategory.STARTUP, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0,
+			                  BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT);
+		}
+
+		/// <summary>
+		/// A STARTUP group of two plain blocks, for LevelConstructor.m_startupBlockGroupList.
+		/// </summary>
+		public static BlockGroup BuildStartupBlockGroup()
+		{
+			GameObject group = BuildGroup(BlockInfo.EBlockCategory.STARTUP, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0,
+			                              BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT);
+			BlockGroup blockGroup = group.GetComponent<BlockGroup>();
+			blockGroup.m_blockMemberList.Add(BuildStartupBlock());
+			return blockGroup;
+		}
+
+		/// <summary>
+		/// The table row the placeholder obstacle marks name, for LevelConstructor.m_obstacleTable:
+		/// a hurting, smashable box.
+		/// </summary>
+		public static ObstacleMapping[] BuildObstacleTable()
+		{
+			GameObject barrier = NewTemplate(OBSTACLE_NAME);
+			barrier.AddComponent<BoxCollider>();
+			ObstacleInfo obstacleInfo = barrier.AddComponent<ObstacleInfo>();
+			obstacleInfo.m_collideResult = ObstacleInfo.ECollideResult.ECR_HURT;
+			obstacleInfo.m_destroyable = true;
+			UnityEngine.Host.Engine.MarkAsPrefab(barrier);
+			ObstacleMapping mapping = new ObstacleMapping();
+			mapping.m_name = OBSTACLE_NAME;
+			mapping.m_prefabs = new GameObject[] { barrier };
+			return new ObstacleMapping[] { mapping };
+		}
+
+		public static GameObject BuildGroup(BlockInfo.EBlockCategory category, BlockInfo.EBlockType blockType, EDifficultyScore difficulty,
+		                                    BlockInfo.EConnectionType begin, BlockInfo.EConnectionType end)
+		{
+			GameObject group = NewTemplate(string.Format("Group_{0}_{1}_{2}_{3}_{4}", category, blockType, difficulty, begin, end));
+			BlockGroup blockGroup = group.AddComponent<BlockGroup>();
+			blockGroup.m_blockCategory = category;
+			blockGroup.m_blockType = blockType;
+			blockGroup.m_difficulty = difficulty;
+			blockGroup.m_begin = begin;
+			blockGroup.m_end = end;
+			blockGroup.m_blockMemberList = new List<GameObject> { BuildBlock(category, blockType, difficulty, begin, end) };
+			blockGroup.m_lastBlockMemberList = new List<GameObject>();
+			UnityEngine.Host.Engine.MarkAsPrefab(group);
+			return group;
+		}
+
+		public static GameObject BuildBlock(BlockInfo.EBlockCategory category, BlockInfo.EBlockType blockType, EDifficultyScore difficulty,
+		                                    BlockInfo.EConnectionType begin, BlockInfo.EConnectionType end)
+		{
+			GameObject block = NewTemplate(string.Format("Block_{0}_{1}_{2}_{3}_{4}", category, blockType, difficulty, begin, end));
+			BlockInfo blockInfo = block.AddComponent<BlockInfo>();
+			blockInfo.m_blockCategory = category;
+			blockInfo.m_blockType = blockType;
+			blockInfo.m_difficulty = difficulty;
+			blockInfo.m_begin = begin;
+			blockInfo.m_end = end;
+
+			float turn = blockType == BlockInfo.EBlockType.TURN_LEFT ? -1.0f : blockType == BlockInfo.EBlockType.TURN_RIGHT ? 1.0f : 0.0f;
+			float slope = blockType == BlockInfo.EBlockType.HILL_UP ? 0.15f : blockType == BlockInfo.EBlockType.HILL_DOWN ? -0.15f : 0.0f;
+			int pointCount = blockType == BlockInfo.EBlockType.JUNCTION ? 3 : 4;
+			AddChild(block.transform, BlockInfo.START_POSITION_OBJECT_NAME, Vector3.zero, Quaternion.identity);
+			for(int i = 0; i < pointCount; ++i)
+			{
+				Vector3 position = RoadPosition(i * 0.25f, turn, slope);
+				AddChild(block.transform, BlockInfo.SPLINE_POINT_OBJECT_NAME, position, Quaternion.identity).AddComponent<SplinePoint>();
+				AddChild(block.transform, BlockInfo.SPLINE_SAFE_POINT_OBJECT_NAME, position, Quaternion.identity);
+				AddChild(block.transform, BlockInfo.SPLINE_COIN_OBJECT_NAME, position, Quaternion.identity);
+			}
+			AddChild(block.transform, BlockInfo.SPLINE_ITEM_OBJECT_NAME, RoadPosition(0.5f, turn, slope), Quaternion.identity);
+			int markCount = Mathf.Max(1, (int)difficulty);
+			for(int i = 0; i < markCount; ++i)
+			{
+				ObstacleMarkPos mark = AddChild(block.transform, BlockInfo.SPLINE_OBSTACLE_OBJECT_NAME, RoadPosition(0.3f + 0.3f * i, turn, slope), Quaternion.identity).AddComponent<ObstacleMarkPos>();
+				mark.m_obstacleName = OBSTACLE_NAME;
+				mark.m_randomLane = true;
+				mark.m_forInvincibleEffect = (difficulty == EDifficultyScore.SCORE_0);
+			}
+
+			if(blockType == BlockInfo.EBlockType.JUNCTION)
+			{
+				for(int side = -1; side <= 1; side += 2)
+				{
+					Transform branchEnd = AddChild(block.transform, BlockInfo.END_POSITION_OBJECT_NAME,
+					                               new Vector3(side * 10.0f, 0.0f, 25.0f), Quaternion.Euler(0.0f, side * 90.0f, 0.0f)).transform;
+					for(int i = 0; i < 3; ++i)
+					{
+						float angle = Mathf.PI / 6.0f * i;
+						Vector3 position = new Vector3(side * 10.0f * (1.0f - Mathf.Cos(angle)), 0.0f, 15.0f + 10.0f * Mathf.Sin(angle));
+						AddChild(branchEnd, BlockInfo.SPLINE_POINT_OBJECT_NAME, position, Quaternion.identity).AddComponent<SplinePoint>();
+					}
+				}
+			}
+			else
+			{
+				AddChild(block.transform, BlockInfo.END_POSITION_OBJECT_NAME, RoadPosition(1.0f, turn, slope), Quaternion.Euler(0.0f, turn * 90.0f, 0.0f));
+			}
+			UnityEngine.Host.Engine.MarkAsPrefab(block);
+			return block;
+		}
+
+		/// <summary>
+		/// The road at fraction f of a block: straight along z (with the slope), or a quarter
+		/// circle to the side of the turn.
+		/// </summary>
+		static Vector3 RoadPosition(float f, float turn, float slope)
+		{
+			if(turn == 0.0f)
+			{
+				return new Vector3(0.0f, slope * BLOCK_LENGTH * f, BLOCK_LENGTH * f);
+			}
+			float angle = f * Mathf.PI * 0.5f;
+			return new Vector3(turn * TURN_RADIUS * (1.0f - Mathf.Cos(angle)), 0.0f, TURN_RADIUS * Mathf.Sin(angle));
+		}
+
+		static GameObject NewTemplate(string name)
+		{
+			GameObject template = new GameObject(name);
+			template.SetActive(false);
+			return template;
+		}
+
+		static GameObject AddChild(Transform parent, string name, Vector3 position, Quaternion rotation)
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = parent;
+			child.transform.position = position;
+			child.transform.rotation = rotation;
+			return child;
+		}
+	}
+}
