@@ -108,7 +108,7 @@ namespace Fenrivel.Level
 			ObstacleInfo obstacleInfo = barrier.AddComponent<ObstacleInfo>();
 			obstacleInfo.m_collideResult = ObstacleInfo.ECollideResult.ECR_HURT;
 			obstacleInfo.m_destroyable = true;
-			UnityEngine.Host.Engine.MarkAsPrefab(barrier);
+			MarkAsPrefab(barrier);
 			ObstacleMapping mapping = new ObstacleMapping();
 			mapping.m_name = OBSTACLE_NAME;
 			mapping.m_prefabs = new GameObject[] { barrier };
@@ -127,7 +127,7 @@ namespace Fenrivel.Level
 			blockGroup.m_end = end;
 			blockGroup.m_blockMemberList = new List<GameObject> { BuildBlock(category, blockType, difficulty, begin, end) };
 			blockGroup.m_lastBlockMemberList = new List<GameObject>();
-			UnityEngine.Host.Engine.MarkAsPrefab(group);
+			MarkAsPrefab(group);
 			return group;
 		}
 
@@ -181,7 +181,7 @@ namespace Fenrivel.Level
 			{
 				AddChild(block.transform, BlockInfo.END_POSITION_OBJECT_NAME, RoadPosition(1.0f, turn, slope), Quaternion.Euler(0.0f, turn * 90.0f, 0.0f));
 			}
-			UnityEngine.Host.Engine.MarkAsPrefab(block);
+			MarkAsPrefab(block);
 			return block;
 		}
 
@@ -204,6 +204,15 @@ namespace Fenrivel.Level
 			GameObject template = new GameObject(name);
 			template.SetActive(false);
 			return template;
+		}
+
+		/// <summary>
+		/// A prefab template stays inactive itself; its copies start active.
+		/// </summary>
+		static void MarkAsPrefab(GameObject template)
+		{
+			UnityEngine.Host.Engine.MarkAsPrefab(template);
+			template.SetActive(true);
 		}
 
 		static GameObject AddChild(Transform parent, string name, Vector3 position, Quaternion rotation)
