@@ -1,0 +1,11 @@
+using System;
+
+namespace Fenrivel.Config
+{
+	[Serializable]
+	public class UnityAdConfig
+	{
+		public string m_gameID;
+		public bool m_testMode;
+	}
+}
