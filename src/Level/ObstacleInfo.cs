@@ -1,5 +1,6 @@
 using UnityEngine;
 using Fenrivel.BikePlayer;
+using Fenrivel.Events;
 
 namespace Fenrivel.Level
 {
@@ -34,8 +35,12 @@ namespace Fenrivel.Level
 			get { return transform.position; }
 		}
 
+		/// <summary>
+		/// The obstacle goes, scattering items where it stood.
+		/// </summary>
 		public void OnSmash()
 		{
+			EMTBEvent.SendEvent(EMTBEventType.GENERATE_ITEMS_ON_SMASHED, transform.position);
 			gameObject.SetActive(false);
 		}
 	}
