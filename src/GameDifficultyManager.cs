@@ -103,7 +103,6 @@ namespace Fenrivel
 
 		public void Reset()
 		{
-			m_enableUpdateDifficultyInfo = true;
 			StartLevel(0);
 		}
 
