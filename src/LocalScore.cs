@@ -56,7 +56,7 @@ namespace Fenrivel
         {
             // The check value is seeded from the device identifier plus the score, so a copied or
             // hand-edited score fails to match on another device or with another number.
-            System.Random rnd = new System.Random((SystemInfo.deviceUniqueIdentifier + score).GetHashCode());
+            System.Random rnd = new System.Random(System.BitConverter.ToInt32(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier + score)), 0));
             return rnd.Next();
         }
     }

@@ -14,7 +14,7 @@ namespace Fenrivel.IGP.VirtualEconomic
         public Texture2D m_icon;
         public int m_nutPriceTier;
         public int m_wrenchPriceTier;
-        public EUsedCurrency m_usedCurrency = EUsedCurrency.WRENCHES_AND_NUTS;
+        public EUsedCurrency m_usedCurrency = EUsedCurrency.VIRTUAL_CURRENCY;
         public IProduct m_purchasableItem;
 
         public int m_maxAmount;
@@ -35,7 +35,7 @@ namespace Fenrivel.IGP.VirtualEconomic
             get
             {
                 // Goods sold for real money cost zero in-game currency.
-                return m_usedCurrency == EUsedCurrency.WRENCHES_AND_NUTS ? VirtualEconomicManager.GetWrenchPrice(m_wrenchPriceTier) : 0;
+                return m_usedCurrency == EUsedCurrency.VIRTUAL_CURRENCY ? VirtualEconomicManager.GetWrenchPrice(m_wrenchPriceTier) : 0;
             }
         }
 
@@ -43,7 +43,7 @@ namespace Fenrivel.IGP.VirtualEconomic
         {
             get
             {
-                return m_usedCurrency == EUsedCurrency.WRENCHES_AND_NUTS ? VirtualEconomicManager.GetNutsPrice(m_nutPriceTier) : 0;
+                return m_usedCurrency == EUsedCurrency.VIRTUAL_CURRENCY ? VirtualEconomicManager.GetNutsPrice(m_nutPriceTier) : 0;
             }
         }
 

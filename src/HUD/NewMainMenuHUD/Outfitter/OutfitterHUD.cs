@@ -373,8 +373,8 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
         /// </summary>
         void OnBikeUpgradeClick(string bikeFrameKey)
         {
-            EBikeUpgradeErrorCode errorCode = _vem.BuyBikeUpgrade(bikeFrameKey);
-            if (errorCode == EBikeUpgradeErrorCode.SUCCESS)
+            EBuyVirtualGoodErrorCode errorCode = _vem.BuyBikeUpgrade(bikeFrameKey);
+            if (errorCode == EBuyVirtualGoodErrorCode.SUCCESS)
             {
                 // Closes the upgrade popup before the confirmation is shown.
                 _popupManager.HideLastPopup();
