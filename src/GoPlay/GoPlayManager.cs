@@ -247,7 +247,7 @@ namespace Fenrivel.GoPlay {
 		
 		/// <summary>
 		/// Merges by transaction ID so repeated polls never add the same exchange twice; the event
-		/// fires while any item remains listed, including ones already used.
+		/// fires after every reply, empty ones included, so the poller can ask again.
 		/// </summary>
 		private void OnGetUnFullFilledExchanges(IResult r) {
 			GetUnFullFilledExchangesResult result = r as GetUnFullFilledExchangesResult;
@@ -269,7 +269,7 @@ namespace Fenrivel.GoPlay {
 				}
 			}
 			
-			if (_unfullfilledItemList.Count > 0) {
+			if (me_onGotUnfullfilledItems != null) {
 				me_onGotUnfullfilledItems();
 			}
 		}

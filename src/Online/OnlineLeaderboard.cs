@@ -261,7 +261,7 @@ namespace Fenrivel.Online
 		protected abstract void InternalRequestUpdateCurrentUserScore(int score);
 		protected abstract void InternalRequestNewLeaderboard(int localFriendScoreCount, int topFriendScoreCount);
 
-		protected void OnFinishLoadScores(FBRequestError? error)
+		protected void OnFinishLoadScores(FBRequestError? error = null)
 		{
 			if(error == null)
 			{

@@ -213,7 +213,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD {
             _leaderboardManager.Refresh();
             if (leaderboardType == ELeaderboardType.GB_MONTHLY) {
                 _leaderboardNameLabel.text = GameLocalizationManager.GetTranslateText("LeaderboardGP");
-            } else if (leaderboardType == ELeaderboardType.FB_MONTHLY) {
+            } else if (leaderboardType == ELeaderboardType.FB_WEEKLY) {
                 _leaderboardNameLabel.text = GameLocalizationManager.GetTranslateText("LeaderboardFB");
             } else {
                 _leaderboardNameLabel.text = "Event";

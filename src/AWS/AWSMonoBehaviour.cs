@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fenrivel.AWS
+{
+	/// <summary>
+	/// Runs the AWS clients' request coroutines; kept across scene loads.
+	/// </summary>
+	public class AWSMonoBehaviour : MonoBehaviour
+	{
+	}
+}
