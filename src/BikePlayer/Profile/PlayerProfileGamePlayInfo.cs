@@ -158,8 +158,6 @@ namespace Fenrivel.BikePlayer.Profile
             _usingTricks.Add(ETrick.TRICK6);
             _usingTricks.Add(ETrick.TRICK7);
             m_currentXP                 = 0;
-            m_nutCoin                   = 0;
-            m_wrenchCoin                = 0;
             m_loadingTimestamp          = DateTime.MinValue;
             m_playCount                 = 0;
         }

@@ -537,6 +537,7 @@ namespace Fenrivel.IGP.VirtualEconomic
 
             // update player's profile.
             profile.SetBikeLevel(bikeFrameKey, currentLevel + 1);
+            profile.SaveProfile();
             return EBuyVirtualGoodErrorCode.SUCCESS;
         }
 
@@ -782,9 +783,9 @@ namespace Fenrivel.IGP.VirtualEconomic
             foreach (VirtualGood vg in m_allVirtualGood.Values)
             {
                 VirtualGoodPart vgp = vg as VirtualGoodPart;
-                // Parts belonging to a set are saved only through their set key, so a part bought
-                // alone is not written here.
-                if (vgp == null || vgp.m_setID == null)
+                // Parts of a wholly owned set are saved through the set key; a part bought alone
+                // is written here.
+                if (vgp == null || !m_modelSetGood[vgp.m_setID].m_canUseWholeSet)
                 {
                     // Only amounts above the minimum are stored, since reading resets to the
                     // minimum anyway.
