@@ -335,7 +335,7 @@ namespace Fenrivel.Tests
 			// The trick count is the game's local profile's.
 			PlayerProfile local = ApplicationFactory.GetLocalPlayerProfile();
 			TrickDataManager tricks = ApplicationFactory.GetTrickDataManager();
-			Assert.Equal(tricks.GetOwnedTrickCount() < 3, start.m_shop.m_modelSetGood["Rider_Trickster"].m_lock);
+			Assert.Equal(tricks.GetOwnedTrickCount() < 3, start.m_shop.m_modelSetGood["Rider_Collector"].m_lock);
 			local.AddOwnTrick(ETrick.TRICK1);
 			local.AddOwnTrick(ETrick.TRICK2);
 			local.AddOwnTrick(ETrick.TRICK3);
@@ -343,7 +343,7 @@ namespace Fenrivel.Tests
 			GameStart next = Restart();
 			Assert.False(next.m_shop.m_modelSetGood["Rider_Pro"].m_lock);
 			Assert.Equal(1000u, next.m_shop.m_modelSetGood["Rider_Pro"].m_unownedTotalNutPrice);
-			Assert.False(next.m_shop.m_modelSetGood["Rider_Trickster"].m_lock);
+			Assert.False(next.m_shop.m_modelSetGood["Rider_Collector"].m_lock);
 		}
 
 		[Fact]
