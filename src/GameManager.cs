@@ -355,6 +355,9 @@ namespace Fenrivel
 			_wrenchNumberToContinue = 1;
 			m_coinCount = 0;
 			m_wrenchCount = 0;
+			m_scoreItemScore = 0;
+			_pauseReasonSet.Clear();
+			_isPlayingTrick = false;
 			_targetTimeScale = 1.0f;
 			Time.timeScale = _targetTimeScale;
 			_playedTime = 0f;
