@@ -17,7 +17,6 @@ namespace Fenrivel.Trick
 		private PlayerAnimation _playerAnimation;
 		private EventMonoBehavior _eventMonoBehavior;
 		private bool _isDuringTrick;
-		private bool _isInputActivated;
 
 		public TrickManager(GameManager gameManager, Player player, PlayerAnimation playerAnimation, EventMonoBehavior eventMonoBehavior)
 		{
@@ -30,18 +29,19 @@ namespace Fenrivel.Trick
 		public void OnBeginTrickEvent()
 		{
 			_isDuringTrick = true;
-			_isInputActivated = false;
 		}
 
+		/// <summary>
+		/// An opened trick input (gesture or trick buttons) also puts the rider in a trick.
+		/// </summary>
 		public void OnTrickInputActivated()
 		{
-			_isInputActivated = true;
+			_isDuringTrick = true;
 		}
 
 		public void OnEndTrickEvent()
 		{
 			_isDuringTrick = false;
-			_isInputActivated = false;
 		}
 
 		public bool IsDuringTrick()
@@ -55,7 +55,7 @@ namespace Fenrivel.Trick
 		/// </summary>
 		public void OnPlayerLand()
 		{
-			if (_isDuringTrick && _isInputActivated)
+			if (_isDuringTrick)
 			{
 				_eventMonoBehavior.SendEvent(EMTBEventType.TRICK_EVENT_TRY_TO_END);
 			}
