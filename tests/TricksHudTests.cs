@@ -3,9 +3,11 @@ using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Fenrivel.Brooster;
 using Fenrivel.Events;
+using Fenrivel.Facebook;
 using Fenrivel.Factory;
 using Fenrivel.HUD;
 using Fenrivel.HUD.WhilePlayHUD;
+using Fenrivel.Online;
 using Fenrivel.Trick;
 using UnityEngine;
 using UnityEngine.Host;
@@ -62,6 +64,33 @@ namespace Fenrivel.Tests
 			public string m_debugString { get { return null; } }
 			public float m_realTime { get { return Time.realtimeSinceStartup; } }
 			public float m_realTimeDelta { get { return Time.unscaledDeltaTime; } }
+		}
+
+		/// <summary>
+		/// A loaded friends' board, best score first.
+		/// </summary>
+		private class Board : OnlineLeaderboard
+		{
+			public Board(params int[] scores) : base(ApplicationFactory.GetGameOnlineManager(), null, new OnlineProfilePictureCollection(ApplicationFactory.GetGameOnlineManager()))
+			{
+				for (int i = 0; i < scores.Length; i++)
+				{
+					pm_topScoreList.Add(new OnlineScoreObj(scores[i], i + 1, "friend" + i, "Friend " + i, null));
+				}
+				typeof(OnlineLeaderboard).GetProperty("m_isScoresReady").SetValue(this, true);
+			}
+
+			protected override void InternalRequestUpdateCurrentUserScore(int score)
+			{
+			}
+
+			protected override void InternalRequestNewLeaderboard(int localFriendScoreCount, int topFriendScoreCount)
+			{
+			}
+
+			protected override void OnGotScores(Dictionary<string, object> scoreJsonDict)
+			{
+			}
 		}
 
 		private readonly GameInfo _game = new GameInfo();
@@ -224,7 +253,7 @@ namespace Fenrivel.Tests
 			Assert.DoesNotContain(EMTBEventType.END_TRICK_EVENT, _events);
 		}
 
-		private HUDManager BuildHUD()
+		private HUDManager BuildHUD(OnlineLeaderboardManager leaderboard = null)
 		{
 			HUDManager hud = Child<HUDManager>(null, "HUDManager");
 			hud.m_countDownPanel = Child<CountDownPanel>(hud.gameObject, "CountDown");
@@ -266,6 +295,8 @@ namespace Fenrivel.Tests
 			}
 			hud.m_racingRank = Child<WhilePlayRacingRank>(hud.gameObject, "RacingRank");
 			hud.m_racingRank.m_nextRank = Child<WhilePlayRacingRankRow>(hud.m_racingRank.gameObject, "Next");
+			hud.m_racingRank.m_nextRank.m_scoreLabel = Child<UILabel>(hud.m_racingRank.m_nextRank.gameObject, "Score");
+			hud.m_racingRank.m_dropRankPos = new Vector3(0f, -100f, 0f);
 			hud.m_racingRank.m_currentRank = Child<WhilePlayRacingRankRow>(hud.m_racingRank.gameObject, "Current");
 			hud.m_racingRank.m_currentRank.m_scoreLabel = Child<UILabel>(hud.m_racingRank.m_currentRank.gameObject, "Score");
 			hud.m_racingRank.m_numberOneSymbol = Child<UISprite>(hud.m_racingRank.gameObject, "NumberOne").gameObject;
@@ -273,7 +304,7 @@ namespace Fenrivel.Tests
 			hud.m_gestureHUD = Child<GestureHUD>(hud.gameObject, "GestureHUD");
 			hud.m_gestureHUD.m_tutorialPanel = Child<UIPanel>(hud.m_gestureHUD.gameObject, "Tutorial");
 			hud.SetHudInformation(_game);
-			hud.SetGameOnlineManager(ApplicationFactory.GetGameOnlineManager(), ApplicationFactory.GetOnlineLeaderboardManager());
+			hud.SetGameOnlineManager(ApplicationFactory.GetGameOnlineManager(), leaderboard ?? ApplicationFactory.GetOnlineLeaderboardManager());
 			hud.Initialize();
 			Engine.Step(0.02f);
 			return hud;
@@ -405,6 +436,39 @@ namespace Fenrivel.Tests
 			Engine.Run(0.2f, 0.1f);
 			Assert.Equal(RetryPanel.EState.ES_RETRY_FAILED, retry.m_state);
 			Assert.False(retry.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheNextFriendScoreToBeatIsShownThenPassedUpToFirstPlace()
+		{
+			OnlineLeaderboardManager leaderboard = new GameObject("Leaderboard").AddComponent<OnlineLeaderboardManager>();
+			SetField(leaderboard, "_lastWeekLeaderboard", new Board());
+			SetField(leaderboard, "_currentWeekLeaderboard", new Board(900, 500, 200));
+			FacebookManager facebook = ApplicationFactory.GetFacebookManager();
+			typeof(FacebookManager).GetProperty("m_isLogin").SetValue(facebook, true);
+			try
+			{
+				_game.Score = 300;
+				HUDManager hud = BuildHUD(leaderboard);
+				WhilePlayRacingRank rank = hud.m_racingRank;
+				Engine.Step(0.05f);
+				Assert.Equal("500", rank.m_nextRank.m_scoreLabel.text);
+				Assert.False(rank.m_numberOneSymbol.activeSelf);
+
+				_game.Score = 600;
+				Engine.Run(2.5f, 0.05f);
+				Assert.Equal("900", rank.m_nextRank.m_scoreLabel.text);
+				Assert.True(rank.m_numberOneSymbol.activeSelf);
+
+				_game.Score = 1000;
+				Engine.Run(1.5f, 0.05f);
+				Assert.Equal(rank.m_dropRankPos, rank.m_nextRank.transform.localPosition);
+				Assert.Equal("1000", rank.m_currentRank.m_scoreLabel.text);
+			}
+			finally
+			{
+				typeof(FacebookManager).GetProperty("m_isLogin").SetValue(facebook, false);
+			}
 		}
 	}
 }
