@@ -42,7 +42,7 @@ namespace Fenrivel
         {
             // Requires Initialize to have set _inputSetting; reading this earlier throws a null
             // reference.
-            get { return (m_playTutorialTilt == true && _inputSetting.m_inputType == EInputType.TILT) ||
+            get { return (m_playTutorialTilt == true && _inputSetting.m_inputType == EInputType.TILTING) ||
                     (m_playTutorialHUD == true && _inputSetting.m_inputType == EInputType.HUD); }
         }
 
@@ -56,7 +56,7 @@ namespace Fenrivel
                     {
                         return ETutorialType.HUD;
                     }
-                    else if(_inputSetting.m_inputType == EInputType.TILT)
+                    else if(_inputSetting.m_inputType == EInputType.TILTING)
                     { 
                         return ETutorialType.TILT;
                     }

@@ -49,9 +49,9 @@ namespace Fenrivel.AoE
 
 			Player player = GetPlayer(collider);
 
-			// Mud applies only at NORMAL_BARRIER safety or above. If a mud effect already exists,
-			// RefreshExistEffect renews it instead of stacking a second one.
-			if (player != null && player.m_safetyType >= Player.E_SafetyType.NORMAL_BARRIER && player.RefreshExistEffect(EGameEffectType.MUD) == false)
+			// Mud applies at any safety level here (the effect itself spares a protected rider). If
+			// a mud effect already exists, RefreshExistEffect renews it instead of stacking a second one.
+			if (player != null && player.m_safetyType >= Player.ESafetyType.EST_NONE && player.RefreshExistEffect(EGameEffectType.MUD) == false)
 			{
 				MudEffect mudEffect = new MudEffect(player, m_beastPrefab, null);
 				player.ApplyGameEffect(mudEffect);

@@ -106,7 +106,7 @@ namespace Fenrivel.BikePlayer
 				ObjectUpgradeElement []upgradeElemList = upgradeInfoList[m_bikeLevel].m_objectUpgradeElements;
 				for( int i = 0 ; i < upgradeElemList.Length ; ++i )
 				{
-					if( upgradeElemList[i].m_key == EUpgradeType.EUK_BIKE_INIT_ENERGY)
+					if( upgradeElemList[i].m_key == EUpgradeType.EUK_ENERGY)
 					{
 						baseEnergy = (float)(upgradeElemList[i].m_value);
 						break;
@@ -130,7 +130,7 @@ namespace Fenrivel.BikePlayer
 				ObjectUpgradeElement []upgradeElemList = upgradeInfoList[m_bikeLevel].m_objectUpgradeElements;
 				for( int i = 0 ; i < upgradeElemList.Length ; ++i )
 				{
-					if( upgradeElemList[i].m_key != EUpgradeType.EUK_BIKE_INIT_ENERGY)
+					if( upgradeElemList[i].m_key != EUpgradeType.EUK_ENERGY)
 					{
 						upgradeType = upgradeElemList[i].m_key;
 						value = (float)(upgradeElemList[i].m_value);
@@ -330,8 +330,6 @@ namespace Fenrivel.BikePlayer
 			get { return m_SpeedModifier; }
 			set { m_SpeedModifier = value; }
 		}
-		
-		private bool _disableJump;
 		
 		protected override void Awake ()
 		{
@@ -868,11 +866,11 @@ namespace Fenrivel.BikePlayer
 			{
 				offsetSpeed = Mathf.Abs(_bikeController.m_RoadSpeed * OFFSET_SPEED_RATIO_TO_FORWARD_SPEED);
 			}
-			else if( direction == EOffSetX.STOP )
+			else if( direction == EOffSetX.NONE )
 			{
 				offsetSpeed = 0.0f;
 			}
-			// Side wind is subtracted from the steering speed, so with STOP the wind alone still
+			// Side wind is subtracted from the steering speed, so with NONE the wind alone still
 			// pushes the rider.
 			MoveOffSetX( offsetSpeed - _sideWindSpeedRatio );
 		}

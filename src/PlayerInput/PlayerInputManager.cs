@@ -99,7 +99,7 @@ namespace Fenrivel.PlayerInput
 		}
 		
 		/// <summary>
-		/// On a phone with an input type other than HUD or ACCELEROMETER, no input component is
+		/// On a phone with an input type other than HUD or TILTING, no input component is
 		/// added.
 		/// </summary>
 		void Start()
@@ -111,7 +111,7 @@ namespace Fenrivel.PlayerInput
 				{
 					CreatePhoneHUDInput();
 				}
-				else if (inputSetting.m_inputType == EInputType.ACCELEROMETER)
+				else if (inputSetting.m_inputType == EInputType.TILTING)
 				{
 					CreatePhoneTiltingInput();
 				}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Fenrivel.BikePlayer;
 
 namespace Fenrivel.Events.Trigger
 {
@@ -18,6 +19,16 @@ namespace Fenrivel.Events.Trigger
 		public virtual void Reset()
 		{
 			_isTriggered = false;
+		}
+
+		/// <summary>
+		/// The local rider a collider belongs to, or null: a ghost rider sets off no event.
+		/// </summary>
+		protected static BasePlayer GetRider(Collider other)
+		{
+			Rigidbody body = other.attachedRigidbody;
+			BasePlayer rider = body != null ? body.GetComponent(typeof(BasePlayer)) as BasePlayer : null;
+			return rider != null && rider.m_isAuthPlayer ? rider : null;
 		}
 	}
 }
