@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Host;
+
+namespace Fenrivel.Host
+{
+	/// <summary>
+	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
+	/// the player's actions from the command line or a script.
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--hosts FILE] [command; ...]
+	/// </summary>
+	internal static class Program
+	{
+		private const float Dt = 1f / 30f;
+
+		private static float s_Time;
+
+		private static float s_Limit = float.MaxValue;
+
+		private sealed class Stop : Exception
+		{
+		}
+
+		private static int Main(string[] args)
+		{
+			string data = "data";
+			List<string> script = new List<string>();
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+					case "--data": data = args[++i]; break;
+					case "--script": script.AddRange(File.ReadAllLines(args[++i])); break;
+					case "--seconds": s_Limit = Num(args[++i]); break;
+					case "--hosts": Engine.LoadHostMap(args[++i]); break;
+					default: script.AddRange(args[i].Split(';')); break;
+				}
+			}
+			Directory.CreateDirectory(data);
+			Engine.PersistentDataPath = Path.GetFullPath(data);
+			Engine.Log = (type, message) => Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
+			StartServers();
+			Scenes.Setup();
+			int rc = 0;
+			try
+			{
+				Engine.LoadScene(Engine.SceneNames[0]);
+				foreach (string line in script.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith('#')))
+				{
+					Console.WriteLine("> " + line);
+					if (!Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+					{
+						rc = 1;
+						break;
+					}
+				}
+				while (script.Count == 0)
+				{
+					Frame();
+				}
+			}
+			catch (Stop)
+			{
+				Console.WriteLine("[host] stopped at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
+			}
+			Engine.SendApplicationQuit();
+			return rc;
+		}
+
+		/// <summary>
+		/// Starts the stand-in game servers on 127.0.0.1 and maps the game's host names to them.
+		/// Hook for the servers in stubs/GameServer (not in this build yet); until then a host map
+		/// can be given with --hosts.
+		/// </summary>
+		private static void StartServers()
+		{
+		}
+
+		private static float Num(string s)
+		{
+			return float.Parse(s, CultureInfo.InvariantCulture);
+		}
+
+		private static void Frame()
+		{
+			if (s_Time >= s_Limit || Engine.QuitRequested)
+			{
+				throw new Stop();
+			}
+			Engine.Step(Dt);
+			s_Time += Dt;
+		}
+
+		private static void Wait(float seconds)
+		{
+			for (float t = 0f; t < seconds - 1e-4f; t += Dt)
+			{
+				Frame();
+			}
+		}
+
+		/// <summary>Runs one command of the player; false when it failed and the run must stop.</summary>
+		private static bool Do(string[] w)
+		{
+			switch (w[0])
+			{
+				case "wait":
+					Wait(Num(w[1]));
+					return true;
+				case "until-scene":
+					for (float t = 0f; Scenes.Current != w[1] || Engine.SceneLoadPending; t += Dt)
+					{
+						if (t > (w.Length > 2 ? Num(w[2]) : 60f))
+						{
+							Console.WriteLine("[host] " + w[1] + " was not loaded in time");
+							return false;
+						}
+						Frame();
+					}
+					return true;
+				case "click":
+				case "type":
+					GameObject go = GameObject.Find(w[1]);
+					if (go == null)
+					{
+						Console.WriteLine("[host] no active object " + w[1]);
+						return false;
+					}
+					if (w[0] == "type")
+					{
+						go.GetComponent<UIInput>().text = string.Join(' ', w.Skip(2));
+					}
+					else
+					{
+						Click(go);
+					}
+					return true;
+				case "key":
+					KeyCode key = Enum.Parse<KeyCode>(w[1], true);
+					if (w[2] != "up")
+					{
+						Engine.SetKey(key, true);
+						Frame();
+					}
+					if (w[2] != "down")
+					{
+						Engine.SetKey(key, false);
+						Frame();
+					}
+					return true;
+				case "touch":
+					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[1]), Num(w[2])), 0f);
+					return true;
+				case "drag":
+					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
+					return true;
+				case "quit":
+					throw new Stop();
+				default:
+					Console.WriteLine("[host] unknown command " + w[0]);
+					return false;
+			}
+		}
+
+		/// <summary>
+		/// What NGUI's camera does on a tap: OnPress(true), then OnPress(false) and OnClick, unless
+		/// the camera's event mask leaves out the object's layer or its button is disabled.
+		/// </summary>
+		private static void Click(GameObject go)
+		{
+			UICamera cam = UICamera.FindCameraForLayer(go.layer);
+			UIButton button = go.GetComponent<UIButton>();
+			if ((cam != null && (cam.eventReceiverMask & (1 << go.layer)) == 0) || (button != null && !button.isEnabled))
+			{
+				Console.WriteLine("[host] " + go.name + " takes no input now");
+				return;
+			}
+			UICamera.current = cam;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			UICamera.current = null;
+			Frame();
+			UICamera.current = cam;
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			UICamera.current = null;
+			Frame();
+		}
+
+		/// <summary>One finger from a to b over the given seconds (a tap when they are the same).</summary>
+		private static void Touch(Vector2 a, Vector2 b, float seconds)
+		{
+			Engine.SetTouches(new UnityEngine.Touch(0, a, TouchPhase.Began));
+			Engine.SetMouse(a, 0, true);
+			Frame();
+			for (float t = Dt; t < seconds; t += Dt)
+			{
+				Vector2 p = Vector2.Lerp(a, b, t / seconds);
+				Engine.SetTouches(new UnityEngine.Touch(0, p, TouchPhase.Moved));
+				Engine.SetMousePosition(p);
+				Frame();
+			}
+			Engine.SetTouches(new UnityEngine.Touch(0, b, TouchPhase.Ended));
+			Engine.SetMouse(b, 0, false);
+			Frame();
+			Engine.SetTouches();
+		}
+	}
+}

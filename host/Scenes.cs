@@ -1,0 +1,288 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Host;
+
+namespace Fenrivel.Host
+{
+	/// <summary>
+	/// Builds the scenes the player would load: each scene's root objects with the game's
+	/// behaviours, and every serialized reference to a GameObject or Component filled with a blank
+	/// placeholder named after its field (placeholders that are game behaviours are filled too,
+	/// down to MaxDepth).
+	/// </summary>
+	internal static class Scenes
+	{
+		private const int MaxDepth = 4;
+
+		private const string Ui = "UI Camera: Camera UICamera";
+
+		/// <summary>
+		/// Scene → root objects, "Name[#Tag]: Types | field=value; placeholder.field=value". For a
+		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
+		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
+		/// array element each; any other component is added). For other fields it is the value.
+		/// The first scene is the one the player starts with.
+		/// </summary>
+		private static readonly (string Name, string[] Roots)[] Table =
+		{
+			("ChoosingLanguageScene", new[] { Ui, "ChoosingLanguageHUD: ChoosingLanguageHUD | _hudParent=off; _englishButton=in _hudParent; _malayButton=in _hudParent" }),
+			("SplashScene", new[] { Ui, "SplashScreenHUD: SplashScreenHUD | m_firstTweenAlpha=off; m_secondTweenAlpha=off" }),
+			("TitleScene", new[] { Ui, "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
+			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "NewMainMenuHUD: NewMainMenuHUD" }),
+			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD" }),
+			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "GameManager#GameManager: GameManager", "LevelConstructor: LevelConstructor", "Player#Player: Player",
+				"PlayerMainCamera#PlayerMainCamera: Camera", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter: UIAnchor",
+				"UIAnchorCenter#UIAnchorCenter: UIAnchor", "UIAnchorRight#UIAnchorRight: UIAnchor", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons:" }),
+			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
+			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
+			("ShopScene", new[] { Ui }),
+			("SlotScene", new[] { Ui }),
+			("IAPScene", new[] { Ui }),
+		};
+
+		/// <summary>What every placeholder or root holding a behaviour of the named type also gets ("@L": layer L).</summary>
+		private static readonly Dictionary<string, string> ByType = new Dictionary<string, string>
+		{
+			["Popup"] = "+UIPanel @HUDPopup",
+			["ButtonCallBack"] = "+UIButton",
+		};
+
+		/// <summary>The project's layer names from 8 on.</summary>
+		private const string Layers = "HUDPopup PlayerGround PlayerObstacle NoPassObstacle TriggerEvent InvincibleHelper InactiveInvincibleHelper DummyPlayerCollsion Item PlayerCollider WheelMeshCollider AoE";
+
+		private static readonly Assembly Game = Assembly.Load("Fenrivel");
+
+		private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+		/// <summary>Name of the scene built last.</summary>
+		internal static string Current;
+
+		internal static void Setup()
+		{
+			Engine.SceneNames.Clear();
+			Engine.SceneNames.AddRange(Table.Select(e => e.Name));
+			string[] layers = Layers.Split(' ');
+			for (int i = 0; i < layers.Length; i++)
+			{
+				Engine.SetLayerName(8 + i, layers[i]);
+			}
+			Engine.SceneBuilder = Build;
+		}
+
+		private static void Build(string scene)
+		{
+			Current = scene;
+			Console.WriteLine("[scene] " + scene);
+			string[] roots = Table.FirstOrDefault(e => e.Name == scene).Roots;
+			if (roots == null)
+			{
+				Console.WriteLine("[host] no scene named " + scene + ": empty");
+				return;
+			}
+			List<GameObject> built = new List<GameObject>();
+			foreach (string spec in roots)
+			{
+				string[] parts = spec.Split('|');
+				string[] head = parts[0].Split(':');
+				string[] nameTag = head[0].Trim().Split('#');
+				GameObject go = new GameObject(nameTag[0]);
+				go.SetActive(false);
+				if (nameTag.Length > 1)
+				{
+					go.tag = nameTag[1];
+				}
+				Dictionary<string, string> set = parts.Length < 2 ? new Dictionary<string, string>() : parts[1].Split(';')
+					.Select(s => s.Split('=', 2)).ToDictionary(p => p[0].Trim(), p => p[1].Trim());
+				foreach (string typeName in head[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				{
+					Type type = Find(typeName);
+					Component c = type == null ? null : go.GetComponent(type) ?? go.AddComponent(type);
+					if (c != null)
+					{
+						Dress(go, type);
+						Fill(c, go, "", 0, set);
+					}
+				}
+				built.Add(go);
+			}
+			foreach (GameObject go in built)
+			{
+				go.SetActive(true);
+			}
+		}
+
+		/// <summary>A type of the game, NGUI or the engine by its name; null (logged once) when it is not in the build.</summary>
+		private static Type Find(string name)
+		{
+			if (!s_Types.TryGetValue(name, out Type type))
+			{
+				type = new[] { Game, typeof(UIPanel).Assembly, typeof(UnityEngine.Camera).Assembly }.SelectMany(a => a.GetTypes())
+					.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+				s_Types[name] = type;
+				if (type == null)
+				{
+					Console.WriteLine("[host] " + name + " is not in the build: skipped");
+				}
+			}
+			return type;
+		}
+
+		private static void Dress(GameObject go, Type type)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				if (ByType.TryGetValue(t.Name, out string words))
+				{
+					Apply(go, words.Split(' '), null);
+				}
+			}
+		}
+
+		/// <summary>Adds the "+T" components that are not <paramref name="main"/>'s kind, and sets the "@Layer".</summary>
+		private static void Apply(GameObject go, string[] words, Type main)
+		{
+			foreach (string w in words)
+			{
+				Type t = w.StartsWith('+') ? Find(w.Substring(1)) : null;
+				if (t != null && (main == null || !main.IsAssignableFrom(t)) && go.GetComponent(t) == null)
+				{
+					go.AddComponent(t);
+				}
+				else if (w.StartsWith('@'))
+				{
+					go.layer = LayerMask.NameToLayer(w.Substring(1));
+				}
+			}
+		}
+
+		/// <summary>Sets the serialized fields of a behaviour or serializable object as the scene would.</summary>
+		private static void Fill(object target, GameObject owner, string prefix, int depth, Dictionary<string, string> set)
+		{
+			bool game = target.GetType().Assembly == Game;
+			Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+			List<(GameObject, string)> moves = new List<(GameObject, string)>();
+			for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly)
+					{
+						continue;
+					}
+					string key = prefix + f.Name;
+					set.TryGetValue(key, out string value);
+					Type ft = f.FieldType;
+					bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+					Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : null;
+					Type rt = et ?? ft;
+					object current = f.GetValue(target);
+					if (rt == typeof(GameObject) || typeof(Component).IsAssignableFrom(rt))
+					{
+						if ((!game && value == null) || (current != null && (et == null || ((ICollection)current).Count > 0)))
+						{
+							continue;
+						}
+						string[] words = (value ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+						List<Type> kinds = words.Where(w => w.StartsWith('+')).Select(w => Find(w.Substring(1))).Where(k => k != null && rt.IsAssignableFrom(k)).ToList();
+						if (kinds.Count == 0)
+						{
+							kinds.Add(rt);
+						}
+						List<object> items = new List<object>();
+						for (int i = 0; depth < MaxDepth && i < (et == null ? 1 : kinds.Count); i++)
+						{
+							string name = kinds[i] != rt ? kinds[i].Name : et == null ? f.Name : f.Name + "[" + i + "]";
+							GameObject go = Make(kinds[i], name, owner, words, key, depth + 1, set, out object item);
+							made[f.Name] = go;
+							int at = Array.IndexOf(words, "in");
+							if (at >= 0 && at + 1 < words.Length)
+							{
+								moves.Add((go, words[at + 1]));
+							}
+							if (item != null)
+							{
+								items.Add(item);
+							}
+						}
+						current = et == null ? items.FirstOrDefault() : ToCollection(ft, et, items);
+					}
+					else if (value != null)
+					{
+						current = ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, CultureInfo.InvariantCulture);
+					}
+					else if (!game || current != null)
+					{
+						continue;
+					}
+					else if (ft == typeof(string))
+					{
+						current = "";
+					}
+					else if (et != null)
+					{
+						current = ToCollection(ft, et, new List<object>());
+					}
+					else if (ft.IsClass && ft.Assembly == Game && ft.IsDefined(typeof(SerializableAttribute)) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						current = Activator.CreateInstance(ft);
+						Fill(current, owner, key + ".", depth + 1, set);
+					}
+					f.SetValue(target, current);
+				}
+			}
+			foreach ((GameObject go, string under) in moves)
+			{
+				if (made.TryGetValue(under, out GameObject parent))
+				{
+					go.transform.SetParent(parent.transform, false);
+				}
+			}
+		}
+
+		/// <summary>Makes a blank object named after the field holding a component of the given type (or being the GameObject).</summary>
+		private static GameObject Make(Type type, string name, GameObject owner, string[] words, string key, int depth, Dictionary<string, string> set, out object item)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(owner.transform, false);
+			go.layer = owner.layer;
+			if (words.Contains("off"))
+			{
+				go.SetActive(false);
+			}
+			Component c = type == typeof(GameObject) || type.IsAbstract ? null : go.GetComponent(type) ?? go.AddComponent(type);
+			item = type == typeof(GameObject) ? go : c;
+			if (c != null)
+			{
+				Dress(go, type);
+			}
+			Apply(go, words, type);
+			if (c != null)
+			{
+				Fill(c, go, key + ".", depth, set);
+			}
+			return go;
+		}
+
+		private static object ToCollection(Type ft, Type et, List<object> items)
+		{
+			IList list = ft.IsArray ? Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(ft);
+			for (int i = 0; i < items.Count; i++)
+			{
+				if (ft.IsArray)
+				{
+					list[i] = items[i];
+				}
+				else
+				{
+					list.Add(items[i]);
+				}
+			}
+			return list;
+		}
+	}
+}
