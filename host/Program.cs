@@ -12,6 +12,8 @@ namespace Fenrivel.Host
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--hosts FILE] [command; ...]
+		/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
+		/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit.
 	/// </summary>
 	internal static class Program
 	{
@@ -112,11 +114,12 @@ namespace Fenrivel.Host
 					Wait(Num(w[1]));
 					return true;
 				case "until-scene":
-					for (float t = 0f; Scenes.Current != w[1] || Engine.SceneLoadPending; t += Dt)
+				case "until-object":
+					for (float t = 0f; w[0] == "until-scene" ? Scenes.Current != w[1] || Engine.SceneLoadPending : GameObject.Find(w[1]) == null; t += Dt)
 					{
 						if (t > (w.Length > 2 ? Num(w[2]) : 60f))
 						{
-							Console.WriteLine("[host] " + w[1] + " was not loaded in time");
+							Console.WriteLine("[host] no " + w[1] + " in time");
 							return false;
 						}
 						Frame();
@@ -158,6 +161,12 @@ namespace Fenrivel.Host
 				case "drag":
 					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
 					return true;
+				case "tree":
+					foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+					{
+						Print(root, "");
+					}
+					return true;
 				case "quit":
 					throw new Stop();
 				default:
@@ -188,6 +197,19 @@ namespace Fenrivel.Host
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			UICamera.current = null;
 			Frame();
+		}
+
+		/// <summary>Prints the active objects under t with their behaviours.</summary>
+		private static void Print(Transform t, string indent)
+		{
+			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name)) + ")");
+			foreach (Transform child in t)
+			{
+				if (child.gameObject.activeSelf)
+				{
+					Print(child, indent + "  ");
+				}
+			}
 		}
 
 		/// <summary>One finger from a to b over the given seconds (a tap when they are the same).</summary>
