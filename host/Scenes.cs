@@ -25,7 +25,8 @@ namespace Fenrivel.Host
 		/// Scene → root objects, "Name[#Tag]: Types | field=value; placeholder.field=value". For a
 		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
-		/// array element each; any other component is added). For other fields it is the value.
+		/// array element each; any other component is added), "/Root[/path]" (that object of the
+		/// scene instead of a placeholder). For other fields it is the value.
 		/// The first scene is the one the player starts with.
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
@@ -59,6 +60,8 @@ namespace Fenrivel.Host
 
 		private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
+		private static readonly List<GameObject> s_Built = new List<GameObject>();
+
 		/// <summary>Name of the scene built last.</summary>
 		internal static string Current;
 
@@ -84,7 +87,8 @@ namespace Fenrivel.Host
 				Console.WriteLine("[host] no scene named " + scene + ": empty");
 				return;
 			}
-			List<GameObject> built = new List<GameObject>();
+			s_Built.Clear();
+			List<(Component, Dictionary<string, string>)> fills = new List<(Component, Dictionary<string, string>)>();
 			foreach (string spec in roots)
 			{
 				string[] parts = spec.Split('|');
@@ -105,12 +109,16 @@ namespace Fenrivel.Host
 					if (c != null)
 					{
 						Dress(go, type);
-						Fill(c, go, "", 0, set);
+						fills.Add((c, set));
 					}
 				}
-				built.Add(go);
+				s_Built.Add(go);
 			}
-			foreach (GameObject go in built)
+			foreach ((Component c, Dictionary<string, string> set) in fills)
+			{
+				Fill(c, c.gameObject, "", 0, set);
+			}
+			foreach (GameObject go in s_Built)
 			{
 				go.SetActive(true);
 			}
@@ -193,8 +201,8 @@ namespace Fenrivel.Host
 						{
 							kinds.Add(rt);
 						}
-						List<object> items = new List<object>();
-						for (int i = 0; depth < MaxDepth && i < (et == null ? 1 : kinds.Count); i++)
+						List<object> items = words.Where(w => w.StartsWith('/')).Select(w => Ref(w, rt)).Where(o => o != null).ToList();
+						for (int i = 0, n = items.Count > 0 || depth >= MaxDepth ? 0 : et == null ? 1 : kinds.Count; i < n; i++)
 						{
 							string name = kinds[i] != rt ? kinds[i].Name : et == null ? f.Name : f.Name + "[" + i + "]";
 							GameObject go = Make(kinds[i], name, owner, words, key, depth + 1, set, out object item);
@@ -266,6 +274,15 @@ namespace Fenrivel.Host
 				Fill(c, go, key + ".", depth, set);
 			}
 			return go;
+		}
+
+		/// <summary>The root object at "/Name[/child path]" of this scene, or its component of the given type.</summary>
+		private static object Ref(string path, Type type)
+		{
+			string[] names = path.Trim('/').Split('/', 2);
+			GameObject root = s_Built.FirstOrDefault(g => g.name == names[0]);
+			Transform t = root == null ? null : names.Length > 1 ? root.transform.Find(names[1]) : root.transform;
+			return t == null ? null : type == typeof(GameObject) ? t.gameObject : (object)t.GetComponent(type);
 		}
 
 		private static object ToCollection(Type ft, Type et, List<object> items)
