@@ -11,7 +11,7 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
-	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--hosts FILE] [command; ...]
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [--hosts FILE] [command; ...]
 		/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 		/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit.
 	/// </summary>
@@ -30,6 +30,7 @@ namespace Fenrivel.Host
 		private static int Main(string[] args)
 		{
 			string data = "data";
+			string scene = null;
 			List<string> script = new List<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -38,6 +39,7 @@ namespace Fenrivel.Host
 					case "--data": data = args[++i]; break;
 					case "--script": script.AddRange(File.ReadAllLines(args[++i])); break;
 					case "--seconds": s_Limit = Num(args[++i]); break;
+					case "--scene": scene = args[++i]; break;
 					case "--hosts": Engine.LoadHostMap(args[++i]); break;
 					default: script.AddRange(args[i].Split(';')); break;
 				}
@@ -50,7 +52,7 @@ namespace Fenrivel.Host
 			int rc = 0;
 			try
 			{
-				Engine.LoadScene(Engine.SceneNames[0]);
+				Engine.LoadScene(scene ?? Engine.SceneNames[0]);
 				foreach (string line in script.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith('#')))
 				{
 					Console.WriteLine("> " + line);
