@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using ServerStandIns;
 using UnityEngine.Host;
 
 namespace Fenrivel.Host
@@ -11,7 +12,7 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
-	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [--hosts FILE] [command; ...]
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [command; ...]
 		/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 		/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit.
 	/// </summary>
@@ -40,14 +41,13 @@ namespace Fenrivel.Host
 					case "--script": script.AddRange(File.ReadAllLines(args[++i])); break;
 					case "--seconds": s_Limit = Num(args[++i]); break;
 					case "--scene": scene = args[++i]; break;
-					case "--hosts": Engine.LoadHostMap(args[++i]); break;
 					default: script.AddRange(args[i].Split(';')); break;
 				}
 			}
 			Directory.CreateDirectory(data);
 			Engine.PersistentDataPath = Path.GetFullPath(data);
 			Engine.Log = (type, message) => Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
-			StartServers();
+			IDisposable servers = StartServers();
 			Scenes.Setup();
 			int rc = 0;
 			try
@@ -72,16 +72,22 @@ namespace Fenrivel.Host
 				Console.WriteLine("[host] stopped at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
 			}
 			Engine.SendApplicationQuit();
+			servers?.Dispose();
 			return rc;
 		}
 
-		/// <summary>
-		/// Starts the stand-in game servers on 127.0.0.1 and maps the game's host names to them.
-		/// Hook for the servers in stubs/GameServer (not in this build yet); until then a host map
-		/// can be given with --hosts.
-		/// </summary>
-		private static void StartServers()
+		/// <summary>Starts the stand-in servers on 127.0.0.1 (they map the game's host names to themselves).</summary>
+		private static IDisposable StartServers()
 		{
+			string folder = StandInServers.DefaultDataFolder;
+			if (!Directory.Exists(folder))
+			{
+				Console.WriteLine("[host] no stand-in server data at " + folder + ": servers not started");
+				return null;
+			}
+			StandInServers servers = StandInServers.Start(folder);
+			Console.WriteLine("[host] stand-in servers: game " + servers.GameServerUrl + ", S3 " + servers.S3Url + ", country " + servers.CountryUrl);
+			return servers;
 		}
 
 		private static float Num(string s)
