@@ -207,10 +207,10 @@ namespace Fenrivel.Host
 			Frame();
 		}
 
-		/// <summary>Prints the active objects under t with their behaviours.</summary>
+		/// <summary>Prints the active objects under t with their components.</summary>
 		private static void Print(Transform t, string indent)
 		{
-			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name)) + ")");
+			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + ")");
 			foreach (Transform child in t)
 			{
 				if (child.gameObject.activeSelf)

@@ -37,8 +37,8 @@ namespace Fenrivel.Host
 			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "NewMainMenuHUD: NewMainMenuHUD" }),
 			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; m_popupManager.m_popups=+DialogPopUp" }),
 			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "GameManager#GameManager: GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_dynamicCamera=/PlayerMainCamera",
-				"LevelConstructor: LevelConstructor", "Player#Player: Player", "PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter: UIAnchor",
-				"UIAnchorCenter#UIAnchorCenter: UIAnchor", "UIAnchorRight#UIAnchorRight: UIAnchor", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons:" }),
+				"LevelConstructor: LevelConstructor", "Player#Player: Player", "PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
+				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons:" }),
 			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
 			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
 			("ShopScene", new[] { Ui }),
@@ -124,7 +124,7 @@ namespace Fenrivel.Host
 			}
 		}
 
-		/// <summary>A type of the game, NGUI or the engine by its name; null (logged once) when it is not in the build.</summary>
+		/// <summary>A type of the game, NGUI or the engine by its name; null (logged) when it is not in the build.</summary>
 		private static Type Find(string name)
 		{
 			if (!s_Types.TryGetValue(name, out Type type))
@@ -132,10 +132,10 @@ namespace Fenrivel.Host
 				type = new[] { Game, typeof(UIPanel).Assembly, typeof(UnityEngine.Camera).Assembly }.SelectMany(a => a.GetTypes())
 					.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 				s_Types[name] = type;
-				if (type == null)
-				{
-					Console.WriteLine("[host] " + name + " is not in the build: skipped");
-				}
+			}
+			if (type == null)
+			{
+				Console.WriteLine("[host] " + name + " is not in the build: skipped");
 			}
 			return type;
 		}
