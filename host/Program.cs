@@ -13,8 +13,9 @@ namespace Fenrivel.Host
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [command; ...]
-		/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
-		/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit.
+	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
+	/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit. Exit code 1: a command
+	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
 	{
@@ -23,6 +24,8 @@ namespace Fenrivel.Host
 		private static float s_Time;
 
 		private static float s_Limit = float.MaxValue;
+
+		private static bool s_Quit;
 
 		private sealed class Stop : Exception
 		{
@@ -69,6 +72,7 @@ namespace Fenrivel.Host
 			}
 			catch (Stop)
 			{
+				rc = s_Quit || script.Count == 0 ? 0 : 2;
 				Console.WriteLine("[host] stopped at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
 			}
 			Engine.SendApplicationQuit();
@@ -176,6 +180,7 @@ namespace Fenrivel.Host
 					}
 					return true;
 				case "quit":
+					s_Quit = true;
 					throw new Stop();
 				default:
 					Console.WriteLine("[host] unknown command " + w[0]);
