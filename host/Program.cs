@@ -12,14 +12,17 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
-	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [command; ...]
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--scene FIRST] [command; ...]
 	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
-	/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit. Exit code 1: a command
+	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.Method()...]
+	/// (printed after each frame it changes), tree, quit. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
 	{
-		private const float Dt = 1f / 30f;
+		private static float Dt = 1f / 30f;
+
+		private static readonly List<(string Object, string Path, string[] Last)> s_Watches = new List<(string, string, string[])>();
 
 		private static float s_Time;
 
@@ -44,6 +47,7 @@ namespace Fenrivel.Host
 					case "--script": script.AddRange(File.ReadAllLines(args[++i])); break;
 					case "--seconds": s_Limit = Num(args[++i]); break;
 					case "--scene": scene = args[++i]; break;
+					case "--step": Dt = Num(args[++i]); break;
 					default: script.AddRange(args[i].Split(';')); break;
 				}
 			}
@@ -107,6 +111,26 @@ namespace Fenrivel.Host
 			}
 			Engine.Step(Dt);
 			s_Time += Dt;
+			foreach ((string obj, string path, string[] last) in s_Watches)
+			{
+				GameObject go = GameObject.Find(obj);
+				object v = go == null ? null : path.Split('.').Skip(1).Aggregate((object)go.GetComponent(path.Split('.')[0]), Member);
+				string text = v == null ? "null" : Convert.ToString(v, CultureInfo.InvariantCulture);
+				if (text != last[0])
+				{
+					last[0] = text;
+					Console.WriteLine("[host] " + obj + " " + path + " = " + text + " at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
+				}
+			}
+		}
+
+		/// <summary>The field, property or (with "()") parameterless method of o by that name; null on a null.</summary>
+		private static object Member(object o, string name)
+		{
+			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			Type t = o?.GetType();
+			return o == null || (o is UnityEngine.Object u && u == null) ? null : name.EndsWith("()") ? t.GetMethod(name[..^2], all, Type.EmptyTypes).Invoke(o, null)
+				: t.GetField(name, all)?.GetValue(o) ?? t.GetProperty(name, all)?.GetValue(o);
 		}
 
 		private static void Wait(float seconds)
@@ -172,6 +196,9 @@ namespace Fenrivel.Host
 					return true;
 				case "drag":
 					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
+					return true;
+				case "watch":
+					s_Watches.Add((w[1], w[2], new string[1]));
 					return true;
 				case "tree":
 					foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))

@@ -26,7 +26,8 @@ namespace Fenrivel.Host
 		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
 		/// array element each; any other component is added), "/Root[/path]" (that object of the
-		/// scene instead of a placeholder). For other fields it is the value.
+		/// scene instead of a placeholder), "*Name" (the host's art of that name, see Art). For other
+		/// fields it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with.
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
@@ -36,8 +37,10 @@ namespace Fenrivel.Host
 			("TitleScene", new[] { Ui, "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
 			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "NewMainMenuHUD: NewMainMenuHUD" }),
 			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; m_popupManager.m_popups=+DialogPopUp" }),
-			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "GameManager#GameManager: GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_dynamicCamera=/PlayerMainCamera",
-				"LevelConstructor: LevelConstructor", "Player#Player: Player", "PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
+			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
+				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player | _characterCustomization=/Player; _bikeCustomization=/Player; m_FrontWheel=+MeshRenderer", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
+				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
+				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons:" }),
 			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
 			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
@@ -46,11 +49,22 @@ namespace Fenrivel.Host
 			("IAPScene", new[] { Ui }),
 		};
 
+		/// <summary>The host's placeholder art, by name.</summary>
+		private static readonly Dictionary<string, Func<object[]>> Art = new Dictionary<string, Func<object[]>>
+		{
+			["blockGroups"] = () => PlaceholderBlockBuilder.BuildBlockGroups(),
+			["startupBlock"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlock() },
+			["startupGroup"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlockGroup() },
+			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),
+		};
+
 		/// <summary>What every placeholder or root holding a behaviour of the named type also gets ("@L": layer L).</summary>
 		private static readonly Dictionary<string, string> ByType = new Dictionary<string, string>
 		{
 			["Popup"] = "+UIPanel @HUDPopup",
 			["ButtonCallBack"] = "+UIButton",
+			["TrickButtonPanel"] = "+LineRenderer",
+			["BasePlayer"] = "+RoadGround",
 		};
 
 		/// <summary>The project's layer names from 8 on.</summary>
@@ -129,7 +143,7 @@ namespace Fenrivel.Host
 		{
 			if (!s_Types.TryGetValue(name, out Type type))
 			{
-				type = new[] { Game, typeof(UIPanel).Assembly, typeof(UnityEngine.Camera).Assembly }.SelectMany(a => a.GetTypes())
+				type = new[] { Game, typeof(UIPanel).Assembly, typeof(UnityEngine.Camera).Assembly, typeof(Scenes).Assembly }.SelectMany(a => a.GetTypes())
 					.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 				s_Types[name] = type;
 			}
@@ -189,7 +203,12 @@ namespace Fenrivel.Host
 					Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : null;
 					Type rt = et ?? ft;
 					object current = f.GetValue(target);
-					if (rt == typeof(GameObject) || typeof(Component).IsAssignableFrom(rt))
+					if (value != null && value.StartsWith('*'))
+					{
+						object[] art = Art[value.Substring(1)]();
+						current = et == null ? art[0] : ToCollection(ft, et, art.ToList());
+					}
+					else if (rt == typeof(GameObject) || typeof(Component).IsAssignableFrom(rt))
 					{
 						if ((!game && value == null) || (current != null && (et == null || ((ICollection)current).Count > 0)))
 						{
@@ -231,6 +250,10 @@ namespace Fenrivel.Host
 					{
 						current = "";
 					}
+					else if (typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						current = Activator.CreateInstance(ft);
+					}
 					else if (et != null)
 					{
 						current = ToCollection(ft, et, new List<object>());
@@ -256,7 +279,15 @@ namespace Fenrivel.Host
 		private static GameObject Make(Type type, string name, GameObject owner, string[] words, string key, int depth, Dictionary<string, string> set, out object item)
 		{
 			GameObject go = new GameObject(name);
-			go.transform.SetParent(owner.transform, false);
+			bool prefab = key.Substring(key.LastIndexOf('.') + 1).Contains("Prefab", StringComparison.OrdinalIgnoreCase);
+			if (prefab)
+			{
+				go.SetActive(false);
+			}
+			else
+			{
+				go.transform.SetParent(owner.transform, false);
+			}
 			go.layer = owner.layer;
 			if (words.Contains("off"))
 			{
@@ -272,6 +303,11 @@ namespace Fenrivel.Host
 			if (c != null)
 			{
 				Fill(c, go, key + ".", depth, set);
+			}
+			if (prefab)
+			{
+				Engine.MarkAsPrefab(go);
+				go.SetActive(true);
 			}
 			return go;
 		}

@@ -5,6 +5,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Fenrivel.Enviroment;
 using Fenrivel.Events;
 using Fenrivel.Items;
+using Fenrivel.Host;
 using Fenrivel.Level;
 using UnityEngine;
 using UnityEngine.Host;

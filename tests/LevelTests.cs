@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using Fenrivel.Host;
 using Fenrivel.Level;
 using Fenrivel.Setting;
 using UnityEngine;

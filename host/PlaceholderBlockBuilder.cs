@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Fenrivel.Level;
 
-namespace Fenrivel.Level
+namespace Fenrivel.Host
 {
 	/// <summary>
 	/// Builds blank placeholder block prefabs (the block art is missing), laid out as the level
