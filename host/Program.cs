@@ -12,7 +12,7 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
-	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--scene FIRST] [command; ...]
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [command; ...]
 	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.Method()...]
 	/// (printed after each frame it changes), tree, quit. Exit code 1: a command
@@ -48,6 +48,7 @@ namespace Fenrivel.Host
 					case "--seconds": s_Limit = Num(args[++i]); break;
 					case "--scene": scene = args[++i]; break;
 					case "--step": Dt = Num(args[++i]); break;
+					case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
 					default: script.AddRange(args[i].Split(';')); break;
 				}
 			}
@@ -124,12 +125,14 @@ namespace Fenrivel.Host
 			}
 		}
 
-		/// <summary>The field, property or (with "()") parameterless method of o by that name; null on a null.</summary>
+		/// <summary>The field, property or method ("M()", or "M(text)" with one string) of o by that name; null on a null.</summary>
 		private static object Member(object o, string name)
 		{
 			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 			Type t = o?.GetType();
-			return o == null || (o is UnityEngine.Object u && u == null) ? null : name.EndsWith("()") ? t.GetMethod(name[..^2], all, Type.EmptyTypes).Invoke(o, null)
+			int p = name.IndexOf('(');
+			object[] args = p < 0 || name[p + 1] == ')' ? new object[0] : new object[] { name[(p + 1)..^1] };
+			return o == null || (o is UnityEngine.Object u && u == null) ? null : p >= 0 ? t.GetMethod(name[..p], all, args.Select(a => a.GetType()).ToArray()).Invoke(o, args)
 				: t.GetField(name, all)?.GetValue(o) ?? t.GetProperty(name, all)?.GetValue(o);
 		}
 

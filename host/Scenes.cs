@@ -36,12 +36,12 @@ namespace Fenrivel.Host
 			("SplashScene", new[] { Ui, "SplashScreenHUD: SplashScreenHUD | m_firstTweenAlpha=off; m_secondTweenAlpha=off" }),
 			("TitleScene", new[] { Ui, "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
 			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "NewMainMenuHUD: NewMainMenuHUD" }),
-			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; m_popupManager.m_popups=+DialogPopUp" }),
+			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; _doNotShowScreenCheckBox.mChecked=False; m_popupManager.m_popups=+DialogPopUp" }),
 			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
-				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player | _characterCustomization=/Player; _bikeCustomization=/Player; m_FrontWheel=+MeshRenderer", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
-				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
-				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
-				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons:" }),
+				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player PlayerInputManager | _characterCustomization=/Player; _bikeCustomization=/Player; _gameManager=/GameManager; _hudManager=/HUDManager; _jumpAndDuckButtons=/JumpAndDuckButtons; _thumbstickHUD=/ThumbstickHUD; m_FrontWheel=+MeshRenderer; m_frontWheelHitParticleFXPrefab=+ParticleSystem; m_rearWheelHitParticleFXPrefab=+ParticleSystem", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
+				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
+				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "LoadingSceneHUD: LoadingSceneHUD", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
+				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
 			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
 			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
 			("ShopScene", new[] { Ui }),
@@ -58,13 +58,14 @@ namespace Fenrivel.Host
 			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),
 		};
 
-		/// <summary>What every placeholder or root holding a behaviour of the named type also gets ("@L": layer L).</summary>
+		/// <summary>What every placeholder or root holding a behaviour of the named type also gets ("@L": layer L, "trigger": its colliders are triggers).</summary>
 		private static readonly Dictionary<string, string> ByType = new Dictionary<string, string>
 		{
 			["Popup"] = "+UIPanel @HUDPopup",
 			["ButtonCallBack"] = "+UIButton",
 			["TrickButtonPanel"] = "+LineRenderer",
 			["BasePlayer"] = "+RoadGround",
+			["ItemBase"] = "+SphereCollider trigger",
 		};
 
 		/// <summary>The project's layer names from 8 on.</summary>
@@ -174,10 +175,15 @@ namespace Fenrivel.Host
 				if (t != null && (main == null || !main.IsAssignableFrom(t)) && go.GetComponent(t) == null)
 				{
 					go.AddComponent(t);
+					Dress(go, t);
 				}
 				else if (w.StartsWith('@'))
 				{
 					go.layer = LayerMask.NameToLayer(w.Substring(1));
+				}
+				else if (w == "trigger")
+				{
+					Array.ForEach(go.GetComponents<Collider>(), c => c.isTrigger = true);
 				}
 			}
 		}

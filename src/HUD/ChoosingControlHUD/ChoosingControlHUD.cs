@@ -50,6 +50,7 @@ namespace Fenrivel.HUD.ChoosingControlHUD {
 			}
 			// A checked box means the control screen is not shown again.
 			_inputSetting.m_alwaysShowControlScreen = !_doNotShowScreenCheckBox.isChecked;
+			_inputSetting.SaveSettingToLocalStorage();
 			m_loadingSceneHUD.Show();
 		}
 		
