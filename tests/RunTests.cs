@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Fenrivel.Tests
+{
+	/// <summary>
+	/// A run as the player starts it from the host: the control choice, the game scene up to RUN,
+	/// the road that keeps coming, and the end of the run with the summary scene.
+	/// </summary>
+	public class RunTests
+	{
+		/// <summary>The values a "watch OBJECT PATH" line of the host printed, in order.</summary>
+		private static string[] Watched(string output, string path)
+		{
+			return Regex.Matches(output, @"\[host\] \S+ " + Regex.Escape(path) + " = (.*) at [0-9.]+ s").Select(m => m.Groups[1].Value).ToArray();
+		}
+
+		[Fact]
+		public void ControlChoiceIsSavedThenTheGameSceneRidesWithIt()
+		{
+			string data = HostTests.NewDataFolder();
+			var run = HostTests.RunHost(data, "until-object _doNotShowScreenCheckBox 5\nclick _doNotShowScreenCheckBox\nclick _closePopUpButtonCallBack\n" +
+				"click _chooseGamePadButtonCallback\nuntil-scene GameScene 5\nwatch Player Player.GetComponent(PlayerPhoneHUDInput)\nwait 0.5\n", "--scene", "ChoosingControlScene");
+			Assert.True(run.Code == 0, run.Output);
+			string saved = File.ReadAllText(Path.Combine(data, "inputSetting.json"));
+			Assert.Contains("\"InputType\":1", saved);
+			Assert.Contains("\"IsSetAlwaysShowControlScreen\":false", saved);
+			Assert.Equal(new[] { "Player (Fenrivel.PlayerInput.PlayerPhoneHUDInput)" }, Watched(run.Output, "Player.GetComponent(PlayerPhoneHUDInput)"));
+		}
+
+		[Fact]
+		public void TheGameSceneBuildsTheLevelFromTheDataAndCountsDownToRun()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch GameManager GameManager.m_gameManagerState\nwatch GameManager GameManager.m_difficultyInfo.m_currentBikeSpeed\n" +
+				"watch LevelConstructor LevelConstructor.GetMainBlockPath().m_activatedBlockCount\nwait 5\n", "--scene", "GameScene", "--step", "0.1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN" }, Watched(run.Output, "GameManager.m_gameManagerState"));
+			Assert.Equal("12", Watched(run.Output, "GameManager.m_difficultyInfo.m_currentBikeSpeed")[0]);
+			Assert.True(int.Parse(Watched(run.Output, "LevelConstructor.GetMainBlockPath().m_activatedBlockCount")[0]) >= 6, run.Output);
+			Assert.DoesNotContain("Exception", run.Output);
+		}
+
+		[Fact]
+		public void AMinuteOfRidingAddsBlocksAheadRemovesThemBehindAndChangesTheEnvironment()
+		{
+			string path = "LevelConstructor.GetMainBlockPath().";
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch LevelConstructor " + path + "m_firstInstanceBlock.m_blockTransform.position\n" +
+				"watch LevelConstructor " + path + "m_lastInstanceBlock.m_blockTransform.position\nwatch GameManager GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory\n" +
+				"wait 65\n", "--scene", "GameScene", "--step", "0.1", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.True(Watched(run.Output, path + "m_firstInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
+			Assert.True(Watched(run.Output, path + "m_lastInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
+			Assert.Equal(new[] { "FOREST_FLAT", "FOREST_UPHILL" }, Watched(run.Output, "GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory"));
+		}
+
+		[Fact]
+		public void TheRunEndsWhenTheEnergyIsGoneAndTheSummarySceneGetsTheResult()
+		{
+			string data = HostTests.NewDataFolder();
+			var run = HostTests.RunHost(data, "watch GameManager GameManager.m_gameManagerState\nwatch GameManager GameManager._playerProfile.m_nutCoin\n" +
+				"watch SceneManager SceneManager.GetMessage(ScoreSummary).m_finalScore\nuntil-scene NewScoreSummary 100\n", "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "DELAY_FOR_NEXT_STATE", "FINISH_COUNT_DOWN_REVIVE", "END" }, Watched(run.Output, "GameManager.m_gameManagerState").Take(5));
+			int coins = int.Parse(Regex.Match(run.Output, @"PlayerNutCoins = (\d+)").Groups[1].Value);
+			string[] profileCoins = Watched(run.Output, "GameManager._playerProfile.m_nutCoin");
+			Assert.True(coins > 0, run.Output);
+			Assert.Equal(int.Parse(profileCoins[0]) + coins, int.Parse(profileCoins[1]));
+			string finalScore = Watched(run.Output, "SceneManager.GetMessage(ScoreSummary).m_finalScore")[1];
+			Assert.Contains("\"localScore\": " + finalScore + ",", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+			Assert.Contains("[scene] NewScoreSummary", run.Output);
+		}
+	}
+}
