@@ -14,8 +14,8 @@ namespace Fenrivel.Host
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [command; ...]
 	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
-	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.Method()...]
-	/// (printed after each frame it changes), tree, quit. Exit code 1: a command
+	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.M()|.M(text)...]
+	/// (printed after each frame it changes), tree, quit. --step: seconds a frame, --seed: Random's seed. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program

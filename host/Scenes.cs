@@ -28,7 +28,9 @@ namespace Fenrivel.Host
 		/// array element each; any other component is added), "/Root[/path]" (that object of the
 		/// scene instead of a placeholder), "*Name" (the host's art of that name, see Art). For other
 		/// fields it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
-		/// The first scene is the one the player starts with.
+		/// The first scene is the one the player starts with. Roots wake and start in their order, so
+		/// GameScene's LevelConstructor and Player come before GameManager, which uses them; its
+		/// tutorial is off because the placeholder art has no tutorial blocks.
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
 		{
