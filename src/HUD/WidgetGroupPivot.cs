@@ -91,7 +91,7 @@ namespace Fenrivel.HUD
             if (_widgets != null && _widgets.Length > 0)
             {
 
-                if (_position == EWidgetGroupPivot.Left)
+                if (_position == EWidgetGroupPivot.CENTER_HORIZON)
                 {
                     int activeCount = 0;
                     float sumWidth = 0;

@@ -81,11 +81,11 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 
         /// <summary>
         /// Only reacts while active and for the friend currently shown, and only once the
-        /// CHARACTER_INFO loading flag has cleared.
+        /// LOADING_CHARACTER loading flag has cleared.
         /// </summary>
         private void OnProfileFinishLoading(string err, BikePlayer.Profile.EProfileAWSDataFlag dataStatus, BikePlayer.Profile.EProfileLoadingFlag loadingStatus, BikePlayer.Profile.PlayerProfile profile)
         {
-            if (!gameObject.activeSelf || _friendProfile != profile || (loadingStatus & BikePlayer.Profile.EProfileLoadingFlag.CHARACTER_INFO) > 0)
+            if (!gameObject.activeSelf || _friendProfile != profile || (loadingStatus & BikePlayer.Profile.EProfileLoadingFlag.LOADING_CHARACTER) > 0)
                 return;
         
             ShowModel(profile);

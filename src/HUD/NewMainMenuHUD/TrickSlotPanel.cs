@@ -65,6 +65,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         {
             _slot1ButtonCallback.m_OnClick += OnSlot1Click;
             _slot2ButtonCallback.m_OnClick += OnSlot2Click;
+            _learnNewTrickButtonCallback.m_OnClick += OnLearnNewTrickClick;
 
             _firstTrickSlotButtonCallback.m_OnClick += OnFirstTrickSlotClick;
             _secondTrickSlotButtonCallback.m_OnClick += OnSecondTrickSlotClick;
@@ -163,9 +164,6 @@ namespace Fenrivel.HUD.NewMainMenuHUD
             _slot1NameLightCheckBox.isChecked = false;
         }
 
-        /// <summary>
-        /// No listener for this handler is registered in the shown code.
-        /// </summary>
         private void OnLearnNewTrickClick()
         {
             _trickLessonChooserPanel.SetVisible(true, gameObject);

@@ -63,9 +63,9 @@ namespace Fenrivel.HUD.IGP.VirtualEconomic
 					return EModelType.BIKE;
 				} else if (m_currentModelCategory == EModelCategory.HUMANOID) {
 
-					// BOOSHY maps to MALE here, and any other gender or category also falls back
-					// to MALE, so this never returns an unset type.
-					if (_genderDragButton.m_currentModelGender == EModelGender.BOOSHY) {
+					// Any gender but FEMALE, and any other category, falls back to MALE, so this
+					// never returns an unset type.
+					if (_genderDragButton.m_currentModelGender == EModelGender.MALE) {
 						return EModelType.MALE;
 					} else if (_genderDragButton.m_currentModelGender == EModelGender.FEMALE) {
 						return EModelType.FEMALE;

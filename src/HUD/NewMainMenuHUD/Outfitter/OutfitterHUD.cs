@@ -240,9 +240,9 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
                 for (int i = 0; i < oui.m_objectUpgradeElements.Length; i++)
                 {
                     ObjectUpgradeElement oue = oui.m_objectUpgradeElements[i];
-                    // The status value is kept as a number, and every other parameter becomes a
+                    // The energy (status) value is kept as a number, and every other parameter becomes a
                     // display string.
-                    if (oue.m_key == EBikeUpgradeParameterType.EBUPT_STATUS)
+                    if (oue.m_key == EUpgradeType.EUK_ENERGY)
                     {
                         statusBefore = (int)oue.m_value;
                     }
@@ -261,7 +261,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
                 for (int i = 0; i < oui.m_objectUpgradeElements.Length; i++)
                 {
                     ObjectUpgradeElement oue = oui.m_objectUpgradeElements[i];
-                    if (oue.m_key == EBikeUpgradeParameterType.EBUPT_STATUS)
+                    if (oue.m_key == EUpgradeType.EUK_ENERGY)
                     {
                         statusAfter = (int)oue.m_value;
                     }
