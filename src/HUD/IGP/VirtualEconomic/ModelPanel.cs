@@ -63,8 +63,8 @@ namespace Fenrivel.HUD.IGP.VirtualEconomic
 					return EModelType.BIKE;
 				} else if (m_currentModelCategory == EModelCategory.HUMANOID) {
 
-					// Any gender but FEMALE, and any other category, falls back to MALE, so this
-					// never returns an unset type.
+					// MALE, and any other gender or category, gives MALE, so this never returns an
+					// unset type.
 					if (_genderDragButton.m_currentModelGender == EModelGender.MALE) {
 						return EModelType.MALE;
 					} else if (_genderDragButton.m_currentModelGender == EModelGender.FEMALE) {
