@@ -136,9 +136,7 @@ namespace Fenrivel.HUD.MainMenu
 			data.Add("uid", _gameOnlineManager.m_gameUserID);
 			string logResponse = JsonWriter.Serialize(data);
 			string path = GetWeeklyTimestampSavePath();
-			// OpenOrCreate does not truncate, so a shorter record can leave old bytes after it in
-			// the file.
-			using (FileStream fs = new FileStream(path, FileMode.OpenOrCreate))
+			using (FileStream fs = new FileStream(path, FileMode.Create))
 			{
 				using (StreamWriter sw = new StreamWriter(fs))
 				{

@@ -497,6 +497,7 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 			case EUpgradeType.EUK_COIN:
 				_coinBonusSprites[0].gameObject.SetActive(true);
 				_finalCoinsValue += Mathf.FloorToInt(GetBaseCoin() * (upgradeValue / 100.0f));
+				_playerProfile.AddCoins((uint)(_finalCoinsValue - GetBaseCoin()), 0);
 				break;
 			}
 		}
