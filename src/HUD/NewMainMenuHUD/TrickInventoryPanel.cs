@@ -52,6 +52,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 					cardTransform.parent = _grid.transform;
 					cardTransform.localPosition = Vector3.zero;
 					cardTransform.localScale = Vector3.one;
+					card.gameObject.SetActive(true);
 					card.SetGesturePattern(pattern);
 					card.RevealCard();
 					card.m_onSelectCardCallback += OnSelectTrick;
