@@ -15,6 +15,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 	public class NewMainMenuBroostAndUpgradeManager : MonoBehaviour
 	{
 		private const float REWARD_POPUP_DURATION = 2.0f;
+		private const float AD_CHECK_INTERVAL = 1.0f;
 
 		[SerializeField] private UpgradeAndBroostInfoPanel _infoPanel;
 		[SerializeField] private ButtonCallBack[] _upgradeButtons;
@@ -28,6 +29,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 		private NewMainMenuVideoAdCenter _videoAdCenter;
 		private UpgradeAndBroostInfo _shownUpgrade;
 		private BroosterInfo _shownBrooster;
+		private float _adCheckTime;
 
 		public void Initialize(INewMainMenu newMainMenu)
 		{
@@ -52,10 +54,14 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 			ShowWatchAd();
 		}
 
+		/// <summary>
+		/// While the free boost is shown, asks once a second whether an ad is ready.
+		/// </summary>
 		private void Update()
 		{
-			if (_videoAdCenter != null)
+			if (_videoAdCenter != null && _infoPanel.m_state == EUpgradeAndBroosterInfoState.WATCH_AD && (_adCheckTime -= Time.deltaTime) <= 0f)
 			{
+				_adCheckTime = AD_CHECK_INTERVAL;
 				_infoPanel.UpdateWatchAdButton(_videoAdCenter.m_isVideoAvailable);
 			}
 		}
