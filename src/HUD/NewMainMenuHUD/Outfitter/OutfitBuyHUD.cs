@@ -12,7 +12,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
 	/// One set in the outfitter or bike shop: icon, name, bike level and one buy button. The button
 	/// buys an unowned set (in diamonds while the set is locked, else in coins), puts on an owned
 	/// set, and offers the upgrade of the bike in use until its last level. Clicking the entry
-	/// previews the set.
+	/// previews the set. Every purchase in the shop refreshes it.
 	/// </summary>
 	public class OutfitBuyHUD : MonoBehaviour
 	{
@@ -24,6 +24,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
 		[SerializeField] private ButtonCallBack _buyButtonCallback;
 		[SerializeField] private ButtonCallBack _frameButtonCallback;
 
+		private VirtualEconomicManager _vem;
 		private IModelInfo _modelInfo;
 		private Action<VirtualGoodSetInfo> _onBuy;
 		private Action<VirtualGoodSetInfo> _onUpgrade;
@@ -50,6 +51,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
 		public void Initialize(VirtualEconomicManager vem, OutfitterModelHUD modelInfo, Action<VirtualGoodSetInfo> onBuy, Action<VirtualGoodSetInfo> onFrame,
 			Action<VirtualGoodSetInfo> onUpgrade, Action<VirtualGoodSetInfo> onWear)
 		{
+			_vem = vem;
 			_modelInfo = modelInfo;
 			_onBuy = onBuy;
 			_onUpgrade = onUpgrade;
@@ -57,6 +59,20 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
 			_buyButton.Initialize(modelInfo);
 			_buyButtonCallback.m_OnClick += OnBuyButtonClick;
 			_frameButtonCallback.m_OnClick += () => onFrame(m_virtualGoodSetInfo);
+			vem.me_onBuyVirtualGoodByVirtualCurrency += OnBuyVirtualGood;
+		}
+
+		private void OnDestroy()
+		{
+			if (_vem != null)
+			{
+				_vem.me_onBuyVirtualGoodByVirtualCurrency -= OnBuyVirtualGood;
+			}
+		}
+
+		private void OnBuyVirtualGood(string goodID)
+		{
+			UpdateHUD();
 		}
 
 		public void SetVirtualGoodSetInfo(VirtualGoodSetInfo virtualGoodSetInfo)
