@@ -8,7 +8,7 @@ namespace Fenrivel.AWS
 {
 	/// <summary>
 	/// Sends the game server's queries: holds them until the server's address is known, then sends
-	/// them in order. A query that could not connect is sent again after an exponential back-off,
+	/// them. A query that could not connect is sent again after an exponential back-off,
 	/// at most m_maxRetry times (never without a retry config).
 	/// </summary>
 	public class AWSQueryMachine

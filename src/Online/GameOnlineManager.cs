@@ -425,14 +425,14 @@ namespace Fenrivel.Online
 		{
 			if(string.IsNullOrEmpty (res.m_error))
 			{
+				// The state becomes finished before listeners to me_onFinishedGameLogIn run, so
+				// m_logInCompleted is already true inside them.
+				_loginState = ELoginState.ES_FINISH_LOGIN;
+
 				if(me_onFinishedGameLogIn != null)
 				{
 					me_onFinishedGameLogIn();
 				}
-
-				// Listeners to me_onFinishedGameLogIn run before the state becomes finished, so
-				// m_logInCompleted is still false inside them.
-				_loginState = ELoginState.ES_FINISH_LOGIN;
 
 				if(_gameLogInPopUpManager != null)
 				{

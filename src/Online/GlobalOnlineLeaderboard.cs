@@ -79,6 +79,7 @@ namespace Fenrivel.Online
                     // An empty user entry is not added to the list.
                     if(!curUserOnlineScoreObj.IsEmpty())
                     {
+                        m_currentUserOnlineScoreObj = curUserOnlineScoreObj;
                         bool curUserInRankList = false;
                         // Matching by user ID keeps the player from appearing twice when they are
                         // already in the top 100.
@@ -93,8 +94,7 @@ namespace Fenrivel.Online
                         if(!curUserInRankList)
                         {
                             // The player is appended after the ranked entries, so 100 rows become
-                            // 101. They are not assigned to m_currentUserOnlineScoreObj and get no
-                            // cached picture here.
+                            // 101. They get no cached picture here.
                             pm_topScoreList.Add(curUserOnlineScoreObj);
                         }
                     }

@@ -36,6 +36,15 @@ namespace ServerStandIns
 		}
 
 		/// <summary>
+		/// standin.json as read at start; friends and redeem codes are read from it at each command,
+		/// so a test may change them.
+		/// </summary>
+		public JObject Settings
+		{
+			get { return _settings; }
+		}
+
+		/// <summary>
 		/// TEST-ONLY: shifts the server's clock (to play in an earlier week or month).
 		/// </summary>
 		public TimeSpan ClockOffset { get; set; }

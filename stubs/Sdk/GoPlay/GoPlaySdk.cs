@@ -6,7 +6,9 @@ using UnityEngine;
 namespace GoPlaySDK
 {
 	/// <summary>
-	/// Every call answers through its event before it returns.
+	/// Every call answers through its event before it returns, except GetUnFullFilledExchanges, which
+	/// answers on the next frame as the service does after a round trip (the game's poller marks
+	/// itself waiting after asking).
 	/// Login(name, password): the first log-in under a name makes a local account with that password; later log-ins
 	/// need the same password (wrong → WrongPassword, empty name or password → MissingCredentials).
 	/// A failed log-in leaves any open session as it was.
@@ -18,6 +20,8 @@ namespace GoPlaySDK
 	public class GoPlaySdk
 	{
 		internal const string GameIdValue = "standin-game";
+
+		private static Pump _pump;
 
 		private readonly UserSession _session = new UserSession();
 		private string _accountKey;
@@ -142,7 +146,7 @@ namespace GoPlaySDK
 			GetUnFullFilledExchangesResult result = new GetUnFullFilledExchangesResult();
 			if (!_session.HasLoggedIn)
 			{
-				Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.NotLoggedIn, "Not logged in."));
+				NextFrame(() => Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.NotLoggedIn, "Not logged in.")));
 				return;
 			}
 			foreach (Exchange exchange in GoPlayStandIn.Exchanges)
@@ -152,7 +156,7 @@ namespace GoPlaySDK
 					result.Exchanges.Add(exchange);
 				}
 			}
-			Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.None, null));
+			NextFrame(() => Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.None, null)));
 		}
 
 		public void FullFillExchange(string transactionId)
@@ -206,6 +210,35 @@ namespace GoPlaySDK
 		private static string NameKey(string userName)
 		{
 			return "name:" + userName.ToLowerInvariant();
+		}
+
+		private static void NextFrame(Action action)
+		{
+			if (_pump == null)
+			{
+				GameObject go = new GameObject("GoPlay stand-in");
+				UnityEngine.Object.DontDestroyOnLoad(go);
+				_pump = go.AddComponent<Pump>();
+			}
+			_pump.m_pending.Add(action);
+		}
+
+		/// <summary>
+		/// Runs the answers held for the next frame.
+		/// </summary>
+		private sealed class Pump : MonoBehaviour
+		{
+			public readonly List<Action> m_pending = new List<Action>();
+
+			private void Update()
+			{
+				List<Action> due = new List<Action>(m_pending);
+				m_pending.Clear();
+				foreach (Action action in due)
+				{
+					action();
+				}
+			}
 		}
 
 		private static void Raise(Action<IResult> handler, IResult result)
