@@ -20,7 +20,7 @@ namespace Fenrivel.AWS
 
 		public AWSElasticBeanStalk(AWSConfig config, AWSMonoBehaviour behaviour)
 		{
-			_queryMachine = new AWSQueryMachine(behaviour, config as IAWSRetryConfig);
+			_queryMachine = new AWSQueryMachine(behaviour, config);
 		}
 
 		public void SetResolvedURL(string url)

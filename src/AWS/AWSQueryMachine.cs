@@ -9,7 +9,7 @@ namespace Fenrivel.AWS
 	/// <summary>
 	/// Sends the game server's queries: holds them until the server's address is known, then sends
 	/// them. A query that could not connect is sent again after an exponential back-off,
-	/// at most m_maxRetry times (never without a retry config).
+	/// at most m_maxRetry times.
 	/// </summary>
 	public class AWSQueryMachine
 	{
@@ -47,13 +47,13 @@ namespace Fenrivel.AWS
 
 		private IEnumerator Run(string command, byte[] postData, Dictionary<string, string> headers, Dictionary<string, string> query, Action<WWW> callback)
 		{
-			ExponentialBackoff backoff = _retryConfig == null ? null : new ExponentialBackoff(_retryConfig.m_maxCollisionth, _retryConfig.m_collisionTimeSlot);
+			ExponentialBackoff backoff = new ExponentialBackoff(_retryConfig.m_maxCollisionth, _retryConfig.m_collisionTimeSlot);
 			for (int retry = 0; ; ++retry)
 			{
 				WWW answer = null;
 				AWSRequest request = new AWSRequest(_url + command, postData, headers, query == null ? null : new Dictionary<string, string>(query), www => answer = www);
 				yield return request.StartRequestCoroutine();
-				if (answer.error != WWWErrorStr.m_couldNotConnect || backoff == null || retry >= _retryConfig.m_maxRetry)
+				if (answer.error != WWWErrorStr.m_couldNotConnect || retry >= _retryConfig.m_maxRetry)
 				{
 					callback(answer);
 					yield break;
