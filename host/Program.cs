@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using ServerStandIns;
+using UnityEngine.Host;
+
+namespace Fenrivel.Host
+{
+	/// <summary>
+	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
+	/// the player's actions from the command line or a script.
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [command; ...]
+	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
+	/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit. Exit code 1: a command
+	/// failed; 2: the time ran out (or the game quit) before the script's end.
+	/// </summary>
+	internal static class Program
+	{
+		private const float Dt = 1f / 30f;
+
+		private static float s_Time;
+
+		private static float s_Limit = float.MaxValue;
+
+		private static bool s_Quit;
+
+		private sealed class Stop : Exception
+		{
+		}
+
+		private static int Main(string[] args)
+		{
+			string data = "data";
+			string scene = null;
+			List<string> script = new List<string>();
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+					case "--data": data = args[++i]; break;
+					case "--script": script.AddRange(File.ReadAllLines(args[++i])); break;
+					case "--seconds": s_Limit = Num(args[++i]); break;
+					case "--scene": scene = args[++i]; break;
+					default: script.AddRange(args[i].Split(';')); break;
+				}
+			}
+			Directory.CreateDirectory(data);
+			Engine.PersistentDataPath = Path.GetFullPath(data);
+			Engine.Log = (type, message) => Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
+			IDisposable servers = StartServers();
+			Scenes.Setup();
+			int rc = 0;
+			try
+			{
+				Engine.LoadScene(scene ?? Engine.SceneNames[0]);
+				foreach (string line in script.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith('#')))
+				{
+					Console.WriteLine("> " + line);
+					if (!Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+					{
+						rc = 1;
+						break;
+					}
+				}
+				while (script.Count == 0)
+				{
+					Frame();
+				}
+			}
+			catch (Stop)
+			{
+				rc = s_Quit || script.Count == 0 ? 0 : 2;
+				Console.WriteLine("[host] stopped at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
+			}
+			Engine.SendApplicationQuit();
+			servers?.Dispose();
+			return rc;
+		}
+
+		/// <summary>Starts the stand-in servers on 127.0.0.1 (they map the game's host names to themselves).</summary>
+		private static IDisposable StartServers()
+		{
+			string folder = StandInServers.DefaultDataFolder;
+			if (!Directory.Exists(folder))
+			{
+				Console.WriteLine("[host] no stand-in server data at " + folder + ": servers not started");
+				return null;
+			}
+			StandInServers servers = StandInServers.Start(folder);
+			Console.WriteLine("[host] stand-in servers: game " + servers.GameServerUrl + ", S3 " + servers.S3Url + ", country " + servers.CountryUrl);
+			return servers;
+		}
+
+		private static float Num(string s)
+		{
+			return float.Parse(s, CultureInfo.InvariantCulture);
+		}
+
+		private static void Frame()
+		{
+			if (s_Time >= s_Limit || Engine.QuitRequested)
+			{
+				throw new Stop();
+			}
+			Engine.Step(Dt);
+			s_Time += Dt;
+		}
+
+		private static void Wait(float seconds)
+		{
+			for (float t = 0f; t < seconds - 1e-4f; t += Dt)
+			{
+				Frame();
+			}
+		}
+
+		/// <summary>Runs one command of the player; false when it failed and the run must stop.</summary>
+		private static bool Do(string[] w)
+		{
+			switch (w[0])
+			{
+				case "wait":
+					Wait(Num(w[1]));
+					return true;
+				case "until-scene":
+				case "until-object":
+					for (float t = 0f; w[0] == "until-scene" ? Scenes.Current != w[1] || Engine.SceneLoadPending : GameObject.Find(w[1]) == null; t += Dt)
+					{
+						if (t > (w.Length > 2 ? Num(w[2]) : 60f))
+						{
+							Console.WriteLine("[host] no " + w[1] + " in time");
+							return false;
+						}
+						Frame();
+					}
+					return true;
+				case "click":
+				case "type":
+					GameObject go = GameObject.Find(w[1]);
+					if (go == null)
+					{
+						Console.WriteLine("[host] no active object " + w[1]);
+						return false;
+					}
+					if (w[0] == "type")
+					{
+						go.GetComponent<UIInput>().text = string.Join(' ', w.Skip(2));
+					}
+					else
+					{
+						Click(go);
+					}
+					return true;
+				case "key":
+					KeyCode key = Enum.Parse<KeyCode>(w[1], true);
+					if (w[2] != "up")
+					{
+						Engine.SetKey(key, true);
+						Frame();
+					}
+					if (w[2] != "down")
+					{
+						Engine.SetKey(key, false);
+						Frame();
+					}
+					return true;
+				case "touch":
+					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[1]), Num(w[2])), 0f);
+					return true;
+				case "drag":
+					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
+					return true;
+				case "tree":
+					foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+					{
+						Print(root, "");
+					}
+					return true;
+				case "quit":
+					s_Quit = true;
+					throw new Stop();
+				default:
+					Console.WriteLine("[host] unknown command " + w[0]);
+					return false;
+			}
+		}
+
+		/// <summary>
+		/// What NGUI's camera does on a tap: OnPress(true), then OnPress(false) and OnClick, unless
+		/// the camera's event mask leaves out the object's layer or its button is disabled.
+		/// </summary>
+		private static void Click(GameObject go)
+		{
+			UICamera cam = UICamera.FindCameraForLayer(go.layer);
+			UIButton button = go.GetComponent<UIButton>();
+			if ((cam != null && (cam.eventReceiverMask & (1 << go.layer)) == 0) || (button != null && !button.isEnabled))
+			{
+				Console.WriteLine("[host] " + go.name + " takes no input now");
+				return;
+			}
+			UICamera.current = cam;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			UICamera.current = null;
+			Frame();
+			UICamera.current = cam;
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			UICamera.current = null;
+			Frame();
+		}
+
+		/// <summary>Prints the active objects under t with their components.</summary>
+		private static void Print(Transform t, string indent)
+		{
+			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + ")");
+			foreach (Transform child in t)
+			{
+				if (child.gameObject.activeSelf)
+				{
+					Print(child, indent + "  ");
+				}
+			}
+		}
+
+		/// <summary>One finger from a to b over the given seconds (a tap when they are the same).</summary>
+		private static void Touch(Vector2 a, Vector2 b, float seconds)
+		{
+			Engine.SetTouches(new UnityEngine.Touch(0, a, TouchPhase.Began));
+			Engine.SetMouse(a, 0, true);
+			Frame();
+			for (float t = Dt; t < seconds; t += Dt)
+			{
+				Vector2 p = Vector2.Lerp(a, b, t / seconds);
+				Engine.SetTouches(new UnityEngine.Touch(0, p, TouchPhase.Moved));
+				Engine.SetMousePosition(p);
+				Frame();
+			}
+			Engine.SetTouches(new UnityEngine.Touch(0, b, TouchPhase.Ended));
+			Engine.SetMouse(b, 0, false);
+			Frame();
+			Engine.SetTouches();
+		}
+	}
+}
