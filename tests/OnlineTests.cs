@@ -118,7 +118,7 @@ namespace Fenrivel.Tests
 			Assert.False(online.m_goPlayManager.IsLogIn());
 			warning.m_okButtonCallback.SendMessage("OnPress", false);
 
-			Server("/registerLogin", "user_id=" + _me + "&access_token=other-device");
+			Session(_me);
 			logIn("secret");
 			Until(() => online.m_logInCompleted, "the log-in");
 			Assert.Equal(_me, online.m_gameUserID);
@@ -180,7 +180,7 @@ namespace Fenrivel.Tests
 			SeaGameOnlineManager online = LogIn();
 			OnlineLeaderboardManager boards = ApplicationFactory.GetOnlineLeaderboardManager();
 			Until(boards.IsScoreReady, "the boards");
-			Server("/registerLogin", "user_id=" + _me + "&access_token=other-device");
+			Session(_me);
 			boards.UpdateScore(100);
 			Until(() => !online.m_logInCompleted, "the log-out");
 			Assert.False(online.m_goPlayManager.IsLogIn());
