@@ -105,6 +105,12 @@ namespace Fenrivel.Host
 			{
 				throw new Stop();
 			}
+			// The network answers in real time: a frame waits (up to 5 s) for the requests in flight,
+			// so a script's game-time waits see the answers a device would.
+			for (int i = 0; i < 5000 && Engine.PendingWebRequests > 0; i++)
+			{
+				System.Threading.Thread.Sleep(1);
+			}
 			Engine.Step(Dt);
 			s_Time += Dt;
 		}

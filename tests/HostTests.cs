@@ -37,7 +37,7 @@ namespace Fenrivel.Tests
 			return data;
 		}
 
-		[Fact(Skip = "ChoosingLanguageHUD is out of the build until ApplicationFactory compiles")]
+		[Fact]
 		public void ChosenLanguageIsSavedAndTheNextStartSkipsTheLanguageScreen()
 		{
 			string data = NewDataFolder();
@@ -58,7 +58,7 @@ namespace Fenrivel.Tests
 			Assert.True(run.Output.IndexOf("[scene] SplashScene") < run.Output.IndexOf("[scene] TitleScene"), run.Output);
 		}
 
-		[Fact(Skip = "the language screen and LoginPanel are out of the build until ApplicationFactory compiles")]
+		[Fact]
 		public void StartScriptReachesTheMainMenu()
 		{
 			var run = RunHost(NewDataFolder(), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "start.txt")));
