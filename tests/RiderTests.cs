@@ -9,6 +9,7 @@ using Fenrivel.Customization;
 using Fenrivel.Events;
 using Fenrivel.Events.Trigger;
 using Fenrivel.Factory;
+using Fenrivel.Host;
 using Fenrivel.HUD.WhilePlayHUD;
 using Fenrivel.Items;
 using Fenrivel.Level;
