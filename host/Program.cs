@@ -14,7 +14,7 @@ namespace Fenrivel.Host
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [command; ...]
 	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
-	/// wait S, until-scene NAME [s], until-object OBJECT [s], tree, quit. Exit code 1: a command
+	/// wait S, until-scene NAME [s], until-object OBJECT [s], tree [OBJECT], quit. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
@@ -180,7 +180,7 @@ namespace Fenrivel.Host
 					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
 					return true;
 				case "tree":
-					foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+					foreach (Transform root in w.Length > 1 ? new[] { GameObject.Find(w[1])?.transform }.Where(t => t != null) : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 					{
 						Print(root, "");
 					}
@@ -218,10 +218,11 @@ namespace Fenrivel.Host
 			Frame();
 		}
 
-		/// <summary>Prints the active objects under t with their components.</summary>
+		/// <summary>Prints the active objects under t with their components (and a label's text).</summary>
 		private static void Print(Transform t, string indent)
 		{
-			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + ")");
+			UILabel label = t.GetComponent<UILabel>();
+			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + ")" + (label != null ? " \"" + label.text + "\"" : ""));
 			foreach (Transform child in t)
 			{
 				if (child.gameObject.activeSelf)

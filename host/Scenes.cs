@@ -22,11 +22,14 @@ namespace Fenrivel.Host
 		private const string Ui = "UI Camera: Camera UICamera";
 
 		/// <summary>
-		/// Scene → root objects, "Name[#Tag]: Types | field=value; placeholder.field=value". For a
+		/// Scene → root objects, "Name[#Tag]: Types [off] [prefab] | field=value; placeholder.field=value"
+		/// ("off": the root starts inactive; "prefab": it is a template, never active). For a
 		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
-		/// array element each; any other component is added), "/Root[/path]" (that object of the
-		/// scene instead of a placeholder). For other fields it is the value.
+		/// array element each; any other component is added), "pos=x,y,z" (its local position),
+		/// "/Root[/path]" (that object of the
+		/// scene instead of a placeholder). For a field holding assets it is their Resources paths
+		/// (a folder: all its assets). For other fields it is the value.
 		/// The first scene is the one the player starts with.
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
@@ -34,7 +37,22 @@ namespace Fenrivel.Host
 			("ChoosingLanguageScene", new[] { Ui, "ChoosingLanguageHUD: ChoosingLanguageHUD | _hudParent=off; _englishButton=in _hudParent; _malayButton=in _hudParent" }),
 			("SplashScene", new[] { Ui, "SplashScreenHUD: SplashScreenHUD | m_firstTweenAlpha=off; m_secondTweenAlpha=off" }),
 			("TitleScene", new[] { Ui, "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
-			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "NewMainMenuHUD: NewMainMenuHUD" }),
+			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "ItemBuyHUD: ItemBuyHUD prefab | _buyButton=+ButtonCallBack", "TrickCard: TrickCard prefab",
+				"RankRow: NewMainMenuRankHUD prefab", "OutfitBuyHUD: OutfitBuyHUD prefab",
+				"PopupManager#PopupManager: PopupManager | m_popups=+NotEnoughCoinsPopUp +AnimationPopup +ItemShopPopup +MessagePopUp +GetOutfitPopup +SettingMainMenuPopup +GameCenterPopUp +BikeUpgradePopup +TrickLearnConfirmPopup +TrickGetPopUp +GetBroosterRewardPopup +RedeemItemPopUp +RedeemCodeSubmitPopup; m_popups._heartsTextStringKey=NextProteinBarTime; m_popups._itemBuyHUDPrefab=/ItemBuyHUD; m_popups.m_newMainMenuHUD=/NewMainMenuHUD; m_popups._currentLevelSkillLabel=+TweenAlpha; m_popups._nextLevelSkillLabel=+TweenAlpha",
+				"RightButtons: NewMainMenuRightButtonsPanel | _bikeShopButton=+ButtonCallBack; _outfitterButton=+ButtonCallBack",
+				"ModelHUD: NewMainMenuModelHUD | _humanGO=+CharacterCustomization; _bikeGO=+BikeCustomization; _bikeCheckBox.mChecked=False; _humanCheckBox.mChecked=False; _rightButtonPanel=/RightButtons; _newMainMenuHUD=/NewMainMenuHUD; _customizeSerialization._characterCustomization=/ModelHUD/_humanGO; _customizeSerialization._bikeCustomization=/ModelHUD/_bikeGO",
+				"HeartBar: NewMainMenuHeartBar | _countLightList=+UISprite +UISprite +UISprite +UISprite +UISprite", "CoinBar: NewMainMenuCoinBar", "DiamondBar: NewMainMenuDiamondBar",
+				"TrickSlotPanel: TrickSlotPanel off | _trickCardPrefab=/TrickCard; _trickPreviewAnimation=/ModelHUD/_trickPreviewAnimation; _trickInventoryPanel=/TrickInventoryPanel; _trickLessonChooserPanel=/TrickLessonChooserPanel",
+				"TrickInventoryPanel: TrickInventoryPanel off | _trickCardPrefab=/TrickCard; _trickSlotPanel=/TrickSlotPanel",
+				"TrickLessonChooserPanel: TrickLessonChooserPanel off | _basicNutPriceTier=1; _advanceWrenchPriceTier=1; _trickLessonLearnPanel=/TrickLessonLearnPanel",
+				"TrickLessonLearnPanel: TrickLessonLearnPanel off | _trickCardPrefab=/TrickCard; _confirmaionPopup=/PopupManager/TrickLearnConfirmPopup; _getTrickPopUp=/PopupManager/TrickGetPopUp",
+				"Outfitter: OutfitterHUD off | _outfitBuyHUDPrefab=/OutfitBuyHUD; _outfitterModelHUD._bikeCustomization=/ModelHUD/_bikeGO; _outfitterModelHUD._characterCustomization=/ModelHUD/_humanGO; _outfitterModelHUD._customizeSerialization=/ModelHUD/_customizeSerialization; _outfitterModelHUD._newMainMenuModelHUD=/ModelHUD",
+				"Upgrade: NewMainMenuBroostAndUpgradeManager off | _upgradeButtons=+ButtonCallBack +ButtonCallBack +ButtonCallBack; _upgradeInfos=Upgrades; _broosterButtons=+BroosterButton +BroosterButton +BroosterButton +BroosterButton +ButtonCallBack; _broosterInfos=Boosters",
+				"Profile: NewMainMenuProfile off | _customizeSerialization=/ModelHUD/_customizeSerialization; _newMainMenuModelHUD=/ModelHUD",
+				"NewMainMenuHUD: NewMainMenuHUD | _popupManager=/PopupManager; _outfitterHUD=/Outfitter; _broostAndUpgradePanel=/Upgrade; _trickInventoryPanel=/TrickInventoryPanel; _trickLessonLearnPanel=/TrickLessonLearnPanel; _newMainMenuProfile=/Profile; _outfitterButton=/RightButtons/_outfitterButton; _bikeShopButton=/RightButtons/_bikeShopButton; _heartBar=/HeartBar; _coinBar=/CoinBar; _diamondBar=/DiamondBar; _modelHUD=/ModelHUD; _mainMenuLeaderboardHUD._prefabRank=/RankRow; _mainMenuLeaderboardHUD._dragPanel=+UIPanel; _mainMenuLeaderboardHUD._tabs._lastWeekButtonCallBack=pos=0,0,1; "
+					+ "_shownWithLeaderboardMode=/RightButtons /NewMainMenuHUD/_uiGrid; _shownWithUpgradeMode=/Upgrade /NewMainMenuHUD/_upgradeBackButton; _showWithOutfitMode=/Outfitter /NewMainMenuHUD/_outfitterBackButton; _showWithProfileMode=/Profile /NewMainMenuHUD/_profileBackButton; "
+					+ "_showWithTrickShopMode=/TrickSlotPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickInventoryMode=/TrickSlotPanel /TrickInventoryPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickDeckMode=/TrickLessonChooserPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickLearnMode=/TrickLessonLearnPanel" }),
 			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; m_popupManager.m_popups=+DialogPopUp" }),
 			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "GameManager#GameManager: GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_dynamicCamera=/PlayerMainCamera",
 				"LevelConstructor: LevelConstructor", "Player#Player: Player", "PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
@@ -89,6 +107,7 @@ namespace Fenrivel.Host
 			}
 			s_Built.Clear();
 			List<(Component, Dictionary<string, string>)> fills = new List<(Component, Dictionary<string, string>)>();
+			List<GameObject> off = new List<GameObject>();
 			foreach (string spec in roots)
 			{
 				string[] parts = spec.Split('|');
@@ -102,7 +121,12 @@ namespace Fenrivel.Host
 				}
 				Dictionary<string, string> set = parts.Length < 2 ? new Dictionary<string, string>() : parts[1].Split(';')
 					.Select(s => s.Split('=', 2)).ToDictionary(p => p[0].Trim(), p => p[1].Trim());
-				foreach (string typeName in head[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				string[] types = head[1].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if (types.Contains("prefab"))
+				{
+					Engine.MarkAsPrefab(go);
+				}
+				foreach (string typeName in types.Except(new[] { "off", "prefab" }))
 				{
 					Type type = Find(typeName);
 					Component c = type == null ? null : go.GetComponent(type) ?? go.AddComponent(type);
@@ -113,12 +137,16 @@ namespace Fenrivel.Host
 					}
 				}
 				s_Built.Add(go);
+				if (types.Contains("off"))
+				{
+					off.Add(go);
+				}
 			}
 			foreach ((Component c, Dictionary<string, string> set) in fills)
 			{
 				Fill(c, c.gameObject, "", 0, set);
 			}
-			foreach (GameObject go in s_Built)
+			foreach (GameObject go in s_Built.Except(off))
 			{
 				go.SetActive(true);
 			}
@@ -151,7 +179,7 @@ namespace Fenrivel.Host
 			}
 		}
 
-		/// <summary>Adds the "+T" components that are not <paramref name="main"/>'s kind, and sets the "@Layer".</summary>
+		/// <summary>Adds the "+T" components that are not <paramref name="main"/>'s kind, and sets the "@Layer" and "pos=".</summary>
 		private static void Apply(GameObject go, string[] words, Type main)
 		{
 			foreach (string w in words)
@@ -164,6 +192,11 @@ namespace Fenrivel.Host
 				else if (w.StartsWith('@'))
 				{
 					go.layer = LayerMask.NameToLayer(w.Substring(1));
+				}
+				else if (w.StartsWith("pos="))
+				{
+					float[] p = w.Substring(4).Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+					go.transform.localPosition = new Vector3(p[0], p[1], p[2]);
 				}
 			}
 		}
@@ -205,7 +238,7 @@ namespace Fenrivel.Host
 						for (int i = 0, n = items.Count > 0 || depth >= MaxDepth ? 0 : et == null ? 1 : kinds.Count; i < n; i++)
 						{
 							string name = kinds[i] != rt ? kinds[i].Name : et == null ? f.Name : f.Name + "[" + i + "]";
-							GameObject go = Make(kinds[i], name, owner, words, key, depth + 1, set, out object item);
+							GameObject go = Make(kinds[i], rt, name, owner, words, key, depth + 1, set, out object item);
 							made[f.Name] = go;
 							int at = Array.IndexOf(words, "in");
 							if (at >= 0 && at + 1 < words.Length)
@@ -218,6 +251,11 @@ namespace Fenrivel.Host
 							}
 						}
 						current = et == null ? items.FirstOrDefault() : ToCollection(ft, et, items);
+					}
+					else if (value != null && typeof(UnityEngine.Object).IsAssignableFrom(rt))
+					{
+						List<object> assets = value.Split(' ').SelectMany(p => Resources.LoadAll(p, rt)).ToList<object>();
+						current = et == null ? assets.FirstOrDefault() : ToCollection(ft, et, assets);
 					}
 					else if (value != null)
 					{
@@ -252,8 +290,8 @@ namespace Fenrivel.Host
 			}
 		}
 
-		/// <summary>Makes a blank object named after the field holding a component of the given type (or being the GameObject).</summary>
-		private static GameObject Make(Type type, string name, GameObject owner, string[] words, string key, int depth, Dictionary<string, string> set, out object item)
+		/// <summary>Makes a blank object named after the field holding a component of the given type (or being the GameObject); the field's "+T" words of other kinds are added.</summary>
+		private static GameObject Make(Type type, Type field, string name, GameObject owner, string[] words, string key, int depth, Dictionary<string, string> set, out object item)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(owner.transform, false);
@@ -268,7 +306,7 @@ namespace Fenrivel.Host
 			{
 				Dress(go, type);
 			}
-			Apply(go, words, type);
+			Apply(go, words, field);
 			if (c != null)
 			{
 				Fill(c, go, key + ".", depth, set);
