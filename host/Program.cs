@@ -13,7 +13,7 @@ namespace Fenrivel.Host
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--scene FIRST] [command; ...]
-	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
+	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], tree [OBJECT], quit. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
@@ -75,6 +75,7 @@ namespace Fenrivel.Host
 				rc = s_Quit || script.Count == 0 ? 0 : 2;
 				Console.WriteLine("[host] stopped at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
 			}
+			Engine.OpenedUrls.ForEach(url => Console.WriteLine("[host] opened " + url));
 			Engine.SendApplicationQuit();
 			servers?.Dispose();
 			return rc;
@@ -145,7 +146,7 @@ namespace Fenrivel.Host
 					return true;
 				case "click":
 				case "type":
-					GameObject go = GameObject.Find(w[1]);
+					GameObject go = w[0] == "click" && w.Length > 2 ? Nth(w[1], int.Parse(w[2])) : GameObject.Find(w[1]);
 					if (go == null)
 					{
 						Console.WriteLine("[host] no active object " + w[1]);
@@ -216,6 +217,15 @@ namespace Fenrivel.Host
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			UICamera.current = null;
 			Frame();
+		}
+
+		/// <summary>The n-th (from 0) active object of that name or path, in the order they were made.</summary>
+		private static GameObject Nth(string path, int n)
+		{
+			Func<Transform, string> full = null;
+			full = t => (t.parent == null ? "" : full(t.parent)) + "/" + t.name;
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && full(t).EndsWith("/" + path.Trim('/')))
+				.Select(t => t.gameObject).ElementAtOrDefault(n);
 		}
 
 		/// <summary>Prints the active objects under t with their components (and a label's text).</summary>

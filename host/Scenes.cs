@@ -22,7 +22,7 @@ namespace Fenrivel.Host
 		private const string Ui = "UI Camera: Camera UICamera";
 
 		/// <summary>
-		/// Scene → root objects, "Name[#Tag]: Types [off] [prefab] | field=value; placeholder.field=value"
+		/// Scene → root objects, "Name[#Tag]: Types [off] [prefab] [@Layer] | field=value; placeholder.field=value"
 		/// ("off": the root starts inactive; "prefab": it is a template, never active). For a
 		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
@@ -37,9 +37,9 @@ namespace Fenrivel.Host
 			("ChoosingLanguageScene", new[] { Ui, "ChoosingLanguageHUD: ChoosingLanguageHUD | _hudParent=off; _englishButton=in _hudParent; _malayButton=in _hudParent" }),
 			("SplashScene", new[] { Ui, "SplashScreenHUD: SplashScreenHUD | m_firstTweenAlpha=off; m_secondTweenAlpha=off" }),
 			("TitleScene", new[] { Ui, "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
-			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "ItemBuyHUD: ItemBuyHUD prefab | _buyButton=+ButtonCallBack", "TrickCard: TrickCard prefab",
-				"RankRow: NewMainMenuRankHUD prefab", "OutfitBuyHUD: OutfitBuyHUD prefab",
-				"PopupManager#PopupManager: PopupManager | m_popups=+NotEnoughCoinsPopUp +AnimationPopup +ItemShopPopup +MessagePopUp +GetOutfitPopup +SettingMainMenuPopup +GameCenterPopUp +BikeUpgradePopup +TrickLearnConfirmPopup +TrickGetPopUp +GetBroosterRewardPopup +RedeemItemPopUp +RedeemCodeSubmitPopup; m_popups._heartsTextStringKey=NextProteinBarTime; m_popups._itemBuyHUDPrefab=/ItemBuyHUD; m_popups.m_newMainMenuHUD=/NewMainMenuHUD; m_popups._currentLevelSkillLabel=+TweenAlpha; m_popups._nextLevelSkillLabel=+TweenAlpha",
+			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "ItemBuyHUD: ItemBuyHUD prefab @HUDPopup | _buyButton=+ButtonCallBack", "TrickCard: TrickCard prefab",
+				"RankRow: NewMainMenuRankHUD prefab", "OutfitBuyHUD: OutfitBuyHUD prefab | _buyButton._imageButton=+UISprite",
+				"PopupManager#PopupManager: PopupManager | m_popups=+NotEnoughCoinsPopUp +AnimationPopup +ItemShopPopup +MessagePopUp +GetOutfitPopup +SettingMainMenuPopup +GameCenterPopUp +BikeUpgradePopup +TrickLearnConfirmPopup +TrickGetPopUp +GetBroosterRewardPopup +RedeemItemPopUp +RedeemCodeSubmitPopup; m_popups._heartsTextStringKey=NextProteinBarTime; m_popups._coinsTextStringKey=NotEnoughCoins; m_popups._diamondsTextStringKey=NotEnoughDiamonds; m_popups._itemBuyHUDPrefab=/ItemBuyHUD; m_popups.m_newMainMenuHUD=/NewMainMenuHUD; m_popups._currentLevelSkillLabel=+TweenAlpha; m_popups._nextLevelSkillLabel=+TweenAlpha",
 				"RightButtons: NewMainMenuRightButtonsPanel | _bikeShopButton=+ButtonCallBack; _outfitterButton=+ButtonCallBack",
 				"ModelHUD: NewMainMenuModelHUD | _humanGO=+CharacterCustomization; _bikeGO=+BikeCustomization; _bikeCheckBox.mChecked=False; _humanCheckBox.mChecked=False; _rightButtonPanel=/RightButtons; _newMainMenuHUD=/NewMainMenuHUD; _customizeSerialization._characterCustomization=/ModelHUD/_humanGO; _customizeSerialization._bikeCustomization=/ModelHUD/_bikeGO",
 				"HeartBar: NewMainMenuHeartBar | _countLightList=+UISprite +UISprite +UISprite +UISprite +UISprite", "CoinBar: NewMainMenuCoinBar", "DiamondBar: NewMainMenuDiamondBar",
@@ -126,7 +126,8 @@ namespace Fenrivel.Host
 				{
 					Engine.MarkAsPrefab(go);
 				}
-				foreach (string typeName in types.Except(new[] { "off", "prefab" }))
+				Apply(go, types, null);
+				foreach (string typeName in types.Where(t => char.IsLetter(t[0])).Except(new[] { "off", "prefab" }))
 				{
 					Type type = Find(typeName);
 					Component c = type == null ? null : go.GetComponent(type) ?? go.AddComponent(type);
