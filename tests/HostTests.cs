@@ -12,7 +12,7 @@ namespace Fenrivel.Tests
 	/// </summary>
 	public class HostTests
 	{
-		private static (int Code, string Output) RunHost(string data, string script, params string[] options)
+		internal static (int Code, string Output) RunHost(string data, string script, params string[] options)
 		{
 			string file = Path.Combine(data, "..", Path.GetFileName(data) + ".txt");
 			File.WriteAllText(file, script);
@@ -30,7 +30,7 @@ namespace Fenrivel.Tests
 			}
 		}
 
-		private static string NewDataFolder()
+		internal static string NewDataFolder()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "fenrivel-host-" + Path.GetRandomFileName());
 			Directory.CreateDirectory(data);

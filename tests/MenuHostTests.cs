@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine.Host;
+using Xunit;
+
+namespace Fenrivel.Tests
+{
+	/// <summary>
+	/// The main menu's jobs as the player runs them from the host: the scene the host builds, the
+	/// clicks of the example scripts (host/examples/menu-*.txt) and what is saved in the data
+	/// folder. A new profile has 5 hearts, 100 coins and 5 diamonds.
+	/// </summary>
+	[Collection("Engine")]
+	public class MenuHostTests
+	{
+		private static string Run(string data, string script)
+		{
+			var run = HostTests.RunHost(data, script, "--scene", "NewMainMenuScene");
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			return run.Output;
+		}
+
+		private static string Example(string data, string job)
+		{
+			return Run(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "menu-" + job + ".txt")));
+		}
+
+		private static string Saved(string data, string file = "PlayerPrefs.json")
+		{
+			return File.ReadAllText(Path.Combine(data, file)).Replace("\\\"", "\"");
+		}
+
+		private static string After(string output, string command)
+		{
+			return output.Substring(output.IndexOf("> " + command));
+		}
+
+		/// <summary>A saved profile with the given hearts, the next one due in the given minutes.</summary>
+		private static string ProfileWithHearts(int hearts, double minutesToNext)
+		{
+			string data = HostTests.NewDataFolder();
+			Run(data, "wait 0.5\nclick HeartBar/_plusButton\nwait 0.5\nclick ItemBuyHUD(Clone)/_buyButton\n");
+			string prefs = Path.Combine(data, "PlayerPrefs.json");
+			string text = Regex.Replace(File.ReadAllText(prefs), @"HeartCount\\"":\d+", "HeartCount\\\":" + hearts);
+			text = Regex.Replace(text, @"NextHeartTimestamp\\"":\\""[^\\]*", "NextHeartTimestamp\\\":\\\"" + DateTime.UtcNow.AddMinutes(minutesToNext).ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
+			File.WriteAllText(prefs, text);
+			return data;
+		}
+
+		[Fact]
+		public void ReadyOpensThePreRunScreenAndEscapeClosesThePopupThenStepsBackToTheTitle()
+		{
+			string output = Example(HostTests.NewDataFolder(), "shell");
+			Assert.Contains("Upgrade (NewMainMenuBroostAndUpgradeManager)", After(output, "tree Upgrade"));
+			Assert.Contains("_readyButton (ButtonCallBack", After(output, "tree _readyButton"));
+			Assert.DoesNotContain("SettingMainMenuPopup (", After(output, "tree SettingMainMenuPopup"));
+			Assert.Contains("[scene] TitleScene", After(output, "tree SettingMainMenuPopup"));
+		}
+
+		[Fact]
+		public void PlaySpendsAHeartAndGoesToTheControlChoice()
+		{
+			string output = Example(HostTests.NewDataFolder(), "play");
+			Assert.Contains("\"Next in 4:5", After(output, "tree HeartBar"));
+			Assert.Contains("[scene] ChoosingControlScene", output);
+		}
+
+		[Fact]
+		public void PlayWithoutAHeartOnlyShowsTheWait()
+		{
+			string output = Run(ProfileWithHearts(0, 4.5), "wait 0.5\nclick _readyButton\nclick _playButton\nwait 1.5\ntree NotEnoughCoinsPopUp\n");
+			Assert.Contains("m_okButtonCallback", After(output, "tree NotEnoughCoinsPopUp"));
+			Assert.Contains("\"Next in 4:2", After(output, "tree NotEnoughCoinsPopUp"));
+			Assert.DoesNotContain("[scene] ChoosingControlScene", output);
+		}
+
+		[Fact]
+		public void TheHeartBarRefillsTheMissedHeartsAndCountsDownToTheNext()
+		{
+			string output = Run(ProfileWithHearts(0, -12), "wait 0.5\ntree HeartBar/_nextHeartTimeLeft\n");
+			Assert.Matches("\"Next in 2:5\\d\"", After(output, "tree HeartBar"));
+		}
+
+		[Fact]
+		public void LoggedOutTheLeaderboardShowsTheLocalHighScoreThisWeekOnly()
+		{
+			string data = HostTests.NewDataFolder();
+			Engine.Reset();
+			Engine.PersistentDataPath = data;
+			new LocalScore().SetLocalHighScore(4321);
+			string output = Example(data, "leaderboard");
+			Assert.Contains("_scoreLabel (UILabel) \"4,321\"", After(output, "tree _uiGrid"));
+			Assert.DoesNotContain("RankRow", After(output, "click _lastWeekButtonCallBack"));
+			Assert.Contains("\"Friends Leaderboard\"", After(output, "tree _leaderboardNameLabel"));
+		}
+
+		[Fact]
+		public void SettingsCancelDropsTheChangeOkSavesItAndThePrivacyLinkOpens()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "settings");
+			Assert.Contains("\"MuteMusic\":false,\"MuteSoundEffect\":true", Saved(data, "audioSetting.json"));
+			Assert.Contains("[host] opened http://www.studio.example/privacypolicy", output);
+		}
+
+		[Fact]
+		public void TheItemShopSellsAHeartForDiamondsRefusesWhenShortAndCreditsNoUnpaidDiamonds()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "itemshop");
+			Assert.Contains("\"Diamond\":3,", Saved(data));
+			Assert.Contains("\"HeartCount\":6,", Saved(data));
+			Assert.Contains("declined", output);
+			Assert.Contains("_countLabel (UILabel) \"3\"", After(output, "tree DiamondBar"));
+		}
+
+		[Fact]
+		public void TheOutfitterRefusesASetTooDearSellsOneForDiamondsAndSavesItWorn()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "outfitter");
+			Assert.Contains("\"NotEnoughCoins\"", After(output, "tree NotEnoughCoinsPopUp"));
+			Assert.Contains("\"Owned\"", After(output, "tree Outfitter"));
+			Assert.Contains("\"Diamond\":1,", Saved(data));
+			Assert.Contains("\"HELMET\":\"Rider_Collector_Helmet_Male\"", Saved(data));
+		}
+
+		[Fact]
+		public void TheBikeInUseIsUpgradedForCoins()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "bikeupgrade");
+			Assert.Contains("\"Lv. 2\"", After(output, "tree OutfitBuyHUD"));
+			Assert.Contains("\"Bike_Default_Frame\":1", Saved(data));
+			Assert.Contains("\"Coin\":425,", Saved(data));
+		}
+
+		[Fact]
+		public void ACardOfTheBasicDeckIsLearntForItsPrice()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "trickshop");
+			Assert.Contains("_trickName (UILabel) \"Trick 1\"", After(output, "tree TrickGetPopUp"));
+			Assert.Contains("\"Coin\":0,", Saved(data));
+			Assert.Contains("\"OwnTricks\":[\"TRICK1\"]", Saved(data));
+		}
+
+		[Fact]
+		public void BeforeTheRunAnUpgradeIsBoughtAndABoosterHoldsItsPrice()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "prerun");
+			Assert.Contains("\"HealthLevel\":2,", Saved(data));
+			Assert.Contains("\"Coin\":300,", Saved(data));
+			Assert.Contains("\"1\"", After(output, "tree _broosterButtons"));
+			Assert.Contains("\"200\"", After(output, "tree CoinBar"));
+		}
+	}
+}
