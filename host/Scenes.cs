@@ -27,9 +27,9 @@ namespace Fenrivel.Host
 		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
 		/// array element each; any other component is added), "pos=x,y,z" (its local position),
-		/// "/Root[/path]" (that object of the
-		/// scene instead of a placeholder). For a field holding assets it is their Resources paths
-		/// (a folder: all its assets). For other fields it is the value.
+		/// "/Root[/path]" (that object of the scene instead of a placeholder). For a field holding
+		/// assets it is their Resources paths (a folder: all its assets). For other fields it is the
+		/// value.
 		/// The first scene is the one the player starts with.
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
