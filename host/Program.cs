@@ -13,9 +13,9 @@ namespace Fenrivel.Host
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [command; ...]
-	/// Commands: click|type OBJECT [text], key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
+	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.M()|.M(text)...]
-	/// (printed after each frame it changes), tree, quit. --step: seconds a frame, --seed: Random's seed. Exit code 1: a command
+	/// (printed after each frame it changes), tree [OBJECT], quit. --step: seconds a frame, --seed: Random's seed. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
@@ -80,6 +80,7 @@ namespace Fenrivel.Host
 				rc = s_Quit || script.Count == 0 ? 0 : 2;
 				Console.WriteLine("[host] stopped at " + s_Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
 			}
+			Engine.OpenedUrls.ForEach(url => Console.WriteLine("[host] opened " + url));
 			Engine.SendApplicationQuit();
 			servers?.Dispose();
 			return rc;
@@ -172,7 +173,7 @@ namespace Fenrivel.Host
 					return true;
 				case "click":
 				case "type":
-					GameObject go = GameObject.Find(w[1]);
+					GameObject go = w[0] == "click" && w.Length > 2 ? Nth(w[1], int.Parse(w[2])) : GameObject.Find(w[1]);
 					if (go == null)
 					{
 						Console.WriteLine("[host] no active object " + w[1]);
@@ -210,7 +211,7 @@ namespace Fenrivel.Host
 					s_Watches.Add((w[1], w[2], new string[1]));
 					return true;
 				case "tree":
-					foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+					foreach (Transform root in w.Length > 1 ? new[] { GameObject.Find(w[1])?.transform }.Where(t => t != null) : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 					{
 						Print(root, "");
 					}
@@ -248,10 +249,20 @@ namespace Fenrivel.Host
 			Frame();
 		}
 
-		/// <summary>Prints the active objects under t with their components.</summary>
+		/// <summary>The n-th (from 0) active object of that name or path, in the order they were made.</summary>
+		private static GameObject Nth(string path, int n)
+		{
+			Func<Transform, string> full = null;
+			full = t => (t.parent == null ? "" : full(t.parent)) + "/" + t.name;
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && full(t).EndsWith("/" + path.Trim('/')))
+				.Select(t => t.gameObject).ElementAtOrDefault(n);
+		}
+
+		/// <summary>Prints the active objects under t with their components (and a label's text).</summary>
 		private static void Print(Transform t, string indent)
 		{
-			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + ")");
+			UILabel label = t.GetComponent<UILabel>();
+			Console.WriteLine(indent + t.name + " (" + string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + ")" + (label != null ? " \"" + label.text + "\"" : ""));
 			foreach (Transform child in t)
 			{
 				if (child.gameObject.activeSelf)
