@@ -13,11 +13,6 @@ namespace Facebook.Unity
 	{
 		private static readonly StandInFacebook Implementation = new StandInFacebook();
 
-		public static bool IsInitialized
-		{
-			get { return Implementation.Initialized; }
-		}
-
 		public static bool IsLoggedIn
 		{
 			get { return Implementation.LoggedIn; }

@@ -93,14 +93,6 @@ namespace PathologicalGames
 			return true;
 		}
 
-		public void DestroyAll()
-		{
-			foreach (string name in new List<string>(_pools.Keys))
-			{
-				Destroy(name);
-			}
-		}
-
 		internal void Forget(SpawnPool pool)
 		{
 			SpawnPool registered;

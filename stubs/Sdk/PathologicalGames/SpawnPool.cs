@@ -129,17 +129,6 @@ namespace PathologicalGames
 			prefabPool.MoveToDespawned(instance);
 		}
 
-		public void DespawnAll()
-		{
-			foreach (PrefabPool prefabPool in _prefabPools.Values)
-			{
-				foreach (Transform instance in new List<Transform>(prefabPool.spawned))
-				{
-					Despawn(instance);
-				}
-			}
-		}
-
 		public bool IsSpawned(Transform instance)
 		{
 			PrefabPool prefabPool;

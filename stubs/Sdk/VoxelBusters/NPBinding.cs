@@ -50,11 +50,6 @@ namespace VoxelBusters.NativePlugins
 
 		public bool IsAuthenticated { get; private set; }
 
-		public string Identifier
-		{
-			get { return IsAuthenticated ? StandInIdentifier : null; }
-		}
-
 		public string Name
 		{
 			get { return IsAuthenticated ? StandInName : null; }
@@ -71,11 +66,6 @@ namespace VoxelBusters.NativePlugins
 			{
 				_onCompletion(true, null);
 			}
-		}
-
-		public void SignOut()
-		{
-			IsAuthenticated = false;
 		}
 	}
 

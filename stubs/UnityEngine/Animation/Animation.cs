@@ -21,12 +21,6 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
-	public enum QueueMode
-	{
-		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
 	/// <summary>An animation asset: a name and a length (1 second for the stand-in).</summary>
 	public sealed class AnimationClip : Object
 	{
@@ -47,39 +41,15 @@ namespace UnityEngine
 			get { return m_Length; }
 		}
 
-		public float frameRate
-		{
-			get { return m_FrameRate; }
-			set { m_FrameRate = value; }
-		}
-
 		public WrapMode wrapMode
 		{
 			get { return m_WrapMode; }
 			set { m_WrapMode = value; }
 		}
 
-		public bool legacy
-		{
-			get { return m_Legacy; }
-			set { m_Legacy = value; }
-		}
-
 		public bool empty
 		{
 			get { return false; }
-		}
-
-		public void SampleAnimation(GameObject go, float time)
-		{
-		}
-
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-		}
-
-		public void ClearCurves()
-		{
 		}
 	}
 
@@ -157,19 +127,11 @@ namespace UnityEngine
 			set { m_Clip = value; }
 		}
 
-		public bool playAutomatically
-		{
-			get { return m_PlayAutomatically; }
-			set { m_PlayAutomatically = value; }
-		}
-
 		public WrapMode wrapMode
 		{
 			get { return m_WrapMode; }
 			set { m_WrapMode = value; }
 		}
-
-		public bool animatePhysics { get; set; }
 
 		private Dictionary<string, AnimationState> States
 		{
@@ -241,12 +203,6 @@ namespace UnityEngine
 			return s.time < s.length;
 		}
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState s = this[name];
-			return s != null && IsRunning(s);
-		}
-
 		public bool Play()
 		{
 			return m_Clip != null && Play(m_Clip.name);
@@ -278,42 +234,10 @@ namespace UnityEngine
 			return Play(animation);
 		}
 
-		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength)
-		{
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			Play(animation);
-		}
-
 		public AnimationState PlayQueued(string animation)
 		{
 			Play(animation);
 			return this[animation];
-		}
-
-		public AnimationState CrossFadeQueued(string animation)
-		{
-			return PlayQueued(animation);
-		}
-
-		public void Blend(string animation)
-		{
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-		}
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
 		}
 
 		public void Stop()
@@ -333,60 +257,8 @@ namespace UnityEngine
 			}
 		}
 
-		public void Rewind()
-		{
-			foreach (AnimationState s in States.Values)
-			{
-				s.m_StartTime = Time.s_Time;
-			}
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				s.m_StartTime = Time.s_Time;
-			}
-		}
-
 		public void Sample()
 		{
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			if (clip != null)
-			{
-				AddState(clip, newName);
-			}
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			States.Remove(clipName);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			foreach (KeyValuePair<string, AnimationState> kv in new List<KeyValuePair<string, AnimationState>>(States))
-			{
-				if (kv.Value.m_Clip == clip)
-				{
-					States.Remove(kv.Key);
-				}
-			}
-		}
-
-		public int GetClipCount()
-		{
-			return States.Count;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.m_Clip : null;
 		}
 
 		public IEnumerator GetEnumerator()

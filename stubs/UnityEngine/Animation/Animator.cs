@@ -21,20 +21,10 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
 	public class Avatar : Object
 	{
-		public bool isValid
-		{
-			get { return true; }
-		}
-
-		public bool isHuman
-		{
-			get { return false; }
-		}
 	}
 
 	/// <summary>Information about an Animator layer's current state.</summary>
@@ -60,24 +50,9 @@ namespace UnityEngine
 			return h == m_FullPath || h == m_ShortName;
 		}
 
-		public bool IsTag(string tag)
-		{
-			return Animator.StringToHash(tag) == m_Tag;
-		}
-
-		public int fullPathHash
-		{
-			get { return m_FullPath; }
-		}
-
 		public int nameHash
 		{
 			get { return m_FullPath; }
-		}
-
-		public int shortNameHash
-		{
-			get { return m_ShortName; }
 		}
 
 		public float normalizedTime
@@ -95,16 +70,6 @@ namespace UnityEngine
 			get { return m_Speed; }
 		}
 
-		public float speedMultiplier
-		{
-			get { return 1f; }
-		}
-
-		public int tagHash
-		{
-			get { return m_Tag; }
-		}
-
 		public bool loop
 		{
 			get { return m_Loop; }
@@ -113,11 +78,6 @@ namespace UnityEngine
 
 	public struct AnimatorTransitionInfo
 	{
-		public int fullPathHash
-		{
-			get { return 0; }
-		}
-
 		public int nameHash
 		{
 			get { return 0; }
@@ -176,68 +136,15 @@ namespace UnityEngine
 			return (int)Crc32.Compute(Encoding.UTF8.GetBytes(name ?? ""));
 		}
 
-		public RuntimeAnimatorController runtimeAnimatorController
-		{
-			get { return m_Controller; }
-			set { m_Controller = value; }
-		}
-
-		public Avatar avatar
-		{
-			get { return m_Avatar; }
-			set { m_Avatar = value; }
-		}
-
 		public float speed
 		{
 			get { return m_Speed; }
 			set { m_Speed = value; }
 		}
 
-		public bool applyRootMotion
-		{
-			get { return m_ApplyRootMotion; }
-			set { m_ApplyRootMotion = value; }
-		}
-
-		public AnimatorCullingMode cullingMode
-		{
-			get { return m_CullingMode; }
-			set { m_CullingMode = value; }
-		}
-
-		public AnimatorUpdateMode updateMode
-		{
-			get { return m_UpdateMode; }
-			set { m_UpdateMode = value; }
-		}
-
-		public bool isHuman
-		{
-			get { return false; }
-		}
-
-		public bool hasRootMotion
-		{
-			get { return false; }
-		}
-
 		public bool isInitialized
 		{
 			get { return true; }
-		}
-
-		public int layerCount
-		{
-			get
-			{
-				int n = 1;
-				foreach (int k in m_Layers.Keys)
-				{
-					n = Math.Max(n, k + 1);
-				}
-				return n;
-			}
 		}
 
 		// ---- parameters -------------------------------------------------------------------
@@ -256,16 +163,6 @@ namespace UnityEngine
 		public void SetBool(int id, bool value)
 		{
 			m_Params[id] = value;
-		}
-
-		public bool GetBool(string name)
-		{
-			return Get(StringToHash(name), false);
-		}
-
-		public bool GetBool(int id)
-		{
-			return Get(id, false);
 		}
 
 		public void SetFloat(string name, float value)
@@ -326,31 +223,6 @@ namespace UnityEngine
 			return Get(id, 0);
 		}
 
-		public void SetTrigger(string name)
-		{
-			m_Params[StringToHash(name)] = true;
-		}
-
-		public void SetTrigger(int id)
-		{
-			m_Params[id] = true;
-		}
-
-		public void ResetTrigger(string name)
-		{
-			m_Params[StringToHash(name)] = false;
-		}
-
-		public void ResetTrigger(int id)
-		{
-			m_Params[id] = false;
-		}
-
-		public bool IsParameterControlledByCurve(string name)
-		{
-			return false;
-		}
-
 		// ---- layers and states ------------------------------------------------------------
 
 		private LayerState Layer(int layer)
@@ -367,24 +239,6 @@ namespace UnityEngine
 		public string GetLayerName(int layerIndex)
 		{
 			return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
-		}
-
-		public int GetLayerIndex(string layerName)
-		{
-			if (layerName == "Base Layer")
-			{
-				return 0;
-			}
-			if (layerName != null && layerName.StartsWith("Layer ") && int.TryParse(layerName.Substring(6), out int i))
-			{
-				return i;
-			}
-			return -1;
-		}
-
-		public float GetLayerWeight(int layerIndex)
-		{
-			return Layer(layerIndex).Weight;
 		}
 
 		public void SetLayerWeight(int layerIndex, float weight)
@@ -407,24 +261,9 @@ namespace UnityEngine
 			return info;
 		}
 
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-		{
-			return new AnimatorStateInfo();
-		}
-
-		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
-		{
-			return new AnimatorTransitionInfo();
-		}
-
 		public bool IsInTransition(int layerIndex)
 		{
 			return false;
-		}
-
-		public bool HasState(int layerIndex, int stateID)
-		{
-			return true;
 		}
 
 		private void SetState(string stateName, int layer, float normalizedTime)
@@ -491,45 +330,6 @@ namespace UnityEngine
 			SetState(stateNameHash, layer, normalizedTime);
 		}
 
-		public void CrossFade(string stateName, float transitionDuration)
-		{
-			SetState(stateName, 0, 0f);
-		}
-
-		public void CrossFade(string stateName, float transitionDuration, int layer)
-		{
-			SetState(stateName, layer, 0f);
-		}
-
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
-		{
-			SetState(stateName, layer, normalizedTime);
-		}
-
-		public void CrossFade(int stateNameHash, float transitionDuration)
-		{
-			SetState(stateNameHash, 0, 0f);
-		}
-
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer)
-		{
-			SetState(stateNameHash, layer, 0f);
-		}
-
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime)
-		{
-			SetState(stateNameHash, layer, normalizedTime);
-		}
-
-		public void Rebind()
-		{
-			m_Layers.Clear();
-		}
-
-		public void StopPlayback()
-		{
-		}
-
 		/// <summary>Advances the states by deltaTime seconds (the frame loop calls this with Time.deltaTime).</summary>
 		public void Update(float deltaTime)
 		{
@@ -546,11 +346,6 @@ namespace UnityEngine
 		{
 			float dt = m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
 			Update(dt);
-		}
-
-		public Transform GetBoneTransform(HumanBodyBones humanBoneId)
-		{
-			return null;
 		}
 	}
 

@@ -54,11 +54,6 @@ namespace UnityEngine
 			get { return m_Length; }
 		}
 
-		public int samples
-		{
-			get { return (int)(m_Length * m_Frequency); }
-		}
-
 		public int frequency
 		{
 			get { return m_Frequency; }
@@ -67,37 +62,6 @@ namespace UnityEngine
 		public int channels
 		{
 			get { return m_Channels; }
-		}
-
-		public AudioDataLoadState loadState
-		{
-			get { return AudioDataLoadState.Loaded; }
-		}
-
-		public bool isReadyToPlay
-		{
-			get { return true; }
-		}
-
-		public bool LoadAudioData()
-		{
-			return true;
-		}
-
-		public bool UnloadAudioData()
-		{
-			return true;
-		}
-
-		public bool GetData(float[] data, int offsetSamples)
-		{
-			Array.Clear(data, 0, data.Length);
-			return true;
-		}
-
-		public bool SetData(float[] data, int offsetSamples)
-		{
-			return true;
 		}
 	}
 
@@ -191,64 +155,10 @@ namespace UnityEngine
 			set { m_PlayOnAwake = value; }
 		}
 
-		public int priority
-		{
-			get { return m_Priority; }
-			set { m_Priority = value; }
-		}
-
-		public float spatialBlend
-		{
-			get { return m_SpatialBlend; }
-			set { m_SpatialBlend = value; }
-		}
-
-		public float minDistance
-		{
-			get { return m_MinDistance; }
-			set { m_MinDistance = value; }
-		}
-
 		public float maxDistance
 		{
 			get { return m_MaxDistance; }
 			set { m_MaxDistance = value; }
-		}
-
-		public float dopplerLevel
-		{
-			get { return m_DopplerLevel; }
-			set { m_DopplerLevel = value; }
-		}
-
-		public float panStereo
-		{
-			get { return m_PanStereo; }
-			set { m_PanStereo = value; }
-		}
-
-		public AudioRolloffMode rolloffMode
-		{
-			get { return m_RolloffMode; }
-			set { m_RolloffMode = value; }
-		}
-
-		public bool bypassEffects
-		{
-			get { return m_BypassEffects; }
-			set { m_BypassEffects = value; }
-		}
-
-		public bool ignoreListenerPause
-		{
-			get { return m_IgnoreListenerPause; }
-			set { m_IgnoreListenerPause = value; }
-		}
-
-		public bool ignoreListenerVolume
-		{
-			get { return m_IgnoreListenerVolume; }
-			set { m_IgnoreListenerVolume = value; }
 		}
 
 		private float Elapsed
@@ -323,11 +233,6 @@ namespace UnityEngine
 			m_StartRealtime = Time.s_Realtime + delay;
 		}
 
-		public void PlayScheduled(double time)
-		{
-			Play();
-		}
-
 		public void PlayOneShot(AudioClip clip)
 		{
 			PlayOneShot(clip, 1f);
@@ -351,23 +256,6 @@ namespace UnityEngine
 				m_PausedAt = Elapsed;
 				m_Paused = true;
 			}
-		}
-
-		public void UnPause()
-		{
-			if (m_Paused)
-			{
-				m_Paused = false;
-				m_StartRealtime = Time.s_Realtime - m_PausedAt / Mathf.Max(0.0001f, Mathf.Abs(m_Pitch));
-			}
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-		{
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
 		}
 
 		internal override void OnEngineActivation(bool active)

@@ -53,41 +53,6 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		private string m_AddComponentMenu;
-
-		public AddComponentMenu(string menuName)
-		{
-			m_AddComponentMenu = menuName;
-		}
-
-		public AddComponentMenu(string menuName, int order)
-		{
-			m_AddComponentMenu = menuName;
-			componentOrder = order;
-		}
-
-		public string componentMenu
-		{
-			get { return m_AddComponentMenu; }
-		}
-
-		public int componentOrder { get; private set; }
-	}
-
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : Attribute
-	{
-		public readonly string menuItem;
-
-		public ContextMenu(string itemName)
-		{
-			menuItem = itemName;
-		}
-	}
-
 	/// <summary>Base of attributes that change how a field is drawn in the editor.</summary>
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
@@ -109,28 +74,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-
-		public TooltipAttribute(string tooltip)
-		{
-			this.tooltip = tooltip;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-	public class HeaderAttribute : PropertyAttribute
-	{
-		public readonly string header;
-
-		public HeaderAttribute(string header)
-		{
-			this.header = header;
-		}
-	}
-
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class SpaceAttribute : PropertyAttribute
 	{
@@ -144,22 +87,6 @@ namespace UnityEngine
 		public SpaceAttribute(float height)
 		{
 			this.height = height;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public sealed class MultilineAttribute : PropertyAttribute
-	{
-		public readonly int lines;
-
-		public MultilineAttribute()
-		{
-			lines = 3;
-		}
-
-		public MultilineAttribute(int lines)
-		{
-			this.lines = lines;
 		}
 	}
 

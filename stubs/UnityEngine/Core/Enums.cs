@@ -29,16 +29,6 @@ namespace UnityEngine
 		Self = 1
 	}
 
-	public enum PrimitiveType
-	{
-		Sphere = 0,
-		Capsule = 1,
-		Cylinder = 2,
-		Cube = 3,
-		Plane = 4,
-		Quad = 5
-	}
-
 	/// <summary>Thrown by the engine for misuse, like Unity's UnityException.</summary>
 	public class UnityException : Exception
 	{
@@ -62,17 +52,6 @@ namespace UnityEngine
 		}
 
 		public MissingReferenceException(string message) : base(message)
-		{
-		}
-	}
-
-	public class MissingComponentException : Exception
-	{
-		public MissingComponentException()
-		{
-		}
-
-		public MissingComponentException(string message) : base(message)
 		{
 		}
 	}

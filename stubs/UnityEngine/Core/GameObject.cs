@@ -84,12 +84,6 @@ namespace UnityEngine
 			set { m_Layer = value; }
 		}
 
-		public bool isStatic
-		{
-			get { return m_IsStatic; }
-			set { m_IsStatic = value; }
-		}
-
 		public bool activeSelf
 		{
 			get { return m_ActiveSelf; }
@@ -498,19 +492,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in World.LiveGameObjects())
-			{
-				if (go.m_Tag == tag && go.activeInHierarchy)
-				{
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
 		}
 	}
 }

@@ -25,12 +25,6 @@ namespace UnityEngine
 
 		private bool m_UseGUILayout = true;
 
-		public bool useGUILayout
-		{
-			get { return m_UseGUILayout; }
-			set { m_UseGUILayout = value; }
-		}
-
 		/// <summary>Starts a coroutine: runs it to its first yield now, then resumes it from the frame loop.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -52,32 +46,6 @@ namespace UnityEngine
 				return null;
 			}
 			return CoroutineScheduler.Start(this, routine, methodName);
-		}
-
-		[Obsolete("Use StartCoroutine")]
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			CoroutineScheduler.Stop(this, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			CoroutineScheduler.Stop(this, routine);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			CoroutineScheduler.Stop(this, methodName);
-		}
-
-		public void StopAllCoroutines()
-		{
-			CoroutineScheduler.StopAll(this);
 		}
 
 		/// <summary>Logs a message (same as Debug.Log).</summary>

@@ -148,16 +148,6 @@ namespace UnityEngine
 			World.DestroyNow(obj);
 		}
 
-		public static void DestroyObject(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		/// <summary>Keeps the object's whole hierarchy alive through scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{

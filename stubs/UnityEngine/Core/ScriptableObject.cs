@@ -30,9 +30,5 @@ namespace UnityEngine
 		{
 			return (T)CreateInstance(typeof(T));
 		}
-
-		public void SetDirty()
-		{
-		}
 	}
 }

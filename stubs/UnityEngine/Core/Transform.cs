@@ -62,18 +62,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public bool hasChanged
-		{
-			get { return m_HasChanged; }
-			set { m_HasChanged = value; }
-		}
-
 		// ---- world values -----------------------------------------------------------------
 
 		public Vector3 position
@@ -245,16 +233,6 @@ namespace UnityEngine
 			return InverseTransformDirection(new Vector3(x, y, z));
 		}
 
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			return localToWorldMatrix.MultiplyVector(vector);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return worldToLocalMatrix.MultiplyVector(vector);
-		}
-
 		// ---- movement ---------------------------------------------------------------------
 
 		public void Translate(Vector3 translation)
@@ -340,13 +318,6 @@ namespace UnityEngine
 			{
 				rotation = q * rotation;
 			}
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 
 		public void LookAt(Transform target)
@@ -478,26 +449,6 @@ namespace UnityEngine
 			return m_Children[index];
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_Children.ToArray())
-			{
-				child.SetParent(null, true);
-			}
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		/// <summary>Finds a child by name, or a descendant by a path such as "Panel/Button" (inactive ones too).</summary>
 		public Transform Find(string name)
 		{
@@ -548,11 +499,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_Parent == null ? World.RootIndex(this) : m_Parent.m_Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null)
@@ -570,16 +516,6 @@ namespace UnityEngine
 				index = list.Count;
 			}
 			list.Insert(index, this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
 		}
 
 		public IEnumerator GetEnumerator()

@@ -73,13 +73,6 @@ namespace UnityEngine
 			Encapsulate(bounds.max);
 		}
 
-		/// <summary>Grows the size by amount on every axis.</summary>
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-
 		/// <summary>True when point is inside or on the surface.</summary>
 		public bool Contains(Vector3 point)
 		{

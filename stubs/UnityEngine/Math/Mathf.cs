@@ -10,7 +10,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = 3.14159265358979f;
-		public const float Infinity = float.PositiveInfinity;
 		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
@@ -96,11 +95,6 @@ namespace UnityEngine
 			return (float)Math.Floor(f);
 		}
 
-		public static float Ceil(float f)
-		{
-			return (float)Math.Ceiling(f);
-		}
-
 		/// <summary>Rounds to the nearest whole number; a half goes to the even one (2.5 -> 2).</summary>
 		public static float Round(float f)
 		{
@@ -172,21 +166,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t)
 		{
 			return a + (b - a) * Clamp01(t);
-		}
-
-		public static float LerpUnclamped(float a, float b, float t)
-		{
-			return a + (b - a) * t;
-		}
-
-		/// <summary>Where value lies between a and b, clamped to [0, 1]; 0 when a equals b.</summary>
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a == b)
-			{
-				return 0f;
-			}
-			return Clamp01((value - a) / (b - a));
 		}
 
 		/// <summary>Wraps t into [0, length).</summary>

@@ -115,65 +115,6 @@ namespace UnityEngine
 			return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
 		}
 
-		public Vector4 GetRow(int index)
-		{
-			return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		}
-
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x;
-			this[1, index] = column.y;
-			this[2, index] = column.z;
-			this[3, index] = column.w;
-		}
-
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x;
-			this[index, 1] = row.y;
-			this[index, 2] = row.z;
-			this[index, 3] = row.w;
-		}
-
-		public bool isIdentity { get { return Equals(identity); } }
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-				{
-					for (int c = 0; c < 4; c++)
-					{
-						t[r, c] = this[c, r];
-					}
-				}
-				return t;
-			}
-		}
-
-		public float determinant
-		{
-			get
-			{
-				float s0 = m00 * m11 - m10 * m01;
-				float s1 = m00 * m12 - m10 * m02;
-				float s2 = m00 * m13 - m10 * m03;
-				float s3 = m01 * m12 - m11 * m02;
-				float s4 = m01 * m13 - m11 * m03;
-				float s5 = m02 * m13 - m12 * m03;
-				float c5 = m22 * m33 - m32 * m23;
-				float c4 = m21 * m33 - m31 * m23;
-				float c3 = m21 * m32 - m31 * m22;
-				float c2 = m20 * m33 - m30 * m23;
-				float c1 = m20 * m32 - m30 * m22;
-				float c0 = m20 * m31 - m30 * m21;
-				return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
-			}
-		}
-
 		/// <summary>The inverse matrix; zero when the matrix cannot be inverted.</summary>
 		public Matrix4x4 inverse
 		{
@@ -234,11 +175,6 @@ namespace UnityEngine
 				new Vector4(pos.x, pos.y, pos.z, 1f));
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			this = TRS(pos, q, s);
-		}
-
 		public static Matrix4x4 Translate(Vector3 vector)
 		{
 			Matrix4x4 m = identity;
@@ -261,50 +197,6 @@ namespace UnityEngine
 			m.m22 = vector.z;
 			m.m33 = 1f;
 			return m;
-		}
-
-		/// <summary>
-		/// A perspective projection (OpenGL style, as Unity's): fov is the vertical field of view
-		/// in degrees, the camera looks down -z, and the visible depth range maps to -1..1.
-		/// </summary>
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			float depth = zNear - zFar;
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = f / aspect;
-			m.m11 = f;
-			m.m22 = (zFar + zNear) / depth;
-			m.m23 = 2f * zFar * zNear / depth;
-			m.m32 = -1f;
-			return m;
-		}
-
-		/// <summary>
-		/// An orthographic projection (OpenGL style, as Unity's): the box maps to -1..1 on each
-		/// axis and the camera looks down -z.
-		/// </summary>
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		/// <summary>Transforms a point, dividing by the resulting w (works for projections).</summary>
-		public Vector3 MultiplyPoint(Vector3 point)
-		{
-			float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-			float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-			float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-			float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-			w = 1f / w;
-			return new Vector3(x * w, y * w, z * w);
 		}
 
 		/// <summary>Transforms a point by the rotation, scale and translation only (no projection).</summary>

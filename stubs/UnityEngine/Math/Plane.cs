@@ -45,21 +45,10 @@ namespace UnityEngine
 			set { m_Distance = value; }
 		}
 
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-		{
-			m_Normal = inNormal.normalized;
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
-		}
-
 		/// <summary>Signed distance from the plane; positive on the side the normal points to.</summary>
 		public float GetDistanceToPoint(Vector3 point)
 		{
 			return Vector3.Dot(m_Normal, point) + m_Distance;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return GetDistanceToPoint(point) > 0f;
 		}
 
 		/// <summary>

@@ -171,13 +171,6 @@ namespace UnityEngine
 			return LookRotation(forward, Vector3.up);
 		}
 
-		/// <summary>The angle in degrees between two rotations.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 1f - kEpsilon ? 0f : (float)(Math.Acos(d) * 2.0) * Mathf.Rad2Deg;
-		}
-
 		/// <summary>Spherical blend from a to b along the shorter arc; t is clamped to [0, 1].</summary>
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{

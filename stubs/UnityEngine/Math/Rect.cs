@@ -136,12 +136,6 @@ namespace UnityEngine
 			return Contains(new Vector2(point.x, point.y));
 		}
 
-		/// <summary>True when the two rectangles overlap (touching edges do not count).</summary>
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
 		public static bool operator ==(Rect lhs, Rect rhs)
 		{
 			return lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin

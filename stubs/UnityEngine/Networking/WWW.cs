@@ -81,21 +81,11 @@ namespace UnityEngine
 			Begin(postData, headers);
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version)
-		{
-			return new WWW(url);
-		}
-
 		// ---- results ----------------------------------------------------------------------
 
 		public string url
 		{
 			get { return m_Url; }
-		}
-
-		public bool isDone
-		{
-			get { return m_IsDone; }
 		}
 
 		bool IYieldWait.KeepWaiting
@@ -106,16 +96,6 @@ namespace UnityEngine
 		public float progress
 		{
 			get { return m_IsDone ? 1f : 0f; }
-		}
-
-		public float uploadProgress
-		{
-			get { return m_IsDone ? 1f : m_UploadProgress; }
-		}
-
-		public int bytesDownloaded
-		{
-			get { return m_IsDone ? m_Bytes.Length : 0; }
 		}
 
 		/// <summary>Null on success; the failure otherwise (for HTTP errors, "404 Not Found"...).</summary>
@@ -164,11 +144,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Texture2D textureNonReadable
-		{
-			get { return texture; }
-		}
-
 		public AudioClip audioClip
 		{
 			get
@@ -178,24 +153,6 @@ namespace UnityEngine
 					m_AudioClip = AudioClip.Placeholder(NameFromUrl(), 1f);
 				}
 				return m_AudioClip;
-			}
-		}
-
-		public AudioClip GetAudioClip(bool threeD)
-		{
-			return audioClip;
-		}
-
-		public AudioClip GetAudioClip(bool threeD, bool stream)
-		{
-			return audioClip;
-		}
-
-		public void LoadImageIntoTexture(Texture2D tex)
-		{
-			if (tex != null)
-			{
-				tex.LoadImage(bytes);
 			}
 		}
 

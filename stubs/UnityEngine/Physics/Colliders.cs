@@ -28,16 +28,6 @@ namespace UnityEngine
 		{
 			m_Name = name ?? "";
 		}
-
-		public float dynamicFriction { get; set; } = 0.6f;
-
-		public float staticFriction { get; set; } = 0.6f;
-
-		public float bounciness { get; set; }
-
-		public PhysicMaterialCombine frictionCombine { get; set; }
-
-		public PhysicMaterialCombine bounceCombine { get; set; }
 	}
 
 	/// <summary>Base of the collider shapes; Bounds come from the shape and the transform.</summary>
@@ -80,12 +70,6 @@ namespace UnityEngine
 				return m_Material;
 			}
 			set { m_Material = value; }
-		}
-
-		public float contactOffset
-		{
-			get { return m_ContactOffset; }
-			set { m_ContactOffset = value; }
 		}
 
 		/// <summary>The Rigidbody on this object or the nearest parent.</summary>
@@ -141,11 +125,6 @@ namespace UnityEngine
 			Vector3 min = b.min;
 			Vector3 max = b.max;
 			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
-		}
-
-		public Vector3 ClosestPoint(Vector3 position)
-		{
-			return ClosestPointOnBounds(position);
 		}
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -261,12 +240,6 @@ namespace UnityEngine
 			set { m_SharedMesh = value; }
 		}
 
-		public bool convex
-		{
-			get { return m_Convex; }
-			set { m_Convex = value; }
-		}
-
 		internal override void LocalShape(out Vector3 center, out Vector3 size)
 		{
 			if (m_SharedMesh != null)
@@ -288,12 +261,6 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 
 		public Vector3 normal { get; set; }
-
-		public Collider thisCollider { get; set; }
-
-		public Collider otherCollider { get; set; }
-
-		public float separation { get; set; }
 	}
 
 	/// <summary>Details of a collision; the stand-in never makes any, but the host or tests can build one.</summary>
@@ -302,15 +269,6 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-
-		public Vector3 relativeVelocity { get; set; }
-
-		public Vector3 impulse { get; set; }
-
-		public Rigidbody rigidbody
-		{
-			get { return collider != null ? collider.attachedRigidbody : null; }
-		}
 
 		public Transform transform
 		{
@@ -333,30 +291,15 @@ namespace UnityEngine
 
 		public Collider collider { get; set; }
 
-		public Vector3 barycentricCoordinate { get; set; }
-
-		public int triangleIndex { get; set; }
-
-		public Vector2 textureCoord { get; set; }
-
-		public Vector2 textureCoord2 { get; set; }
-
 		public Transform transform
 		{
 			get { return collider != null ? collider.transform : null; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return collider != null ? collider.attachedRigidbody : null; }
 		}
 	}
 
 	/// <summary>Physics settings and queries. There is no collision world: every query finds nothing.</summary>
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-
 		public const int DefaultRaycastLayers = -5;
 
 		public const int AllLayers = -1;
@@ -370,14 +313,6 @@ namespace UnityEngine
 			get { return s_Gravity; }
 			set { s_Gravity = value; }
 		}
-
-		public static float bounceThreshold { get; set; } = 2f;
-
-		public static float sleepThreshold { get; set; } = 0.005f;
-
-		public static int solverIterationCount { get; set; } = 6;
-
-		public static bool queriesHitTriggers { get; set; } = true;
 
 		internal static void Reset()
 		{
@@ -406,56 +341,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return new RaycastHit[0];
-		}
-
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return new RaycastHit[0];
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return false;
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return false;
-		}
-
 		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return false;
-		}
-
-		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			return false;
 		}
@@ -463,24 +349,6 @@ namespace UnityEngine
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			return new Collider[0];
-		}
-
-		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return new Collider[0];
-		}
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-		{
-		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-		}
-
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-		{
-			return false;
 		}
 	}
 }

@@ -117,22 +117,10 @@ namespace UnityEngine
 			}
 		}
 
-		public float mass
-		{
-			get { return m_Mass; }
-			set { m_Mass = value <= 0f ? 1e-7f : value; }
-		}
-
 		public float drag
 		{
 			get { return m_Drag; }
 			set { m_Drag = value; }
-		}
-
-		public float angularDrag
-		{
-			get { return m_AngularDrag; }
-			set { m_AngularDrag = value; }
 		}
 
 		public bool useGravity
@@ -147,46 +135,6 @@ namespace UnityEngine
 			set { m_IsKinematic = value; }
 		}
 
-		public bool detectCollisions
-		{
-			get { return m_DetectCollisions; }
-			set { m_DetectCollisions = value; }
-		}
-
-		public bool freezeRotation
-		{
-			get { return (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-			set
-			{
-				if (value)
-				{
-					m_Constraints |= RigidbodyConstraints.FreezeRotation;
-				}
-				else
-				{
-					m_Constraints &= ~RigidbodyConstraints.FreezeRotation;
-				}
-			}
-		}
-
-		public RigidbodyConstraints constraints
-		{
-			get { return m_Constraints; }
-			set { m_Constraints = value; }
-		}
-
-		public RigidbodyInterpolation interpolation
-		{
-			get { return m_Interpolation; }
-			set { m_Interpolation = value; }
-		}
-
-		public CollisionDetectionMode collisionDetectionMode
-		{
-			get { return m_CollisionDetectionMode; }
-			set { m_CollisionDetectionMode = value; }
-		}
-
 		public Vector3 centerOfMass
 		{
 			get { return m_CenterOfMass; }
@@ -196,24 +144,6 @@ namespace UnityEngine
 		public Vector3 worldCenterOfMass
 		{
 			get { return transform.TransformPoint(m_CenterOfMass); }
-		}
-
-		public Vector3 inertiaTensor
-		{
-			get { return m_InertiaTensor; }
-			set { m_InertiaTensor = value; }
-		}
-
-		public float maxAngularVelocity
-		{
-			get { return m_MaxAngularVelocity; }
-			set { m_MaxAngularVelocity = value; }
-		}
-
-		public float sleepThreshold
-		{
-			get { return m_SleepThreshold; }
-			set { m_SleepThreshold = value; }
 		}
 
 		/// <summary>World position of the body (its transform's).</summary>
@@ -407,55 +337,9 @@ namespace UnityEngine
 			m_AngularVelocity = Vector3.zero;
 		}
 
-		public void WakeUp()
-		{
-			m_Sleeping = false;
-		}
-
-		public bool IsSleeping()
-		{
-			return m_Sleeping;
-		}
-
-		public void SetDensity(float density)
-		{
-		}
-
-		public void ResetCenterOfMass()
-		{
-			m_CenterOfMass = Vector3.zero;
-		}
-
-		public void ResetInertiaTensor()
-		{
-			m_InertiaTensor = Vector3.one;
-		}
-
 		public Vector3 GetPointVelocity(Vector3 worldPoint)
 		{
 			return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
-		}
-
-		public Vector3 GetRelativePointVelocity(Vector3 relativePoint)
-		{
-			return GetPointVelocity(transform.TransformPoint(relativePoint));
-		}
-
-		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public RaycastHit[] SweepTestAll(Vector3 direction)
-		{
-			return new RaycastHit[0];
 		}
 
 		// ---- integration ------------------------------------------------------------------

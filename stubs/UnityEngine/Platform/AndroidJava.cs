@@ -87,21 +87,6 @@ namespace UnityEngine
 			return Answer<T>(m_ClassName, fieldName, new object[0]);
 		}
 
-		public void SetStatic<T>(string fieldName, T val)
-		{
-			Engine.CallJava(m_ClassName, fieldName + "=", new object[] { val }, typeof(void));
-		}
-
-		public IntPtr GetRawObject()
-		{
-			return IntPtr.Zero;
-		}
-
-		public IntPtr GetRawClass()
-		{
-			return IntPtr.Zero;
-		}
-
 		public void Dispose()
 		{
 		}
@@ -116,17 +101,6 @@ namespace UnityEngine
 
 		internal AndroidJavaClass(string className, bool noInit) : base(className, true)
 		{
-		}
-	}
-
-	/// <summary>A C# object Java calls back into; never called here.</summary>
-	public class AndroidJavaProxy
-	{
-		public readonly AndroidJavaClass javaInterface;
-
-		public AndroidJavaProxy(string javaInterface)
-		{
-			this.javaInterface = new AndroidJavaClass(javaInterface);
 		}
 	}
 }

@@ -10,19 +10,10 @@ namespace UnityEngine
 	{
 		internal bool m_IsDone;
 
-		public bool isDone
-		{
-			get { return m_IsDone; }
-		}
-
 		public float progress
 		{
 			get { return m_IsDone ? 1f : 0f; }
 		}
-
-		public int priority { get; set; }
-
-		public bool allowSceneActivation { get; set; } = true;
 
 		bool IYieldWait.KeepWaiting
 		{
@@ -54,16 +45,6 @@ namespace UnityEngine
 			get { return Engine.DataPath; }
 		}
 
-		public static string streamingAssetsPath
-		{
-			get { return Path.Combine(Engine.DataPath, "StreamingAssets"); }
-		}
-
-		public static string temporaryCachePath
-		{
-			get { return Path.Combine(Engine.PersistentDataPath, "cache"); }
-		}
-
 		public static RuntimePlatform platform
 		{
 			get { return Engine.Platform; }
@@ -74,51 +55,11 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return Engine.Platform == RuntimePlatform.Android || Engine.Platform == RuntimePlatform.IPhonePlayer; }
-		}
-
 		public static string version { get; set; } = "1.0";
 
 		public static string bundleIdentifier { get; set; } = "com.fenrivel.game";
 
-		public static string identifier
-		{
-			get { return bundleIdentifier; }
-		}
-
 		public static string productName { get; set; } = "Fenrivel";
-
-		public static string companyName { get; set; } = "Fenrivel";
-
-		public static string unityVersion
-		{
-			get { return "5.4.0f3"; }
-		}
-
-		public static int targetFrameRate { get; set; } = -1;
-
-		public static bool runInBackground { get; set; }
-
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-
-		public static bool isLoadingLevel
-		{
-			get { return World.s_SceneLoadPending; }
-		}
-
-		public static int levelCount
-		{
-			get { return Engine.SceneNames.Count; }
-		}
 
 		/// <summary>Index of the loaded level in Engine.SceneNames (-1 when it is not listed).</summary>
 		public static int loadedLevel
@@ -169,16 +110,6 @@ namespace UnityEngine
 		{
 			LoadLevel(index);
 			return SceneManagement.SceneManager.TrackLoad();
-		}
-
-		public static bool CanStreamedLevelBeLoaded(string levelName)
-		{
-			return Engine.SceneNames.Contains(levelName);
-		}
-
-		public static bool CanStreamedLevelBeLoaded(int levelIndex)
-		{
-			return levelIndex >= 0 && levelIndex < Engine.SceneNames.Count;
 		}
 	}
 }

@@ -15,13 +15,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return true; }
-		}
-
-		public static bool developerConsoleVisible { get; set; }
-
 		private static void Write(LogType type, string text)
 		{
 			Action<LogType, string> sink = Engine.Log;
@@ -66,16 +59,6 @@ namespace UnityEngine
 			Write(LogType.Warning, Text(message));
 		}
 
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			Write(LogType.Warning, string.Format(format, args));
-		}
-
-		public static void LogWarningFormat(Object context, string format, params object[] args)
-		{
-			Write(LogType.Warning, string.Format(format, args));
-		}
-
 		public static void LogError(object message)
 		{
 			Write(LogType.Error, Text(message));
@@ -86,16 +69,6 @@ namespace UnityEngine
 			Write(LogType.Error, Text(message));
 		}
 
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Write(LogType.Error, string.Format(format, args));
-		}
-
-		public static void LogErrorFormat(Object context, string format, params object[] args)
-		{
-			Write(LogType.Error, string.Format(format, args));
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception == null ? "Null" : exception.ToString());
@@ -104,11 +77,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context)
 		{
 			LogException(exception);
-		}
-
-		public static void LogAssertion(object message)
-		{
-			Write(LogType.Assert, Text(message));
 		}
 
 		public static void Assert(bool condition)
@@ -148,31 +116,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
-		{
-		}
-
-		/// <summary>Pauses the editor in Unity; does nothing here.</summary>
-		public static void Break()
-		{
-		}
-
-		public static void ClearDeveloperConsole()
 		{
 		}
 	}

@@ -29,8 +29,6 @@ namespace UnityEngine
 
 		public Vector2 rawPosition { get; set; }
 
-		public Vector2 deltaPosition { get; set; }
-
 		public float deltaTime { get; set; }
 
 		public int tapCount { get; set; }
@@ -38,10 +36,6 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 
 		public TouchType type { get; set; }
-
-		public float pressure { get; set; }
-
-		public float maximumPossiblePressure { get; set; }
 
 		public float radius { get; set; }
 
@@ -189,11 +183,6 @@ namespace UnityEngine
 			s_DeviceOrientation = o;
 		}
 
-		internal static void AddInputString(string text)
-		{
-			s_PendingInputString += text;
-		}
-
 		/// <summary>Start of a frame: the changes made since the last frame become this frame's down/up events.</summary>
 		internal static void NextFrame()
 		{
@@ -309,21 +298,6 @@ namespace UnityEngine
 			throw new ArgumentException("Input Key named: " + name + " is unknown");
 		}
 
-		public static bool anyKey
-		{
-			get { return s_Keys.Held.Count > 0 || s_Mouse.Held.Count > 0; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return s_Keys.Down.Count > 0 || s_Mouse.Down.Count > 0; }
-		}
-
-		public static string inputString
-		{
-			get { return s_InputString; }
-		}
-
 		// ---- mouse ------------------------------------------------------------------------
 
 		public static bool GetMouseButton(int button)
@@ -344,16 +318,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition
 		{
 			get { return s_MousePosition; }
-		}
-
-		public static Vector2 mouseScrollDelta
-		{
-			get { return Vector2.zero; }
-		}
-
-		public static bool mousePresent
-		{
-			get { return true; }
 		}
 
 		// ---- touches ----------------------------------------------------------------------
@@ -377,33 +341,11 @@ namespace UnityEngine
 			return s_Touches[index];
 		}
 
-		public static bool multiTouchEnabled
-		{
-			get { return s_MultiTouchEnabled; }
-			set { s_MultiTouchEnabled = value; }
-		}
-
-		public static bool simulateMouseWithTouches
-		{
-			get { return s_SimulateMouseWithTouches; }
-			set { s_SimulateMouseWithTouches = value; }
-		}
-
-		public static bool touchSupported
-		{
-			get { return true; }
-		}
-
 		// ---- sensors ----------------------------------------------------------------------
 
 		public static Vector3 acceleration
 		{
 			get { return s_Acceleration; }
-		}
-
-		public static DeviceOrientation deviceOrientation
-		{
-			get { return s_DeviceOrientation; }
 		}
 
 		// ---- axes and buttons -------------------------------------------------------------
@@ -430,11 +372,6 @@ namespace UnityEngine
 			return 0f;
 		}
 
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
-		}
-
 		private static float KeyAxis(KeyCode neg1, KeyCode neg2, KeyCode pos1, KeyCode pos2)
 		{
 			float v = 0f;
@@ -447,26 +384,6 @@ namespace UnityEngine
 				v += 1f;
 			}
 			return v;
-		}
-
-		public static bool GetButton(string buttonName)
-		{
-			return s_Buttons.Held.Contains(buttonName);
-		}
-
-		public static bool GetButtonDown(string buttonName)
-		{
-			return s_Buttons.Down.Contains(buttonName);
-		}
-
-		public static bool GetButtonUp(string buttonName)
-		{
-			return s_Buttons.Up.Contains(buttonName);
-		}
-
-		public static void ResetInputAxes()
-		{
-			s_Axes.Clear();
 		}
 	}
 }

@@ -9,13 +9,6 @@ using UnityEngine.Host;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error)
-		{
-		}
-	}
-
 	/// <summary>
 	/// Int, float and string settings. They live in "PlayerPrefs.json" in Engine.PersistentDataPath:
 	/// read on first use, written on Save() and after every change.
@@ -186,20 +179,6 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			return key != null && Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			if (key != null && Values.Remove(key))
-			{
-				Write();
-			}
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Write();
 		}
 
 		public static void Save()

@@ -269,18 +269,6 @@ namespace UnityEngine
 			return asset != null && type.IsInstanceOfType(asset) ? asset : null;
 		}
 
-		public static void UnloadAsset(Object assetToUnload)
-		{
-			Forget(assetToUnload);
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			op.m_IsDone = true;
-			return op;
-		}
-
 		/// <summary>Every live object of the type, including inactive ones and prefab templates.</summary>
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{

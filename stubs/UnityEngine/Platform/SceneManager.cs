@@ -33,11 +33,6 @@ namespace UnityEngine.SceneManagement
 			get { return m_BuildIndex; }
 		}
 
-		public bool isLoaded
-		{
-			get { return m_Name != null; }
-		}
-
 		public string path
 		{
 			get { return "Assets/Scenes/" + name + ".unity"; }
@@ -73,16 +68,6 @@ namespace UnityEngine.SceneManagement
 	{
 		private static readonly List<AsyncOperation> s_Loads = new List<AsyncOperation>();
 
-		public static int sceneCount
-		{
-			get { return 1; }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return Engine.SceneNames.Count; }
-		}
-
 		public static Scene GetActiveScene()
 		{
 			return new Scene(World.s_AnyLevelLoaded ? World.s_LoadedLevelName : null, World.s_LoadedLevel);
@@ -107,16 +92,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
 		{
 			Application.LoadLevel(sceneBuildIndex);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return Application.LoadLevelAsync(sceneName);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			return Application.LoadLevelAsync(sceneBuildIndex);
 		}
 
 		internal static AsyncOperation TrackLoad()

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1;
-
 		public const int SystemSetting = -2;
 	}
 
@@ -82,18 +80,6 @@ namespace UnityEngine
 
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 
-		public static int sleepTimeout
-		{
-			get { return s_SleepTimeout; }
-			set { s_SleepTimeout = value; }
-		}
-
-		public static bool fullScreen
-		{
-			get { return s_FullScreen; }
-			set { s_FullScreen = value; }
-		}
-
 		public static bool showCursor { get; set; } = true;
 
 		public static Resolution currentResolution
@@ -106,11 +92,6 @@ namespace UnityEngine
 				r.refreshRate = 60;
 				return r;
 			}
-		}
-
-		public static Resolution[] resolutions
-		{
-			get { return new Resolution[] { currentResolution }; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)

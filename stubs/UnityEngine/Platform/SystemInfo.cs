@@ -26,101 +26,6 @@ namespace UnityEngine
 				return id;
 			}
 		}
-
-		public static string deviceModel
-		{
-			get { return "StandIn Phone"; }
-		}
-
-		public static string deviceName
-		{
-			get { return "standin"; }
-		}
-
-		public static DeviceType deviceType
-		{
-			get { return DeviceType.Handheld; }
-		}
-
-		public static string operatingSystem
-		{
-			get { return "Android OS 6.0.1 / API-23 (stand-in)"; }
-		}
-
-		public static int systemMemorySize
-		{
-			get { return 2048; }
-		}
-
-		public static int graphicsMemorySize
-		{
-			get { return 512; }
-		}
-
-		public static string graphicsDeviceName
-		{
-			get { return "StandIn GPU"; }
-		}
-
-		public static string graphicsDeviceVendor
-		{
-			get { return "StandIn"; }
-		}
-
-		public static string graphicsDeviceVersion
-		{
-			get { return "OpenGL ES 3.0 (stand-in)"; }
-		}
-
-		public static int graphicsShaderLevel
-		{
-			get { return 30; }
-		}
-
-		public static int processorCount
-		{
-			get { return 4; }
-		}
-
-		public static string processorType
-		{
-			get { return "ARMv7 (stand-in)"; }
-		}
-
-		public static bool supportsImageEffects
-		{
-			get { return true; }
-		}
-
-		public static bool supportsRenderTextures
-		{
-			get { return true; }
-		}
-
-		public static bool supportsAccelerometer
-		{
-			get { return true; }
-		}
-
-		public static bool supportsGyroscope
-		{
-			get { return false; }
-		}
-
-		public static bool supportsVibration
-		{
-			get { return true; }
-		}
-
-		public static bool supportsLocationService
-		{
-			get { return false; }
-		}
-
-		public static int maxTextureSize
-		{
-			get { return 4096; }
-		}
 	}
 
 	public static class QualitySettings
@@ -132,11 +37,6 @@ namespace UnityEngine
 			get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; }
 		}
 
-		public static int GetQualityLevel()
-		{
-			return s_Level;
-		}
-
 		public static void SetQualityLevel(int index)
 		{
 			SetQualityLevel(index, true);
@@ -145,16 +45,6 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
 			s_Level = Mathf.Clamp(index, 0, names.Length - 1);
-		}
-
-		public static void IncreaseLevel()
-		{
-			SetQualityLevel(s_Level + 1);
-		}
-
-		public static void DecreaseLevel()
-		{
-			SetQualityLevel(s_Level - 1);
 		}
 
 		public static int vSyncCount { get; set; } = 1;
@@ -181,18 +71,5 @@ namespace UnityEngine
 	/// <summary>Handheld device functions; they do nothing here.</summary>
 	public static class Handheld
 	{
-		public static bool use32BitDisplayBuffer { get; set; } = true;
-
-		public static void Vibrate()
-		{
-		}
-
-		public static void StartActivityIndicator()
-		{
-		}
-
-		public static void StopActivityIndicator()
-		{
-		}
 	}
 }

@@ -37,11 +37,6 @@ namespace UnityEngine
 			get { return s_InFixedStep ? (float)s_FixedTime : (float)s_Time; }
 		}
 
-		public static double timeAsDouble
-		{
-			get { return s_InFixedStep ? s_FixedTime : s_Time; }
-		}
-
 		/// <summary>Scaled length of this frame in seconds (fixedDeltaTime inside FixedUpdate).</summary>
 		public static float deltaTime
 		{
@@ -53,30 +48,10 @@ namespace UnityEngine
 			get { return s_UnscaledDeltaTime; }
 		}
 
-		public static float unscaledTime
-		{
-			get { return (float)s_UnscaledTime; }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
-		public static float fixedTime
-		{
-			get { return (float)s_FixedTime; }
-		}
-
 		public static float fixedDeltaTime
 		{
 			get { return s_FixedDeltaTime; }
 			set { s_FixedDeltaTime = value < 0.0001f ? 0.0001f : value; }
-		}
-
-		public static float fixedUnscaledDeltaTime
-		{
-			get { return s_FixedDeltaTime; }
 		}
 
 		public static float maximumDeltaTime
@@ -91,31 +66,10 @@ namespace UnityEngine
 			get { return (float)s_Realtime; }
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return (float)(s_Time - World.s_LevelLoadTime); }
-		}
-
-		public static int frameCount
-		{
-			get { return s_FrameCount; }
-		}
-
-		public static int renderedFrameCount
-		{
-			get { return s_FrameCount; }
-		}
-
 		public static float timeScale
 		{
 			get { return s_TimeScale; }
 			set { s_TimeScale = value < 0f ? 0f : value; }
-		}
-
-		public static int captureFramerate
-		{
-			get { return s_CaptureFramerate; }
-			set { s_CaptureFramerate = value; }
 		}
 
 		internal static void Reset()

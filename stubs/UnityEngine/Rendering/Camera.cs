@@ -92,19 +92,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount
-		{
-			get { return new List<Camera>(EnumerateCameras()).Count; }
-		}
-
-		public static int GetAllCameras(Camera[] cameras)
-		{
-			Camera[] all = allCameras;
-			int n = Math.Min(all.Length, cameras.Length);
-			Array.Copy(all, cameras, n);
-			return n;
-		}
-
 		private static IEnumerable<Camera> EnumerateCameras()
 		{
 			foreach (Object o in World.EnumerateObjectsOfType(typeof(Camera)))
@@ -119,32 +106,7 @@ namespace UnityEngine
 
 		// ---- settings ---------------------------------------------------------------------
 
-		public float fieldOfView
-		{
-			get { return m_FieldOfView; }
-			set { m_FieldOfView = value; }
-		}
-
-		public float nearClipPlane
-		{
-			get { return m_NearClipPlane; }
-			set { m_NearClipPlane = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return m_FarClipPlane; }
-			set { m_FarClipPlane = value; }
-		}
-
 		public bool orthographic
-		{
-			get { return m_Orthographic; }
-			set { m_Orthographic = value; }
-		}
-
-		[Obsolete("Use orthographic")]
-		public bool isOrthoGraphic
 		{
 			get { return m_Orthographic; }
 			set { m_Orthographic = value; }
@@ -169,11 +131,6 @@ namespace UnityEngine
 				return p.height > 0f ? p.width / p.height : 1f;
 			}
 			set { m_Aspect = value; }
-		}
-
-		public void ResetAspect()
-		{
-			m_Aspect = -1f;
 		}
 
 		/// <summary>Viewport rectangle in normalized screen coordinates.</summary>
@@ -209,16 +166,6 @@ namespace UnityEngine
 			get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; }
 		}
 
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return (int)pixelRect.height; }
-		}
-
 		public float depth
 		{
 			get { return m_Depth; }
@@ -231,46 +178,10 @@ namespace UnityEngine
 			set { m_CullingMask = value; }
 		}
 
-		public int eventMask
-		{
-			get { return m_EventMask; }
-			set { m_EventMask = value; }
-		}
-
-		public CameraClearFlags clearFlags
-		{
-			get { return m_ClearFlags; }
-			set { m_ClearFlags = value; }
-		}
-
-		public Color backgroundColor
-		{
-			get { return m_BackgroundColor; }
-			set { m_BackgroundColor = value; }
-		}
-
-		public RenderTexture targetTexture
-		{
-			get { return m_TargetTexture; }
-			set { m_TargetTexture = value; }
-		}
-
-		public bool useOcclusionCulling
-		{
-			get { return m_UseOcclusionCulling; }
-			set { m_UseOcclusionCulling = value; }
-		}
-
 		public bool hdr
 		{
 			get { return m_Hdr; }
 			set { m_Hdr = value; }
-		}
-
-		public RenderingPath renderingPath
-		{
-			get { return m_RenderingPath; }
-			set { m_RenderingPath = value; }
 		}
 
 		public Vector3 velocity
@@ -278,51 +189,7 @@ namespace UnityEngine
 			get { return Vector3.zero; }
 		}
 
-		public void Render()
-		{
-		}
-
-		public void RenderWithShader(Shader shader, string replacementTag)
-		{
-		}
-
-		public void SetReplacementShader(Shader shader, string replacementTag)
-		{
-		}
-
-		public void ResetReplacementShader()
-		{
-		}
-
-		public void CopyFrom(Camera other)
-		{
-			if (other == null)
-			{
-				return;
-			}
-			m_FieldOfView = other.m_FieldOfView;
-			m_NearClipPlane = other.m_NearClipPlane;
-			m_FarClipPlane = other.m_FarClipPlane;
-			m_Orthographic = other.m_Orthographic;
-			m_OrthographicSize = other.m_OrthographicSize;
-			m_Aspect = other.m_Aspect;
-			m_Rect = other.m_Rect;
-			m_Depth = other.m_Depth;
-			m_CullingMask = other.m_CullingMask;
-			m_ClearFlags = other.m_ClearFlags;
-			m_BackgroundColor = other.m_BackgroundColor;
-			m_TargetTexture = other.m_TargetTexture;
-			transform.position = other.transform.position;
-			transform.rotation = other.transform.rotation;
-		}
-
 		// ---- matrices ---------------------------------------------------------------------
-
-		/// <summary>World to camera space (camera looks down -Z, as in Unity).</summary>
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get { return cameraToWorldMatrix.inverse; }
-		}
 
 		public Matrix4x4 cameraToWorldMatrix
 		{
@@ -331,47 +198,6 @@ namespace UnityEngine
 				Transform t = transform;
 				return Matrix4x4.TRS(t.position, t.rotation, new Vector3(1f, 1f, -1f));
 			}
-		}
-
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				float n = m_NearClipPlane;
-				float f = m_FarClipPlane;
-				if (m_Orthographic)
-				{
-					float h = m_OrthographicSize;
-					float w = h * aspect;
-					m.m00 = 1f / w;
-					m.m11 = 1f / h;
-					m.m22 = -2f / (f - n);
-					m.m23 = -(f + n) / (f - n);
-					m.m33 = 1f;
-				}
-				else
-				{
-					float cot = 1f / Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
-					m.m00 = cot / aspect;
-					m.m11 = cot;
-					m.m22 = -(f + n) / (f - n);
-					m.m23 = -2f * f * n / (f - n);
-					m.m32 = -1f;
-				}
-				return m;
-			}
-			set
-			{
-			}
-		}
-
-		public void ResetProjectionMatrix()
-		{
-		}
-
-		public void ResetWorldToCameraMatrix()
-		{
 		}
 
 		// ---- conversions ------------------------------------------------------------------
@@ -456,11 +282,6 @@ namespace UnityEngine
 				direction = (origin - transform.position).normalized;
 			}
 			return new Ray(origin, direction);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(ScreenToViewportPoint(position));
 		}
 	}
 }

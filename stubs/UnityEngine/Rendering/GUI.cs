@@ -80,8 +80,6 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Texture2D background { get; set; }
-
-		public Color textColor { get; set; } = Color.black;
 	}
 
 	public class GUIStyle
@@ -120,22 +118,9 @@ namespace UnityEngine
 
 		public bool richText { get; set; }
 
-		public float fixedWidth { get; set; }
-
-		public float fixedHeight { get; set; }
-
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 
-		public GUIStyleState hover { get; set; } = new GUIStyleState();
-
 		public GUIStyleState active { get; set; } = new GUIStyleState();
-
-		public Vector2 CalcSize(GUIContent content)
-		{
-			string t = content != null ? content.text : "";
-			float size = fontSize > 0 ? fontSize : 12;
-			return new Vector2(t.Length * size * 0.6f, size * 1.2f);
-		}
 	}
 
 	public sealed class GUISkin : Object
@@ -143,22 +128,12 @@ namespace UnityEngine
 		public GUIStyle label { get; set; } = new GUIStyle();
 
 		public GUIStyle button { get; set; } = new GUIStyle();
-
-		public GUIStyle box { get; set; } = new GUIStyle();
-
-		public GUIStyle textField { get; set; } = new GUIStyle();
-
-		public GUIStyle toggle { get; set; } = new GUIStyle();
 	}
 
 	/// <summary>Immediate-mode GUI. Values are stored; buttons are never pressed.</summary>
 	public static class GUI
 	{
 		public static Color color { get; set; } = Color.white;
-
-		public static Color backgroundColor { get; set; } = Color.white;
-
-		public static Color contentColor { get; set; } = Color.white;
 
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
@@ -169,8 +144,6 @@ namespace UnityEngine
 		public static int depth { get; set; }
 
 		public static string tooltip { get; set; } = "";
-
-		public static GUISkin skin { get; set; } = new GUISkin();
 
 		public static void Label(Rect position, string text)
 		{
@@ -185,14 +158,6 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, Texture image)
-		{
-		}
-
-		public static void Box(Rect position, string text)
-		{
-		}
-
-		public static void Box(Rect position, GUIContent content)
 		{
 		}
 
@@ -214,33 +179,6 @@ namespace UnityEngine
 		public static bool Button(Rect position, GUIContent content)
 		{
 			return false;
-		}
-
-		public static bool Toggle(Rect position, bool value, string text)
-		{
-			return value;
-		}
-
-		public static string TextField(Rect position, string text)
-		{
-			return text;
-		}
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
-		{
-			return value;
-		}
-
-		public static void DrawTexture(Rect position, Texture image)
-		{
-		}
-
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
-		{
-		}
-
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
-		{
 		}
 	}
 
@@ -306,36 +244,7 @@ namespace UnityEngine
 		{
 		}
 
-		public static void BeginHorizontal(params GUILayoutOption[] options)
-		{
-		}
-
-		public static void EndHorizontal()
-		{
-		}
-
-		public static void BeginVertical(params GUILayoutOption[] options)
-		{
-		}
-
-		public static void EndVertical()
-		{
-		}
-
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
-		{
-			return scrollPosition;
-		}
-
-		public static void EndScrollView()
-		{
-		}
-
 		public static void Space(float pixels)
-		{
-		}
-
-		public static void FlexibleSpace()
 		{
 		}
 
@@ -352,10 +261,6 @@ namespace UnityEngine
 		}
 
 		public static void Label(GUIContent content, params GUILayoutOption[] options)
-		{
-		}
-
-		public static void Box(string text, params GUILayoutOption[] options)
 		{
 		}
 
@@ -378,41 +283,6 @@ namespace UnityEngine
 		{
 			return false;
 		}
-
-		public static bool RepeatButton(string text, params GUILayoutOption[] options)
-		{
-			return false;
-		}
-
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
-		{
-			return value;
-		}
-
-		public static string TextField(string text, params GUILayoutOption[] options)
-		{
-			return text;
-		}
-
-		public static string TextArea(string text, params GUILayoutOption[] options)
-		{
-			return text;
-		}
-
-		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
-		{
-			return value;
-		}
-
-		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
-		{
-			return selected;
-		}
-
-		public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options)
-		{
-			return selected;
-		}
 	}
 
 	/// <summary>Editor gizmo drawing: colour and matrix are kept, nothing is drawn.</summary>
@@ -426,43 +296,11 @@ namespace UnityEngine
 		{
 		}
 
-		public static void DrawRay(Vector3 from, Vector3 direction)
-		{
-		}
-
-		public static void DrawRay(Ray r)
-		{
-		}
-
 		public static void DrawWireCube(Vector3 center, Vector3 size)
 		{
 		}
 
-		public static void DrawCube(Vector3 center, Vector3 size)
-		{
-		}
-
 		public static void DrawWireSphere(Vector3 center, float radius)
-		{
-		}
-
-		public static void DrawSphere(Vector3 center, float radius)
-		{
-		}
-
-		public static void DrawIcon(Vector3 center, string name)
-		{
-		}
-
-		public static void DrawIcon(Vector3 center, string name, bool allowScaling)
-		{
-		}
-
-		public static void DrawGUITexture(Rect screenRect, Texture texture)
-		{
-		}
-
-		public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect)
 		{
 		}
 	}

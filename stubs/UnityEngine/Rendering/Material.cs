@@ -33,17 +33,6 @@ namespace UnityEngine
 			return s;
 		}
 
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!s_PropertyIds.TryGetValue(name, out id))
-			{
-				id = s_PropertyIds.Count + 1;
-				s_PropertyIds[name] = id;
-			}
-			return id;
-		}
-
 		internal static string IdToName(int id)
 		{
 			foreach (KeyValuePair<string, int> kv in s_PropertyIds)
@@ -66,31 +55,7 @@ namespace UnityEngine
 			get { return m_RenderQueue; }
 		}
 
-		public int maximumLOD { get; set; }
-
-		public static int globalMaximumLOD { get; set; }
-
-		public static void SetGlobalColor(string propertyName, Color color)
-		{
-		}
-
-		public static void SetGlobalFloat(string propertyName, float value)
-		{
-		}
-
-		public static void SetGlobalTexture(string propertyName, Texture tex)
-		{
-		}
-
 		public static void SetGlobalVector(string propertyName, Vector4 vec)
-		{
-		}
-
-		public static void EnableKeyword(string keyword)
-		{
-		}
-
-		public static void DisableKeyword(string keyword)
 		{
 		}
 	}
@@ -142,17 +107,6 @@ namespace UnityEngine
 			set { m_RenderQueue = value; }
 		}
 
-		public string[] shaderKeywords
-		{
-			get { return m_Keywords.ToArray(); }
-			set { m_Keywords = value == null ? new List<string>() : new List<string>(value); }
-		}
-
-		public int passCount
-		{
-			get { return 1; }
-		}
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }
@@ -163,12 +117,6 @@ namespace UnityEngine
 		{
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
 		}
 
 		public Vector2 mainTextureScale
@@ -277,16 +225,6 @@ namespace UnityEngine
 			return GetVector(Shader.IdToName(nameID));
 		}
 
-		public void SetMatrix(string propertyName, Matrix4x4 matrix)
-		{
-			m_Props[propertyName] = matrix;
-		}
-
-		public Matrix4x4 GetMatrix(string propertyName)
-		{
-			return Get(propertyName, Matrix4x4.identity);
-		}
-
 		public void SetTexture(string propertyName, Texture texture)
 		{
 			m_Props[propertyName] = texture;
@@ -332,43 +270,12 @@ namespace UnityEngine
 			return Get(propertyName + "_ST_Scale", Vector2.one);
 		}
 
-		public void EnableKeyword(string keyword)
-		{
-			if (!m_Keywords.Contains(keyword))
-			{
-				m_Keywords.Add(keyword);
-			}
-		}
-
-		public void DisableKeyword(string keyword)
-		{
-			m_Keywords.Remove(keyword);
-		}
-
-		public bool IsKeywordEnabled(string keyword)
-		{
-			return m_Keywords.Contains(keyword);
-		}
-
-		public void CopyPropertiesFromMaterial(Material mat)
-		{
-			if (mat != null)
-			{
-				m_Props = new Dictionary<string, object>(mat.m_Props);
-			}
-		}
-
 		public void Lerp(Material start, Material end, float t)
 		{
 			if (start != null && end != null)
 			{
 				color = Color.Lerp(start.color, end.color, t);
 			}
-		}
-
-		public bool SetPass(int pass)
-		{
-			return true;
 		}
 	}
 }

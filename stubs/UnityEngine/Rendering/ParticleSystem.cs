@@ -93,76 +93,16 @@ namespace UnityEngine
 			set { m_StartLifetime = value; }
 		}
 
-		public float startSpeed
-		{
-			get { return m_StartSpeed; }
-			set { m_StartSpeed = value; }
-		}
-
-		public float startSize
-		{
-			get { return m_StartSize; }
-			set { m_StartSize = value; }
-		}
-
-		public float startDelay
-		{
-			get { return m_StartDelay; }
-			set { m_StartDelay = value; }
-		}
-
 		public float startRotation
 		{
 			get { return m_StartRotation; }
 			set { m_StartRotation = value; }
 		}
 
-		public Color startColor
-		{
-			get { return m_StartColor; }
-			set { m_StartColor = value; }
-		}
-
-		public float gravityModifier
-		{
-			get { return m_GravityModifier; }
-			set { m_GravityModifier = value; }
-		}
-
-		public float emissionRate
-		{
-			get { return m_EmissionRate; }
-			set { m_EmissionRate = value; }
-		}
-
 		public bool enableEmission
 		{
 			get { return m_EnableEmission; }
 			set { m_EnableEmission = value; }
-		}
-
-		public float playbackSpeed
-		{
-			get { return m_PlaybackSpeed; }
-			set { m_PlaybackSpeed = value; }
-		}
-
-		public int maxParticles
-		{
-			get { return m_MaxParticles; }
-			set { m_MaxParticles = value; }
-		}
-
-		public ParticleSystemSimulationSpace simulationSpace
-		{
-			get { return m_SimulationSpace; }
-			set { m_SimulationSpace = value; }
-		}
-
-		public uint randomSeed
-		{
-			get { return m_RandomSeed; }
-			set { m_RandomSeed = value; }
 		}
 
 		/// <summary>Seconds since Play (game time, scaled by playbackSpeed).</summary>
@@ -227,26 +167,6 @@ namespace UnityEngine
 				}
 				return true;
 			}
-		}
-
-		public bool isPaused
-		{
-			get { return m_Paused; }
-		}
-
-		public bool isStopped
-		{
-			get { return !isPlaying && !m_Paused; }
-		}
-
-		public bool isEmitting
-		{
-			get { return isPlaying && m_Emitting && (m_Loop || RawTime < m_StartDelay + m_Duration); }
-		}
-
-		public int particleCount
-		{
-			get { return isPlaying ? Math.Max(m_Emitted, m_EnableEmission ? 1 : 0) : m_Emitted; }
 		}
 
 		private ParticleSystem[] Systems(bool withChildren)

@@ -38,12 +38,6 @@ namespace UnityEngine
 			set { m_Enabled = value; }
 		}
 
-		/// <summary>True while enabled on an active object (there is no view frustum to leave).</summary>
-		public bool isVisible
-		{
-			get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; }
-		}
-
 		public Material sharedMaterial
 		{
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -154,44 +148,6 @@ namespace UnityEngine
 			return f != null ? f.sharedMesh : null;
 		}
 
-		public bool receiveShadows
-		{
-			get { return m_ReceiveShadows; }
-			set { m_ReceiveShadows = value; }
-		}
-
-		public bool castShadows
-		{
-			get { return m_ShadowCastingMode != ShadowCastingMode.Off; }
-			set { m_ShadowCastingMode = value ? ShadowCastingMode.On : ShadowCastingMode.Off; }
-		}
-
-		public ShadowCastingMode shadowCastingMode
-		{
-			get { return m_ShadowCastingMode; }
-			set { m_ShadowCastingMode = value; }
-		}
-
-		public int sortingOrder
-		{
-			get { return m_SortingOrder; }
-			set { m_SortingOrder = value; }
-		}
-
-		public string sortingLayerName
-		{
-			get { return m_SortingLayerName; }
-			set { m_SortingLayerName = value; }
-		}
-
-		public int lightmapIndex
-		{
-			get { return m_LightmapIndex; }
-			set { m_LightmapIndex = value; }
-		}
-
-		public bool useLightProbes { get; set; }
-
 		public Matrix4x4 localToWorldMatrix
 		{
 			get { return transform.localToWorldMatrix; }
@@ -241,51 +197,15 @@ namespace UnityEngine
 			set { m_SharedMesh = value; }
 		}
 
-		public Transform rootBone
-		{
-			get { return m_RootBone; }
-			set { m_RootBone = value; }
-		}
-
 		public SkinQuality quality
 		{
 			get { return m_Quality; }
 			set { m_Quality = value; }
 		}
 
-		public bool updateWhenOffscreen
-		{
-			get { return m_UpdateWhenOffscreen; }
-			set { m_UpdateWhenOffscreen = value; }
-		}
-
-		public Bounds localBounds
-		{
-			get { return m_LocalBounds; }
-			set { m_LocalBounds = value; }
-		}
-
 		internal override Mesh LocalMesh()
 		{
 			return m_SharedMesh;
-		}
-
-		public void BakeMesh(Mesh mesh)
-		{
-			if (mesh != null && m_SharedMesh != null)
-			{
-				mesh.vertices = m_SharedMesh.vertices;
-				mesh.triangles = m_SharedMesh.triangles;
-			}
-		}
-
-		public float GetBlendShapeWeight(int index)
-		{
-			return 0f;
-		}
-
-		public void SetBlendShapeWeight(int index, float value)
-		{
 		}
 	}
 
@@ -316,12 +236,6 @@ namespace UnityEngine
 			set { SetVertexCount(value); }
 		}
 
-		public int numPositions
-		{
-			get { return positionCount; }
-			set { positionCount = value; }
-		}
-
 		public void SetVertexCount(int count)
 		{
 			Vector3[] p = new Vector3[Math.Max(0, count)];
@@ -344,36 +258,10 @@ namespace UnityEngine
 			return index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
 		}
 
-		public void SetPositions(Vector3[] positions)
-		{
-			if (positions == null)
-			{
-				return;
-			}
-			if (positions.Length > m_Positions.Length)
-			{
-				SetVertexCount(positions.Length);
-			}
-			Array.Copy(positions, m_Positions, positions.Length);
-		}
-
-		public int GetPositions(Vector3[] positions)
-		{
-			int n = Math.Min(positions.Length, m_Positions.Length);
-			Array.Copy(m_Positions, positions, n);
-			return n;
-		}
-
 		public void SetWidth(float start, float end)
 		{
 			m_StartWidth = start;
 			m_EndWidth = end;
-		}
-
-		public void SetColors(Color start, Color end)
-		{
-			m_StartColor = start;
-			m_EndColor = end;
 		}
 
 		public float startWidth
@@ -386,18 +274,6 @@ namespace UnityEngine
 		{
 			get { return m_EndWidth; }
 			set { m_EndWidth = value; }
-		}
-
-		public Color startColor
-		{
-			get { return m_StartColor; }
-			set { m_StartColor = value; }
-		}
-
-		public Color endColor
-		{
-			get { return m_EndColor; }
-			set { m_EndColor = value; }
 		}
 	}
 
@@ -436,30 +312,6 @@ namespace UnityEngine
 			set { m_EndWidth = value; }
 		}
 
-		public bool autodestruct
-		{
-			get { return m_Autodestruct; }
-			set { m_Autodestruct = value; }
-		}
-
-		public float minVertexDistance
-		{
-			get { return m_MinVertexDistance; }
-			set { m_MinVertexDistance = value; }
-		}
-
-		public Color startColor
-		{
-			get { return m_StartColor; }
-			set { m_StartColor = value; }
-		}
-
-		public Color endColor
-		{
-			get { return m_EndColor; }
-			set { m_EndColor = value; }
-		}
-
 		public int positionCount
 		{
 			get { return 0; }
@@ -494,11 +346,6 @@ namespace UnityEngine
 		public Mesh()
 		{
 			m_Name = "";
-		}
-
-		public bool isReadable
-		{
-			get { return true; }
 		}
 
 		public int vertexCount
@@ -558,32 +405,6 @@ namespace UnityEngine
 			set { m_Colors = value == null ? new Color[0] : (Color[])value.Clone(); }
 		}
 
-		public Color32[] colors32
-		{
-			get
-			{
-				Color32[] r = new Color32[m_Colors.Length];
-				for (int i = 0; i < r.Length; i++)
-				{
-					r[i] = m_Colors[i];
-				}
-				return r;
-			}
-			set
-			{
-				if (value == null)
-				{
-					m_Colors = new Color[0];
-					return;
-				}
-				m_Colors = new Color[value.Length];
-				for (int i = 0; i < value.Length; i++)
-				{
-					m_Colors[i] = value[i];
-				}
-			}
-		}
-
 		public int[] triangles
 		{
 			get
@@ -600,12 +421,6 @@ namespace UnityEngine
 				m_SubMeshes = new List<int[]> { value == null ? new int[0] : (int[])value.Clone() };
 				RecalculateBounds();
 			}
-		}
-
-		public Matrix4x4[] bindposes
-		{
-			get { return (Matrix4x4[])m_BindPoses.Clone(); }
-			set { m_BindPoses = value == null ? new Matrix4x4[0] : (Matrix4x4[])value.Clone(); }
 		}
 
 		public Bounds bounds
@@ -633,38 +448,6 @@ namespace UnityEngine
 		public void SetTriangles(List<int> triangles, int submesh)
 		{
 			SetTriangles(triangles == null ? null : triangles.ToArray(), submesh);
-		}
-
-		public int[] GetIndices(int submesh)
-		{
-			return GetTriangles(submesh);
-		}
-
-		public void SetVertices(List<Vector3> inVertices)
-		{
-			vertices = inVertices == null ? null : inVertices.ToArray();
-		}
-
-		public void SetUVs(int channel, List<Vector2> uvs)
-		{
-			if (channel == 0)
-			{
-				uv = uvs == null ? null : uvs.ToArray();
-			}
-			else if (channel == 1)
-			{
-				uv2 = uvs == null ? null : uvs.ToArray();
-			}
-		}
-
-		public void SetColors(List<Color> inColors)
-		{
-			colors = inColors == null ? null : inColors.ToArray();
-		}
-
-		public void SetNormals(List<Vector3> inNormals)
-		{
-			normals = inNormals == null ? null : inNormals.ToArray();
 		}
 
 		public void Clear()
@@ -703,45 +486,6 @@ namespace UnityEngine
 				max = Vector3.Max(max, v);
 			}
 			m_Bounds = new Bounds((min + max) * 0.5f, max - min);
-		}
-
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			foreach (int[] tris in m_SubMeshes)
-			{
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					int a = tris[i];
-					int b = tris[i + 1];
-					int c = tris[i + 2];
-					if (a >= n.Length || b >= n.Length || c >= n.Length)
-					{
-						continue;
-					}
-					Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-					n[a] += face;
-					n[b] += face;
-					n[c] += face;
-				}
-			}
-			for (int i = 0; i < n.Length; i++)
-			{
-				n[i] = n[i].normalized;
-			}
-			m_Normals = n;
-		}
-
-		public void RecalculateTangents()
-		{
-		}
-
-		public void Optimize()
-		{
-		}
-
-		public void UploadMeshData(bool markNoLogerReadable)
-		{
 		}
 	}
 
@@ -804,30 +548,6 @@ namespace UnityEngine
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera)
 		{
 		}
-
-		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix)
-		{
-		}
-
-		public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation)
-		{
-		}
-
-		public static void DrawTexture(Rect screenRect, Texture texture)
-		{
-		}
-
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
-		{
-		}
-
-		public static void Blit(Texture source, RenderTexture dest)
-		{
-		}
-
-		public static void Blit(Texture source, RenderTexture dest, Material mat)
-		{
-		}
 	}
 
 	public enum LightType
@@ -843,73 +563,6 @@ namespace UnityEngine
 		None = 0,
 		Hard = 1,
 		Soft = 2
-	}
-
-	public class Light : Behaviour
-	{
-		private LightType m_Type = LightType.Point;
-
-		private Color m_Color = Color.white;
-
-		private float m_Intensity = 1f;
-
-		private float m_Range = 10f;
-
-		private float m_SpotAngle = 30f;
-
-		private LightShadows m_Shadows;
-
-		private float m_ShadowStrength = 1f;
-
-		private int m_CullingMask = -1;
-
-		public LightType type
-		{
-			get { return m_Type; }
-			set { m_Type = value; }
-		}
-
-		public Color color
-		{
-			get { return m_Color; }
-			set { m_Color = value; }
-		}
-
-		public float intensity
-		{
-			get { return m_Intensity; }
-			set { m_Intensity = value; }
-		}
-
-		public float range
-		{
-			get { return m_Range; }
-			set { m_Range = value; }
-		}
-
-		public float spotAngle
-		{
-			get { return m_SpotAngle; }
-			set { m_SpotAngle = value; }
-		}
-
-		public LightShadows shadows
-		{
-			get { return m_Shadows; }
-			set { m_Shadows = value; }
-		}
-
-		public float shadowStrength
-		{
-			get { return m_ShadowStrength; }
-			set { m_ShadowStrength = value; }
-		}
-
-		public int cullingMask
-		{
-			get { return m_CullingMask; }
-			set { m_CullingMask = value; }
-		}
 	}
 
 	public class Projector : Behaviour
@@ -930,30 +583,6 @@ namespace UnityEngine
 
 		private Material m_Material;
 
-		public float nearClipPlane
-		{
-			get { return m_NearClipPlane; }
-			set { m_NearClipPlane = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return m_FarClipPlane; }
-			set { m_FarClipPlane = value; }
-		}
-
-		public float fieldOfView
-		{
-			get { return m_FieldOfView; }
-			set { m_FieldOfView = value; }
-		}
-
-		public float aspectRatio
-		{
-			get { return m_AspectRatio; }
-			set { m_AspectRatio = value; }
-		}
-
 		public bool orthographic
 		{
 			get { return m_Orthographic; }
@@ -966,36 +595,11 @@ namespace UnityEngine
 			set { m_OrthographicSize = value; }
 		}
 
-		public int ignoreLayers
-		{
-			get { return m_IgnoreLayers; }
-			set { m_IgnoreLayers = value; }
-		}
-
 		public Material material
 		{
 			get { return m_Material; }
 			set { m_Material = value; }
 		}
-	}
-
-	public static class RenderSettings
-	{
-		public static bool fog { get; set; }
-
-		public static Color fogColor { get; set; } = Color.gray;
-
-		public static float fogDensity { get; set; } = 0.01f;
-
-		public static float fogStartDistance { get; set; }
-
-		public static float fogEndDistance { get; set; } = 300f;
-
-		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-
-		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
-
-		public static Material skybox { get; set; }
 	}
 
 	public enum FogMode

@@ -82,38 +82,10 @@ namespace UnityEngine
 			set { m_Height = value; }
 		}
 
-		public FilterMode filterMode
-		{
-			get { return m_FilterMode; }
-			set { m_FilterMode = value; }
-		}
-
 		public TextureWrapMode wrapMode
 		{
 			get { return m_WrapMode; }
 			set { m_WrapMode = value; }
-		}
-
-		public int anisoLevel
-		{
-			get { return m_AnisoLevel; }
-			set { m_AnisoLevel = value; }
-		}
-
-		public float mipMapBias
-		{
-			get { return m_MipMapBias; }
-			set { m_MipMapBias = value; }
-		}
-
-		public Vector2 texelSize
-		{
-			get { return new Vector2(m_Width > 0 ? 1f / m_Width : 0f, m_Height > 0 ? 1f / m_Height : 0f); }
-		}
-
-		public IntPtr GetNativeTexturePtr()
-		{
-			return IntPtr.Zero;
 		}
 	}
 
@@ -216,45 +188,6 @@ namespace UnityEngine
 			get { return m_Format; }
 		}
 
-		public int mipmapCount
-		{
-			get
-			{
-				if (!m_MipChain)
-				{
-					return 1;
-				}
-				int n = 1;
-				int s = Math.Max(m_Width, m_Height);
-				while (s > 1)
-				{
-					s >>= 1;
-					n++;
-				}
-				return n;
-			}
-		}
-
-		public static Texture2D whiteTexture
-		{
-			get
-			{
-				Texture2D t = Placeholder("WhiteTexture", 4, 4);
-				t.SetPixels(Fill(16, Color.white));
-				return t;
-			}
-		}
-
-		public static Texture2D blackTexture
-		{
-			get
-			{
-				Texture2D t = Placeholder("BlackTexture", 4, 4);
-				t.SetPixels(Fill(16, new Color(0f, 0f, 0f, 0f)));
-				return t;
-			}
-		}
-
 		private static Color[] Fill(int n, Color c)
 		{
 			Color[] a = new Color[n];
@@ -292,11 +225,6 @@ namespace UnityEngine
 			x = Mathf.Clamp(x, 0, m_Width - 1);
 			y = Mathf.Clamp(y, 0, m_Height - 1);
 			return Pixels[y * m_Width + x];
-		}
-
-		public Color GetPixelBilinear(float u, float v)
-		{
-			return GetPixel((int)(u * m_Width), (int)(v * m_Height));
 		}
 
 		public void SetPixel(int x, int y, Color color)
@@ -354,27 +282,6 @@ namespace UnityEngine
 				{
 					SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 				}
-			}
-		}
-
-		public Color32[] GetPixels32()
-		{
-			Color[] p = Pixels;
-			Color32[] r = new Color32[p.Length];
-			for (int i = 0; i < p.Length; i++)
-			{
-				r[i] = p[i];
-			}
-			return r;
-		}
-
-		public void SetPixels32(Color32[] colors)
-		{
-			Color[] p = Pixels;
-			int n = Math.Min(colors.Length, p.Length);
-			for (int i = 0; i < n; i++)
-			{
-				p[i] = colors[i];
 			}
 		}
 
@@ -488,16 +395,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] EncodeToJPG()
-		{
-			return EncodeToPNG();
-		}
-
-		public byte[] EncodeToJPG(int quality)
-		{
-			return EncodeToPNG();
-		}
-
 		private static void WriteBE(byte[] b, int at, int v)
 		{
 			b[at] = (byte)(v >> 24);
@@ -561,25 +458,6 @@ namespace UnityEngine
 		}
 
 		public void Release()
-		{
-		}
-
-		public bool IsCreated()
-		{
-			return true;
-		}
-
-		public static RenderTexture GetTemporary(int width, int height)
-		{
-			return new RenderTexture(width, height, 0);
-		}
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
-		{
-			return new RenderTexture(width, height, depthBuffer);
-		}
-
-		public static void ReleaseTemporary(RenderTexture temp)
 		{
 		}
 	}
