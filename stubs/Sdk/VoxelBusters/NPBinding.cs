@@ -45,7 +45,6 @@ namespace VoxelBusters.NativePlugins
 	/// </summary>
 	public class LocalUser
 	{
-		public const string StandInIdentifier = "standin-player";
 		public const string StandInName = "Stand-in Player";
 
 		public bool IsAuthenticated { get; private set; }

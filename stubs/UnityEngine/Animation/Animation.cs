@@ -26,11 +26,7 @@ namespace UnityEngine
 	{
 		private float m_Length = 1f;
 
-		private float m_FrameRate = 30f;
-
 		private WrapMode m_WrapMode;
-
-		private bool m_Legacy;
 
 		public AnimationClip()
 		{
@@ -232,12 +228,6 @@ namespace UnityEngine
 		public bool Play(string animation, PlayMode mode)
 		{
 			return Play(animation);
-		}
-
-		public AnimationState PlayQueued(string animation)
-		{
-			Play(animation);
-			return this[animation];
 		}
 
 		public void Stop()

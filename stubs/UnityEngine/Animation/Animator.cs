@@ -5,22 +5,11 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum AnimatorCullingMode
-	{
-		AlwaysAnimate = 0,
-		CullUpdateTransforms = 1,
-		CullCompletely = 2
-	}
-
 	public enum AnimatorUpdateMode
 	{
 		Normal = 0,
 		AnimatePhysics = 1,
 		UnscaledTime = 2
-	}
-
-	public class RuntimeAnimatorController : Object
-	{
 	}
 
 	public class Avatar : Object
@@ -76,24 +65,6 @@ namespace UnityEngine
 		}
 	}
 
-	public struct AnimatorTransitionInfo
-	{
-		public int nameHash
-		{
-			get { return 0; }
-		}
-
-		public float normalizedTime
-		{
-			get { return 0f; }
-		}
-
-		public bool IsName(string name)
-		{
-			return false;
-		}
-	}
-
 	/// <summary>
 	/// Keeps bool/int/float/trigger parameters and, per layer, the state last set by Play or
 	/// CrossFade; that state's normalizedTime advances with time (1 second per loop). No
@@ -116,15 +87,7 @@ namespace UnityEngine
 
 		private Dictionary<int, LayerState> m_Layers = new Dictionary<int, LayerState>();
 
-		private RuntimeAnimatorController m_Controller;
-
-		private Avatar m_Avatar;
-
 		private float m_Speed = 1f;
-
-		private bool m_ApplyRootMotion;
-
-		private AnimatorCullingMode m_CullingMode;
 
 		private AnimatorUpdateMode m_UpdateMode;
 
@@ -347,28 +310,5 @@ namespace UnityEngine
 			float dt = m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
 			Update(dt);
 		}
-	}
-
-	public enum HumanBodyBones
-	{
-		Hips = 0,
-		LeftUpperLeg = 1,
-		RightUpperLeg = 2,
-		LeftLowerLeg = 3,
-		RightLowerLeg = 4,
-		LeftFoot = 5,
-		RightFoot = 6,
-		Spine = 7,
-		Chest = 8,
-		Neck = 9,
-		Head = 10,
-		LeftShoulder = 11,
-		RightShoulder = 12,
-		LeftUpperArm = 13,
-		RightUpperArm = 14,
-		LeftLowerArm = 15,
-		RightLowerArm = 16,
-		LeftHand = 17,
-		RightHand = 18
 	}
 }

@@ -3,21 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode
-	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
-	}
-
-	public enum AudioDataLoadState
-	{
-		Unloaded = 0,
-		Loading = 1,
-		Loaded = 2,
-		Failed = 3
-	}
-
 	/// <summary>A sound asset: a name and a length (1 second for the stand-in's placeholders).</summary>
 	public sealed class AudioClip : Object
 	{
@@ -83,25 +68,7 @@ namespace UnityEngine
 
 		private bool m_PlayOnAwake = true;
 
-		private int m_Priority = 128;
-
-		private float m_SpatialBlend;
-
-		private float m_MinDistance = 1f;
-
 		private float m_MaxDistance = 500f;
-
-		private float m_DopplerLevel = 1f;
-
-		private float m_PanStereo;
-
-		private AudioRolloffMode m_RolloffMode;
-
-		private bool m_BypassEffects;
-
-		private bool m_IgnoreListenerPause;
-
-		private bool m_IgnoreListenerVolume;
 
 		[NonSerialized]
 		private bool m_Playing;

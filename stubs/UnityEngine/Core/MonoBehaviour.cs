@@ -23,8 +23,6 @@ namespace UnityEngine
 		[NonSerialized]
 		internal long m_Order;
 
-		private bool m_UseGUILayout = true;
-
 		/// <summary>Starts a coroutine: runs it to its first yield now, then resumes it from the frame loop.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

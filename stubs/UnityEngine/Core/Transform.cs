@@ -499,25 +499,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent == null)
-			{
-				return;
-			}
-			List<Transform> list = m_Parent.m_Children;
-			list.Remove(this);
-			if (index < 0)
-			{
-				index = 0;
-			}
-			if (index > list.Count)
-			{
-				index = list.Count;
-			}
-			list.Insert(index, this);
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_Children.ToArray().GetEnumerator();

@@ -45,12 +45,6 @@ namespace UnityEngine
 			set { m_Distance = value; }
 		}
 
-		/// <summary>Signed distance from the plane; positive on the side the normal points to.</summary>
-		public float GetDistanceToPoint(Vector3 point)
-		{
-			return Vector3.Dot(m_Normal, point) + m_Distance;
-		}
-
 		/// <summary>
 		/// Intersects a ray with the plane. Returns true when the ray hits it going forward, with
 		/// enter the distance along the ray; a parallel ray gives false and enter 0; a plane behind

@@ -44,8 +44,6 @@ namespace UnityEngine
 
 		private AudioClip m_AudioClip;
 
-		private float m_UploadProgress;
-
 		private static HttpClient CreateClient()
 		{
 			SocketsHttpHandler handler = new SocketsHttpHandler();

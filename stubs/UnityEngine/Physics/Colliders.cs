@@ -3,14 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum PhysicMaterialCombine
-	{
-		Average = 0,
-		Minimum = 2,
-		Multiply = 1,
-		Maximum = 3
-	}
-
 	public enum QueryTriggerInteraction
 	{
 		UseGlobal = 0,
@@ -38,8 +30,6 @@ namespace UnityEngine
 		private bool m_IsTrigger;
 
 		private PhysicMaterial m_Material;
-
-		private float m_ContactOffset = 0.01f;
 
 		public bool enabled
 		{
@@ -117,14 +107,6 @@ namespace UnityEngine
 		{
 			center = Vector3.zero;
 			size = Vector3.zero;
-		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			Bounds b = bounds;
-			Vector3 min = b.min;
-			Vector3 max = b.max;
-			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
 		}
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -231,8 +213,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		private Mesh m_SharedMesh;
-
-		private bool m_Convex;
 
 		public Mesh sharedMesh
 		{

@@ -26,20 +26,6 @@ namespace UnityEngine
 		FreezeAll = 126
 	}
 
-	public enum RigidbodyInterpolation
-	{
-		None = 0,
-		Interpolate = 1,
-		Extrapolate = 2
-	}
-
-	public enum CollisionDetectionMode
-	{
-		Discrete = 0,
-		Continuous = 1,
-		ContinuousDynamic = 2
-	}
-
 	/// <summary>
 	/// A body integrated each fixed step: forces become velocity, gravity applies when useGravity
 	/// and not kinematic, drag damps, and the transform moves. Nothing collides.
@@ -60,21 +46,11 @@ namespace UnityEngine
 
 		private bool m_IsKinematic;
 
-		private bool m_DetectCollisions = true;
-
 		private RigidbodyConstraints m_Constraints;
-
-		private RigidbodyInterpolation m_Interpolation;
-
-		private CollisionDetectionMode m_CollisionDetectionMode;
 
 		private Vector3 m_CenterOfMass;
 
-		private Vector3 m_InertiaTensor = Vector3.one;
-
 		private float m_MaxAngularVelocity = 7f;
-
-		private float m_SleepThreshold = 0.005f;
 
 		[NonSerialized]
 		private Vector3 m_Force;
@@ -335,11 +311,6 @@ namespace UnityEngine
 			m_Sleeping = true;
 			m_Velocity = Vector3.zero;
 			m_AngularVelocity = Vector3.zero;
-		}
-
-		public Vector3 GetPointVelocity(Vector3 worldPoint)
-		{
-			return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
 		}
 
 		// ---- integration ------------------------------------------------------------------

@@ -57,8 +57,6 @@ namespace UnityEngine
 
 		public static string version { get; set; } = "1.0";
 
-		public static string bundleIdentifier { get; set; } = "com.fenrivel.game";
-
 		public static string productName { get; set; } = "Fenrivel";
 
 		/// <summary>Index of the loaded level in Engine.SceneNames (-1 when it is not listed).</summary>
@@ -98,18 +96,6 @@ namespace UnityEngine
 				return;
 			}
 			World.QueueSceneLoad(Engine.SceneNames[index], index);
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			LoadLevel(name);
-			return SceneManagement.SceneManager.TrackLoad();
-		}
-
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			LoadLevel(index);
-			return SceneManagement.SceneManager.TrackLoad();
 		}
 	}
 }

@@ -126,8 +126,6 @@ namespace UnityEngine
 
 		private static bool s_MultiTouchEnabled = true;
 
-		private static bool s_SimulateMouseWithTouches = true;
-
 		private static DeviceOrientation s_DeviceOrientation = DeviceOrientation.LandscapeLeft;
 
 		private static string s_InputString = "";

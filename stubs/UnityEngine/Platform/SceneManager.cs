@@ -94,13 +94,6 @@ namespace UnityEngine.SceneManagement
 			Application.LoadLevel(sceneBuildIndex);
 		}
 
-		internal static AsyncOperation TrackLoad()
-		{
-			AsyncOperation op = new AsyncOperation();
-			s_Loads.Add(op);
-			return op;
-		}
-
 		/// <summary>Marks the async loads done (after the frame's scene load ran).</summary>
 		internal static void CompleteLoads()
 		{

@@ -17,20 +17,6 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public struct Resolution
-	{
-		public int width { get; set; }
-
-		public int height { get; set; }
-
-		public int refreshRate { get; set; }
-
-		public override string ToString()
-		{
-			return width + " x " + height + " @ " + refreshRate + "Hz";
-		}
-	}
-
 	public static class Screen
 	{
 		internal const int DefaultWidth = 1280;
@@ -81,18 +67,6 @@ namespace UnityEngine
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 
 		public static bool showCursor { get; set; } = true;
-
-		public static Resolution currentResolution
-		{
-			get
-			{
-				Resolution r = new Resolution();
-				r.width = s_Width;
-				r.height = s_Height;
-				r.refreshRate = 60;
-				return r;
-			}
-		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{

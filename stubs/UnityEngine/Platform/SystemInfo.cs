@@ -67,9 +67,4 @@ namespace UnityEngine
 			masterTextureLimit = 0;
 		}
 	}
-
-	/// <summary>Handheld device functions; they do nothing here.</summary>
-	public static class Handheld
-	{
-	}
 }

@@ -4,24 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
-	public enum RenderingPath
-	{
-		UsePlayerSettings = -1,
-		VertexLit = 0,
-		Forward = 1,
-		DeferredLighting = 2,
-		DeferredShading = 3
-	}
-
 	/// <summary>
 	/// A camera: projection settings plus the conversions between world, viewport and screen
 	/// points. Screen space uses Screen.width/height and the camera's normalized rect.
@@ -29,10 +11,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		private float m_FieldOfView = 60f;
-
-		private float m_NearClipPlane = 0.3f;
-
-		private float m_FarClipPlane = 1000f;
 
 		private bool m_Orthographic;
 
@@ -46,19 +24,9 @@ namespace UnityEngine
 
 		private int m_CullingMask = -1;
 
-		private int m_EventMask = -1;
-
-		private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-
-		private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-
 		private RenderTexture m_TargetTexture;
 
-		private bool m_UseOcclusionCulling = true;
-
 		private bool m_Hdr;
-
-		private RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
 
 		/// <summary>The first enabled, active camera tagged "MainCamera".</summary>
 		public static Camera main
@@ -191,15 +159,6 @@ namespace UnityEngine
 
 		// ---- matrices ---------------------------------------------------------------------
 
-		public Matrix4x4 cameraToWorldMatrix
-		{
-			get
-			{
-				Transform t = transform;
-				return Matrix4x4.TRS(t.position, t.rotation, new Vector3(1f, 1f, -1f));
-			}
-		}
-
 		// ---- conversions ------------------------------------------------------------------
 
 		/// <summary>Point relative to the camera: x right, y up, z forward (distance in front).</summary>
@@ -266,22 +225,6 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
-		}
-
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			float n = m_NearClipPlane;
-			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, n));
-			Vector3 direction;
-			if (m_Orthographic)
-			{
-				direction = transform.forward;
-			}
-			else
-			{
-				direction = (origin - transform.position).normalized;
-			}
-			return new Ray(origin, direction);
 		}
 	}
 }

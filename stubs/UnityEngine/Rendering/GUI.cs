@@ -123,13 +123,6 @@ namespace UnityEngine
 		public GUIStyleState active { get; set; } = new GUIStyleState();
 	}
 
-	public sealed class GUISkin : Object
-	{
-		public GUIStyle label { get; set; } = new GUIStyle();
-
-		public GUIStyle button { get; set; } = new GUIStyle();
-	}
-
 	/// <summary>Immediate-mode GUI. Values are stored; buttons are never pressed.</summary>
 	public static class GUI
 	{
@@ -180,13 +173,6 @@ namespace UnityEngine
 		{
 			return false;
 		}
-	}
-
-	public enum ScaleMode
-	{
-		StretchToFill = 0,
-		ScaleAndCrop = 1,
-		ScaleToFit = 2
 	}
 
 	/// <summary>Automatic-layout GUI. Values are stored; buttons are never pressed.</summary>

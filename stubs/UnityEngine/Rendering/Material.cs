@@ -250,16 +250,6 @@ namespace UnityEngine
 			return GetTexture(Shader.IdToName(nameID));
 		}
 
-		public void SetTextureOffset(string propertyName, Vector2 offset)
-		{
-			m_Props[propertyName + "_ST_Offset"] = offset;
-		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			return Get(propertyName + "_ST_Offset", Vector2.zero);
-		}
-
 		public void SetTextureScale(string propertyName, Vector2 scale)
 		{
 			m_Props[propertyName + "_ST_Scale"] = scale;

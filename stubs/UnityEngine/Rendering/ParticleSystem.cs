@@ -3,12 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemSimulationSpace
-	{
-		Local = 0,
-		World = 1
-	}
-
 	/// <summary>
 	/// Keeps its settings and a play clock: isPlaying holds from Play until duration plus
 	/// startLifetime have passed (forever when looping) or Stop. Simulate moves the clock and
@@ -24,29 +18,13 @@ namespace UnityEngine
 
 		private float m_StartLifetime = 5f;
 
-		private float m_StartSpeed = 5f;
-
-		private float m_StartSize = 1f;
-
 		private float m_StartDelay;
 
 		private float m_StartRotation;
 
-		private Color m_StartColor = Color.white;
-
-		private float m_GravityModifier;
-
-		private float m_EmissionRate = 10f;
-
 		private bool m_EnableEmission = true;
 
 		private float m_PlaybackSpeed = 1f;
-
-		private int m_MaxParticles = 1000;
-
-		private ParticleSystemSimulationSpace m_SimulationSpace;
-
-		private uint m_RandomSeed;
 
 		[NonSerialized]
 		private bool m_Playing;

@@ -4,14 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ShadowCastingMode
-	{
-		Off = 0,
-		On = 1,
-		TwoSided = 2,
-		ShadowsOnly = 3
-	}
-
 	/// <summary>Base of the renderers: enabled flag, materials and bounds.</summary>
 	public class Renderer : Component
 	{
@@ -21,16 +13,6 @@ namespace UnityEngine
 
 		[NonSerialized]
 		private bool m_MaterialsInstanced;
-
-		private bool m_ReceiveShadows = true;
-
-		private ShadowCastingMode m_ShadowCastingMode = ShadowCastingMode.On;
-
-		private int m_SortingOrder;
-
-		private string m_SortingLayerName = "Default";
-
-		private int m_LightmapIndex = -1;
 
 		public bool enabled
 		{
@@ -163,27 +145,11 @@ namespace UnityEngine
 	{
 	}
 
-	public enum SkinQuality
-	{
-		Auto = 0,
-		Bone1 = 1,
-		Bone2 = 2,
-		Bone4 = 4
-	}
-
 	public class SkinnedMeshRenderer : Renderer
 	{
 		private Transform[] m_Bones = new Transform[0];
 
 		private Mesh m_SharedMesh;
-
-		private Transform m_RootBone;
-
-		private SkinQuality m_Quality;
-
-		private bool m_UpdateWhenOffscreen;
-
-		private Bounds m_LocalBounds;
 
 		public Transform[] bones
 		{
@@ -195,12 +161,6 @@ namespace UnityEngine
 		{
 			get { return m_SharedMesh; }
 			set { m_SharedMesh = value; }
-		}
-
-		public SkinQuality quality
-		{
-			get { return m_Quality; }
-			set { m_Quality = value; }
 		}
 
 		internal override Mesh LocalMesh()
@@ -218,22 +178,12 @@ namespace UnityEngine
 
 		private float m_EndWidth = 1f;
 
-		private Color m_StartColor = Color.white;
-
-		private Color m_EndColor = Color.white;
-
 		private bool m_UseWorldSpace = true;
 
 		public bool useWorldSpace
 		{
 			get { return m_UseWorldSpace; }
 			set { m_UseWorldSpace = value; }
-		}
-
-		public int positionCount
-		{
-			get { return m_Positions.Length; }
-			set { SetVertexCount(value); }
 		}
 
 		public void SetVertexCount(int count)
@@ -286,14 +236,6 @@ namespace UnityEngine
 
 		private float m_EndWidth = 1f;
 
-		private bool m_Autodestruct;
-
-		private float m_MinVertexDistance = 0.1f;
-
-		private Color m_StartColor = Color.white;
-
-		private Color m_EndColor = Color.white;
-
 		public float time
 		{
 			get { return m_Time; }
@@ -310,11 +252,6 @@ namespace UnityEngine
 		{
 			get { return m_EndWidth; }
 			set { m_EndWidth = value; }
-		}
-
-		public int positionCount
-		{
-			get { return 0; }
 		}
 
 		public void Clear()
@@ -340,8 +277,6 @@ namespace UnityEngine
 		private List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
 
 		private Bounds m_Bounds;
-
-		private Matrix4x4[] m_BindPoses = new Matrix4x4[0];
 
 		public Mesh()
 		{
@@ -375,12 +310,6 @@ namespace UnityEngine
 			set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_Normals.Clone(); }
-			set { m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-		}
-
 		public Vector4[] tangents
 		{
 			get { return (Vector4[])m_Tangents.Clone(); }
@@ -391,12 +320,6 @@ namespace UnityEngine
 		{
 			get { return (Vector2[])m_Uv.Clone(); }
 			set { m_Uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-		}
-
-		public Vector2[] uv2
-		{
-			get { return (Vector2[])m_Uv2.Clone(); }
-			set { m_Uv2 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
 		}
 
 		public Color[] colors
@@ -427,11 +350,6 @@ namespace UnityEngine
 		{
 			get { return m_Bounds; }
 			set { m_Bounds = value; }
-		}
-
-		public int[] GetTriangles(int submesh)
-		{
-			return submesh >= 0 && submesh < m_SubMeshes.Count ? (int[])m_SubMeshes[submesh].Clone() : new int[0];
 		}
 
 		public void SetTriangles(int[] triangles, int submesh)
@@ -550,36 +468,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LightType
-	{
-		Spot = 0,
-		Directional = 1,
-		Point = 2,
-		Area = 3
-	}
-
-	public enum LightShadows
-	{
-		None = 0,
-		Hard = 1,
-		Soft = 2
-	}
-
 	public class Projector : Behaviour
 	{
-		private float m_NearClipPlane = 0.1f;
-
-		private float m_FarClipPlane = 100f;
-
 		private float m_FieldOfView = 60f;
-
-		private float m_AspectRatio = 1f;
 
 		private bool m_Orthographic;
 
 		private float m_OrthographicSize = 2f;
-
-		private int m_IgnoreLayers;
 
 		private Material m_Material;
 
@@ -600,12 +495,5 @@ namespace UnityEngine
 			get { return m_Material; }
 			set { m_Material = value; }
 		}
-	}
-
-	public enum FogMode
-	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3
 	}
 }

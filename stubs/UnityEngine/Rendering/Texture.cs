@@ -35,13 +35,6 @@ namespace UnityEngine
 		ETC2_RGBA8 = 47
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
 	public enum TextureWrapMode
 	{
 		Repeat = 0,
@@ -62,13 +55,7 @@ namespace UnityEngine
 
 		internal int m_Height;
 
-		private FilterMode m_FilterMode = FilterMode.Bilinear;
-
 		private TextureWrapMode m_WrapMode = TextureWrapMode.Repeat;
-
-		private int m_AnisoLevel = 1;
-
-		private float m_MipMapBias;
 
 		public virtual int width
 		{
@@ -349,73 +336,6 @@ namespace UnityEngine
 		public bool LoadImage(byte[] data, bool markNonReadable)
 		{
 			return LoadImage(data);
-		}
-
-		/// <summary>Encodes the pixel array as a real (uncompressed-filter, deflated) RGBA PNG.</summary>
-		public byte[] EncodeToPNG()
-		{
-			int w = m_Width;
-			int h = m_Height;
-			Color[] p = Pixels;
-			byte[] raw = new byte[(w * 4 + 1) * h];
-			int k = 0;
-			for (int y = h - 1; y >= 0; y--)
-			{
-				raw[k++] = 0;
-				for (int x = 0; x < w; x++)
-				{
-					Color32 c = p[y * w + x];
-					raw[k++] = c.r;
-					raw[k++] = c.g;
-					raw[k++] = c.b;
-					raw[k++] = c.a;
-				}
-			}
-			byte[] compressed;
-			using (MemoryStream ms = new MemoryStream())
-			{
-				using (ZLibStream z = new ZLibStream(ms, CompressionLevel.Fastest, true))
-				{
-					z.Write(raw, 0, raw.Length);
-				}
-				compressed = ms.ToArray();
-			}
-			using (MemoryStream png = new MemoryStream())
-			{
-				png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-				byte[] ihdr = new byte[13];
-				WriteBE(ihdr, 0, w);
-				WriteBE(ihdr, 4, h);
-				ihdr[8] = 8;
-				ihdr[9] = 6;
-				WriteChunk(png, "IHDR", ihdr);
-				WriteChunk(png, "IDAT", compressed);
-				WriteChunk(png, "IEND", new byte[0]);
-				return png.ToArray();
-			}
-		}
-
-		private static void WriteBE(byte[] b, int at, int v)
-		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-
-		private static void WriteChunk(Stream s, string type, byte[] data)
-		{
-			byte[] len = new byte[4];
-			WriteBE(len, 0, data.Length);
-			s.Write(len, 0, 4);
-			byte[] typeBytes = System.Text.Encoding.ASCII.GetBytes(type);
-			s.Write(typeBytes, 0, 4);
-			s.Write(data, 0, data.Length);
-			uint crc = Crc32.Update(0xFFFFFFFFu, typeBytes);
-			crc = Crc32.Update(crc, data) ^ 0xFFFFFFFFu;
-			byte[] c = new byte[4];
-			WriteBE(c, 0, (int)crc);
-			s.Write(c, 0, 4);
 		}
 	}
 

@@ -101,23 +101,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static int RootIndex(Transform t)
-		{
-			int index = 0;
-			foreach (GameObject go in LiveGameObjects())
-			{
-				if (go.m_Transform.m_Parent == null && !go.m_IsPrefabAsset)
-				{
-					if (go.m_Transform == t)
-					{
-						return index;
-					}
-					index++;
-				}
-			}
-			return -1;
-		}
-
 		// ---- components -------------------------------------------------------------------
 
 		internal static Component AddComponent(GameObject go, Type type)
