@@ -54,14 +54,4 @@ public class TweenColor : UITweener
 			from.b * k + to.b * factor,
 			from.a * k + to.a * factor);
 	}
-
-	/// <summary>Tweens the object's color from its current value to the given one over duration seconds (reusing or adding the TweenColor).</summary>
-	public static TweenColor Begin(GameObject go, float duration, Color color)
-	{
-		TweenColor comp = Prepare<TweenColor>(go, duration);
-		comp.from = comp.color;
-		comp.to = color;
-		comp.StartBegun();
-		return comp;
-	}
 }

@@ -141,43 +141,6 @@ public class UIDraggablePanel : MonoBehaviour
 		SetDragAmount(0f, 0f, false);
 	}
 
-	/// <summary>Host input: a press starts a drag; the release keeps the contents in bounds and calls onDragFinished.</summary>
-	public void Press(bool pressed)
-	{
-		if (!enabled)
-		{
-			return;
-		}
-		if (pressed)
-		{
-			mPressed = true;
-			return;
-		}
-		if (!mPressed)
-		{
-			return;
-		}
-		mPressed = false;
-		if (restrictWithinPanel)
-		{
-			RestrictWithinBounds();
-		}
-		if (onDragFinished != null)
-		{
-			onDragFinished();
-		}
-	}
-
-	/// <summary>Host input: moves the contents by a drag delta in local units, limited to the axes in scale.</summary>
-	public void Drag(Vector2 delta)
-	{
-		if (!enabled)
-		{
-			return;
-		}
-		MoveRelative(new Vector3(delta.x * scale.x, delta.y * scale.y, 0f));
-	}
-
 	/// <summary>Keeps the clip window inside the contents on each axis that can scroll.</summary>
 	void RestrictWithinBounds()
 	{

@@ -19,15 +19,6 @@ public class UISpriteAnimation : MonoBehaviour
 	int mIndex;
 	bool mActive = true;
 
-	/// <summary>True while the animation is running.</summary>
-	public bool isPlaying
-	{
-		get
-		{
-			return enabled && mActive;
-		}
-	}
-
 	/// <summary>Number of frames.</summary>
 	public int frames
 	{

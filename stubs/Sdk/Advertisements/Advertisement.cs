@@ -13,8 +13,6 @@ namespace UnityEngine.Advertisements
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback { get; set; }
-
-		public string gamerSid { get; set; }
 	}
 
 	/// <summary>

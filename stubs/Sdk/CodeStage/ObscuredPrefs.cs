@@ -18,11 +18,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return PlayerPrefs.GetString(key);
 		}
 
-		public static string GetString(string key, string defaultValue)
-		{
-			return PlayerPrefs.GetString(key, defaultValue);
-		}
-
 		public static void SetString(string key, string value)
 		{
 			PlayerPrefs.SetString(key, value);

@@ -34,16 +34,6 @@ namespace GameAnalyticsSDK.Events
 	{
 		private static readonly List<GameAnalyticsEvent> _events = new List<GameAnalyticsEvent>();
 
-		public static IList<GameAnalyticsEvent> Events
-		{
-			get { return _events; }
-		}
-
-		public static void Clear()
-		{
-			_events.Clear();
-		}
-
 		internal static void Record(GameAnalyticsEvent gaEvent)
 		{
 			_events.Add(gaEvent);

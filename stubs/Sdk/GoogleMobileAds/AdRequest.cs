@@ -15,11 +15,6 @@ namespace GoogleMobileAds.Api
 			_testDevices = testDevices;
 		}
 
-		public List<string> TestDevices
-		{
-			get { return new List<string>(_testDevices); }
-		}
-
 		public class Builder
 		{
 			private readonly List<string> _testDevices = new List<string>();

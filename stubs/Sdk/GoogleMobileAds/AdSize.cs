@@ -6,10 +6,6 @@ namespace GoogleMobileAds.Api
 		public static readonly AdSize Banner = new AdSize(320, 50, false);
 		public static readonly AdSize SmartBanner = new AdSize(0, 0, true);
 
-		public AdSize(int width, int height) : this(width, height, false)
-		{
-		}
-
 		private AdSize(int width, int height, bool isSmartBanner)
 		{
 			Width = width;

@@ -32,9 +32,7 @@ namespace GoogleMobileAds.Api
 
 		public event EventHandler<EventArgs> AdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
-		public event EventHandler<EventArgs> AdOpened;
 		public event EventHandler<EventArgs> AdClosing;
-		public event EventHandler<EventArgs> AdClosed;
 		public event EventHandler<EventArgs> AdLeftApplication;
 
 		public string AdUnitId { get; private set; }
@@ -58,10 +56,6 @@ namespace GoogleMobileAds.Api
 		}
 
 		public void Hide()
-		{
-		}
-
-		public void Destroy()
 		{
 		}
 	}
@@ -101,10 +95,6 @@ namespace GoogleMobileAds.Api
 		}
 
 		public void Show()
-		{
-		}
-
-		public void Destroy()
 		{
 		}
 	}

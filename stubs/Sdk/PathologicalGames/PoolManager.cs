@@ -30,15 +30,6 @@ namespace PathologicalGames
 			}
 		}
 
-		public int Count
-		{
-			get
-			{
-				RemoveDestroyed();
-				return _pools.Count;
-			}
-		}
-
 		/// <summary>
 		/// A new pool on a new GameObject named poolName. If a live pool of that name exists it is returned instead
 		/// (with a warning); a destroyed one is replaced.
@@ -58,12 +49,6 @@ namespace PathologicalGames
 			return pool;
 		}
 
-		public bool ContainsKey(string poolName)
-		{
-			SpawnPool pool;
-			return TryGetValue(poolName, out pool);
-		}
-
 		public bool TryGetValue(string poolName, out SpawnPool pool)
 		{
 			if (poolName != null && _pools.TryGetValue(poolName, out pool))
@@ -76,21 +61,6 @@ namespace PathologicalGames
 			}
 			pool = null;
 			return false;
-		}
-
-		/// <summary>
-		/// Destroys the pool's GameObject (and every instance under it) and forgets the pool.
-		/// </summary>
-		public bool Destroy(string poolName)
-		{
-			SpawnPool pool;
-			if (!TryGetValue(poolName, out pool))
-			{
-				return false;
-			}
-			_pools.Remove(poolName);
-			Object.Destroy(pool.gameObject);
-			return true;
 		}
 
 		internal void Forget(SpawnPool pool)

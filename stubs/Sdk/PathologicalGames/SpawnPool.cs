@@ -15,35 +15,6 @@ namespace PathologicalGames
 		private readonly Dictionary<Transform, PrefabPool> _prefabPools = new Dictionary<Transform, PrefabPool>();
 		private readonly Dictionary<Transform, PrefabPool> _poolOfInstance = new Dictionary<Transform, PrefabPool>();
 
-		public Transform group
-		{
-			get { return transform; }
-		}
-
-		/// <summary>
-		/// The prefab pools by prefab.
-		/// </summary>
-		public ICollection<PrefabPool> prefabPools
-		{
-			get { return _prefabPools.Values; }
-		}
-
-		/// <summary>
-		/// Number of instances currently spawned from this pool.
-		/// </summary>
-		public int Count
-		{
-			get
-			{
-				int count = 0;
-				foreach (PrefabPool prefabPool in _prefabPools.Values)
-				{
-					count += prefabPool.spawned.Count;
-				}
-				return count;
-			}
-		}
-
 		/// <summary>
 		/// Adds a prefab pool and preloads its preloadAmount inactive instances. A prefab that already has a pool keeps
 		/// the existing one.
@@ -97,16 +68,6 @@ namespace PathologicalGames
 			prefabPool.AddSpawned(instance);
 			instance.gameObject.SetActive(true);
 			return instance;
-		}
-
-		public Transform Spawn(GameObject prefab)
-		{
-			return Spawn(prefab.transform);
-		}
-
-		public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot)
-		{
-			return Spawn(prefab.transform, pos, rot);
 		}
 
 		/// <summary>
@@ -172,11 +133,6 @@ namespace PathologicalGames
 		public List<Transform> spawned
 		{
 			get { return _spawned; }
-		}
-
-		public List<Transform> despawned
-		{
-			get { return _despawned; }
 		}
 
 		public int totalCount

@@ -127,11 +127,6 @@ namespace UnityEngine.Purchasing
 			return new ConfigurationBuilder(first);
 		}
 
-		public ConfigurationBuilder AddProduct(string id, ProductType type)
-		{
-			return AddProduct(id, type, null);
-		}
-
 		/// <summary>
 		/// A product added twice under the same id replaces the earlier one.
 		/// </summary>

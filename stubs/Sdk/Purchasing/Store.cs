@@ -95,11 +95,6 @@ namespace UnityEngine.Purchasing
 			get { return _products; }
 		}
 
-		public HashSet<Product> set
-		{
-			get { return new HashSet<Product>(_products); }
-		}
-
 		/// <summary>
 		/// The product with this id, or null.
 		/// </summary>

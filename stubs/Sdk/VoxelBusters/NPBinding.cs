@@ -49,11 +49,6 @@ namespace VoxelBusters.NativePlugins
 
 		public bool IsAuthenticated { get; private set; }
 
-		public string Name
-		{
-			get { return IsAuthenticated ? StandInName : null; }
-		}
-
 		/// <summary>
 		/// Signs in the stand-in player and calls back (true, null) before it returns.
 		/// </summary>
@@ -83,22 +78,6 @@ namespace VoxelBusters.NativePlugins
 		public LocalUser LocalUser
 		{
 			get { return _localUser; }
-		}
-
-		/// <summary>
-		/// Progress last reported for each achievement id.
-		/// </summary>
-		public IDictionary<string, double> AchievementProgress
-		{
-			get { return _achievementProgress; }
-		}
-
-		/// <summary>
-		/// Scores reported for each leaderboard id, oldest first.
-		/// </summary>
-		public IDictionary<string, List<long>> Scores
-		{
-			get { return _scores; }
 		}
 
 		public void ReportProgressWithGlobalID(string _achievementGID, double _progress, ReportProgressCompletion _onCompletion)

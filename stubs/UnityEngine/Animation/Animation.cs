@@ -15,18 +15,10 @@ namespace UnityEngine
 		Clamp = 1
 	}
 
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4
-	}
-
 	/// <summary>An animation asset: a name and a length (1 second for the stand-in).</summary>
 	public sealed class AnimationClip : Object
 	{
 		private float m_Length = 1f;
-
-		private WrapMode m_WrapMode;
 
 		public AnimationClip()
 		{
@@ -35,17 +27,6 @@ namespace UnityEngine
 		public float length
 		{
 			get { return m_Length; }
-		}
-
-		public WrapMode wrapMode
-		{
-			get { return m_WrapMode; }
-			set { m_WrapMode = value; }
-		}
-
-		public bool empty
-		{
-			get { return false; }
 		}
 	}
 
@@ -60,47 +41,7 @@ namespace UnityEngine
 
 		internal double m_StartTime;
 
-		public AnimationClip clip
-		{
-			get { return m_Clip; }
-		}
-
-		public string name
-		{
-			get { return m_Name; }
-			set { m_Name = value; }
-		}
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
-
-		public float weight { get; set; } = 1f;
-
 		public WrapMode wrapMode { get; set; }
-
-		public float speed { get; set; } = 1f;
-
-		public int layer { get; set; }
-
-		public float length
-		{
-			get { return m_Clip != null ? m_Clip.length : 0f; }
-		}
-
-		public float time
-		{
-			get { return m_Enabled ? (float)(Time.s_Time - m_StartTime) * speed : 0f; }
-			set { m_StartTime = Time.s_Time - value / (speed == 0f ? 1f : speed); }
-		}
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	/// <summary>Legacy animation player: tracks which clip plays and for how long (game time).</summary>
@@ -116,18 +57,6 @@ namespace UnityEngine
 
 		[NonSerialized]
 		private Dictionary<string, AnimationState> m_States;
-
-		public AnimationClip clip
-		{
-			get { return m_Clip; }
-			set { m_Clip = value; }
-		}
-
-		public WrapMode wrapMode
-		{
-			get { return m_WrapMode; }
-			set { m_WrapMode = value; }
-		}
 
 		private Dictionary<string, AnimationState> States
 		{
@@ -171,42 +100,9 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in States.Values)
-				{
-					if (IsRunning(s))
-					{
-						return true;
-					}
-				}
-				return false;
-			}
-		}
-
-		private static bool IsRunning(AnimationState s)
-		{
-			if (!s.m_Enabled)
-			{
-				return false;
-			}
-			if (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong || s.wrapMode == WrapMode.ClampForever)
-			{
-				return true;
-			}
-			return s.time < s.length;
-		}
-
 		public bool Play()
 		{
 			return m_Clip != null && Play(m_Clip.name);
-		}
-
-		public bool Play(PlayMode mode)
-		{
-			return Play();
 		}
 
 		public bool Play(string animation)
@@ -223,32 +119,6 @@ namespace UnityEngine
 			s.m_Enabled = true;
 			s.m_StartTime = Time.s_Time;
 			return true;
-		}
-
-		public bool Play(string animation, PlayMode mode)
-		{
-			return Play(animation);
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationState s in States.Values)
-			{
-				s.m_Enabled = false;
-			}
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				s.m_Enabled = false;
-			}
-		}
-
-		public void Sample()
-		{
 		}
 
 		public IEnumerator GetEnumerator()

@@ -29,8 +29,6 @@ namespace UnityEngine
 
 		internal float m_Speed;
 
-		internal int m_Tag;
-
 		internal bool m_Loop;
 
 		public bool IsName(string name)
@@ -47,21 +45,6 @@ namespace UnityEngine
 		public float normalizedTime
 		{
 			get { return m_NormalizedTime; }
-		}
-
-		public float length
-		{
-			get { return m_Length; }
-		}
-
-		public float speed
-		{
-			get { return m_Speed; }
-		}
-
-		public bool loop
-		{
-			get { return m_Loop; }
 		}
 	}
 
@@ -99,17 +82,6 @@ namespace UnityEngine
 			return (int)Crc32.Compute(Encoding.UTF8.GetBytes(name ?? ""));
 		}
 
-		public float speed
-		{
-			get { return m_Speed; }
-			set { m_Speed = value; }
-		}
-
-		public bool isInitialized
-		{
-			get { return true; }
-		}
-
 		// ---- parameters -------------------------------------------------------------------
 
 		private T Get<T>(int id, T fallback)
@@ -118,19 +90,9 @@ namespace UnityEngine
 			return m_Params.TryGetValue(id, out v) && v is T t ? t : fallback;
 		}
 
-		public void SetBool(string name, bool value)
-		{
-			m_Params[StringToHash(name)] = value;
-		}
-
 		public void SetBool(int id, bool value)
 		{
 			m_Params[id] = value;
-		}
-
-		public void SetFloat(string name, float value)
-		{
-			m_Params[StringToHash(name)] = value;
 		}
 
 		public void SetFloat(int id, float value)
@@ -138,47 +100,9 @@ namespace UnityEngine
 			m_Params[id] = value;
 		}
 
-		public void SetFloat(string name, float value, float dampTime, float deltaTime)
-		{
-			SetFloat(StringToHash(name), value, dampTime, deltaTime);
-		}
-
-		/// <summary>Moves the float toward the value as a critically damped step would.</summary>
-		public void SetFloat(int id, float value, float dampTime, float deltaTime)
-		{
-			if (dampTime <= 0f)
-			{
-				m_Params[id] = value;
-				return;
-			}
-			float current = Get(id, 0f);
-			float k = Mathf.Clamp01(deltaTime / dampTime);
-			m_Params[id] = current + (value - current) * k;
-		}
-
-		public float GetFloat(string name)
-		{
-			return Get(StringToHash(name), 0f);
-		}
-
-		public float GetFloat(int id)
-		{
-			return Get(id, 0f);
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			m_Params[StringToHash(name)] = value;
-		}
-
 		public void SetInteger(int id, int value)
 		{
 			m_Params[id] = value;
-		}
-
-		public int GetInteger(string name)
-		{
-			return Get(StringToHash(name), 0);
 		}
 
 		public int GetInteger(int id)
@@ -197,11 +121,6 @@ namespace UnityEngine
 				s.Weight = layer == 0 ? 1f : 0f;
 			}
 			return s;
-		}
-
-		public string GetLayerName(int layerIndex)
-		{
-			return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
 		}
 
 		public void SetLayerWeight(int layerIndex, float weight)
@@ -227,70 +146,6 @@ namespace UnityEngine
 		public bool IsInTransition(int layerIndex)
 		{
 			return false;
-		}
-
-		private void SetState(string stateName, int layer, float normalizedTime)
-		{
-			if (layer < 0)
-			{
-				layer = 0;
-			}
-			LayerState s = Layer(layer);
-			if (stateName.IndexOf('.') >= 0)
-			{
-				s.FullPath = StringToHash(stateName);
-				s.ShortName = StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
-			}
-			else
-			{
-				s.FullPath = StringToHash(GetLayerName(layer) + "." + stateName);
-				s.ShortName = StringToHash(stateName);
-			}
-			s.NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
-			m_Layers[layer] = s;
-		}
-
-		private void SetState(int stateHash, int layer, float normalizedTime)
-		{
-			if (layer < 0)
-			{
-				layer = 0;
-			}
-			LayerState s = Layer(layer);
-			s.FullPath = stateHash;
-			s.ShortName = stateHash;
-			s.NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
-			m_Layers[layer] = s;
-		}
-
-		public void Play(string stateName)
-		{
-			SetState(stateName, 0, 0f);
-		}
-
-		public void Play(string stateName, int layer)
-		{
-			SetState(stateName, layer, 0f);
-		}
-
-		public void Play(string stateName, int layer, float normalizedTime)
-		{
-			SetState(stateName, layer, normalizedTime);
-		}
-
-		public void Play(int stateNameHash)
-		{
-			SetState(stateNameHash, 0, 0f);
-		}
-
-		public void Play(int stateNameHash, int layer)
-		{
-			SetState(stateNameHash, layer, 0f);
-		}
-
-		public void Play(int stateNameHash, int layer, float normalizedTime)
-		{
-			SetState(stateNameHash, layer, normalizedTime);
 		}
 
 		/// <summary>Advances the states by deltaTime seconds (the frame loop calls this with Time.deltaTime).</summary>

@@ -38,16 +38,6 @@ namespace UnityEngine
 		{
 			get { return m_Length; }
 		}
-
-		public int frequency
-		{
-			get { return m_Frequency; }
-		}
-
-		public int channels
-		{
-			get { return m_Channels; }
-		}
 	}
 
 	/// <summary>
@@ -98,28 +88,10 @@ namespace UnityEngine
 			set { m_Volume = Mathf.Clamp01(value); }
 		}
 
-		public float pitch
-		{
-			get { return m_Pitch; }
-			set { m_Pitch = value; }
-		}
-
-		public bool loop
-		{
-			get { return m_Loop; }
-			set { m_Loop = value; }
-		}
-
 		public bool mute
 		{
 			get { return m_Mute; }
 			set { m_Mute = value; }
-		}
-
-		public bool playOnAwake
-		{
-			get { return m_PlayOnAwake; }
-			set { m_PlayOnAwake = value; }
 		}
 
 		public float maxDistance
@@ -162,42 +134,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Playback position in seconds.</summary>
-		public float time
-		{
-			get
-			{
-				if (!m_Playing)
-				{
-					return 0f;
-				}
-				float len = m_Clip != null ? m_Clip.length : 0f;
-				float e = Elapsed;
-				return m_Loop && len > 0f ? e % len : Mathf.Min(e, len);
-			}
-			set
-			{
-				m_StartRealtime = Time.s_Realtime - value / Mathf.Max(0.0001f, Mathf.Abs(m_Pitch));
-			}
-		}
-
 		public void Play()
 		{
 			m_Playing = m_Clip != null;
 			m_Paused = false;
 			m_StartRealtime = Time.s_Realtime;
 			m_PlayCount++;
-		}
-
-		public void Play(ulong delay)
-		{
-			PlayDelayed(delay / 44100f);
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			m_StartRealtime = Time.s_Realtime + delay;
 		}
 
 		public void PlayOneShot(AudioClip clip)
@@ -214,15 +156,6 @@ namespace UnityEngine
 		{
 			m_Playing = false;
 			m_Paused = false;
-		}
-
-		public void Pause()
-		{
-			if (m_Playing && !m_Paused)
-			{
-				m_PausedAt = Elapsed;
-				m_Paused = true;
-			}
 		}
 
 		internal override void OnEngineActivation(bool active)
@@ -246,18 +179,6 @@ namespace UnityEngine
 		private static float s_Volume = 1f;
 
 		private static bool s_Pause;
-
-		public static float volume
-		{
-			get { return s_Volume; }
-			set { s_Volume = value; }
-		}
-
-		public static bool pause
-		{
-			get { return s_Pause; }
-			set { s_Pause = value; }
-		}
 
 		internal static void Reset()
 		{

@@ -39,10 +39,6 @@ namespace UnityEngine
 		public UnityException(string message) : base(message)
 		{
 		}
-
-		public UnityException(string message, Exception innerException) : base(message, innerException)
-		{
-		}
 	}
 
 	public class MissingReferenceException : Exception

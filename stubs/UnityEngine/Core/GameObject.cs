@@ -207,30 +207,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			CollectComponents(type, list);
-			return list.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
 			CollectComponents(list);
 			return list.ToArray();
-		}
-
-		public void GetComponents(Type type, List<Component> results)
-		{
-			results.Clear();
-			CollectComponents(type, results);
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			CollectComponents(results);
 		}
 
 		internal void CollectComponents(Type type, List<Component> list)
@@ -323,17 +304,6 @@ namespace UnityEngine
 			return result;
 		}
 
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			GetComponentsInChildren(false, results);
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponentsInChildren<T>(includeInactive));
-		}
-
 		internal void CollectInChildren(Type type, bool includeInactive, List<Component> list)
 		{
 			if (!includeInactive && !activeInHierarchy)
@@ -364,46 +334,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			Component c = GetComponentInParent(typeof(T));
-			return c is T t ? t : default(T);
-		}
-
-		public Component[] GetComponentsInParent(Type type)
-		{
-			return GetComponentsInParent(type, false);
-		}
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (includeInactive || t.m_GameObject.activeInHierarchy)
-				{
-					t.m_GameObject.CollectComponents(type, list);
-				}
-			}
-			return list.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			Component[] found = GetComponentsInParent(typeof(T), includeInactive);
-			T[] result = new T[found.Length];
-			for (int i = 0; i < found.Length; i++)
-			{
-				result[i] = (T)(object)found[i];
-			}
-			return result;
-		}
-
 		// ---- messages ---------------------------------------------------------------------
 
 		public void SendMessage(string methodName)
@@ -424,46 +354,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			Messages.Send(this, methodName, null, false, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			Messages.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			Messages.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			Messages.Broadcast(this, methodName, parameter, true, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			Messages.Broadcast(this, methodName, null, false, options);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			Messages.Upwards(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			Messages.Upwards(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			Messages.Upwards(this, methodName, value, true, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			Messages.Upwards(this, methodName, null, false, options);
 		}
 
 		// ---- finding ----------------------------------------------------------------------

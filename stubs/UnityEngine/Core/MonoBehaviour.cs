@@ -29,23 +29,6 @@ namespace UnityEngine
 			return CoroutineScheduler.Start(this, routine, null);
 		}
 
-		/// <summary>Starts the coroutine method of this name (it may take one argument).</summary>
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = Messages.InvokeForEnumerator(this, methodName, value);
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such coroutine method on " + GetType().Name);
-				return null;
-			}
-			return CoroutineScheduler.Start(this, routine, methodName);
-		}
-
 		/// <summary>Logs a message (same as Debug.Log).</summary>
 		public static void print(object message)
 		{

@@ -20,12 +20,6 @@ namespace UnityEngine
 			return so;
 		}
 
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type t = Serialization.FindType(className);
-			return t == null ? null : CreateInstance(t);
-		}
-
 		public static T CreateInstance<T>() where T : ScriptableObject
 		{
 			return (T)CreateInstance(typeof(T));

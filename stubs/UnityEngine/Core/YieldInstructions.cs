@@ -21,11 +21,6 @@ namespace UnityEngine
 	public sealed class WaitForSecondsRealtime : YieldInstruction
 	{
 		internal float m_Seconds;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			m_Seconds = time;
-		}
 	}
 
 	/// <summary>Resumes the coroutine at the end of the frame, after LateUpdate.</summary>

@@ -25,18 +25,6 @@ namespace UnityEngine
 			m_Keys = new Keyframe[0];
 		}
 
-		/// <summary>A copy of the keys, sorted by time; setting it replaces them.</summary>
-		public Keyframe[] keys
-		{
-			get { return (Keyframe[])m_Keys.Clone(); }
-			set { SetKeys(value); }
-		}
-
-		public int length
-		{
-			get { return m_Keys.Length; }
-		}
-
 		public Keyframe this[int index]
 		{
 			get { return m_Keys[index]; }

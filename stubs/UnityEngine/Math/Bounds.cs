@@ -60,19 +60,6 @@ namespace UnityEngine
 			m_Center = min + m_Extents;
 		}
 
-		/// <summary>Grows the box so that it contains point.</summary>
-		public void Encapsulate(Vector3 point)
-		{
-			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		}
-
-		/// <summary>Grows the box so that it contains bounds.</summary>
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
 		/// <summary>True when point is inside or on the surface.</summary>
 		public bool Contains(Vector3 point)
 		{

@@ -66,13 +66,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Blend of all four channels from a to b; t is clamped to [0, 1].</summary>
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
 		public static Color operator +(Color a, Color b)
 		{
 			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);

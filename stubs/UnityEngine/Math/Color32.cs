@@ -38,17 +38,6 @@ namespace UnityEngine
 			return (byte)Math.Round(Mathf.Clamp01(channel) * 255f);
 		}
 
-		/// <summary>Blend of all four channels from a to b; t is clamped to [0, 1].</summary>
-		public static Color32 Lerp(Color32 a, Color32 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color32(
-				(byte)(a.r + (b.r - a.r) * t),
-				(byte)(a.g + (b.g - a.g) * t),
-				(byte)(a.b + (b.b - a.b) * t),
-				(byte)(a.a + (b.a - a.a) * t));
-		}
-
 		public bool Equals(Color32 other)
 		{
 			return r == other.r && g == other.g && b == other.b && a == other.a;

@@ -15,15 +15,6 @@ namespace UnityEngine
 		float m_InTangent;
 		float m_OutTangent;
 
-		/// <summary>A key with flat (zero) tangents.</summary>
-		public Keyframe(float time, float value)
-		{
-			m_Time = time;
-			m_Value = value;
-			m_InTangent = 0f;
-			m_OutTangent = 0f;
-		}
-
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			m_Time = time;

@@ -30,11 +30,6 @@ namespace UnityEngine
 			return (float)Math.Tan(f);
 		}
 
-		public static float Asin(float f)
-		{
-			return (float)Math.Asin(f);
-		}
-
 		public static float Acos(float f)
 		{
 			return (float)Math.Acos(f);
@@ -166,12 +161,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t)
 		{
 			return a + (b - a) * Clamp01(t);
-		}
-
-		/// <summary>Wraps t into [0, length).</summary>
-		public static float Repeat(float t, float length)
-		{
-			return Clamp(t - Floor(t / length) * length, 0f, length);
 		}
 
 		/// <summary>

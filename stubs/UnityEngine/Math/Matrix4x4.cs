@@ -175,20 +175,6 @@ namespace UnityEngine
 				new Vector4(pos.x, pos.y, pos.z, 1f));
 		}
 
-		public static Matrix4x4 Translate(Vector3 vector)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = vector.x;
-			m.m13 = vector.y;
-			m.m23 = vector.z;
-			return m;
-		}
-
-		public static Matrix4x4 Rotate(Quaternion q)
-		{
-			return TRS(Vector3.zero, q, Vector3.one);
-		}
-
 		public static Matrix4x4 Scale(Vector3 vector)
 		{
 			Matrix4x4 m = new Matrix4x4();

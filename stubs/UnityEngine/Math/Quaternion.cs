@@ -66,25 +66,6 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-		/// <summary>This rotation with length 1.</summary>
-		public Quaternion normalized
-		{
-			get { return Normalize(this); }
-		}
-
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float m = (float)Math.Sqrt(Dot(q, q));

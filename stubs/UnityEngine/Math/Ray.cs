@@ -16,24 +16,6 @@ namespace UnityEngine
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin
-		{
-			get { return m_Origin; }
-			set { m_Origin = value; }
-		}
-
-		public Vector3 direction
-		{
-			get { return m_Direction; }
-			set { m_Direction = value.normalized; }
-		}
-
-		/// <summary>The point distance units along the ray.</summary>
-		public Vector3 GetPoint(float distance)
-		{
-			return m_Origin + m_Direction * distance;
-		}
-
 		/// <summary>"Origin: (x, y, z), Dir: (x, y, z)" with one decimal.</summary>
 		public override string ToString()
 		{

@@ -66,13 +66,6 @@ namespace UnityEngine
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
 
-		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
-
-		public static float Dot(Vector4 a, Vector4 b)
-		{
-			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		}
-
 		public static Vector4 operator +(Vector4 a, Vector4 b)
 		{
 			return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);

@@ -65,14 +65,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData) : this(url, postData, null)
-		{
-		}
-
-		public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, form != null ? form.headers : null)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_Url = url ?? "";
@@ -81,19 +73,9 @@ namespace UnityEngine
 
 		// ---- results ----------------------------------------------------------------------
 
-		public string url
-		{
-			get { return m_Url; }
-		}
-
 		bool IYieldWait.KeepWaiting
 		{
 			get { return !m_IsDone; }
-		}
-
-		public float progress
-		{
-			get { return m_IsDone ? 1f : 0f; }
 		}
 
 		/// <summary>Null on success; the failure otherwise (for HTTP errors, "404 Not Found"...).</summary>
@@ -119,11 +101,6 @@ namespace UnityEngine
 				int start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString(b, start, b.Length - start);
 			}
-		}
-
-		public Dictionary<string, string> responseHeaders
-		{
-			get { return m_IsDone ? m_ResponseHeaders : new Dictionary<string, string>(); }
 		}
 
 		/// <summary>A blank placeholder of the image's size (no decoding).</summary>
@@ -419,107 +396,6 @@ namespace UnityEngine
 					m_IsDone = true;
 				}
 			});
-		}
-	}
-
-	/// <summary>Builds form data for a POST (urlencoded fields, or multipart when binary data is added).</summary>
-	public sealed class WWWForm
-	{
-		private readonly List<KeyValuePair<string, byte[]>> m_Fields = new List<KeyValuePair<string, byte[]>>();
-
-		private readonly List<string> m_FileNames = new List<string>();
-
-		private readonly List<string> m_Types = new List<string>();
-
-		private bool m_Multipart;
-
-		private readonly string m_Boundary = "standin-" + Guid.NewGuid().ToString("N").Substring(0, 16);
-
-		public void AddField(string fieldName, string value)
-		{
-			AddField(fieldName, value, Encoding.UTF8);
-		}
-
-		public void AddField(string fieldName, string value, Encoding e)
-		{
-			m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? "")));
-			m_FileNames.Add(null);
-			m_Types.Add("text/plain; charset=\"utf-8\"");
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents)
-		{
-			AddBinaryData(fieldName, contents, null, null);
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
-		{
-			AddBinaryData(fieldName, contents, fileName, null);
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			m_Multipart = true;
-			m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
-			m_FileNames.Add(fileName ?? fieldName + ".dat");
-			m_Types.Add(mimeType ?? "application/octet-stream");
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = m_Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
-
-		public byte[] data
-		{
-			get
-			{
-				if (!m_Multipart)
-				{
-					StringBuilder sb = new StringBuilder();
-					for (int i = 0; i < m_Fields.Count; i++)
-					{
-						if (i > 0)
-						{
-							sb.Append('&');
-						}
-						sb.Append(WWW.EscapeURL(m_Fields[i].Key)).Append('=').Append(WWW.EscapeURL(Encoding.UTF8.GetString(m_Fields[i].Value)));
-					}
-					return Encoding.UTF8.GetBytes(sb.ToString());
-				}
-				using (MemoryStream ms = new MemoryStream())
-				{
-					for (int i = 0; i < m_Fields.Count; i++)
-					{
-						StringBuilder head = new StringBuilder();
-						head.Append("--").Append(m_Boundary).Append("\r\n");
-						head.Append("Content-Type: ").Append(m_Types[i]).Append("\r\n");
-						head.Append("Content-disposition: form-data; name=\"").Append(m_Fields[i].Key).Append('"');
-						if (m_FileNames[i] != null)
-						{
-							head.Append("; filename=\"").Append(m_FileNames[i]).Append('"');
-						}
-						head.Append("\r\n\r\n");
-						byte[] hb = Encoding.UTF8.GetBytes(head.ToString());
-						ms.Write(hb, 0, hb.Length);
-						ms.Write(m_Fields[i].Value, 0, m_Fields[i].Value.Length);
-						ms.Write(new byte[] { 13, 10 }, 0, 2);
-					}
-					byte[] end = Encoding.UTF8.GetBytes("--" + m_Boundary + "--\r\n");
-					ms.Write(end, 0, end.Length);
-					return ms.ToArray();
-				}
-			}
 		}
 	}
 }

@@ -15,11 +15,6 @@ namespace UnityEngine
 		public PhysicMaterial()
 		{
 		}
-
-		public PhysicMaterial(string name)
-		{
-			m_Name = name ?? "";
-		}
 	}
 
 	/// <summary>Base of the collider shapes; Bounds come from the shape and the transform.</summary>
@@ -46,19 +41,6 @@ namespace UnityEngine
 		public PhysicMaterial sharedMaterial
 		{
 			get { return m_Material; }
-			set { m_Material = value; }
-		}
-
-		public PhysicMaterial material
-		{
-			get
-			{
-				if (m_Material == null)
-				{
-					m_Material = new PhysicMaterial("Default (Instance)");
-				}
-				return m_Material;
-			}
 			set { m_Material = value; }
 		}
 
@@ -108,12 +90,6 @@ namespace UnityEngine
 			center = Vector3.zero;
 			size = Vector3.zero;
 		}
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -121,12 +97,6 @@ namespace UnityEngine
 		private Vector3 m_Center;
 
 		private Vector3 m_Size = Vector3.one;
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
 
 		public Vector3 size
 		{
@@ -146,18 +116,6 @@ namespace UnityEngine
 		private Vector3 m_Center;
 
 		private float m_Radius = 0.5f;
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
-
-		public float radius
-		{
-			get { return m_Radius; }
-			set { m_Radius = value; }
-		}
 
 		internal override void LocalShape(out Vector3 center, out Vector3 size)
 		{
@@ -194,13 +152,6 @@ namespace UnityEngine
 			set { m_Height = value; }
 		}
 
-		/// <summary>Axis of the capsule: 0 = X, 1 = Y, 2 = Z.</summary>
-		public int direction
-		{
-			get { return m_Direction; }
-			set { m_Direction = value; }
-		}
-
 		internal override void LocalShape(out Vector3 center, out Vector3 size)
 		{
 			center = m_Center;
@@ -213,12 +164,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		private Mesh m_SharedMesh;
-
-		public Mesh sharedMesh
-		{
-			get { return m_SharedMesh; }
-			set { m_SharedMesh = value; }
-		}
 
 		internal override void LocalShape(out Vector3 center, out Vector3 size)
 		{
@@ -250,11 +195,6 @@ namespace UnityEngine
 
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
-
 		public GameObject gameObject
 		{
 			get { return collider != null ? collider.gameObject : null; }
@@ -270,11 +210,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 
 		public Collider collider { get; set; }
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
 	}
 
 	/// <summary>Physics settings and queries. There is no collision world: every query finds nothing.</summary>
@@ -299,19 +234,9 @@ namespace UnityEngine
 			s_Gravity = DefaultGravity;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return false;
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
 			return false;
 		}
 

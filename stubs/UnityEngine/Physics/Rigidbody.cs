@@ -93,12 +93,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float drag
-		{
-			get { return m_Drag; }
-			set { m_Drag = value; }
-		}
-
 		public bool useGravity
 		{
 			get { return m_UseGravity; }
@@ -137,11 +131,6 @@ namespace UnityEngine
 
 		// ---- forces -----------------------------------------------------------------------
 
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (m_IsKinematic)
@@ -164,41 +153,6 @@ namespace UnityEngine
 					m_Velocity += force;
 					break;
 			}
-		}
-
-		public void AddForce(float x, float y, float z)
-		{
-			AddForce(new Vector3(x, y, z), ForceMode.Force);
-		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode)
-		{
-			AddForce(new Vector3(x, y, z), mode);
-		}
-
-		public void AddRelativeForce(Vector3 force)
-		{
-			AddForce(transform.TransformDirection(force), ForceMode.Force);
-		}
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode)
-		{
-			AddForce(transform.TransformDirection(force), mode);
-		}
-
-		public void AddRelativeForce(float x, float y, float z)
-		{
-			AddRelativeForce(new Vector3(x, y, z));
-		}
-
-		public void AddRelativeForce(float x, float y, float z, ForceMode mode)
-		{
-			AddRelativeForce(new Vector3(x, y, z), mode);
-		}
-
-		public void AddTorque(Vector3 torque)
-		{
-			AddTorque(torque, ForceMode.Force);
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode)
@@ -225,39 +179,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddTorque(float x, float y, float z)
-		{
-			AddTorque(new Vector3(x, y, z));
-		}
-
-		public void AddTorque(float x, float y, float z, ForceMode mode)
-		{
-			AddTorque(new Vector3(x, y, z), mode);
-		}
-
-		public void AddRelativeTorque(Vector3 torque)
-		{
-			AddTorque(transform.TransformDirection(torque), ForceMode.Force);
-		}
-
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode)
 		{
 			AddTorque(transform.TransformDirection(torque), mode);
-		}
-
-		public void AddRelativeTorque(float x, float y, float z)
-		{
-			AddRelativeTorque(new Vector3(x, y, z));
-		}
-
-		public void AddRelativeTorque(float x, float y, float z, ForceMode mode)
-		{
-			AddRelativeTorque(new Vector3(x, y, z), mode);
-		}
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position)
-		{
-			AddForceAtPosition(force, position, ForceMode.Force);
 		}
 
 		/// <summary>The force, plus the torque it makes about the centre of mass.</summary>
@@ -271,11 +195,6 @@ namespace UnityEngine
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
 			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-		}
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-		{
-			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
 		}
 
 		/// <summary>A push away from the explosion, fading linearly to zero at the radius (0: no fading).</summary>
@@ -304,13 +223,6 @@ namespace UnityEngine
 		{
 			m_HasMoveRotation = true;
 			m_MoveRotation = rot;
-		}
-
-		public void Sleep()
-		{
-			m_Sleeping = true;
-			m_Velocity = Vector3.zero;
-			m_AngularVelocity = Vector3.zero;
 		}
 
 		// ---- integration ------------------------------------------------------------------

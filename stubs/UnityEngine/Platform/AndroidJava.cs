@@ -52,11 +52,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void Call(string methodName, params object[] args)
-		{
-			Engine.CallJava(m_ClassName, methodName, args, typeof(void));
-		}
-
 		public T Call<T>(string methodName, params object[] args)
 		{
 			return Answer<T>(m_ClassName, methodName, args);
@@ -70,16 +65,6 @@ namespace UnityEngine
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
 			return Answer<T>(m_ClassName, methodName, args);
-		}
-
-		public T Get<T>(string fieldName)
-		{
-			return Answer<T>(m_ClassName, fieldName, new object[0]);
-		}
-
-		public void Set<T>(string fieldName, T val)
-		{
-			Engine.CallJava(m_ClassName, fieldName + "=", new object[] { val }, typeof(void));
 		}
 
 		public T GetStatic<T>(string fieldName)

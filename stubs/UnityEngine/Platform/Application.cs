@@ -10,11 +10,6 @@ namespace UnityEngine
 	{
 		internal bool m_IsDone;
 
-		public float progress
-		{
-			get { return m_IsDone ? 1f : 0f; }
-		}
-
 		bool IYieldWait.KeepWaiting
 		{
 			get { return !m_IsDone; }
@@ -55,10 +50,6 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static string version { get; set; } = "1.0";
-
-		public static string productName { get; set; } = "Fenrivel";
-
 		/// <summary>Index of the loaded level in Engine.SceneNames (-1 when it is not listed).</summary>
 		public static int loadedLevel
 		{
@@ -86,16 +77,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name)
 		{
 			World.QueueSceneLoad(name, Engine.SceneNames.IndexOf(name));
-		}
-
-		public static void LoadLevel(int index)
-		{
-			if (index < 0 || index >= Engine.SceneNames.Count)
-			{
-				Debug.LogError("Level " + index + " couldn't be loaded because it is not in Engine.SceneNames");
-				return;
-			}
-			World.QueueSceneLoad(Engine.SceneNames[index], index);
 		}
 	}
 }

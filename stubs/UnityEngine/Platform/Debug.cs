@@ -34,17 +34,7 @@ namespace UnityEngine
 			Write(LogType.Log, Text(message));
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(LogType.Log, Text(message));
-		}
-
 		public static void LogFormat(string format, params object[] args)
-		{
-			Write(LogType.Log, string.Format(format, args));
-		}
-
-		public static void LogFormat(Object context, string format, params object[] args)
 		{
 			Write(LogType.Log, string.Format(format, args));
 		}
@@ -54,17 +44,7 @@ namespace UnityEngine
 			Write(LogType.Warning, Text(message));
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			Write(LogType.Warning, Text(message));
-		}
-
 		public static void LogError(object message)
-		{
-			Write(LogType.Error, Text(message));
-		}
-
-		public static void LogError(object message, Object context)
 		{
 			Write(LogType.Error, Text(message));
 		}
@@ -77,46 +57,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context)
 		{
 			LogException(exception);
-		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-			{
-				Write(LogType.Assert, "Assertion failed");
-			}
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-			{
-				Write(LogType.Assert, Text(message));
-			}
-		}
-
-		public static void Assert(bool condition, string message)
-		{
-			if (!condition)
-			{
-				Write(LogType.Assert, message);
-			}
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-		{
 		}
 	}
 }

@@ -13,13 +13,6 @@ namespace UnityEngine
 		Canceled = 4
 	}
 
-	public enum TouchType
-	{
-		Direct = 0,
-		Indirect = 1,
-		Stylus = 2
-	}
-
 	/// <summary>One finger on the screen (the host builds these and passes them to Engine.SetTouches).</summary>
 	public struct Touch
 	{
@@ -29,15 +22,9 @@ namespace UnityEngine
 
 		public Vector2 rawPosition { get; set; }
 
-		public float deltaTime { get; set; }
-
 		public int tapCount { get; set; }
 
 		public TouchPhase phase { get; set; }
-
-		public TouchType type { get; set; }
-
-		public float radius { get; set; }
 
 		public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
 		{
@@ -223,79 +210,6 @@ namespace UnityEngine
 			return s_Keys.Up.Contains(key);
 		}
 
-		public static bool GetKey(string name)
-		{
-			return GetKey(KeyFromName(name));
-		}
-
-		public static bool GetKeyDown(string name)
-		{
-			return GetKeyDown(KeyFromName(name));
-		}
-
-		public static bool GetKeyUp(string name)
-		{
-			return GetKeyUp(KeyFromName(name));
-		}
-
-		private static KeyCode KeyFromName(string name)
-		{
-			if (string.IsNullOrEmpty(name))
-			{
-				return KeyCode.None;
-			}
-			string n = name.Trim().ToLowerInvariant();
-			switch (n)
-			{
-				case "escape": return KeyCode.Escape;
-				case "space": return KeyCode.Space;
-				case "return": case "enter": return KeyCode.Return;
-				case "backspace": return KeyCode.Backspace;
-				case "tab": return KeyCode.Tab;
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "left shift": return KeyCode.LeftShift;
-				case "right shift": return KeyCode.RightShift;
-				case "left ctrl": return KeyCode.LeftControl;
-				case "right ctrl": return KeyCode.RightControl;
-				case "left alt": return KeyCode.LeftAlt;
-				case "right alt": return KeyCode.RightAlt;
-				case "delete": return KeyCode.Delete;
-				case "home": return KeyCode.Home;
-				case "end": return KeyCode.End;
-				case "page up": return KeyCode.PageUp;
-				case "page down": return KeyCode.PageDown;
-			}
-			if (n.Length == 1)
-			{
-				char ch = n[0];
-				if (ch >= 'a' && ch <= 'z')
-				{
-					return (KeyCode)ch;
-				}
-				if (ch >= '0' && ch <= '9')
-				{
-					return KeyCode.Alpha0 + (ch - '0');
-				}
-			}
-			if (n.StartsWith("[") && n.EndsWith("]") && n.Length == 3 && char.IsDigit(n[1]))
-			{
-				return KeyCode.Keypad0 + (n[1] - '0');
-			}
-			if (n.Length >= 2 && n[0] == 'f' && int.TryParse(n.Substring(1), out int f) && f >= 1 && f <= 12)
-			{
-				return KeyCode.F1 + (f - 1);
-			}
-			KeyCode parsed;
-			if (Enum.TryParse(name, true, out parsed))
-			{
-				return parsed;
-			}
-			throw new ArgumentException("Input Key named: " + name + " is unknown");
-		}
-
 		// ---- mouse ------------------------------------------------------------------------
 
 		public static bool GetMouseButton(int button)
@@ -323,11 +237,6 @@ namespace UnityEngine
 		public static int touchCount
 		{
 			get { return s_Touches.Length; }
-		}
-
-		public static Touch[] touches
-		{
-			get { return (Touch[])s_Touches.Clone(); }
 		}
 
 		public static Touch GetTouch(int index)

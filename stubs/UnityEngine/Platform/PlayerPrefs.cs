@@ -134,27 +134,6 @@ namespace UnityEngine
 			return defaultValue;
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Values[key] = value;
-			Write();
-		}
-
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			if (key != null && Values.TryGetValue(key, out v) && v is float f)
-			{
-				return f;
-			}
-			return defaultValue;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Values[key] = value ?? "";

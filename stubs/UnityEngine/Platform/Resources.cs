@@ -40,11 +40,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get { return (byte[])m_Bytes.Clone(); }
-		}
-
 		public override string ToString()
 		{
 			return text;
@@ -267,45 +262,6 @@ namespace UnityEngine
 				}
 			}
 			return asset != null && type.IsInstanceOfType(asset) ? asset : null;
-		}
-
-		/// <summary>Every live object of the type, including inactive ones and prefab templates.</summary>
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			List<Object> list = new List<Object>();
-			foreach (GameObject go in World.LiveGameObjects())
-			{
-				if (type.IsInstanceOfType(go))
-				{
-					list.Add(go);
-				}
-				foreach (Component c in go.m_Components)
-				{
-					if (!c.m_Destroyed && type.IsInstanceOfType(c))
-					{
-						list.Add(c);
-					}
-				}
-			}
-			foreach (Object o in s_Cache.Values)
-			{
-				if (o != null && type.IsInstanceOfType(o) && !list.Contains(o))
-				{
-					list.Add(o);
-				}
-			}
-			return list.ToArray();
-		}
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfTypeAll(typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
 		}
 
 		// ---- files ------------------------------------------------------------------------

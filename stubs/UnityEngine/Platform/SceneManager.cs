@@ -4,12 +4,6 @@ using UnityEngine.Host;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode
-	{
-		Single = 0,
-		Additive = 1
-	}
-
 	/// <summary>The loaded scene: its name and its index in Engine.SceneNames.</summary>
 	public struct Scene
 	{
@@ -26,21 +20,6 @@ namespace UnityEngine.SceneManagement
 		public string name
 		{
 			get { return m_Name ?? ""; }
-		}
-
-		public int buildIndex
-		{
-			get { return m_BuildIndex; }
-		}
-
-		public string path
-		{
-			get { return "Assets/Scenes/" + name + ".unity"; }
-		}
-
-		public bool IsValid()
-		{
-			return m_Name != null;
 		}
 
 		public static bool operator ==(Scene a, Scene b)
@@ -77,21 +56,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName)
 		{
 			Application.LoadLevel(sceneName);
-		}
-
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			Application.LoadLevel(sceneBuildIndex);
-		}
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			Application.LoadLevel(sceneName);
-		}
-
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			Application.LoadLevel(sceneBuildIndex);
 		}
 
 		/// <summary>Marks the async loads done (after the frame's scene load ran).</summary>

@@ -47,17 +47,6 @@ namespace UnityEngine
 			get { return s_Height; }
 		}
 
-		public static float dpi
-		{
-			get { return s_Dpi; }
-		}
-
-		public static ScreenOrientation orientation
-		{
-			get { return s_Orientation; }
-			set { s_Orientation = value; }
-		}
-
 		public static bool autorotateToPortrait { get; set; }
 
 		public static bool autorotateToPortraitUpsideDown { get; set; }
@@ -67,18 +56,6 @@ namespace UnityEngine
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 
 		public static bool showCursor { get; set; } = true;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			s_Width = width;
-			s_Height = height;
-			s_FullScreen = fullscreen;
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-		{
-			SetResolution(width, height, fullscreen);
-		}
 
 		internal static void Reset()
 		{

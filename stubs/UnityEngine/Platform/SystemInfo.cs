@@ -32,21 +32,6 @@ namespace UnityEngine
 	{
 		private static int s_Level = 2;
 
-		public static string[] names
-		{
-			get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; }
-		}
-
-		public static void SetQualityLevel(int index)
-		{
-			SetQualityLevel(index, true);
-		}
-
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-		{
-			s_Level = Mathf.Clamp(index, 0, names.Length - 1);
-		}
-
 		public static int vSyncCount { get; set; } = 1;
 
 		public static int antiAliasing { get; set; }

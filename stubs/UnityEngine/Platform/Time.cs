@@ -31,12 +31,6 @@ namespace UnityEngine
 
 		private static int s_CaptureFramerate;
 
-		/// <summary>Game time of this frame in seconds (scaled by timeScale).</summary>
-		public static float time
-		{
-			get { return s_InFixedStep ? (float)s_FixedTime : (float)s_Time; }
-		}
-
 		/// <summary>Scaled length of this frame in seconds (fixedDeltaTime inside FixedUpdate).</summary>
 		public static float deltaTime
 		{

@@ -26,30 +26,6 @@ namespace UnityEngine
 
 		private RenderTexture m_TargetTexture;
 
-		private bool m_Hdr;
-
-		/// <summary>The first enabled, active camera tagged "MainCamera".</summary>
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in EnumerateCameras())
-				{
-					if (c.m_GameObject.m_Tag == "MainCamera")
-					{
-						return c;
-					}
-				}
-				return null;
-			}
-		}
-
-		/// <summary>The camera rendering right now: never, so always null.</summary>
-		public static Camera current
-		{
-			get { return null; }
-		}
-
 		/// <summary>Enabled cameras on active objects, by depth.</summary>
 		public static Camera[] allCameras
 		{
@@ -101,13 +77,6 @@ namespace UnityEngine
 			set { m_Aspect = value; }
 		}
 
-		/// <summary>Viewport rectangle in normalized screen coordinates.</summary>
-		public Rect rect
-		{
-			get { return m_Rect; }
-			set { m_Rect = value; }
-		}
-
 		public Rect pixelRect
 		{
 			get
@@ -134,27 +103,10 @@ namespace UnityEngine
 			get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; }
 		}
 
-		public float depth
-		{
-			get { return m_Depth; }
-			set { m_Depth = value; }
-		}
-
 		public int cullingMask
 		{
 			get { return m_CullingMask; }
 			set { m_CullingMask = value; }
-		}
-
-		public bool hdr
-		{
-			get { return m_Hdr; }
-			set { m_Hdr = value; }
-		}
-
-		public Vector3 velocity
-		{
-			get { return Vector3.zero; }
 		}
 
 		// ---- matrices ---------------------------------------------------------------------

@@ -20,8 +20,6 @@ namespace UnityEngine
 
 		private float m_StartDelay;
 
-		private float m_StartRotation;
-
 		private bool m_EnableEmission = true;
 
 		private float m_PlaybackSpeed = 1f;
@@ -53,12 +51,6 @@ namespace UnityEngine
 			set { m_Duration = value; }
 		}
 
-		public bool loop
-		{
-			get { return m_Loop; }
-			set { m_Loop = value; }
-		}
-
 		public bool playOnAwake
 		{
 			get { return m_PlayOnAwake; }
@@ -71,45 +63,10 @@ namespace UnityEngine
 			set { m_StartLifetime = value; }
 		}
 
-		public float startRotation
-		{
-			get { return m_StartRotation; }
-			set { m_StartRotation = value; }
-		}
-
 		public bool enableEmission
 		{
 			get { return m_EnableEmission; }
 			set { m_EnableEmission = value; }
-		}
-
-		/// <summary>Seconds since Play (game time, scaled by playbackSpeed).</summary>
-		public float time
-		{
-			get
-			{
-				if (m_Paused)
-				{
-					return m_PausedTime;
-				}
-				if (!m_Playing)
-				{
-					return 0f;
-				}
-				float t = (float)(Time.s_Time - m_ClockStart) * m_PlaybackSpeed;
-				return m_Loop && m_Duration > 0f ? t % m_Duration : Mathf.Min(t, m_Duration);
-			}
-			set
-			{
-				if (m_Paused)
-				{
-					m_PausedTime = value;
-				}
-				else
-				{
-					m_ClockStart = Time.s_Time - value / (m_PlaybackSpeed == 0f ? 1f : m_PlaybackSpeed);
-				}
-			}
 		}
 
 		private float RawTime
@@ -200,72 +157,6 @@ namespace UnityEngine
 				}
 				p.m_Paused = false;
 			}
-		}
-
-		public void Pause()
-		{
-			Pause(true);
-		}
-
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				if (p.m_Playing && !p.m_Paused)
-				{
-					p.m_PausedTime = p.RawTime;
-					p.m_Paused = true;
-				}
-			}
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				p.m_Emitted = 0;
-				if (!p.m_Emitting)
-				{
-					p.m_Playing = false;
-				}
-			}
-		}
-
-		public void Emit(int count)
-		{
-			m_Emitted += Math.Max(0, count);
-		}
-
-		public bool IsAlive()
-		{
-			return IsAlive(true);
-		}
-
-		public bool IsAlive(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				if (p.isPlaying || p.m_Paused)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public void Simulate(float t)
-		{
-			Simulate(t, true, true);
-		}
-
-		public void Simulate(float t, bool withChildren)
-		{
-			Simulate(t, withChildren, true);
 		}
 
 		/// <summary>Moves the clock by t seconds (from 0 when restart) and leaves the system paused.</summary>

@@ -20,20 +20,6 @@ namespace UnityEngine
 			set { m_Enabled = value; }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set
-			{
-				if (m_Materials.Length == 0)
-				{
-					m_Materials = new Material[1];
-				}
-				m_Materials[0] = value;
-				m_MaterialsInstanced = false;
-			}
-		}
-
 		public Material[] sharedMaterials
 		{
 			get { return (Material[])m_Materials.Clone(); }
@@ -59,20 +45,6 @@ namespace UnityEngine
 					m_Materials = new Material[1];
 				}
 				m_Materials[0] = value;
-			}
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				InstanceMaterials();
-				return (Material[])m_Materials.Clone();
-			}
-			set
-			{
-				m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-				m_MaterialsInstanced = true;
 			}
 		}
 
@@ -128,16 +100,6 @@ namespace UnityEngine
 		{
 			MeshFilter f = gameObject != null ? gameObject.GetComponent<MeshFilter>() : null;
 			return f != null ? f.sharedMesh : null;
-		}
-
-		public Matrix4x4 localToWorldMatrix
-		{
-			get { return transform.localToWorldMatrix; }
-		}
-
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return transform.worldToLocalMatrix; }
 		}
 	}
 
@@ -203,44 +165,19 @@ namespace UnityEngine
 			m_Positions[index] = position;
 		}
 
-		public Vector3 GetPosition(int index)
-		{
-			return index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
-		}
-
 		public void SetWidth(float start, float end)
 		{
 			m_StartWidth = start;
 			m_EndWidth = end;
-		}
-
-		public float startWidth
-		{
-			get { return m_StartWidth; }
-			set { m_StartWidth = value; }
-		}
-
-		public float endWidth
-		{
-			get { return m_EndWidth; }
-			set { m_EndWidth = value; }
 		}
 	}
 
 	/// <summary>A trail: settings are kept; no trail is produced.</summary>
 	public class TrailRenderer : Renderer
 	{
-		private float m_Time = 5f;
-
 		private float m_StartWidth = 1f;
 
 		private float m_EndWidth = 1f;
-
-		public float time
-		{
-			get { return m_Time; }
-			set { m_Time = value; }
-		}
 
 		public float startWidth
 		{
@@ -283,11 +220,6 @@ namespace UnityEngine
 			m_Name = "";
 		}
 
-		public int vertexCount
-		{
-			get { return m_Vertices.Length; }
-		}
-
 		public int subMeshCount
 		{
 			get { return m_SubMeshes.Count; }
@@ -322,30 +254,6 @@ namespace UnityEngine
 			set { m_Uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
 		}
 
-		public Color[] colors
-		{
-			get { return (Color[])m_Colors.Clone(); }
-			set { m_Colors = value == null ? new Color[0] : (Color[])value.Clone(); }
-		}
-
-		public int[] triangles
-		{
-			get
-			{
-				List<int> all = new List<int>();
-				foreach (int[] s in m_SubMeshes)
-				{
-					all.AddRange(s);
-				}
-				return all.ToArray();
-			}
-			set
-			{
-				m_SubMeshes = new List<int[]> { value == null ? new int[0] : (int[])value.Clone() };
-				RecalculateBounds();
-			}
-		}
-
 		public Bounds bounds
 		{
 			get { return m_Bounds; }
@@ -361,11 +269,6 @@ namespace UnityEngine
 			subMeshCount = Math.Max(subMeshCount, submesh + 1);
 			m_SubMeshes[submesh] = triangles == null ? new int[0] : (int[])triangles.Clone();
 			RecalculateBounds();
-		}
-
-		public void SetTriangles(List<int> triangles, int submesh)
-		{
-			SetTriangles(triangles == null ? null : triangles.ToArray(), submesh);
 		}
 
 		public void Clear()
@@ -423,25 +326,6 @@ namespace UnityEngine
 				m_Instanced = false;
 			}
 		}
-
-		/// <summary>This filter's own copy of its mesh (made on first use, like Unity).</summary>
-		public Mesh mesh
-		{
-			get
-			{
-				if (!m_Instanced)
-				{
-					m_Instanced = true;
-					m_Mesh = m_Mesh == null ? new Mesh() : (Mesh)Object.Instantiate(m_Mesh);
-				}
-				return m_Mesh;
-			}
-			set
-			{
-				m_Mesh = value;
-				m_Instanced = true;
-			}
-		}
 	}
 
 	/// <summary>Immediate drawing calls: they do nothing.</summary>
@@ -450,50 +334,9 @@ namespace UnityEngine
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
 		{
 		}
-
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera)
-		{
-		}
-
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex)
-		{
-		}
-
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer)
-		{
-		}
-
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera)
-		{
-		}
 	}
 
 	public class Projector : Behaviour
 	{
-		private float m_FieldOfView = 60f;
-
-		private bool m_Orthographic;
-
-		private float m_OrthographicSize = 2f;
-
-		private Material m_Material;
-
-		public bool orthographic
-		{
-			get { return m_Orthographic; }
-			set { m_Orthographic = value; }
-		}
-
-		public float orthographicSize
-		{
-			get { return m_OrthographicSize; }
-			set { m_OrthographicSize = value; }
-		}
-
-		public Material material
-		{
-			get { return m_Material; }
-			set { m_Material = value; }
-		}
 	}
 }

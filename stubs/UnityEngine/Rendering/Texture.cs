@@ -35,27 +35,11 @@ namespace UnityEngine
 		ETC2_RGBA8 = 47
 	}
 
-	public enum TextureWrapMode
-	{
-		Repeat = 0,
-		Clamp = 1
-	}
-
-	public enum RenderTextureFormat
-	{
-		ARGB32 = 0,
-		Depth = 1,
-		ARGBHalf = 2,
-		Default = 7
-	}
-
 	public class Texture : Object
 	{
 		internal int m_Width;
 
 		internal int m_Height;
-
-		private TextureWrapMode m_WrapMode = TextureWrapMode.Repeat;
 
 		public virtual int width
 		{
@@ -67,12 +51,6 @@ namespace UnityEngine
 		{
 			get { return m_Height; }
 			set { m_Height = value; }
-		}
-
-		public TextureWrapMode wrapMode
-		{
-			get { return m_WrapMode; }
-			set { m_WrapMode = value; }
 		}
 	}
 
@@ -98,10 +76,6 @@ namespace UnityEngine
 			m_Height = Math.Max(0, height);
 			m_Format = format;
 			m_MipChain = mipmap;
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap)
-		{
 		}
 
 		/// <summary>A blank placeholder for art the stand-in does not have (8x8 unless the size is known).</summary>
@@ -170,21 +144,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public TextureFormat format
-		{
-			get { return m_Format; }
-		}
-
-		private static Color[] Fill(int n, Color c)
-		{
-			Color[] a = new Color[n];
-			for (int i = 0; i < n; i++)
-			{
-				a[i] = c;
-			}
-			return a;
-		}
-
 		private Color[] Pixels
 		{
 			get
@@ -203,17 +162,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			if (m_Width == 0 || m_Height == 0)
-			{
-				return new Color(0f, 0f, 0f, 0f);
-			}
-			x = Mathf.Clamp(x, 0, m_Width - 1);
-			y = Mathf.Clamp(y, 0, m_Height - 1);
-			return Pixels[y * m_Width + x];
-		}
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height)
@@ -223,79 +171,8 @@ namespace UnityEngine
 			Pixels[y * m_Width + x] = color;
 		}
 
-		public Color[] GetPixels()
-		{
-			return (Color[])Pixels.Clone();
-		}
-
-		public Color[] GetPixels(int miplevel)
-		{
-			return GetPixels();
-		}
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] result = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-			{
-				for (int i = 0; i < blockWidth; i++)
-				{
-					result[j * blockWidth + i] = GetPixel(x + i, y + j);
-				}
-			}
-			return result;
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			if (colors == null)
-			{
-				throw new ArgumentNullException("colors");
-			}
-			Color[] p = Pixels;
-			Array.Copy(colors, p, Math.Min(colors.Length, p.Length));
-		}
-
-		public void SetPixels(Color[] colors, int miplevel)
-		{
-			SetPixels(colors);
-		}
-
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++)
-			{
-				for (int i = 0; i < blockWidth; i++)
-				{
-					SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-				}
-			}
-		}
-
 		public void Apply()
 		{
-		}
-
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-		{
-		}
-
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			return true;
-		}
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			m_Format = format;
-			m_MipChain = hasMipMap;
-			return Resize(width, height);
 		}
 
 		/// <summary>Reads the screen in Unity; there is no screen here, so the area becomes black.</summary>
@@ -317,69 +194,11 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		/// <summary>Takes the size from the image header (no decoding): the pixels stay blank.</summary>
-		public bool LoadImage(byte[] data)
-		{
-			int w;
-			int h;
-			if (TryReadImageSize(data, out w, out h))
-			{
-				m_Width = w;
-				m_Height = h;
-				m_Pixels = null;
-				return true;
-			}
-			return false;
-		}
-
-		public bool LoadImage(byte[] data, bool markNonReadable)
-		{
-			return LoadImage(data);
-		}
 	}
 
 	/// <summary>A render target; nothing renders into it.</summary>
 	public class RenderTexture : Texture
 	{
-		private int m_Depth;
-
-		private RenderTextureFormat m_Format;
-
-		public RenderTexture(int width, int height, int depth)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Depth = depth;
-		}
-
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
-		{
-			m_Format = format;
-		}
-
-		public int depth
-		{
-			get { return m_Depth; }
-			set { m_Depth = value; }
-		}
-
-		public RenderTextureFormat format
-		{
-			get { return m_Format; }
-			set { m_Format = value; }
-		}
-
-		public static RenderTexture active { get; set; }
-
-		public bool Create()
-		{
-			return true;
-		}
-
-		public void Release()
-		{
-		}
 	}
 
 	/// <summary>CRC-32 (IEEE), used for PNG chunks and stable hashes.</summary>

@@ -61,11 +61,6 @@ namespace UnityEngine
 
 		private static readonly List<Routine> s_Running = new List<Routine>();
 
-		internal static int Count
-		{
-			get { return s_Running.Count; }
-		}
-
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			if (routine == null)
@@ -305,36 +300,6 @@ namespace UnityEngine
 		private static void Cleanup()
 		{
 			s_Running.RemoveAll(r => r.Done);
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Routine r in s_Running)
-			{
-				if (ReferenceEquals(r.Owner, owner) && ReferenceEquals(r.Root, routine))
-				{
-					r.Done = true;
-				}
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, Coroutine routine)
-		{
-			if (routine != null && routine.m_Routine != null)
-			{
-				routine.m_Routine.Done = true;
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, string methodName)
-		{
-			foreach (Routine r in s_Running)
-			{
-				if (ReferenceEquals(r.Owner, owner) && r.MethodName == methodName)
-				{
-					r.Done = true;
-				}
-			}
 		}
 
 		internal static void StopAll(MonoBehaviour owner)
