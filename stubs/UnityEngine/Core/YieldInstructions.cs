@@ -17,12 +17,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Resumes the coroutine once this many seconds of unscaled time have passed.</summary>
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float m_Seconds;
-	}
-
 	/// <summary>Resumes the coroutine at the end of the frame, after LateUpdate.</summary>
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
@@ -39,29 +33,6 @@ namespace UnityEngine
 		internal CoroutineScheduler.Routine m_Routine;
 
 		internal Coroutine()
-		{
-		}
-	}
-}
-
-namespace UnityEngine
-{
-	/// <summary>Base for custom waits: the coroutine waits while keepWaiting is true.</summary>
-	public abstract class CustomYieldInstruction : System.Collections.IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-
-		public object Current
-		{
-			get { return null; }
-		}
-
-		public bool MoveNext()
-		{
-			return keepWaiting;
-		}
-
-		public void Reset()
 		{
 		}
 	}

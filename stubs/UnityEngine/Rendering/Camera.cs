@@ -24,8 +24,6 @@ namespace UnityEngine
 
 		private int m_CullingMask = -1;
 
-		private RenderTexture m_TargetTexture;
-
 		/// <summary>Enabled cameras on active objects, by depth.</summary>
 		public static Camera[] allCameras
 		{
@@ -95,12 +93,12 @@ namespace UnityEngine
 
 		private float TargetWidth
 		{
-			get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; }
+			get { return Screen.width; }
 		}
 
 		private float TargetHeight
 		{
-			get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; }
+			get { return Screen.height; }
 		}
 
 		public int cullingMask

@@ -196,12 +196,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A render target; nothing renders into it.</summary>
-	public class RenderTexture : Texture
-	{
-	}
-
-	/// <summary>CRC-32 (IEEE), used for PNG chunks and stable hashes.</summary>
+	/// <summary>CRC-32 (IEEE), used for stable hashes.</summary>
 	internal static class Crc32
 	{
 		private static readonly uint[] s_Table = MakeTable();

@@ -24,7 +24,6 @@ namespace UnityEngine
 			None,
 			NextFrame,
 			Seconds,
-			Realtime,
 			EndOfFrame,
 			Fixed,
 			Coroutine,
@@ -151,13 +150,6 @@ namespace UnityEngine
 				r.ResumeAt = Time.s_Time + ws.m_Seconds;
 				return true;
 			}
-			WaitForSecondsRealtime wr = yielded as WaitForSecondsRealtime;
-			if (wr != null)
-			{
-				r.Wait = WaitKind.Realtime;
-				r.ResumeAt = Time.s_Realtime + wr.m_Seconds;
-				return true;
-			}
 			if (yielded is WaitForEndOfFrame)
 			{
 				r.Wait = WaitKind.EndOfFrame;
@@ -249,9 +241,6 @@ namespace UnityEngine
 						break;
 					case WaitKind.Seconds:
 						resume = frame > r.YieldFrame && Time.s_Time >= r.ResumeAt;
-						break;
-					case WaitKind.Realtime:
-						resume = frame > r.YieldFrame && Time.s_Realtime >= r.ResumeAt;
 						break;
 					case WaitKind.Coroutine:
 						resume = r.WaitingOn == null || r.WaitingOn.Finished;
