@@ -57,6 +57,30 @@ namespace Fenrivel.Tests
 			}
 		}
 
+		/// <summary>
+		/// A loaded friends' board with one score.
+		/// </summary>
+		private class FriendsBoard : Fenrivel.Online.OnlineLeaderboard
+		{
+			public FriendsBoard(int score) : base(ApplicationFactory.GetGameOnlineManager(), null, new Fenrivel.Online.OnlineProfilePictureCollection(ApplicationFactory.GetGameOnlineManager()))
+			{
+				pm_topScoreList.Add(new Fenrivel.Online.OnlineScoreObj(score, 1, "friend", "Friend", null));
+				typeof(Fenrivel.Online.OnlineLeaderboard).GetProperty("m_isScoresReady").SetValue(this, true);
+			}
+
+			protected override void InternalRequestUpdateCurrentUserScore(int score)
+			{
+			}
+
+			protected override void InternalRequestNewLeaderboard(int localFriendScoreCount, int topFriendScoreCount)
+			{
+			}
+
+			protected override void OnGotScores(Dictionary<string, object> scoreJsonDict)
+			{
+			}
+		}
+
 		private readonly List<string> _events = new List<string>();
 		private GameManager _game;
 		private Player _player;
@@ -75,6 +99,7 @@ namespace Fenrivel.Tests
 				Engine.SetLayerName(9 + i, layers[i]);
 			}
 			GameSceneFactory.ClearAllObjects();
+			UnityEngine.Random.InitState(5);
 			EventMonoBehavior recorder = new GameObject("Recorder").AddComponent<EventMonoBehavior>();
 			foreach (EMTBEventType type in Enum.GetValues(typeof(EMTBEventType)))
 			{
@@ -144,6 +169,7 @@ namespace Fenrivel.Tests
 				prefab.AddComponent(type);
 			}
 			Engine.MarkAsPrefab(prefab);
+			prefab.SetActive(true);
 			return prefab;
 		}
 
@@ -207,14 +233,25 @@ namespace Fenrivel.Tests
 			_game.m_player = _player;
 			Child(_player.gameObject, "Bike").AddComponent<BikeCustomization>().SetElement(EPart.BIKE_FRAME, "Bike_Default_Frame_Bike");
 			_game.m_autoPlayer = Rider<AutoPlayer>(scene, "AutoPlayer");
+			GameObject picture = Child(scene, "AutoPlayerPic");
+			picture.tag = "AutoPlayerPic";
+			Fill(picture.AddComponent<AutoPlayerPicture>());
 			GameObject elephant = Prefab("Elephant", typeof(Rigidbody), typeof(BoxCollider), typeof(ElephentBehaviour));
 			_game.m_elephentPrefab = Fill(elephant.GetComponent<ElephentBehaviour>());
 			_game.m_elephentPrefab.m_screamClips = new[] { AudioClip.Create("Scream", 44100, 1, 44100, false) };
 			SetField(_game, "_patternPackFileName", "test_pattern_pack");
 			Fill(_game);
-			_hud = Fill(Child(scene, "HUDManager").AddComponent<HUDManager>());
+			GameObject hudObject = Child(scene, "HUDManager");
+			hudObject.AddComponent<UIRoot>();
+			_hud = Fill(hudObject.AddComponent<HUDManager>());
 			UnityEngine.Object.DestroyImmediate(_hud.m_trickButtonPanel.gameObject);
 			_hud.m_trickButtonPanel = null;
+			GameObject scoreLabel = ((Component)GetField(_hud.m_localPlayerScorePanel, "m_scoreNumberLabel")).gameObject;
+			scoreLabel.AddComponent<TweenColor>();
+			scoreLabel.AddComponent<TweenScale>();
+			Fenrivel.HUD.GestureManager gestures = Child(scene, "GestureManager").AddComponent<Fenrivel.HUD.GestureManager>();
+			gestures.m_gestureHUD = _hud.m_gestureHUD;
+			Fill(gestures);
 
 			PlayerInputManager input = _player.gameObject.AddComponent<PlayerInputManager>();
 			SetField(input, "_gameManager", _game);
@@ -327,6 +364,327 @@ namespace Fenrivel.Tests
 			Engine.Run(1f, DT);
 			Assert.Equal(EOffSetX.LEFT, input.m_thumbstickHUD.m_moveDirection);
 			Assert.True(_player.m_OffsetSplineX < -1f);
+		}
+
+		[Fact]
+		public void TiltingThePhoneSteersAndASwipeUpJumps()
+		{
+			ApplicationFactory.GetInputSetting().m_inputType = EInputType.TILTING;
+			StartGame(RuntimePlatform.Android);
+			Assert.NotNull(_player.GetComponent<PlayerPhoneInput>());
+			Engine.Run(3f, DT);
+			Engine.SetAcceleration(new Vector3(-0.5f, -0.8f, 0f));
+			Engine.Run(1f, DT);
+			Assert.True(_player.m_OffsetSplineX < -1f);
+			Engine.SetAcceleration(new Vector3(0f, -1f, 0f));
+			Engine.SetTouches(new Touch { fingerId = 1, position = new Vector2(900f, 200f) });
+			Engine.Step(DT);
+			Engine.SetTouches(new Touch { fingerId = 1, position = new Vector2(900f, 400f) });
+			Engine.Step(DT);
+			Engine.SetTouches();
+			Engine.Step(DT);
+			Assert.Contains("JUMP:" + _player.GetInstanceID(), _events);
+		}
+
+		[Fact]
+		public void RidingThroughNutsAndScoreItemsAddsThemToTheScore()
+		{
+			StartGame();
+			Engine.Run(25f, DT);
+			uint nuts = _game.m_coinCount;
+			int items = _game.m_scoreItemScore;
+			Assert.True(nuts > 0 && items > 0, "nuts " + nuts + ", items " + items);
+			Assert.Equal((int)nuts, _events.FindAll(e => e == "COIN_COLLECTED:1").Count);
+			Assert.Equal(items * _game.m_scoreItemScoreValue + (int)nuts * 250, (int)_game.m_score);
+
+			// A red nut counts three; an energy can refills thirty.
+			Place<ItemCoin>(Vector3.zero).m_coinType = ItemCoin.ENutCoinType.ENCT_3;
+			_player.m_playerEnergy.ConsumeEnergy(50f);
+			float energy = Energy;
+			Place<ItemEnergy>(Vector3.zero);
+			Engine.Step(DT);
+			Assert.Equal(nuts + 3, (uint)_game.m_coinCount);
+			Assert.Equal(energy + ItemEnergy.ENERGY_PER_CAN, Energy, 0);
+		}
+
+		[Fact]
+		public void PowerUpsProtectTheRiderForTheirTime()
+		{
+			StartGame();
+			Engine.Run(2f, DT);
+			ItemPlacementManager placer = _level.m_itemPlacementManager;
+			Place<ItemArmor>(Vector3.zero).Initialize(placer, null, 5f);
+			Engine.Step(DT);
+			Assert.True(_player.m_IsInvincible);
+			Assert.Contains("INVINCIBLE_EFFECT_ON", _events);
+			Assert.Equal("InvinciblePlayer", LayerMask.LayerToName(_player.m_PlayerCollider.gameObject.layer));
+			uint nuts = _game.m_coinCount;
+			HitObstacle(ObstacleInfo.ECollideResult.ECR_DIE, true);
+			Engine.Run(1f, DT);
+			Assert.False(_player.m_isDead);
+			Assert.Contains("GENERATE_ITEMS_ON_SMASHED", _events);
+			Assert.True(_game.m_coinCount >= nuts + 5);
+			Engine.Run(4.2f, DT);
+			Assert.False(_player.m_IsInvincible);
+			Assert.Equal("PlayerCollider", LayerMask.LayerToName(_player.m_PlayerCollider.gameObject.layer));
+
+			Place<ItemMagnet>(Vector3.zero).Initialize(placer, null, 5f);
+			Engine.Step(DT);
+			Assert.True(_player.m_HasCoinMagnet);
+			nuts = _game.m_coinCount;
+			ItemCoin pulled = Place<ItemCoin>(6f * _player.transform.right);
+			pulled.m_gameDifficultyInfo = _game.m_difficultyInfo;
+			Engine.Run(1f, DT);
+			Assert.Equal(nuts + 1, (uint)_game.m_coinCount);
+
+			Place<ItemFastForward>(Vector3.zero).Initialize(placer, null, 5f);
+			Engine.Step(DT);
+			Assert.True(_player.m_IsFastForward);
+			Assert.Equal(Player.ESafetyType.EST_ALL, _player.m_safetyType);
+			Engine.Run(1f, DT);
+			Assert.Equal(1.5f, Time.timeScale, 2);
+			Assert.Same(_level.GetMainBlockPath().m_safeRoadSpline, _player.m_playerRoadSpline);
+			Engine.Run(4.2f, DT);
+			Assert.False(_player.m_IsFastForward || _player.m_IsPassThrough || _player.m_HasCoinMagnet);
+			Engine.Run(1f, DT);
+			Assert.True(Time.timeScale < 1.1f);
+			Assert.Same(_level.GetMainBlockPath().m_roadSpline, _player.m_playerRoadSpline);
+		}
+
+		[Fact]
+		public void TheFastStartBoosterRunsForAMinuteOfRealTimeAtDoubleSpeed()
+		{
+			StartGame();
+			EMTBEvent.SendEvent(EMTBEventType.BROOSTER_FAST_START_ACTIVATE);
+			Assert.True(_player.m_IsFastStart && _player.m_IsInvincible && _player.m_HasCoinMagnet);
+			Assert.True(ApplicationFactory.GetLocalPlayerProfile().IsBroosterActivated(BroosterInfo.EBroosterType.EBT_FAST_START));
+			Engine.Run(59f, 0.1f);
+			Assert.Equal(2f, Time.timeScale, 2);
+			Assert.True(_player.m_IsFastStart && _player.m_IsInvincible && _player.m_HasCoinMagnet);
+			Engine.Run(1.5f, 0.1f);
+			Assert.False(_player.m_IsFastStart || _player.m_IsInvincible || _player.m_HasCoinMagnet);
+			Assert.Contains("INVINCIBLE_EFFECT_OFF", _events);
+		}
+
+		[Fact]
+		public void ObstaclesHurtThenKillAndASecondChanceRevivesTheRun()
+		{
+			StartGame();
+			Engine.Run(2f, DT);
+			float energy = Energy;
+			Engine.Run(2f, DT);
+			Assert.Equal(energy - 2.5f, Energy, 1);
+
+			energy = Energy;
+			HitObstacle(ObstacleInfo.ECollideResult.ECR_HURT);
+			Assert.Equal(energy - 25f, Energy, 1);
+			Assert.Contains("PLAYER_HURT:" + _player.GetInstanceID(), _events);
+			Assert.True(_player.m_IsPassThrough);
+			Engine.Run(1.1f, DT);
+			Assert.False(_player.m_IsPassThrough);
+			Assert.False(_player.m_isDead);
+
+			ApplicationFactory.GetLocalPlayerProfile().SetBroosterReward(BroosterInfo.EBroosterType.EBT_SECOND_CHANCE);
+			HitObstacle(ObstacleInfo.ECollideResult.ECR_DIE);
+			Assert.Contains("BIKE_DEAD:" + _player.GetInstanceID(), _events);
+			Assert.True(_player.m_isDead);
+			Engine.Run(2.1f, DT);
+			GameObject secondChance = ((Component)GetField(_hud.m_broosterButtonPanels, "_secondChanceBroosterButtonCallBack")).gameObject;
+			Assert.True(secondChance.activeInHierarchy);
+			Engine.Run(2f, DT);
+			secondChance.SendMessage("OnPress", true);
+			secondChance.SendMessage("OnPress", false);
+			Assert.False(_player.m_isDead);
+			Assert.Equal(_player.m_playerEnergy.m_currentRealEnergy, Energy);
+			Engine.Run(3.5f, DT);
+			Assert.Equal(GameManager.EState.RUN, _game.m_gameManagerState);
+			Assert.True(Energy > 40f && Energy < 50f, "energy " + Energy);
+
+			// Without a second chance the run ends and the summary follows.
+			_player.m_playerEnergy.ConsumeEnergy(1000f);
+			Engine.Step(DT);
+			Assert.True(_player.m_isDead);
+			Engine.Run(2.2f, DT);
+			Assert.Equal(GameManager.EState.END, _game.m_gameManagerState);
+			Assert.Contains("GAME_CONTINUE_TIMEOUT", _events);
+			Assert.Equal((int)_game.m_score, ApplicationFactory.GetLocalScore().GetLocalHighScore());
+			Engine.Run(2.2f, DT);
+			Assert.Equal("NewScoreSummary", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void TrickTurnAndTutorialTriggersDriveTheRun()
+		{
+			StartGame();
+			Engine.Run(2f, DT);
+			Collider rider = _player.m_PlayerCollider;
+			Collider ghost = _game.m_autoPlayer.m_PlayerCollider;
+			TrickEvent area = new GameObject("TrickArea").AddComponent<TrickEvent>();
+			area.m_eventTrigger = EEventTrigger.ENTER_TRICK_AREA;
+			area.gameObject.SendMessage("OnTriggerEnter", rider);
+			Assert.False(_player.m_CanJump);
+			TrickEvent ramp = new GameObject("TrickStart").AddComponent<TrickEvent>();
+			ramp.gameObject.SendMessage("OnTriggerEnter", ghost);
+			Assert.DoesNotContain("BEGIN_TRICK_EVENT", _events);
+			ramp.gameObject.SendMessage("OnTriggerEnter", rider);
+			Engine.Run(1f, DT);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.True(_player.IsDuringTrick());
+			Assert.Equal("Jump Now!!", _game.m_eventRequestMessage);
+			EMTBEvent.SendEvent(EMTBEventType.END_TRICK_EVENT);
+			Engine.Run(1f, DT);
+			Assert.True(Time.timeScale > 0.9f);
+			Assert.False(_player.IsDuringTrick());
+			Assert.True(_player.m_CanJump);
+
+			InputTurnSplineDisabledEvent turn = new GameObject("TurnStart").AddComponent<InputTurnSplineDisabledEvent>();
+			turn.gameObject.SendMessage("OnTriggerEnter", rider);
+			Assert.True(_player.m_stillInTurningLeftEvent);
+			Assert.Equal("Turn Left Now!!", _game.m_eventRequestMessage);
+			InputTurnSplineDisabledEvent turnEnd = new GameObject("TurnEnd").AddComponent<InputTurnSplineDisabledEvent>();
+			turnEnd.m_eventTrigger = EEventTrigger.END;
+			turnEnd.gameObject.SendMessage("OnTriggerEnter", rider);
+			Assert.False(_player.m_stillInTurningLeftEvent);
+			Assert.Null(_game.m_eventRequestMessage);
+
+			TriggerCheckPointEvent jumping = new GameObject("Jumping").AddComponent<TriggerCheckPointEvent>();
+			jumping.m_checkPointName = TriggerCheckPointEvent.ECheckPointName.JUMPING;
+			jumping.m_tutorialStep = ETutorialSteps.START_TEACH_JUMPING;
+			jumping.gameObject.SendMessage("OnTriggerEnter", rider);
+			Engine.Run(1f, DT);
+			Assert.True(_level.IsCheckPointModeEnabled());
+			Assert.Equal(GameManager.EState.PAUSE, _game.m_gameManagerState);
+			Assert.Equal(0f, Time.timeScale);
+			Engine.SetKey(KeyCode.Space, true);
+			Engine.Step(DT);
+			Engine.SetKey(KeyCode.Space, false);
+			Engine.Step(DT);
+			Assert.Equal(GameManager.EState.RUN, _game.m_gameManagerState);
+			TriggerCheckPointEvent finish = new GameObject("Finish").AddComponent<TriggerCheckPointEvent>();
+			finish.m_checkPointName = TriggerCheckPointEvent.ECheckPointName.FINISH;
+			finish.m_eventTrigger = EEventTrigger.END;
+			finish.gameObject.SendMessage("OnTriggerEnter", rider);
+			Assert.False(_level.IsCheckPointModeEnabled());
+			Assert.Contains("TURTORIAL_SUCCESSFUL", _events);
+			Assert.Equal(0u, (uint)_game.m_coinCount);
+		}
+
+		[Fact]
+		public void ElephantsChargeDownTheLanesWhileSpawning()
+		{
+			StartGame(environmentXml: "<Table><Row><Data>StartEnvironmentData</Data></Row><Row><Data>Name</Data><Data>Grass_Field</Data></Row>" +
+				"<Row><Data>Forest_Flat</Data><Data>100</Data></Row><Row><Data>EndEnvironmentData</Data></Row></Table>");
+			BlockPath road = _level.GetMainBlockPath();
+			for (int i = 0; i < 1000 && road.m_lastInstanceBlock.m_blockCategory != BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT; i++)
+			{
+				Engine.Step(DT);
+			}
+			_player.m_playerEnergy.m_godMode = true;
+			EMTBEvent.SendEvent(EMTBEventType.ELEPHANT_START_SPAWN);
+			Engine.Run(6f, DT);
+			ElephentBehaviour[] elephants = UnityEngine.Object.FindObjectsOfType<ElephentBehaviour>();
+			Assert.NotEmpty(elephants);
+			foreach (ElephentBehaviour elephant in elephants)
+			{
+				Assert.True(Vector3.Dot(elephant.m_moveDirection, road.m_roadSpline.GetTangent(road.m_roadSpline.m_nodeCount - 2)) < 0f);
+				Assert.True(elephant.GetComponent<Rigidbody>().velocity.magnitude > 1f);
+			}
+			EMTBEvent.SendEvent(EMTBEventType.ELEPHANT_STOP_SPAWN);
+			int spawned = UnityEngine.Object.FindObjectsOfType<ElephentBehaviour>().Length;
+			Engine.Run(3f, DT);
+			Assert.True(UnityEngine.Object.FindObjectsOfType<ElephentBehaviour>().Length <= spawned);
+		}
+
+		[Fact]
+		public void AFriendsGhostRidesCloseToTheirScoreAndLeavesOncePassed()
+		{
+			// An earlier test's reset may have taken the factory's leaderboard object: the run gets
+			// one made as the factory makes it, holding the friend's board.
+			Fenrivel.Online.OnlineLeaderboardManager leaderboard = new GameObject("FacebookManager").AddComponent<Fenrivel.Online.OnlineLeaderboardManager>();
+			leaderboard.Initialize(ApplicationFactory.GetGameOnlineManager(), ApplicationFactory.GetAWSElasticBeanStalk());
+			typeof(ApplicationFactory).GetField("_facebookLeaderboardManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, leaderboard);
+			StartGame();
+			int value = _game.m_scoreItemScoreValue;
+			int target = 6000 * value;
+			SetField(leaderboard, "_currentWeekLeaderboard", new FriendsBoard(target));
+			AutoPlayer ghost = _game.m_autoPlayer;
+			Engine.Run(21f, DT);
+			Assert.Equal(AutoPlayerManager.EState.ES_NO_AUTOPLAYER, _game.m_autoPlayerManager.GetState());
+
+			// The ghost starts only while the score is 1.25 to 0.5 units (60 score items) short.
+			foreach (int shortOf in new[] { 30, 76, 60 })
+			{
+				_game.m_scoreItemScore = 6000 - shortOf - (int)(uint)_game.m_coinCount * 250 / value;
+				Engine.Step(DT);
+				Assert.Equal(shortOf == 60, ghost.gameObject.activeSelf);
+			}
+			Assert.Equal(target, _game.m_autoPlayerManager.GetNextScore());
+			Engine.Run(2f, DT);
+			Assert.True(ghost.m_isMoving);
+			Assert.Equal(_player.m_Speed, ghost.m_Speed, 0);
+
+			_game.m_scoreItemScore = 6000 - (int)(uint)_game.m_coinCount * 250 / value;
+			Engine.Step(DT);
+			Assert.Equal(AutoPlayerManager.EState.ES_WAIT, _game.m_autoPlayerManager.GetState());
+			for (int i = 0; i < 1000 && ghost.gameObject.activeSelf; i++)
+			{
+				Engine.Step(DT);
+			}
+			Assert.False(ghost.gameObject.activeSelf);
+			Assert.True(_player.m_currentStartIndexOnSpline > 0);
+		}
+
+		[Fact]
+		public void MudSlowsAnUnprotectedRiderWithItsBeastUntilItRidesOut()
+		{
+			StartGame();
+			Engine.Run(3f, DT);
+			GameObject mud = new GameObject("Mud");
+			mud.SetActive(false);
+			Fenrivel.AoE.MudAoE aoe = mud.AddComponent<Fenrivel.AoE.MudAoE>();
+			aoe.m_beastPrefab = Prefab("MudBeast", typeof(Fenrivel.AoE.MudBeast)).GetComponent<Fenrivel.AoE.MudBeast>();
+			mud.SetActive(true);
+			mud.SendMessage("OnTriggerEnter", _player.m_PlayerCollider);
+			Assert.Equal(MudEffect.MUD_SPEED_RATIO, _player.m_SpeedModifier);
+			for (int i = 0; i < 50; i++)
+			{
+				mud.SendMessage("OnTriggerStay", _player.m_PlayerCollider);
+				Engine.Step(DT);
+			}
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<Fenrivel.AoE.MudBeast>());
+			Assert.Equal(MudEffect.MUD_SPEED_RATIO, _player.m_SpeedModifier);
+			Engine.Run(MudEffect.MUD_DURATION + 0.1f, DT);
+			Assert.Equal(1f, _player.m_SpeedModifier);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Fenrivel.AoE.MudBeast>());
+
+			_player.ApplyGameEffect(new InvincibleEffect(_player.m_PlayerCollider, _player.m_FrontWheelCollider, _player.m_RearWheelCollider,
+				null, null, 5f, false, new Dictionary<ItemCoin.ENutCoinType, int>(), null));
+			mud.SendMessage("OnTriggerEnter", _player.m_PlayerCollider);
+			Assert.Equal(1f, _player.m_SpeedModifier);
+		}
+
+		[Fact]
+		public void SkillsAndOwnedTricksComeFromTheSaveFile()
+		{
+			File.WriteAllText(Path.Combine(Engine.PersistentDataPath, "skills.json"), "{\"SkillCoin\":3,\"PurchasedTricks\":[2]}\n");
+			GameObject go = new GameObject("GameManager");
+			SkillManager skills = go.AddComponent<SkillManager>();
+			Assert.True(skills.OwnThisTrick(Trick.ETrick.TRICK2));
+			Assert.True(skills.OwnThisTrick(Trick.ETrick.TRICK6));
+			Assert.False(skills.OwnThisTrick(Trick.ETrick.TRICK1));
+
+			Dictionary<ItemCoin.ENutCoinType, int> ratio = new Dictionary<ItemCoin.ENutCoinType, int>();
+			int multiply;
+			skills.GetCoinSkillInfo(out multiply, ratio);
+			Assert.Equal(100, ratio[ItemCoin.ENutCoinType.ENCT_2]);
+			Engine.Step(DT);
+			skills.GetCoinSkillInfo(out multiply, ratio);
+			Assert.Equal(0, ratio[ItemCoin.ENutCoinType.ENCT_2]);
+			Assert.Equal(1, multiply);
+
+			UnityEngine.Object.Destroy(go);
+			Engine.Step(DT);
+			Assert.Contains("\"PurchasedTricks\":[2]", File.ReadAllText(Path.Combine(Engine.PersistentDataPath, "skills.json")));
 		}
 	}
 }

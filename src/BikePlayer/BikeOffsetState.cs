@@ -9,10 +9,6 @@ namespace Fenrivel.BikePlayer
 	public class BikeOffsetState
 	{
 		private const float OFFSET_SPEED_EASE_RATE = 10.0f;
-		/// <summary>
-		/// On a curve, with no steering, the rider drifts outward at this part of the road speed.
-		/// </summary>
-		private const float TURN_DRIFT_RATIO = 0.05f;
 
 		private int _sideStepDirection;
 		private float _sideStepSpeed;
@@ -51,7 +47,8 @@ namespace Fenrivel.BikePlayer
 		}
 
 		/// <summary>
-		/// Runs once per physics step with the road width at the rider.
+		/// Runs once per physics step with the road width at the rider. Off the spline the rider
+		/// rides straight on and only steering moves it; the offset is then not held to the road.
 		/// </summary>
 		public void Update(bool splineFollowing, float roadWidth, float roadSpeed, bool isTurningRight, bool isTurningLeft)
 		{
@@ -70,13 +67,7 @@ namespace Fenrivel.BikePlayer
 			}
 			else
 			{
-				float targetSpeed = m_TargetOffSetSpeed;
-				// Off the spline the rider goes straight, so only steering moves it.
-				if (targetSpeed == 0.0f && splineFollowing && (isTurningRight || isTurningLeft))
-				{
-					targetSpeed = (isTurningRight ? -TURN_DRIFT_RATIO : TURN_DRIFT_RATIO) * roadSpeed;
-				}
-				m_currentOffsetSpeed = Mathf.Lerp(m_currentOffsetSpeed, targetSpeed, Mathf.Min(1.0f, OFFSET_SPEED_EASE_RATE * dt));
+				m_currentOffsetSpeed = Mathf.Lerp(m_currentOffsetSpeed, m_TargetOffSetSpeed, Mathf.Min(1.0f, OFFSET_SPEED_EASE_RATE * dt));
 				m_OffsetX += m_currentOffsetSpeed * dt;
 			}
 

@@ -8,7 +8,7 @@ namespace Fenrivel.Events.Trigger
 	/// into the turn; reaching END (past the turn) puts it back on the spline. Without steering
 	/// the rider runs off the road. Protected riders stay on the spline throughout.
 	/// </summary>
-	public partial class InputTurnSplineDisabledEvent : TriggerEventBehaviour
+	public class InputTurnSplineDisabledEvent : TriggerEventBehaviour
 	{
 		public enum ETurnType
 		{
@@ -22,7 +22,7 @@ namespace Fenrivel.Events.Trigger
 
 		void OnTriggerEnter(Collider other)
 		{
-			BasePlayer rider = GetRider(other);
+			Player rider = GetRider(other);
 			if (_isTriggered || rider == null)
 			{
 				return;
@@ -31,16 +31,14 @@ namespace Fenrivel.Events.Trigger
 			if (m_eventTrigger == EEventTrigger.START)
 			{
 				EMTBEvent.SendEvent(m_turnType == ETurnType.RIGHT ? EMTBEventType.REQUEST_INPUT_TURN_RIGHT : EMTBEventType.REQUEST_INPUT_TURN_LEFT);
-				SetSplineFollowing(rider, false);
+				rider.EnableSplineFollowingMode(false, m_turnType);
 			}
 			else
 			{
 				EMTBEvent.SendEvent(EMTBEventType.END_REQUEST_INPUT);
 				EMTBEvent.SendEvent(EMTBEventType.BIKE_TURNING_EVENT_SUCCESS);
-				SetSplineFollowing(rider, true);
+				rider.EnableSplineFollowingMode(true, ETurnType.INVALID);
 			}
 		}
-
-		partial void SetSplineFollowing(BasePlayer rider, bool enabled);
 	}
 }

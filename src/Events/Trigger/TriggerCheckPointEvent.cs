@@ -23,11 +23,11 @@ namespace Fenrivel.Events.Trigger
 		public EEventTrigger m_eventTrigger = EEventTrigger.START;
 		public ETutorialSteps m_tutorialStep = ETutorialSteps.INVALID;
 
-		private BasePlayer _waitingRider;
+		private Player _waitingRider;
 
 		void OnTriggerEnter(Collider other)
 		{
-			BasePlayer rider = GetRider(other);
+			Player rider = GetRider(other);
 			if (_isTriggered || rider == null)
 			{
 				return;

@@ -22,13 +22,12 @@ namespace Fenrivel.Events.Trigger
 		}
 
 		/// <summary>
-		/// The local rider a collider belongs to, or null: a ghost rider sets off no event.
+		/// The rider a collider belongs to, or null: a ghost rider sets off no event.
 		/// </summary>
-		protected static BasePlayer GetRider(Collider other)
+		protected static Player GetRider(Collider other)
 		{
 			Rigidbody body = other.attachedRigidbody;
-			BasePlayer rider = body != null ? body.GetComponent(typeof(BasePlayer)) as BasePlayer : null;
-			return rider != null && rider.m_isAuthPlayer ? rider : null;
+			return body != null ? body.GetComponent(typeof(Player)) as Player : null;
 		}
 	}
 }
