@@ -27,7 +27,7 @@ namespace Fenrivel.Tests
 	/// the road's ground and the touches of pick-ups and obstacles are sent as the engine would.
 	/// </summary>
 	[Collection("Engine")]
-	public class RiderTests
+	public class RiderTests : IDisposable
 	{
 		private const float DT = 0.02f;
 
@@ -107,6 +107,12 @@ namespace Fenrivel.Tests
 				recorder.RegisterCallBackForEvent(() => _events.Add(t.ToString()), t);
 				recorder.RegisterCallBackForIntEvent(i => _events.Add(t + ":" + i), t);
 			}
+		}
+
+		public void Dispose()
+		{
+			Engine.Platform = RuntimePlatform.Android;
+			ApplicationFactory.GetInputSetting().m_inputType = EInputType.TILTING;
 		}
 
 		private static GameObject Child(GameObject parent, string name)
@@ -249,6 +255,7 @@ namespace Fenrivel.Tests
 			GameObject scoreLabel = ((Component)GetField(_hud.m_localPlayerScorePanel, "m_scoreNumberLabel")).gameObject;
 			scoreLabel.AddComponent<TweenColor>();
 			scoreLabel.AddComponent<TweenScale>();
+			Child(_hud.m_gestureHUD.m_progressBar.gameObject, "Foreground").AddComponent<UISprite>();
 			Fenrivel.HUD.GestureManager gestures = Child(scene, "GestureManager").AddComponent<Fenrivel.HUD.GestureManager>();
 			gestures.m_gestureHUD = _hud.m_gestureHUD;
 			Fill(gestures);
@@ -548,7 +555,7 @@ namespace Fenrivel.Tests
 			Assert.Null(_game.m_eventRequestMessage);
 
 			TriggerCheckPointEvent jumping = new GameObject("Jumping").AddComponent<TriggerCheckPointEvent>();
-			jumping.m_checkPointName = TriggerCheckPointEvent.ECheckPointName.JUMPING;
+			jumping.m_checkPointName = TriggerCheckPointEvent.ECheckPointName.ECPN_JUMPING;
 			jumping.m_tutorialStep = ETutorialSteps.START_TEACH_JUMPING;
 			jumping.gameObject.SendMessage("OnTriggerEnter", rider);
 			Engine.Run(1f, DT);
@@ -561,7 +568,7 @@ namespace Fenrivel.Tests
 			Engine.Step(DT);
 			Assert.Equal(GameManager.EState.RUN, _game.m_gameManagerState);
 			TriggerCheckPointEvent finish = new GameObject("Finish").AddComponent<TriggerCheckPointEvent>();
-			finish.m_checkPointName = TriggerCheckPointEvent.ECheckPointName.FINISH;
+			finish.m_checkPointName = TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH;
 			finish.m_eventTrigger = EEventTrigger.END;
 			finish.gameObject.SendMessage("OnTriggerEnter", rider);
 			Assert.False(_level.IsCheckPointModeEnabled());

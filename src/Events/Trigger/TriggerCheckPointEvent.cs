@@ -6,17 +6,17 @@ namespace Fenrivel.Events.Trigger
 	/// <summary>
 	/// A tutorial section: START opens its checkpoint (a fall retries from there) and, for a
 	/// teaching step, shows that control and pauses until the rider uses it; END closes the
-	/// checkpoint, and the END of FINISH completes the tutorial.
+	/// checkpoint, and the END of ECPN_FINISH completes the tutorial.
 	/// </summary>
 	public class TriggerCheckPointEvent : TriggerEventBehaviour
 	{
 		public enum ECheckPointName
 		{
-			TURNING,
-			JUMPING,
-			DUCKING,
-			TRICK,
-			FINISH,
+			ECPN_TURNING,
+			ECPN_JUMPING,
+			ECPN_DUCKING,
+			ECPN_TRICK,
+			ECPN_FINISH,
 		}
 
 		public ECheckPointName m_checkPointName;
@@ -36,7 +36,7 @@ namespace Fenrivel.Events.Trigger
 			if (m_eventTrigger == EEventTrigger.END)
 			{
 				EMTBEvent.SendEvent(EMTBEventType.CHECK_POINT_END);
-				if (m_checkPointName == ECheckPointName.FINISH)
+				if (m_checkPointName == ECheckPointName.ECPN_FINISH)
 				{
 					EMTBEvent.SendEvent(EMTBEventType.TURTORIAL_SUCCESSFUL);
 				}
