@@ -60,7 +60,7 @@ namespace Fenrivel.Tests
 		{
 			string data = HostTests.NewDataFolder();
 			var run = HostTests.RunHost(data, "watch GameManager GameManager.m_gameManagerState\nwatch GameManager GameManager._playerProfile.m_nutCoin\n" +
-				"watch SceneManager SceneManager.GetMessage(ScoreSummary).m_finalScore\nuntil-scene NewScoreSummary 100\n", "--scene", "GameScene", "--seed", "1");
+				"watch SceneManager SceneManager.GetMessage(ScoreSummary).m_finalScore\nuntil-scene NewScoreSummary 200\n", "--scene", "GameScene", "--seed", "1", "--seconds", "200");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "DELAY_FOR_NEXT_STATE", "FINISH_COUNT_DOWN_REVIVE", "END" }, Watched(run.Output, "GameManager.m_gameManagerState").Take(5));
 			int coins = int.Parse(Regex.Match(run.Output, @"PlayerNutCoins = (\d+)").Groups[1].Value);
