@@ -12,7 +12,7 @@ namespace Fenrivel.Tests
 	public class RunTests
 	{
 		/// <summary>The values a "watch OBJECT PATH" line of the host printed, in order.</summary>
-		private static string[] Watched(string output, string path)
+		internal static string[] Watched(string output, string path)
 		{
 			return Regex.Matches(output, @"\[host\] \S+ " + Regex.Escape(path) + " = (.*) at [0-9.]+ s").Select(m => m.Groups[1].Value).ToArray();
 		}

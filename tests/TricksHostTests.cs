@@ -1,0 +1,45 @@
+using System.Linq;
+using Xunit;
+
+namespace Fenrivel.Tests
+{
+	/// <summary>
+	/// The in-run HUD of the host's GameScene: the start countdown and the panels following the
+	/// run, the pause menu's buttons, and the fast-start booster bought in the menu.
+	/// </summary>
+	public class TricksHostTests
+	{
+		[Fact]
+		public void TheStartCountdownRunsThenTheNutsDistanceAndScoreLabelsFollowTheRun()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch m_countDownPanel CountDownPanel.m_countLabel.text\nwatch m_nutsPanel NutsPanel.m_coinNumberLabel.text\n" +
+				"watch m_scoreboardPanel ScoreboardPanel.m_distantNumberLabel.text\nwatch m_localPlayerScorePanel LocalPlayerScorePanel.m_scoreNumberLabel.text\nwait 20\n",
+				"--scene", "GameScene", "--seed", "1", "--step", "0.1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "3", "2", "1", "0", "null" }, RunTests.Watched(run.Output, "CountDownPanel.m_countLabel.text"));
+			Assert.True(int.Parse(RunTests.Watched(run.Output, "NutsPanel.m_coinNumberLabel.text").Last()) > 0, run.Output);
+			Assert.True(int.Parse(RunTests.Watched(run.Output, "ScoreboardPanel.m_distantNumberLabel.text").Last()) > 100, run.Output);
+			Assert.True(int.Parse(RunTests.Watched(run.Output, "LocalPlayerScorePanel.m_scoreNumberLabel.text").Last()) > 0, run.Output);
+		}
+
+		[Fact]
+		public void ThePauseMenuResumesWithACountdownRestartsAndQuitsTheRun()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch GameManager GameManager.m_gameManagerState\nwait 5\nclick m_pauseButton\nclick m_resumeButton\nwait 4\n" +
+				"click m_pauseButton\nclick m_restartButton\nwait 6\nclick m_pauseButton\nclick m_quitButton\nuntil-scene NewScoreSummary 5\n", "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "PAUSE", "COUNT_DOWN", "RUN", "PAUSE", "LOADING", "COUNT_DOWN", "RUN", "PAUSE", "END" },
+				RunTests.Watched(run.Output, "GameManager.m_gameManagerState").Take(11));
+		}
+
+		[Fact]
+		public void AFastStartBoosterBoughtInTheMenuIsOfferedAtTheStartAndSpeedsTheRiderUp()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 0.5\nclick CoinBar/_plusButton\nwait 0.5\nclick ItemBuyHUD(Clone)/_buyButton\nwait 2.5\nclick _readyButton\n" +
+				"click _broosterButtons[1]\nclick _buttonCallBack\nclick _playButton\nuntil-object _chooseGamePadButtonCallback 5\nclick _chooseGamePadButtonCallback\nuntil-scene GameScene 5\n" +
+				"watch Player Player.m_IsFastStart\nwait 2\nuntil-object _fastStartBroosterButtonCallBack 3\nclick _fastStartBroosterButtonCallBack\n", "--scene", "NewMainMenuScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "False", "True" }, RunTests.Watched(run.Output, "Player.m_IsFastStart"));
+		}
+	}
+}
