@@ -26,8 +26,8 @@ namespace Fenrivel.Host
 		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
 		/// array element each; any other component is added), "/Root[/path]" (that object of the
-		/// scene instead of a placeholder), "*Name" (the host's art of that name, see Art). For other
-		/// fields it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
+		/// scene instead of a placeholder), "*Name" (the host's art of that name, see Art). For an
+		/// AnimationCurve it is "T0 V0 T1 V1", a straight line. For other fields it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with. Roots wake and start in their order, so
 		/// GameScene's LevelConstructor and Player come before GameManager, which uses them; its
 		/// tutorial is off because the placeholder art has no tutorial blocks.
@@ -44,7 +44,7 @@ namespace Fenrivel.Host
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "LoadingSceneHUD: LoadingSceneHUD", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
-			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
+			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
 			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
 			("ShopScene", new[] { Ui }),
 			("SlotScene", new[] { Ui }),
@@ -232,7 +232,7 @@ namespace Fenrivel.Host
 						for (int i = 0, n = items.Count > 0 || depth >= MaxDepth ? 0 : et == null ? 1 : kinds.Count; i < n; i++)
 						{
 							string name = kinds[i] != rt ? kinds[i].Name : et == null ? f.Name : f.Name + "[" + i + "]";
-							GameObject go = Make(kinds[i], name, owner, words, key, depth + 1, set, out object item);
+							GameObject go = Make(kinds[i], rt, name, owner, words, key, depth + 1, set, out object item);
 							made[f.Name] = go;
 							int at = Array.IndexOf(words, "in");
 							if (at >= 0 && at + 1 < words.Length)
@@ -245,6 +245,12 @@ namespace Fenrivel.Host
 							}
 						}
 						current = et == null ? items.FirstOrDefault() : ToCollection(ft, et, items);
+					}
+					else if (value != null && ft == typeof(AnimationCurve))
+					{
+						float[] k = value.Split(' ').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+						float slope = (k[3] - k[1]) / (k[2] - k[0]);
+						current = new AnimationCurve(new Keyframe(k[0], k[1], slope, slope), new Keyframe(k[2], k[3], slope, slope));
 					}
 					else if (value != null)
 					{
@@ -283,8 +289,8 @@ namespace Fenrivel.Host
 			}
 		}
 
-		/// <summary>Makes a blank object named after the field holding a component of the given type (or being the GameObject).</summary>
-		private static GameObject Make(Type type, string name, GameObject owner, string[] words, string key, int depth, Dictionary<string, string> set, out object item)
+		/// <summary>Makes a blank object named after the field holding a component of the given type (or being the GameObject); the field's "+T" words of other kinds are added.</summary>
+		private static GameObject Make(Type type, Type field, string name, GameObject owner, string[] words, string key, int depth, Dictionary<string, string> set, out object item)
 		{
 			GameObject go = new GameObject(name);
 			bool prefab = key.Substring(key.LastIndexOf('.') + 1).Contains("Prefab", StringComparison.OrdinalIgnoreCase);
@@ -307,7 +313,7 @@ namespace Fenrivel.Host
 			{
 				Dress(go, type);
 			}
-			Apply(go, words, type);
+			Apply(go, words, field);
 			if (c != null)
 			{
 				Fill(c, go, key + ".", depth, set);
