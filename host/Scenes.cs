@@ -44,7 +44,7 @@ namespace Fenrivel.Host
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "LoadingSceneHUD: LoadingSceneHUD", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
-			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
+			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
 			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
 			("ShopScene", new[] { Ui }),
 			("SlotScene", new[] { Ui }),

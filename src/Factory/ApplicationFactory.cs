@@ -281,6 +281,7 @@ namespace Fenrivel.Factory
             if (_gameServiceManager == null)
             {
                 _gameServiceManager = new GameServiceManager();
+                _gameServiceManager.Authenticate();
             }
             return _gameServiceManager;
         }
