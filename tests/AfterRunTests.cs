@@ -54,6 +54,21 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void TheNextRunAtLevelTwoGetsAOnePercentLevelBonusAndIsCheckedAgainstTheSavedHighScore()
+		{
+			Assert.True(s_Run.Value.Code == 0, s_Run.Value.Output);
+			string data = HostTests.NewDataFolder();
+			File.Copy(Path.Combine(s_Run.Value.Data, "PlayerPrefs.json"), Path.Combine(data, "PlayerPrefs.json"));
+			var run = HostTests.RunHost(data, "watch SceneManager SceneManager.GetMessage(ScoreSummary).m_baseScore\nwatch SceneManager SceneManager.GetMessage(ScoreSummary).m_oldHighScore\nuntil-scene NewScoreSummary 100\n" +
+				"watch NewSummaryScoreHUD NewSummaryScoreHUD._levelBonusNumber.text\nwatch NewSummaryScoreHUD NewSummaryScoreHUD._scoreNumberLabel.text\nwait 4\n", "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			int baseScore = int.Parse(Regex.Match(run.Output, @"m_baseScore = ([1-9]\d*)").Groups[1].Value);
+			Assert.Contains("_levelBonusNumber.text = 1%", run.Output);
+			Assert.Contains("m_oldHighScore = " + Regex.Match(s_Run.Value.Output, @"Design PlayerScore = (\d+)").Groups[1].Value + " ", run.Output);
+			Assert.Equal((baseScore + baseScore / 100).ToString("#,0"), Regex.Matches(run.Output, @"_scoreNumberLabel.text = (\S+)").Last().Groups[1].Value);
+		}
+
+		[Fact]
 		public void BragTakesAScreenshotAndSharesItWithTheScore()
 		{
 			string score = Regex.Match(s_Run.Value.Output, @"Design PlayerScore = (\d+)").Groups[1].Value;
