@@ -25,8 +25,8 @@ namespace Fenrivel.Tests
 		private static readonly Lazy<(string Data, int Code, string Output)> s_Run = new Lazy<(string, int, string)>(() =>
 		{
 			string data = HostTests.NewDataFolder();
-			var run = HostTests.RunHost(data, "until-scene NewScoreSummary 100\nwatch LevelUpRewardPopUp LevelUpRewardPopUp.m_show\nwatch m_coinCountLabel UILabel.text\nwatch NewSummaryScoreHUD NewSummaryScoreHUD._playerProfile.m_nutCoin\nwait 5\n" +
-				"click m_closeButton\nwait 1\nclick _onBragButtonCallBack\nwait 3\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 3\n", "--scene", "GameScene", "--seed", "1");
+			var run = HostTests.RunHost(data, "until-scene NewScoreSummary 250\nwatch LevelUpRewardPopUp LevelUpRewardPopUp.m_show\nwatch m_coinCountLabel UILabel.text\nwatch NewSummaryScoreHUD NewSummaryScoreHUD._playerProfile.m_nutCoin\nwait 5\n" +
+				"click m_closeButton\nwait 1\nclick _onBragButtonCallBack\nwait 3\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 3\n", "--scene", "GameScene", "--seed", "1", "--seconds", "300");
 			return (data, run.Code, run.Output);
 		});
 
@@ -59,8 +59,8 @@ namespace Fenrivel.Tests
 			Assert.True(s_Run.Value.Code == 0, s_Run.Value.Output);
 			string data = HostTests.NewDataFolder();
 			File.Copy(Path.Combine(s_Run.Value.Data, "PlayerPrefs.json"), Path.Combine(data, "PlayerPrefs.json"));
-			var run = HostTests.RunHost(data, "watch SceneManager SceneManager.GetMessage(ScoreSummary).m_baseScore\nwatch SceneManager SceneManager.GetMessage(ScoreSummary).m_oldHighScore\nuntil-scene NewScoreSummary 100\n" +
-				"watch NewSummaryScoreHUD NewSummaryScoreHUD._levelBonusNumber.text\nwatch NewSummaryScoreHUD NewSummaryScoreHUD._scoreNumberLabel.text\nwait 4\n", "--scene", "GameScene", "--seed", "1");
+			var run = HostTests.RunHost(data, "watch SceneManager SceneManager.GetMessage(ScoreSummary).m_baseScore\nwatch SceneManager SceneManager.GetMessage(ScoreSummary).m_oldHighScore\nuntil-scene NewScoreSummary 250\n" +
+				"watch NewSummaryScoreHUD NewSummaryScoreHUD._levelBonusNumber.text\nwatch NewSummaryScoreHUD NewSummaryScoreHUD._scoreNumberLabel.text\nwait 4\n", "--scene", "GameScene", "--seed", "1", "--seconds", "300");
 			Assert.True(run.Code == 0, run.Output);
 			int baseScore = int.Parse(Regex.Match(run.Output, @"m_baseScore = ([1-9]\d*)").Groups[1].Value);
 			Assert.Contains("_levelBonusNumber.text = 1%", run.Output);

@@ -6,28 +6,28 @@ namespace Fenrivel.Events.Trigger
 	/// <summary>
 	/// A tutorial section: START opens its checkpoint (a fall retries from there) and, for a
 	/// teaching step, shows that control and pauses until the rider uses it; END closes the
-	/// checkpoint, and the END of FINISH completes the tutorial.
+	/// checkpoint, and the END of ECPN_FINISH completes the tutorial.
 	/// </summary>
 	public class TriggerCheckPointEvent : TriggerEventBehaviour
 	{
 		public enum ECheckPointName
 		{
-			TURNING,
-			JUMPING,
-			DUCKING,
-			TRICK,
-			FINISH,
+			ECPN_TURNING,
+			ECPN_JUMPING,
+			ECPN_DUCKING,
+			ECPN_TRICK,
+			ECPN_FINISH,
 		}
 
 		public ECheckPointName m_checkPointName;
 		public EEventTrigger m_eventTrigger = EEventTrigger.START;
 		public ETutorialSteps m_tutorialStep = ETutorialSteps.INVALID;
 
-		private BasePlayer _waitingRider;
+		private Player _waitingRider;
 
 		void OnTriggerEnter(Collider other)
 		{
-			BasePlayer rider = GetRider(other);
+			Player rider = GetRider(other);
 			if (_isTriggered || rider == null)
 			{
 				return;
@@ -36,7 +36,7 @@ namespace Fenrivel.Events.Trigger
 			if (m_eventTrigger == EEventTrigger.END)
 			{
 				EMTBEvent.SendEvent(EMTBEventType.CHECK_POINT_END);
-				if (m_checkPointName == ECheckPointName.FINISH)
+				if (m_checkPointName == ECheckPointName.ECPN_FINISH)
 				{
 					EMTBEvent.SendEvent(EMTBEventType.TURTORIAL_SUCCESSFUL);
 				}
