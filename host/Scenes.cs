@@ -29,8 +29,8 @@ namespace Fenrivel.Host
 		/// array element each; any other component is added), "pos=x,y,z" (its local position),
 		/// "/Root[/path]" (that object of the scene instead of a placeholder), "*Name" (the host's art
 		/// of that name, see Art). For a field holding assets it is their Resources paths (a folder:
-		/// all its assets). For other fields it is the value. A placeholder for a field named
-		/// "...Prefab..." is a prefab template.
+		/// all its assets); for an AnimationCurve "T0 V0 T1 V1", a straight line. For other fields
+		/// it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with. Roots wake and start in their order, so
 		/// GameScene's LevelConstructor and Player come before GameManager, which uses them; its
 		/// tutorial is off because the placeholder art has no tutorial blocks.
@@ -62,7 +62,7 @@ namespace Fenrivel.Host
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
-			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
+			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
 			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
 			("ShopScene", new[] { Ui }),
 			("SlotScene", new[] { Ui }),
@@ -279,6 +279,12 @@ namespace Fenrivel.Host
 							}
 						}
 						current = et == null ? items.FirstOrDefault() : ToCollection(ft, et, items);
+					}
+					else if (value != null && ft == typeof(AnimationCurve))
+					{
+						float[] k = value.Split(' ').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+						float slope = (k[3] - k[1]) / (k[2] - k[0]);
+						current = new AnimationCurve(new Keyframe(k[0], k[1], slope, slope), new Keyframe(k[2], k[3], slope, slope));
 					}
 					else if (value != null && typeof(UnityEngine.Object).IsAssignableFrom(rt))
 					{
