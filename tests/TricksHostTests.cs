@@ -5,7 +5,7 @@ namespace Fenrivel.Tests
 {
 	/// <summary>
 	/// The in-run HUD of the host's GameScene: the start countdown and the panels following the
-	/// run, the pause menu's buttons, and the fast-start booster bought in the menu.
+	/// run, the pause menu's buttons (quit goes through the summary), and the fast-start booster bought in the menu.
 	/// </summary>
 	public class TricksHostTests
 	{
@@ -23,13 +23,14 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void ThePauseMenuResumesWithACountdownRestartsAndQuitsTheRun()
+		public void ThePauseMenuResumesWithACountdownRestartsAndQuitsThroughTheSummaryToTheMainMenu()
 		{
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch GameManager GameManager.m_gameManagerState\nwait 5\nclick m_pauseButton\nclick m_resumeButton\nwait 4\n" +
-				"click m_pauseButton\nclick m_restartButton\nwait 6\nclick m_pauseButton\nclick m_quitButton\nuntil-scene NewScoreSummary 5\n", "--scene", "GameScene", "--seed", "1");
+				"click m_pauseButton\nclick m_restartButton\nwait 6\nclick m_pauseButton\nclick m_quitButton\nuntil-scene NewScoreSummary 5\nwait 5\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 5\n", "--scene", "GameScene", "--seed", "1");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "PAUSE", "COUNT_DOWN", "RUN", "PAUSE", "LOADING", "COUNT_DOWN", "RUN", "PAUSE", "END" },
 				RunTests.Watched(run.Output, "GameManager.m_gameManagerState").Take(11));
+			Assert.True(run.Output.IndexOf("[scene] NewScoreSummary") < run.Output.IndexOf("[scene] NewMainMenuScene"), run.Output);
 		}
 
 		[Fact]
