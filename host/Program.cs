@@ -15,7 +15,7 @@ namespace Fenrivel.Host
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [command; ...]
 	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.M()|.M(text)...]
-	/// (printed after each frame it changes), tree [OBJECT], quit. --step: seconds a frame, --seed: Random's seed. Exit code 1: a command
+	/// (printed after each frame it changes), tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
@@ -215,6 +215,9 @@ namespace Fenrivel.Host
 					{
 						Print(root, "");
 					}
+					return true;
+				case "load":
+					Engine.LoadScene(w[1]);
 					return true;
 				case "quit":
 					s_Quit = true;
