@@ -29,8 +29,8 @@ namespace Fenrivel.Host
 		/// array element each; any other component is added), "pos=x,y,z" (its local position),
 		/// "/Root[/path]" (that object of the scene instead of a placeholder), "*Name" (the host's art
 		/// of that name, see Art). For a field holding assets it is their Resources paths (a folder:
-		/// all its assets). For other fields it is the value. A placeholder for a field named
-		/// "...Prefab..." is a prefab template.
+		/// all its assets); for an AnimationCurve "T0 V0 T1 V1", a straight line. For other fields
+		/// it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with. Roots wake and start in their order, so
 		/// GameScene's LevelConstructor and Player come before GameManager, which uses them; its
 		/// tutorial is off because the placeholder art has no tutorial blocks.
@@ -60,10 +60,20 @@ namespace Fenrivel.Host
 			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
 				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player PlayerInputManager | _characterCustomization=/Player; _bikeCustomization=/Player; _gameManager=/GameManager; _hudManager=/HUDManager; _jumpAndDuckButtons=/JumpAndDuckButtons; _thumbstickHUD=/ThumbstickHUD; m_FrontWheel=+MeshRenderer; m_frontWheelHitParticleFXPrefab=+ParticleSystem; m_rearWheelHitParticleFXPrefab=+ParticleSystem", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
-				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager", "LoadingSceneHUD: LoadingSceneHUD", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
+				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
-			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "NewSummaryScoreHUD: NewSummaryScoreHUD" }),
-			("CustomizationScene", new[] { Ui, "VirtualEconomicHUD: VirtualEconomicHUD" }),
+			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
+			("CustomizationScene", new[] { Ui, "UIAudioManager: UIAudioManager", "VirtualGoodHud: VirtualGoodHud prefab | m_outfitPanel=/OutfitPanel; m_equipBuyButton.m_virtualGoodHud=/VirtualGoodHud; m_equipBuyButton.m_uiImageButton=+UISprite", "ColorButton: UISprite ButtonCallBack prefab",
+				"PopupManager#PopupManager: PopupManager | m_popups=+SimpleCustomizeConfirmPopup +AdvanceCustomizeConfirmPopup +VirtualEconomicConfirmBuyColorPopup +VirtualEconomicGoToIAPPopup",
+				"ModelPanel: ModelPanel | _bikeCustomization=+BikeCustomization; _characterCustomization=+CharacterCustomization",
+				"OutfitPanel: OutfitPanel | _prefabVirtualGoodHud=/VirtualGoodHud; _customizationTabManager.m_characterTabManager._defaultTab=+UIPartTabButton; _customizationTabManager.m_characterTabManager._defaultTab._modelPart=SHIRT; _customizationTabManager.m_bikeTabManager._defaultTab=+UIPartTabButton; _customizationTabManager.m_bikeTabManager._defaultTab._modelPart=BIKE_FRAME",
+				"ColorTabs: BoxCollider ColorTabButton ColorTabManager | m_colorMask=RED; _enable=True; _active=True; m_virtualEconomicHUD=/VirtualEconomicHUD",
+				"ColorPanel: ColorPanel | _colorTabManager=/ColorTabs; _outfitPanel=/OutfitPanel; _modelPanel=/ModelPanel; _popupManager=/PopupManager; _colorButtonPrefab=/ColorButton",
+				"VirtualEconomicHUD: VirtualEconomicHUD | _popupManager=/PopupManager; _colorPanel=/ColorPanel; _modelPanel=/ModelPanel; _outfitPanel=/OutfitPanel; _customizeSerialization._characterCustomization=/ModelPanel/_characterCustomization; _customizeSerialization._bikeCustomization=/ModelPanel/_bikeCustomization" }),
+			("MainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "BundleVersionChecker#BundleVersionChecker: BundleVersionChecker", "LoadingSceneHUD: LoadingSceneHUD",
+				"PopupManager#PopupManager: PopupManager | m_popups=+SummaryLastWeekWinnerHUD +NewVersionNoticeHUD +SettingMainMenuPopup; m_popups._leaderboardRowHUDs=+FacebookLeaderboardRowHUD +FacebookLeaderboardRowHUD +FacebookLeaderboardRowHUD",
+				"MainMenuHUD: MainMenuHUD | m_popupManager=/PopupManager; m_loadingSceneHUD=/LoadingSceneHUD; _doSummaryLastWeek=True",
+				"ShopButton: ShopButton", "SlotScreenButton: SlotScreenButton", "CustomizationButton: CharacterCustomizationScreenButton", "AddCoinsButton: AddCoinsButton", "ResetPlayerButton: ResetPlayerButton" }),
 			("ShopScene", new[] { Ui }),
 			("SlotScene", new[] { Ui }),
 			("IAPScene", new[] { Ui }),
@@ -279,6 +289,12 @@ namespace Fenrivel.Host
 							}
 						}
 						current = et == null ? items.FirstOrDefault() : ToCollection(ft, et, items);
+					}
+					else if (value != null && ft == typeof(AnimationCurve))
+					{
+						float[] k = value.Split(' ').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+						float slope = (k[3] - k[1]) / (k[2] - k[0]);
+						current = new AnimationCurve(new Keyframe(k[0], k[1], slope, slope), new Keyframe(k[2], k[3], slope, slope));
 					}
 					else if (value != null && typeof(UnityEngine.Object).IsAssignableFrom(rt))
 					{

@@ -80,6 +80,14 @@ namespace VoxelBusters.NativePlugins
 			get { return _localUser; }
 		}
 
+		/// <summary>
+		/// Progress last reported for each achievement id.
+		/// </summary>
+		public IDictionary<string, double> AchievementProgress
+		{
+			get { return _achievementProgress; }
+		}
+
 		public void ReportProgressWithGlobalID(string _achievementGID, double _progress, ReportProgressCompletion _onCompletion)
 		{
 			if (!_localUser.IsAuthenticated)
