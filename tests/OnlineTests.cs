@@ -34,7 +34,7 @@ namespace Fenrivel.Tests
 	/// registered before each start; its game-server id is _me.
 	/// </summary>
 	[Collection("Engine")]
-	public class OnlineTests : IDisposable
+	public partial class OnlineTests : IDisposable
 	{
 		private static readonly HttpClient Http = new HttpClient();
 

@@ -164,9 +164,11 @@ namespace Fenrivel.HUD.Friend
 			if(!_isInitialized)
 				return;
 
-			// While the flag is set this runs on every frame, because nothing here clears it.
-			if(_toUpdate)
+			// The rows are filled once the scores are ready.
+			if(_toUpdate && _leaderboardManager.IsScoreReady())
 			{
+				_toUpdate = false;
+				UpdateLeaderboard ();
 				AssignLabel ();
 			}
 		}

@@ -36,6 +36,9 @@ namespace Fenrivel.HUD.Friend {
 
 
 			m_popUpManager.Initialize();
+			m_friendLeaderboardHUD.Initialize( _gameOnlineManager,_leaderboardManager );
+			m_friendRankRacing.Initialize( _gameOnlineManager.m_facebookManager,m_friendLeaderboardHUD,_leaderboardManager );
+			m_friendAddButton.Initialize( _gameOnlineManager.m_facebookManager );
 			// Disables itself after setup, so any Update on this component would not run.
 			enabled = false;
 		}
