@@ -6,6 +6,7 @@ using Fenrivel.HUD.Friend;
 using Fenrivel.Online;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.Host;
 using Xunit;
 
 namespace Fenrivel.Tests
@@ -20,6 +21,9 @@ namespace Fenrivel.Tests
 		{
 			SeaGameOnlineManager online = (SeaGameOnlineManager)Start();
 			_servers.GameServer.Settings["friends"] = JArray.FromObject(new[] { new[] { "GPfriend", "GPpal", _me } });
+			_servers.GameServer.ClockOffset = TimeSpan.FromDays(-7);
+			Post("GPpal", "/updateScore", 800);
+			_servers.GameServer.ClockOffset = TimeSpan.Zero;
 			Post("GPfriend", "/updateScore", 900);
 			Post("GPpal", "/updateScore", 700);
 			Post(_me, "/updateScore", 500);
@@ -52,6 +56,11 @@ namespace Fenrivel.Tests
 			Assert.Equal(new[] { _me, "3", "500" }, new[] { board.m_userRowHUDs.m_name, board.m_userRowHUDs.m_rank.ToString(), board.m_userRowHUDs.m_score.ToString() });
 			FriendRacingRankHUD[] runners = root.m_friendRankRacing.m_parentTransFriendRacingHUD.GetComponentsInChildren<FriendRacingRankHUD>().OrderByDescending(r => r.transform.localPosition.x).ToArray();
 			Assert.Equal(new[] { 1, 2, 3 }, runners.Select(r => r.m_rank));
+
+			Get<ButtonCallBack>(board.GetComponentInChildren<FriendLeaderboardTab>(), "_lastWeekTab").SendMessage("OnClick");
+			Engine.Step(0.1f);
+			Assert.Equal(new[] { "GPpal" }, board.m_topScoreRowHUDs.Where(r => r.gameObject.activeSelf).Select(r => r.m_name));
+			Assert.Single(runners, r => r.gameObject.activeSelf);
 		}
 
 		/// <summary>
