@@ -40,8 +40,9 @@ namespace Fenrivel.Tests
 		{
 			string data = HostTests.NewDataFolder();
 			string output = Run(data, "TitleScene", "wait 2\nclick _fbLoginButtons[0]\nuntil-object _enterGameButton 30\nload MainMenuScene\nwait 3\ntree PopupManager\n"
-				+ "click _okButtonCallback\nwait 1\nclick ShopButton\nuntil-scene ShopScene 5\n");
+				+ "click _okButtonCallback\nwait 1\ntree NewVersionNoticeHUD\nclick _closeCallback\nwait 1\nclick ShopButton\nuntil-scene ShopScene 5\n");
 			Assert.Contains("_messageLabel (UILabel) \"No winners last week.\"", output);
+			Assert.Contains("_newVersionNumber (UILabel) \"2\"", output);
 			Assert.Contains("\"uid\":\"GP1\"", File.ReadAllText(Path.Combine(data, "lastPlayWeekstamp")));
 		}
 
