@@ -12,6 +12,7 @@ namespace Fenrivel.Scene
 		public const string NewMainMenuScene = "NewMainMenuScene";
 		public const string GameScene = "GameScene";
 		public const string NewScoreSummary = "NewScoreSummary";
+		public const string NewRankScene = "NewRankScene";
 		public const string CustomizationScene = "CustomizationScene";
 		public const string ShopScene = "ShopScene";
 		public const string SlotScene = "SlotScene";

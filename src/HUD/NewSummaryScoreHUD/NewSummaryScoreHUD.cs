@@ -392,7 +392,7 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 
 		void OnNextButton()
 		{
-			Application.LoadLevel(SceneCollection.NewMainMenuScene);
+			Application.LoadLevel(DoWeOutrankPeople() ? SceneCollection.NewRankScene : SceneCollection.NewMainMenuScene);
 		}
 
 		void OnEveryplayButton()
