@@ -15,6 +15,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.Host;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Fenrivel.Tests.MenuTests;
 
 namespace Fenrivel.Tests
 {
@@ -110,29 +111,6 @@ namespace Fenrivel.Tests
 			center.ShowRewardVideo();
 			center.OnDestroy();
 			return granted;
-		}
-
-		private static FieldInfo Field(object target, string name)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null)
-				{
-					return field;
-				}
-			}
-			throw new MissingFieldException(target.GetType().Name, name);
-		}
-
-		private static void Set(object target, string name, object value)
-		{
-			Field(target, name).SetValue(target, value);
-		}
-
-		private static object Get(object target, string name)
-		{
-			return Field(target, name).GetValue(target);
 		}
 	}
 }
