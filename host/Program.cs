@@ -14,7 +14,7 @@ namespace Fenrivel.Host
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [command; ...]
 	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
-	/// wait S, until-scene NAME [s], until-object OBJECT [s], watch OBJECT Component.member[.member|.M()|.M(text)...]
+	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
 	/// (printed after each frame it changes), tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed. Exit code 1: a command
 	/// failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
@@ -29,6 +29,8 @@ namespace Fenrivel.Host
 		private static float s_Limit = float.MaxValue;
 
 		private static bool s_Quit;
+
+		private static StandInServers s_Servers;
 
 		private sealed class Stop : Exception
 		{
@@ -95,9 +97,9 @@ namespace Fenrivel.Host
 				Console.WriteLine("[host] no stand-in server data at " + folder + ": servers not started");
 				return null;
 			}
-			StandInServers servers = StandInServers.Start(folder);
-			Console.WriteLine("[host] stand-in servers: game " + servers.GameServerUrl + ", S3 " + servers.S3Url + ", country " + servers.CountryUrl);
-			return servers;
+			s_Servers = StandInServers.Start(folder);
+			Console.WriteLine("[host] stand-in servers: game " + s_Servers.GameServerUrl + ", S3 " + s_Servers.S3Url + ", country " + s_Servers.CountryUrl);
+			return s_Servers;
 		}
 
 		private static float Num(string s)
@@ -207,6 +209,9 @@ namespace Fenrivel.Host
 				case "drag":
 					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
 					return true;
+				case "friend":
+					Befriend(w[1], w[2]);
+					return true;
 				case "watch":
 					s_Watches.Add((w[1], w[2], new string[1]));
 					return true;
@@ -225,6 +230,21 @@ namespace Fenrivel.Host
 				default:
 					Console.WriteLine("[host] unknown command " + w[0]);
 					return false;
+			}
+		}
+
+		/// <summary>
+		/// Another player's device: NAME logs in to the game-server stand-in, becomes a friend of the
+		/// logged-in player and posts SCORE for this week and this month.
+		/// </summary>
+		private static void Befriend(string name, string score)
+		{
+			string id = "friend-" + name;
+			((Newtonsoft.Json.Linq.JArray)s_Servers.GameServer.Settings["friends"]).Add(new Newtonsoft.Json.Linq.JArray(Factory.ApplicationFactory.GetGameOnlineManager().m_gameUserID, id));
+			using System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+			foreach (string command in new[] { "/registerLogin", "/updateScore", "/updateGlobalScore" })
+			{
+				http.GetStringAsync(s_Servers.GameServerUrl + command + "?user_id=" + id + "&access_token=" + id + "&user_name=" + name + "&score=" + score).Wait();
 			}
 		}
 

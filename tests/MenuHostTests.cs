@@ -93,6 +93,18 @@ namespace Fenrivel.Tests
 			Assert.Contains("_scoreLabel (UILabel) \"4,321\"", After(output, "tree _uiGrid"));
 			Assert.DoesNotContain("RankRow", After(output, "click _lastWeekButtonCallBack"));
 			Assert.Contains("\"Friends Leaderboard\"", After(output, "tree _leaderboardNameLabel"));
+			Assert.Contains("_okButtonCallback", After(output, "tree GoPlayAddFriendPopUp"));
+		}
+
+		[Fact]
+		public void LoggedInAFriendsRowOpensHerProfileAndAddFriendSendsAnAppRequest()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "menu-friends.txt")));
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree _uiGrid"));
+			Assert.Contains("_scoreLabel (UILabel) \"300\"", After(run.Output, "tree Profile"));
+			Assert.Contains("_state = LEADERBOARD at", After(run.Output, "key Escape"));
+			Assert.Contains("[Facebook stand-in] app request", After(run.Output, "click AddFriend"));
 		}
 
 		[Fact]

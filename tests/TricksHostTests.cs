@@ -5,7 +5,7 @@ namespace Fenrivel.Tests
 {
 	/// <summary>
 	/// The in-run HUD of the host's GameScene: the start countdown and the panels following the
-	/// run, the pause menu's buttons (quit goes through the summary), and the fast-start booster bought in the menu.
+	/// run, the pause menu's buttons (quit goes through the summary), and the fast-start booster bought in the menu, and the racing rank against a friend's score.
 	/// </summary>
 	public class TricksHostTests
 	{
@@ -31,6 +31,16 @@ namespace Fenrivel.Tests
 			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "PAUSE", "COUNT_DOWN", "RUN", "PAUSE", "LOADING", "COUNT_DOWN", "RUN", "PAUSE", "END" },
 				RunTests.Watched(run.Output, "GameManager.m_gameManagerState").Take(11));
 			Assert.True(run.Output.IndexOf("[scene] NewScoreSummary") < run.Output.IndexOf("[scene] NewMainMenuScene"), run.Output);
+		}
+
+		[Fact]
+		public void TheRacingRankShowsTheFriendsScoreToBeatThenThePlayerPassesItToTheTop()
+		{
+			string examples = System.IO.Path.Combine(System.AppContext.BaseDirectory, "examples");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), System.IO.File.ReadAllText(System.IO.Path.Combine(examples, "menu-friends.txt")) + System.IO.File.ReadAllText(System.IO.Path.Combine(examples, "run-racing.txt")));
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "300" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
+			Assert.Equal(new[] { "RACING", "SURPASS", "REACHING_TOP" }, RunTests.Watched(run.Output, "WhilePlayRacingRank._state"));
 		}
 
 		[Fact]
