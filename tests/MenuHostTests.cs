@@ -97,11 +97,12 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void LoggedInAFriendsRowOpensHerProfileAndAddFriendSendsAnAppRequest()
+		public void LoggedInAFriendsRowOpensHerProfileTheResetCountsDownAndAddFriendSendsAnAppRequest()
 		{
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "menu-friends.txt")));
 			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
 			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree _uiGrid"));
+			Assert.Matches("\"Resets in \\d+d \\d+h \\d+m \\d+s\"", After(run.Output, "tree ResetCountdown"));
 			Assert.Contains("_scoreLabel (UILabel) \"300\"", After(run.Output, "tree Profile"));
 			Assert.Contains("_state = LEADERBOARD at", After(run.Output, "key Escape"));
 			Assert.Contains("[Facebook stand-in] app request", After(run.Output, "click AddFriend"));
