@@ -1,8 +1,9 @@
+using System.Linq;
 using Xunit;
 
 namespace Fenrivel.Tests
 {
-	/// <summary>The new-rank screen from the host, on its own board when no one is logged in.</summary>
+	/// <summary>The new-rank screen from the host, on its own board when no one is logged in, and after a run that passed a friend.</summary>
 	public class NewRankTests
 	{
 		[Fact]
@@ -13,6 +14,19 @@ namespace Fenrivel.Tests
 			Assert.Contains("_surpassedNumber UILabel.text = 5 ", run.Output);
 			Assert.Contains("_rankOrder UILabel.text = nd ", run.Output);
 			Assert.Contains("[scene] NewMainMenuScene", run.Output);
+		}
+
+		[Fact]
+		public void LoggedInARunPassingAFriendOpensTheNewRankScreenWithThePlayerFirstAndHerSecond()
+		{
+			string examples = System.IO.Path.Combine(System.AppContext.BaseDirectory, "examples");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), string.Concat(new[] { "menu-friends.txt", "run-racing.txt", "after-run-friends.txt" }
+				.Select(f => System.IO.File.ReadAllText(System.IO.Path.Combine(examples, f)))), "--seconds", "400");
+			Assert.True(run.Code == 0, run.Output);
+			string board = run.Output.Substring(run.Output.IndexOf("> tree NewRankHUD"));
+			Assert.Contains("_rankHUDPrefab(Clone) (PlayerNewRankHUD)\n      _profilePicture (UITexture)\n      _rankLabel (UILabel) \"2\"", board.Replace("\r", ""));
+			Assert.Contains("_surpassedNumber (UILabel) \"1\"", board);
+			Assert.Contains("_rankNumber (UILabel) \"1\"", board);
 		}
 	}
 }
