@@ -109,6 +109,17 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void ARedeemCodeFromTheSettingsCreditsItsDiamondsOnceAndIsRefusedWhenUsed()
+		{
+			string examples = Path.Combine(AppContext.BaseDirectory, "examples");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(examples, "start.txt")) + File.ReadAllText(Path.Combine(examples, "menu-redeem.txt")));
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			Assert.Contains("_countLabel (UILabel) \"55\"", After(run.Output, "tree DiamondBar"));
+			Assert.Contains("_itemName (UILabel) \"50 Diamonds\"", After(run.Output, "tree RedeemItemPopUp"));
+			Assert.Contains("m_warningLabel (UILabel) \"This code has already been used.\"", After(run.Output, "tree GameLoginWarningPopup"));
+		}
+
+		[Fact]
 		public void SettingsCancelDropsTheChangeOkSavesItAndThePrivacyLinkOpens()
 		{
 			string data = HostTests.NewDataFolder();
