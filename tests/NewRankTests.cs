@@ -17,7 +17,7 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void LoggedInARunPassingAFriendOpensTheNewRankScreenWithThePlayerFirstAndHerSecond()
+		public void LoggedInARunPassingAFriendOpensTheNewRankScreenThenTheMenusBoardHoldsThePlayerAboveHer()
 		{
 			string examples = System.IO.Path.Combine(System.AppContext.BaseDirectory, "examples");
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), string.Concat(new[] { "menu-friends.txt", "run-racing.txt", "after-run-friends.txt" }
@@ -27,6 +27,8 @@ namespace Fenrivel.Tests
 			Assert.Contains("_rankHUDPrefab(Clone) (PlayerNewRankHUD)\n      _profilePicture (UITexture)\n      _rankLabel (UILabel) \"2\"", board.Replace("\r", ""));
 			Assert.Contains("_surpassedNumber (UILabel) \"1\"", board);
 			Assert.Contains("_rankNumber (UILabel) \"1\"", board);
+			string menu = run.Output.Substring(run.Output.IndexOf("> tree _uiGrid", run.Output.IndexOf("> click _nextButton")));
+			Assert.Matches("_nameLabel \\(UILabel\\) \"facebook_s...\"(.|\\n)*_rankLabel \\(UILabel\\) \"1\"(.|\\n)*_nameLabel \\(UILabel\\) \"Ann\"(.|\\n)*_rankLabel \\(UILabel\\) \"2\"", menu);
 		}
 	}
 }
