@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Fenrivel.Level;
+using Fenrivel.Events.Trigger;
 
 namespace Fenrivel.Host
 {
@@ -8,7 +9,8 @@ namespace Fenrivel.Host
 	/// Builds blank placeholder block prefabs (the block art is missing), laid out as the level
 	/// reads them: BeginPosition, EndPosition, Point, SafeLoc, Coin, Item and Obstacle children
 	/// along a straight road 20 long or a quarter turn; a junction has one EndPosition per
-	/// branch, left first, each holding its branch's Points. For every category asked for there
+	/// branch, left first, each holding its branch's Points; a trick block has TrickEvent triggers
+	/// (enter the trick area, start at the lip, end at the landing) on the road. For every category asked for there
 	/// are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
 	/// and right, trick and junction, all from the category's connection to itself, and one plain
 	/// entry group from the connection of each other category asked for.
@@ -164,6 +166,17 @@ namespace Fenrivel.Host
 				mark.m_forInvincibleEffect = (difficulty == EDifficultyScore.SCORE_0);
 			}
 
+			if(blockType == BlockInfo.EBlockType.TRICK)
+			{
+				EEventTrigger[] triggers = { EEventTrigger.ENTER_TRICK_AREA, EEventTrigger.START, EEventTrigger.END };
+				for(int i = 0; i < triggers.Length; ++i)
+				{
+					GameObject trigger = AddChild(block.transform, "TrickEvent_" + triggers[i], RoadPosition(0.2f + 0.3f * i, turn, slope), Quaternion.identity);
+					trigger.layer = LayerMask.NameToLayer("TriggerEvent");
+					trigger.AddComponent<BoxCollider>().isTrigger = true;
+					trigger.AddComponent<TrickEvent>().m_eventTrigger = triggers[i];
+				}
+			}
 			if(blockType == BlockInfo.EBlockType.JUNCTION)
 			{
 				for(int side = -1; side <= 1; side += 2)

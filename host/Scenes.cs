@@ -24,7 +24,7 @@ namespace Fenrivel.Host
 		/// <summary>
 		/// Scene → root objects, "Name[#Tag]: Types [off] [prefab] [@Layer] | field=value; placeholder.field=value"
 		/// ("off": the root starts inactive; "prefab": it is a template, never active). For a
-		/// field holding objects the value is words: "off" (starts inactive), "in F" (placed under
+		/// field holding objects the value is words: "off" (starts inactive), "none" (left empty), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
 		/// array element each; any other component is added), "pos=x,y,z" (its local position),
 		/// "/Root[/path]" (that object of the scene instead of a placeholder), "*Name" (the host's art
@@ -57,10 +57,10 @@ namespace Fenrivel.Host
 					+ "_shownWithLeaderboardMode=/RightButtons /NewMainMenuHUD/_uiGrid; _shownWithUpgradeMode=/Upgrade /NewMainMenuHUD/_upgradeBackButton; _showWithOutfitMode=/Outfitter; _showWithProfileMode=/Profile; "
 					+ "_showWithTrickShopMode=/TrickSlotPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickInventoryMode=/TrickSlotPanel /TrickInventoryPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickDeckMode=/TrickLessonChooserPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickLearnMode=/TrickLessonLearnPanel" }),
 			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; _doNotShowScreenCheckBox.mChecked=False; m_popupManager.m_popups=+DialogPopUp" }),
-			("GameScene", new[] { Ui, "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
+			("GameScene", new[] { "UI Camera: Camera UICamera ortho", "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
 				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player PlayerInputManager | _characterCustomization=/Player; _bikeCustomization=/Player; _gameManager=/GameManager; _hudManager=/HUDManager; _jumpAndDuckButtons=/JumpAndDuckButtons; _thumbstickHUD=/ThumbstickHUD; m_FrontWheel=+MeshRenderer; m_frontWheelHitParticleFXPrefab=+ParticleSystem; m_rearWheelHitParticleFXPrefab=+ParticleSystem", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
-				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
+				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: UIRoot HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu; m_gestureHUD=+GestureRegconizer; m_gestureHUD.m_prefabGesturePoint=+BoxCollider; m_gestureHUD.m_progressBar=*progressBar; m_trickButtonPanel=none", "GestureManager: GestureManager | m_gestureHUD=/HUDManager/m_gestureHUD; m_gestureRegconizer=/HUDManager/m_gestureHUD", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
 			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
 			("NewRankScene", new[] { Ui, "NewRankHUD: NewRankHUD | _rankHUDPrefab._explosionDrop=off; _playerRankHUD=+Rigidbody; _playerRankHUD._destroyWhenOutsideScreen=False; _friendPos=+Transform +Transform +Transform +Transform +Transform; _newRankInfoHUD._nextButton=+ButtonCallBack; _newRankInfoHUD._bragButton=+ButtonCallBack" }),
@@ -87,9 +87,10 @@ namespace Fenrivel.Host
 			["startupBlock"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlock() },
 			["startupGroup"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlockGroup() },
 			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),
+			["progressBar"] = () => { UISlider bar = new GameObject("m_progressBar").AddComponent<UISlider>(); new GameObject("Foreground", typeof(UISprite)).transform.parent = bar.transform; return new object[] { bar }; },
 		};
 
-		/// <summary>What every placeholder or root holding a behaviour of the named type also gets ("@L": layer L, "trigger": its colliders are triggers).</summary>
+		/// <summary>What every placeholder or root holding a behaviour of the named type also gets ("@L": layer L, "trigger": its colliders are triggers, "ortho": an orthographic camera of size 1 as NGUI's).</summary>
 		private static readonly Dictionary<string, string> ByType = new Dictionary<string, string>
 		{
 			["Popup"] = "+UIPanel @HUDPopup",
@@ -155,7 +156,7 @@ namespace Fenrivel.Host
 					Engine.MarkAsPrefab(go);
 				}
 				Apply(go, types, null);
-				foreach (string typeName in types.Where(t => char.IsLetter(t[0])).Except(new[] { "off", "prefab" }))
+				foreach (string typeName in types.Where(t => char.IsLetter(t[0])).Except(new[] { "off", "prefab", "ortho" }))
 				{
 					Type type = Find(typeName);
 					Component c = type == null ? null : go.GetComponent(type) ?? go.AddComponent(type);
@@ -223,6 +224,12 @@ namespace Fenrivel.Host
 				{
 					go.layer = LayerMask.NameToLayer(w.Substring(1));
 				}
+				else if (w == "ortho")
+				{
+					UnityEngine.Camera camera = go.GetComponent<UnityEngine.Camera>() ?? go.AddComponent<UnityEngine.Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = 1f;
+				}
 				else if (w == "trigger")
 				{
 					Array.ForEach(go.GetComponents<Collider>(), c => c.isTrigger = true);
@@ -263,7 +270,7 @@ namespace Fenrivel.Host
 					}
 					else if (rt == typeof(GameObject) || typeof(Component).IsAssignableFrom(rt))
 					{
-						if ((!game && value == null) || (current != null && (et == null || ((ICollection)current).Count > 0)))
+						if ((!game && value == null) || value == "none" || (current != null && (et == null || ((ICollection)current).Count > 0)))
 						{
 							continue;
 						}
