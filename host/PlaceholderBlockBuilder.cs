@@ -9,9 +9,9 @@ namespace Fenrivel.Host
 	/// Builds blank placeholder block prefabs (the block art is missing), laid out as the level
 	/// reads them: BeginPosition, EndPosition, Point, SafeLoc, Coin, Item and Obstacle children
 	/// along a straight road 20 long or a quarter turn; a junction has one EndPosition per
-	/// branch, left first, each holding its branch's Points; a trick block has TrickEvent triggers
-	/// (enter the trick area, start at the lip, end at the landing) on the road. For every category asked for there
-	/// are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
+	/// branch, left first, each holding its branch's Points; with <see cref="m_tricks"/> a trick
+	/// block has TrickEvent triggers (enter the trick area, start at the lip, end at the landing)
+	/// on the road. For every category asked for there are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
 	/// and right, trick and junction, all from the category's connection to itself, and one plain
 	/// entry group from the connection of each other category asked for.
 	/// </summary>
@@ -20,6 +20,9 @@ namespace Fenrivel.Host
 		public const string OBSTACLE_NAME = "Barrier";
 		public const float BLOCK_LENGTH = 20.0f;
 		private const float TURN_RADIUS = 15.0f;
+
+		/// <summary>Whether trick blocks get their triggers (the host's --tricks).</summary>
+		public static bool m_tricks;
 
 		public static readonly BlockInfo.EBlockCategory[] ENVIRONMENT_CATEGORIES =
 		{
@@ -166,7 +169,7 @@ namespace Fenrivel.Host
 				mark.m_forInvincibleEffect = (difficulty == EDifficultyScore.SCORE_0);
 			}
 
-			if(blockType == BlockInfo.EBlockType.TRICK)
+			if(m_tricks && blockType == BlockInfo.EBlockType.TRICK)
 			{
 				EEventTrigger[] triggers = { EEventTrigger.ENTER_TRICK_AREA, EEventTrigger.START, EEventTrigger.END };
 				for(int i = 0; i < triggers.Length; ++i)

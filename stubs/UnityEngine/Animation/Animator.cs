@@ -143,6 +143,16 @@ namespace UnityEngine
 			return info;
 		}
 
+		/// <summary>Enters the state ("Layer.State" or "State") on that layer from its start.</summary>
+		public void Play(string stateName, int layer)
+		{
+			LayerState s = Layer(layer);
+			s.FullPath = StringToHash(stateName);
+			s.ShortName = StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
+			s.NormalizedTime = 0f;
+			m_Layers[layer] = s;
+		}
+
 		public bool IsInTransition(int layerIndex)
 		{
 			return false;
