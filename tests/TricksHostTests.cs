@@ -5,7 +5,7 @@ namespace Fenrivel.Tests
 {
 	/// <summary>
 	/// The in-run HUD of the host's GameScene: the start countdown and the panels following the
-	/// run, the pause menu's buttons (quit goes through the summary), and the fast-start booster bought in the menu.
+	/// run, the pause menu's buttons (quit goes through the summary), and the fast-start and second-chance boosters bought in the menu.
 	/// </summary>
 	public class TricksHostTests
 	{
@@ -41,6 +41,21 @@ namespace Fenrivel.Tests
 				"watch Player Player.m_IsFastStart\nwait 2\nuntil-object _fastStartBroosterButtonCallBack 3\nclick _fastStartBroosterButtonCallBack\n", "--scene", "NewMainMenuScene", "--seed", "1");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "False", "True" }, RunTests.Watched(run.Output, "Player.m_IsFastStart"));
+		}
+
+		[Fact]
+		public void ASecondChanceBoosterBoughtInTheMenuRevivesTheDeadRiderOnceThenTheRunEndsToTheSummary()
+		{
+			const string Used = "GameManager._playerProfile._profileGamePlayInfo._activatedBroosters.Count";
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 0.5\nclick CoinBar/_plusButton\nwait 0.5\nclick ItemBuyHUD(Clone)/_buyButton\nwait 2.5\nclick _readyButton\n" +
+				"click _broosterButtons[3]\nclick _buttonCallBack\nclick _playButton\nuntil-object _chooseGamePadButtonCallback 5\nclick _chooseGamePadButtonCallback\nuntil-scene GameScene 5\n" +
+				"watch GameManager GameManager.m_gameManagerState\nwatch GameManager " + Used + "\nwatch m_broosterButtonPanels WhilePlayBroosterButtonPanels.gameObject.activeSelf\n" +
+				"wait 150\nuntil-object _secondChanceBroosterButtonCallBack 50\nclick _secondChanceBroosterButtonCallBack\nuntil-scene NewScoreSummary 150\n", "--scene", "NewMainMenuScene", "--seed", "1", "--seconds", "400");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "DELAY_FOR_NEXT_STATE", "COUNT_DOWN", "RUN", "DELAY_FOR_NEXT_STATE", "FINISH_COUNT_DOWN_REVIVE", "END", "null" },
+				RunTests.Watched(run.Output, "GameManager.m_gameManagerState"));
+			Assert.Equal(new[] { "0", "1", "null" }, RunTests.Watched(run.Output, Used));
+			Assert.Equal(new[] { "null", "True", "null" }, RunTests.Watched(run.Output, "WhilePlayBroosterButtonPanels.gameObject.activeSelf"));
 		}
 	}
 }
