@@ -45,6 +45,14 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void ARestartLateInARunBeginsTheNewRunWithFullEnergy()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 100\nclick m_pauseButton\nclick m_restartButton\nwait 5\nwatch GameManager GameManager.m_energyValue\nclick m_pauseButton\n", "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.InRange(float.Parse(RunTests.Watched(run.Output, "GameManager.m_energyValue")[0], System.Globalization.CultureInfo.InvariantCulture), 85f, 90f);
+		}
+
+		[Fact]
 		public void AFastStartBoosterBoughtInTheMenuIsOfferedAtTheStartAndSpeedsTheRiderUp()
 		{
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 0.5\nclick CoinBar/_plusButton\nwait 0.5\nclick ItemBuyHUD(Clone)/_buyButton\nwait 2.5\nclick _readyButton\n" +

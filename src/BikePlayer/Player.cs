@@ -723,6 +723,10 @@ namespace Fenrivel.BikePlayer
 			{
 				_playerInputResponseTracker.Reset();
 			}
+			if( _playerEnergy != null)
+			{
+				_playerEnergy.RefillFullEnergy();
+			}
 			_bonusDistance = 0.0f;
 			_tutorialDistance = 0.0f;
 		}
