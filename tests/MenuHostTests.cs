@@ -103,7 +103,7 @@ namespace Fenrivel.Tests
 			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
 			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree _uiGrid"));
 			Assert.Matches("\"Resets in \\d+d \\d+h \\d+m \\d+s\"", After(run.Output, "tree ResetCountdown"));
-			Assert.Contains("_scoreLabel (UILabel) \"300\"", After(run.Output, "tree Profile"));
+			Assert.Contains("_scoreLabel (UILabel) \"20,000\"", After(run.Output, "tree Profile"));
 			Assert.Contains("_state = LEADERBOARD at", After(run.Output, "key Escape"));
 			Assert.Contains("[Facebook stand-in] app request", After(run.Output, "click AddFriend"));
 		}

@@ -6,7 +6,7 @@ namespace Fenrivel.Tests
 	/// <summary>
 	/// The in-run HUD of the host's GameScene: the start countdown and the panels following the
 	/// run, the pause menu's buttons (quit goes through the summary), the fast-start and second-chance boosters bought in the menu,
-	/// and the racing rank against a friend's score.
+	/// and the racing rank and ghost against a friend's score.
 	/// </summary>
 	public class TricksHostTests
 	{
@@ -35,12 +35,13 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void TheRacingRankShowsTheFriendsScoreToBeatThenThePlayerPassesItToTheTop()
+		public void TheRacingRankAndTheGhostChaseTheFriendsScoreUntilThePlayerPassesItToTheTop()
 		{
 			string examples = System.IO.Path.Combine(System.AppContext.BaseDirectory, "examples");
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), System.IO.File.ReadAllText(System.IO.Path.Combine(examples, "menu-friends.txt")) + System.IO.File.ReadAllText(System.IO.Path.Combine(examples, "run-racing.txt")));
 			Assert.True(run.Code == 0, run.Output);
-			Assert.Equal(new[] { "300" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
+			Assert.Equal(new[] { "20000" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
+			Assert.Equal(new[] { "ES_INITIALIZING", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_AUTOPLAYER_RUN", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_DONE" }, RunTests.Watched(run.Output, "GameManager.m_autoPlayerManager.GetState()"));
 			Assert.Equal(new[] { "RACING", "SURPASS", "REACHING_TOP" }, RunTests.Watched(run.Output, "WhilePlayRacingRank._state"));
 		}
 
