@@ -13,7 +13,8 @@ namespace Fenrivel.Host
 	/// block has TrickEvent triggers (enter the trick area, start at the lip, end at the landing)
 	/// on the road. For every category asked for there are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
 	/// and right, trick and junction, all from the category's connection to itself, and one plain
-	/// entry group from the connection of each other category asked for.
+	/// entry group from the connection of each other category asked for; with <see cref="m_tutorial"/>
+	/// also a plain TUTORIAL group for the tutorial's road.
 	/// </summary>
 	public static class PlaceholderBlockBuilder
 	{
@@ -23,6 +24,9 @@ namespace Fenrivel.Host
 
 		/// <summary>Whether trick blocks get their triggers (the host's --tricks).</summary>
 		public static bool m_tricks;
+
+		/// <summary>Whether the level gets tutorial groups (the host's --tutorial).</summary>
+		public static bool m_tutorial;
 
 		public static readonly BlockInfo.EBlockCategory[] ENVIRONMENT_CATEGORIES =
 		{
@@ -79,7 +83,37 @@ namespace Fenrivel.Host
 					}
 				}
 			}
+			if(m_tutorial)
+			{
+				groups.Add(BuildGroup(BlockInfo.EBlockCategory.TUTORIAL, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0, BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT));
+			}
 			return groups.ToArray();
+		}
+
+		/// <summary>
+		/// The groups for LevelConstructor.m_tutorialBlockGroupList: one TUTORIAL block for each
+		/// teaching step (turning, jumping, ducking), its checkpoint opened by a START trigger that
+		/// teaches the control and closed by an END trigger, then the ECPN_FINISH END.
+		/// </summary>
+		public static GameObject[] BuildTutorialBlockGroups()
+		{
+			TriggerCheckPointEvent.ECheckPointName[] names = { TriggerCheckPointEvent.ECheckPointName.ECPN_TURNING, TriggerCheckPointEvent.ECheckPointName.ECPN_JUMPING,
+				TriggerCheckPointEvent.ECheckPointName.ECPN_DUCKING, TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH };
+			ETutorialSteps[] steps = { ETutorialSteps.START_TEACH_TURNING, ETutorialSteps.START_TEACH_JUMPING, ETutorialSteps.START_TEACH_DUCKING, ETutorialSteps.INVALID };
+			GameObject[] groups = new GameObject[names.Length];
+			for(int i = 0; i < names.Length; ++i)
+			{
+				groups[i] = BuildGroup(BlockInfo.EBlockCategory.TUTORIAL, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0, BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT);
+				for(int end = steps[i] == ETutorialSteps.INVALID ? 1 : 0; end < 2; ++end)
+				{
+					TriggerCheckPointEvent trigger = AddTrigger<TriggerCheckPointEvent>(groups[i].GetComponent<BlockGroup>().m_blockMemberList[0].transform,
+					                                                                    "CheckPoint_" + names[i] + "_" + end, RoadPosition(0.2f + 0.6f * end, 0.0f, 0.0f));
+					trigger.m_checkPointName = names[i];
+					trigger.m_eventTrigger = end == 0 ? EEventTrigger.START : EEventTrigger.END;
+					trigger.m_tutorialStep = end == 0 ? steps[i] : ETutorialSteps.INVALID;
+				}
+			}
+			return groups;
 		}
 
 		/// <summary>
@@ -174,10 +208,7 @@ namespace Fenrivel.Host
 				EEventTrigger[] triggers = { EEventTrigger.ENTER_TRICK_AREA, EEventTrigger.START, EEventTrigger.END };
 				for(int i = 0; i < triggers.Length; ++i)
 				{
-					GameObject trigger = AddChild(block.transform, "TrickEvent_" + triggers[i], RoadPosition(0.2f + 0.3f * i, turn, slope), Quaternion.identity);
-					trigger.layer = LayerMask.NameToLayer("TriggerEvent");
-					trigger.AddComponent<BoxCollider>().isTrigger = true;
-					trigger.AddComponent<TrickEvent>().m_eventTrigger = triggers[i];
+					AddTrigger<TrickEvent>(block.transform, "TrickEvent_" + triggers[i], RoadPosition(0.2f + 0.3f * i, turn, slope)).m_eventTrigger = triggers[i];
 				}
 			}
 			if(blockType == BlockInfo.EBlockType.JUNCTION)
@@ -230,6 +261,14 @@ namespace Fenrivel.Host
 		{
 			UnityEngine.Host.Engine.MarkAsPrefab(template);
 			template.SetActive(true);
+		}
+
+		static T AddTrigger<T>(Transform parent, string name, Vector3 position) where T : Component
+		{
+			GameObject trigger = AddChild(parent, name, position, Quaternion.identity);
+			trigger.layer = LayerMask.NameToLayer("TriggerEvent");
+			trigger.AddComponent<BoxCollider>().isTrigger = true;
+			return trigger.AddComponent<T>();
 		}
 
 		static GameObject AddChild(Transform parent, string name, Vector3 position, Quaternion rotation)

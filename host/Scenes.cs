@@ -33,7 +33,7 @@ namespace Fenrivel.Host
 		/// it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with. Roots wake and start in their order, so
 		/// GameScene's LevelConstructor and Player come before GameManager, which uses them; its
-		/// tutorial is off because the placeholder art has no tutorial blocks.
+		/// tutorial is off unless the host's --tutorial builds the tutorial blocks.
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
 		{
@@ -57,9 +57,9 @@ namespace Fenrivel.Host
 					+ "_shownWithLeaderboardMode=/RightButtons /NewMainMenuHUD/_uiGrid; _shownWithUpgradeMode=/Upgrade /NewMainMenuHUD/_upgradeBackButton; _showWithOutfitMode=/Outfitter; _showWithProfileMode=/Profile; "
 					+ "_showWithTrickShopMode=/TrickSlotPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickInventoryMode=/TrickSlotPanel /TrickInventoryPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickDeckMode=/TrickLessonChooserPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickLearnMode=/TrickLessonLearnPanel" }),
 			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; _doNotShowScreenCheckBox.mChecked=False; m_popupManager.m_popups=+DialogPopUp" }),
-			("GameScene", new[] { "UI Camera: Camera UICamera ortho", "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
+			("GameScene", new[] { "UI Camera: Camera UICamera ortho", "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_tutorialBlockGroupList=*tutorialGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
 				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player PlayerInputManager | _characterCustomization=/Player; _bikeCustomization=/Player; _gameManager=/GameManager; _hudManager=/HUDManager; m_PlayerAnimator=+TrickLayerController; _jumpAndDuckButtons=/JumpAndDuckButtons; _thumbstickHUD=/ThumbstickHUD; m_FrontWheel=+MeshRenderer; m_frontWheelHitParticleFXPrefab=+ParticleSystem; m_rearWheelHitParticleFXPrefab=+ParticleSystem", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
-				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=True",
+				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=*tutorialOff",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: UIRoot HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu; m_racingRank.m_numberOneSymbol=+UISprite; m_gestureHUD=+GestureRegconizer; m_gestureHUD.m_prefabGesturePoint=+BoxCollider; m_gestureHUD.m_progressBar=*progressBar; m_trickButtonPanel=none", "GestureManager: GestureManager | m_gestureHUD=/HUDManager/m_gestureHUD; m_gestureRegconizer=/HUDManager/m_gestureHUD", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
 			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
@@ -84,6 +84,8 @@ namespace Fenrivel.Host
 		private static readonly Dictionary<string, Func<object[]>> Art = new Dictionary<string, Func<object[]>>
 		{
 			["blockGroups"] = () => PlaceholderBlockBuilder.BuildBlockGroups(),
+			["tutorialGroups"] = () => PlaceholderBlockBuilder.m_tutorial ? PlaceholderBlockBuilder.BuildTutorialBlockGroups() : new object[0],
+			["tutorialOff"] = () => new object[] { !PlaceholderBlockBuilder.m_tutorial },
 			["startupBlock"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlock() },
 			["startupGroup"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlockGroup() },
 			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),

@@ -458,6 +458,7 @@ namespace Fenrivel.Level
 			GameAnalyticsSDK.Events.GA_Design.NewEvent("Tutorial:ECPN_SUCCESS");
 
 			_environmentManager.OnTutorialEnd();
+			_prefabBlockManager.SelectEnvironmentBlocks(_environmentManager.GetCurrentEnvironmentInfo().m_environmentRandomMap);
 			_itemPlacementManager.OnTutorailEnd();
 			_mainBlockPath.EndCheckPointMode();
 		}

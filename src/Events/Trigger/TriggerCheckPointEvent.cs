@@ -61,7 +61,10 @@ namespace Fenrivel.Events.Trigger
 			{
 				return;
 			}
-			bool used = m_tutorialStep == ETutorialSteps.START_TEACH_TURNING ? _waitingRider.m_isMovingOffset :
+			// The on-screen thumbstick does not steer while the game is paused, so its direction counts.
+			PlayerInput.PlayerInputManager input = _waitingRider.GetComponent<PlayerInput.PlayerInputManager>();
+			bool used = m_tutorialStep == ETutorialSteps.START_TEACH_TURNING ? _waitingRider.m_isMovingOffset ||
+				(input != null && input.m_thumbstickHUD != null && input.m_thumbstickHUD.m_moveDirection != EOffSetX.NONE) :
 				m_tutorialStep == ETutorialSteps.START_TEACH_JUMPING ? !_waitingRider.m_CanJump : _waitingRider.m_IsBending;
 			if (used)
 			{
