@@ -1,0 +1,31 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Fenrivel.Tests
+{
+	/// <summary>
+	/// The tutorial of a new profile's first run from the host (--tutorial, run-tutorial script).
+	/// </summary>
+	public class TutorialHostTests
+	{
+		[Fact]
+		public void TheFirstRunPausesAtEachTeachingStepUntilItsControlIsUsedThenTheFinishStartsTheRealRunAndTheNextRunHasNoTutorial()
+		{
+			string data = HostTests.NewDataFolder();
+			var run = HostTests.RunHost(data, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "examples", "run-tutorial.txt")), "--scene", "ChoosingControlScene", "--seed", "1", "--tutorial");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal("COUNT_DOWN RUN PAUSE drag RUN PAUSE click _jumpButton RUN PAUSE click _duckButton RUN PAUSE END null", string.Join(" ",
+				Regex.Matches(run.Output, @"m_gameManagerState = (\w+)|\n> (drag|click _(?:jump|duck)Button)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value)));
+			Assert.Equal(new[] { "ECPN_TURNING", "ECPN_JUMPING", "ECPN_DUCKING", "ECPN_SUCCESS" }, Regex.Matches(run.Output, @"Design Tutorial:(\w+)").Select(m => m.Groups[1].Value));
+			Assert.Equal(new[] { "True", "False", "null" }, RunTests.Watched(run.Output, "GameManager.m_tutorialManager.m_isPlayingTutorial"));
+			Assert.Equal(new[] { "TUTORIAL", "FOREST_FLAT", "null" }, RunTests.Watched(run.Output, "LevelConstructor.m_lastInstanceBlockCategory"));
+			Assert.Contains("\"PlayTutorialHUD\":false", File.ReadAllText(Path.Combine(data, "global.json")));
+			var next = HostTests.RunHost(data, "watch GameManager GameManager.m_tutorialManager.m_isPlayingTutorial\nwatch GameManager GameManager.m_gameManagerState\nwait 10\n", "--scene", "GameScene", "--tutorial");
+			Assert.True(next.Code == 0, next.Output);
+			Assert.Equal(new[] { "False" }, RunTests.Watched(next.Output, "GameManager.m_tutorialManager.m_isPlayingTutorial"));
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN" }, RunTests.Watched(next.Output, "GameManager.m_gameManagerState"));
+		}
+	}
+}
