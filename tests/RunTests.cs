@@ -18,7 +18,7 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void ControlChoiceIsSavedThenTheGameSceneRidesWithIt()
+		public void ControlChoiceIsSavedThenTheGameSceneRidesWithItAndTheNextPlaySkipsTheChoice()
 		{
 			string data = HostTests.NewDataFolder();
 			var run = HostTests.RunHost(data, "until-object _doNotShowScreenCheckBox 5\nclick _doNotShowScreenCheckBox\nclick _closePopUpButtonCallBack\n" +
@@ -28,6 +28,9 @@ namespace Fenrivel.Tests
 			Assert.Contains("\"InputType\":1", saved);
 			Assert.Contains("\"IsSetAlwaysShowControlScreen\":false", saved);
 			Assert.Equal(new[] { "Player (Fenrivel.PlayerInput.PlayerPhoneHUDInput)" }, Watched(run.Output, "Player.GetComponent(PlayerPhoneHUDInput)"));
+			var next = HostTests.RunHost(data, "wait 0.5\nclick _readyButton\nclick _playButton\nuntil-scene GameScene 5\n", "--scene", "NewMainMenuScene");
+			Assert.True(next.Code == 0, next.Output);
+			Assert.DoesNotContain("[scene] ChoosingControlScene", next.Output);
 		}
 
 		[Fact]
