@@ -109,7 +109,7 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void ARedeemCodeFromTheSettingsCreditsItsDiamondsOnceAndIsRefusedWhenUsed()
+		public void ARedeemCodeFromTheSettingsCreditsItsDiamondsOnceIsRefusedWhenUsedAndLogOutGoesToTheTitle()
 		{
 			string examples = Path.Combine(AppContext.BaseDirectory, "examples");
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(examples, "start.txt")) + File.ReadAllText(Path.Combine(examples, "menu-redeem.txt")));
@@ -117,6 +117,7 @@ namespace Fenrivel.Tests
 			Assert.Contains("_countLabel (UILabel) \"55\"", After(run.Output, "tree DiamondBar"));
 			Assert.Contains("_itemName (UILabel) \"50 Diamonds\"", After(run.Output, "tree RedeemItemPopUp"));
 			Assert.Contains("m_warningLabel (UILabel) \"This code has already been used.\"", After(run.Output, "tree GameLoginWarningPopup"));
+			Assert.Contains("[scene] TitleScene", After(run.Output, "click m_facebookLogoutButton"));
 		}
 
 		[Fact]
