@@ -12,11 +12,12 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
-	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [--tricks] [--tutorial] [command; ...]
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [--tricks] [--tutorial] [--collisions] [command; ...]
 	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
 	/// (printed after each frame it changes), tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
-	/// --tricks: trick blocks carry their trick triggers, --tutorial: a new profile's first run plays the tutorial. Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
+	/// --tricks: trick blocks carry their trick triggers, --tutorial: a new profile's first run plays the tutorial,
+	/// --collisions: riders meet the obstacles (OnCollisionEnter). Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
 	{
@@ -53,6 +54,7 @@ namespace Fenrivel.Host
 					case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
 					case "--tricks": PlaceholderBlockBuilder.m_tricks = true; break;
 					case "--tutorial": PlaceholderBlockBuilder.m_tutorial = true; break;
+					case "--collisions": RoadGround.m_collisions = true; break;
 					default: script.AddRange(args[i].Split(';')); break;
 				}
 			}

@@ -57,7 +57,7 @@ namespace Fenrivel.Host
 					+ "_shownWithLeaderboardMode=/RightButtons /NewMainMenuHUD/_uiGrid; _shownWithUpgradeMode=/Upgrade /NewMainMenuHUD/_upgradeBackButton; _showWithOutfitMode=/Outfitter; _showWithProfileMode=/Profile; "
 					+ "_showWithTrickShopMode=/TrickSlotPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickInventoryMode=/TrickSlotPanel /TrickInventoryPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickDeckMode=/TrickLessonChooserPanel /NewMainMenuHUD/_trickCustomizeBackButton; _showWithTrickLearnMode=/TrickLessonLearnPanel" }),
 			("ChoosingControlScene", new[] { Ui, "ChoosingControlHUD: ChoosingControlHUD | _doNotShowScreenCheckBox=+ButtonCallBack; _doNotShowScreenCheckBox.mChecked=False; m_popupManager.m_popups=+DialogPopUp" }),
-			("GameScene", new[] { "UI Camera: Camera UICamera ortho", "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_tutorialBlockGroupList=*tutorialGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
+			("GameScene", new[] { "UI Camera: Camera UICamera ortho", "UIAudioManager: UIAudioManager", "LevelConstructor: ItemPlacementManager LevelConstructor | m_debugBlockGroupList=*blockGroups; m_tutorialBlockGroupList=*tutorialGroups; m_startupBlockList=*startupBlock; m_startupBlockGroupList=*startupGroup; m_obstacleTable=*obstacles; m_minPlayedTimeBeforeNextTrickBlock=*trickGap; m_maxPlayedTimeBeforeNextTrickBlock=*trickGap; m_coinPrefabs=+ItemCoin; m_blueCoinPrefab=+ItemCoin; m_redCoinPrefab=+ItemCoin; m_scoreItemPrefab=+ItemScore; m_energyItemPrefab=+ItemEnergy",
 				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player PlayerInputManager | _characterCustomization=/Player; _bikeCustomization=/Player; _gameManager=/GameManager; _hudManager=/HUDManager; m_PlayerAnimator=+TrickLayerController; _jumpAndDuckButtons=/JumpAndDuckButtons; _thumbstickHUD=/ThumbstickHUD; m_FrontWheel=+MeshRenderer; m_frontWheelHitParticleFXPrefab=+ParticleSystem; m_rearWheelHitParticleFXPrefab=+ParticleSystem", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=*tutorialOff",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: UIRoot HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu; m_racingRank.m_numberOneSymbol=+UISprite; m_gestureHUD=+GestureRegconizer; m_gestureHUD.m_prefabGesturePoint=+BoxCollider; m_gestureHUD.m_progressBar=*progressBar; m_trickButtonPanel=none", "GestureManager: GestureManager | m_gestureHUD=/HUDManager/m_gestureHUD; m_gestureRegconizer=/HUDManager/m_gestureHUD", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
@@ -89,6 +89,7 @@ namespace Fenrivel.Host
 			["startupBlock"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlock() },
 			["startupGroup"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlockGroup() },
 			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),
+			["trickGap"] = () => new object[] { RoadGround.m_collisions ? 20f : 0f },
 			["progressBar"] = () => { UISlider bar = new GameObject("m_progressBar").AddComponent<UISlider>(); new GameObject("Foreground", typeof(UISprite)).transform.parent = bar.transform; return new object[] { bar }; },
 		};
 
@@ -103,7 +104,7 @@ namespace Fenrivel.Host
 		};
 
 		/// <summary>The project's layer names from 8 on.</summary>
-		private const string Layers = "HUDPopup PlayerGround PlayerObstacle NoPassObstacle TriggerEvent InvincibleHelper InactiveInvincibleHelper DummyPlayerCollsion Item PlayerCollider WheelMeshCollider AoE";
+		private const string Layers = "HUDPopup PlayerGround PlayerObstacle NoPassObstacle TriggerEvent InvincibleHelper InactiveInvincibleHelper DummyPlayerCollsion Item PlayerCollider WheelMeshCollider AoE InvinciblePlayer";
 
 		private static readonly Assembly Game = Assembly.Load("Fenrivel");
 
