@@ -134,7 +134,7 @@ namespace Fenrivel.Tests
 		public void AfterTenMinutesPlayedTheMenuAsksForAReviewWhichOpensTheStorePageAndIsNotAskedAgain()
 		{
 			string data = HostTests.NewDataFolder();
-			var run = HostTests.RunHost(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "run-review.txt")), "--scene", "GameScene", "--seed", "1", "--seconds", "900");
+			var run = HostTests.RunHost(data, HostTests.Examples("run-review"), "--scene", "GameScene", "--seed", "1", "--seconds", "900");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Contains("[host] opened market://details?id=com.example.bikegame\n[host] opened https://play.google.com/store/apps/details?id=com.example.bikegame", run.Output.Replace("\r", ""));
 			Assert.Contains("\"DontShowAgain\":true", File.ReadAllText(Path.Combine(data, "gameReviewSetting.json")));

@@ -30,6 +30,12 @@ namespace Fenrivel.Tests
 			}
 		}
 
+		/// <summary>The host's example scripts of those names, one after another.</summary>
+		internal static string Examples(params string[] names)
+		{
+			return string.Concat(names.Select(n => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", n + ".txt"))));
+		}
+
 		internal static string NewDataFolder()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "fenrivel-host-" + Path.GetRandomFileName());

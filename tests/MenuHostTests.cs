@@ -23,7 +23,7 @@ namespace Fenrivel.Tests
 
 		private static string Example(string data, string job)
 		{
-			return Run(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "menu-" + job + ".txt")));
+			return Run(data, HostTests.Examples("menu-" + job));
 		}
 
 		private static string Saved(string data, string file = "PlayerPrefs.json")
@@ -99,7 +99,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void LoggedInAFriendsRowOpensHerProfileTheResetCountsDownAndAddFriendSendsAnAppRequest()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "menu-friends.txt")));
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends"));
 			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
 			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree _uiGrid"));
 			Assert.Matches("\"Resets in \\d+d \\d+h \\d+m \\d+s\"", After(run.Output, "tree ResetCountdown"));
@@ -111,8 +111,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void ARedeemCodeFromTheSettingsCreditsItsDiamondsOnceIsRefusedWhenUsedAndLogOutGoesToTheTitle()
 		{
-			string examples = Path.Combine(AppContext.BaseDirectory, "examples");
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(examples, "start.txt")) + File.ReadAllText(Path.Combine(examples, "menu-redeem.txt")));
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("start", "menu-redeem"));
 			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
 			Assert.Contains("_countLabel (UILabel) \"55\"", After(run.Output, "tree DiamondBar"));
 			Assert.Contains("_itemName (UILabel) \"50 Diamonds\"", After(run.Output, "tree RedeemItemPopUp"));

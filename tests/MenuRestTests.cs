@@ -36,7 +36,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void TheGameServicesPopupOpensTheAchievementsThenTheLeaderboard()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "examples", "menu-gameservices.txt")), "--scene", "NewMainMenuScene");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-gameservices"), "--scene", "NewMainMenuScene");
 			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
 			string achievements = run.Output.Substring(run.Output.IndexOf("> click _achievementButtonCallback"));
 			Assert.Contains("achievements UI", achievements.Substring(0, achievements.IndexOf("> click _leaderboardButtonCallback")));

@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace Fenrivel.Tests
@@ -19,9 +18,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void LoggedInARunPassingAFriendOpensTheNewRankScreenThenTheMenusBoardHoldsThePlayerAboveHer()
 		{
-			string examples = System.IO.Path.Combine(System.AppContext.BaseDirectory, "examples");
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), string.Concat(new[] { "menu-friends.txt", "run-racing.txt", "after-run-friends.txt" }
-				.Select(f => System.IO.File.ReadAllText(System.IO.Path.Combine(examples, f)))), "--seconds", "400");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "run-racing", "after-run-friends"), "--seconds", "400");
 			Assert.True(run.Code == 0, run.Output);
 			string board = run.Output.Substring(run.Output.IndexOf("> tree NewRankHUD"));
 			Assert.Contains("_rankHUDPrefab(Clone) (PlayerNewRankHUD)\n      _profilePicture (UITexture)\n      _rankLabel (UILabel) \"2\"", board.Replace("\r", ""));

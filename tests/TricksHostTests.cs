@@ -37,8 +37,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void TheRacingRankAndTheGhostChaseTheFriendsScoreUntilThePlayerPassesItToTheTop()
 		{
-			string examples = System.IO.Path.Combine(System.AppContext.BaseDirectory, "examples");
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), System.IO.File.ReadAllText(System.IO.Path.Combine(examples, "menu-friends.txt")) + System.IO.File.ReadAllText(System.IO.Path.Combine(examples, "run-racing.txt")));
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "run-racing"));
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "20000" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
 			Assert.Equal(new[] { "ES_INITIALIZING", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_AUTOPLAYER_RUN", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_DONE" }, RunTests.Watched(run.Output, "GameManager.m_autoPlayerManager.GetState()"));

@@ -14,7 +14,7 @@ namespace Fenrivel.Tests
 		public void TheFirstRunPausesAtEachTeachingStepUntilItsControlIsUsedThenTheFinishStartsTheRealRunAndTheNextRunHasNoTutorial()
 		{
 			string data = HostTests.NewDataFolder();
-			var run = HostTests.RunHost(data, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "examples", "run-tutorial.txt")), "--scene", "ChoosingControlScene", "--seed", "1", "--tutorial");
+			var run = HostTests.RunHost(data, HostTests.Examples("run-tutorial"), "--scene", "ChoosingControlScene", "--seed", "1", "--tutorial");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal("COUNT_DOWN RUN PAUSE drag RUN PAUSE click _jumpButton RUN PAUSE click _duckButton RUN PAUSE END null", string.Join(" ",
 				Regex.Matches(run.Output, @"m_gameManagerState = (\w+)|\n> (drag|click _(?:jump|duck)Button)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value)));
