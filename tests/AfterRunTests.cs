@@ -151,10 +151,7 @@ namespace Fenrivel.Tests
 			Engine.SceneBuilder = name =>
 			{
 				new GameObject("UI Camera", typeof(UnityEngine.Camera), typeof(UICamera));
-				GameObject popups = new GameObject("PopupManager");
-				popups.SetActive(false);
-				popups.AddComponent<PopupManager>().m_popups = new Popup[0];
-				popups.SetActive(true);
+				MenuTests.Popups();
 			};
 			Engine.LoadScene("GameScene");
 			string file = Path.Combine(Engine.PersistentDataPath, "gameReviewSetting.json");

@@ -35,7 +35,7 @@ namespace Fenrivel.Tests
 			GameObject go = new GameObject("FriendRoot");
 			go.SetActive(false);
 			FriendRootHUD root = Build(go.AddComponent<FriendRootHUD>());
-			root.m_popUpManager = Popups();
+			root.m_popUpManager = MenuTests.Popups();
 			FriendLeaderboardHUD board = root.m_friendLeaderboardHUD;
 			board.m_topScoreRowHUDs = Enumerable.Range(0, 4).Select(i => Build(new GameObject("Row" + i, typeof(FriendLeaderboardRowHUD)).GetComponent<FriendLeaderboardRowHUD>())).ToArray();
 			Transform background = new GameObject("Track").transform;

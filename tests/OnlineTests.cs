@@ -57,7 +57,7 @@ namespace Fenrivel.Tests
 		public void TheServerStatusFileSetsTheGameServerAndTheLogInButtons(bool statusOnS3)
 		{
 			GameOnlineManager online = Start(data => { if (!statusOnS3) File.Delete(Path.Combine(data, "s3", "ap-southeast-1", "fenrivel-game", "serverStatus.json")); });
-			LoginPanel panel = MakeLoginPanel(Popups());
+			LoginPanel panel = MakeLoginPanel(MenuTests.Popups());
 			AWSElasticReponse week = null;
 			ApplicationFactory.GetAWSElasticBeanStalk().API("/getCurrentWeekTimestamp", res => week = res);
 			Engine.Run(0.5f, 0.1f);
@@ -75,7 +75,7 @@ namespace Fenrivel.Tests
 		public void FacebookLogInRegistersTheSessionAndLogOutEndsIt()
 		{
 			SeaGameOnlineManager online = (SeaGameOnlineManager)Start();
-			PopupManager popups = Popups(Make<GameLoginMessagePopup>(), Make<GameLoginSuccessPopup>(), Make<GameLoginWarningPopup>());
+			PopupManager popups = MenuTests.Popups(Make<GameLoginMessagePopup>(), Make<GameLoginSuccessPopup>(), Make<GameLoginWarningPopup>());
 			new GameLogInPopupManager(ApplicationFactory.GetOtherSetting(), popups, online, ApplicationFactory.GetAWSElasticBeanStalk());
 			LoginPanel panel = MakeLoginPanel(popups);
 			Until(() => online.m_facebookManager.m_isInitialize, "Facebook");
@@ -101,7 +101,7 @@ namespace Fenrivel.Tests
 			SeaGameOnlineManager online = (SeaGameOnlineManager)Start();
 			GTokenLoginPopup gToken = Make<GTokenLoginPopup>();
 			GameLoginWarningPopup warning = Make<GameLoginWarningPopup>();
-			PopupManager popups = Popups(gToken, Make<GameLoginMessagePopup>(), Make<GameLoginSuccessPopup>(), warning);
+			PopupManager popups = MenuTests.Popups(gToken, Make<GameLoginMessagePopup>(), Make<GameLoginSuccessPopup>(), warning);
 			new GameLogInPopupManager(ApplicationFactory.GetOtherSetting(), popups, online, ApplicationFactory.GetAWSElasticBeanStalk());
 			LoginPanel panel = MakeLoginPanel(popups);
 			Action<string> logIn = password =>
@@ -284,7 +284,7 @@ namespace Fenrivel.Tests
 		{
 			LogIn();
 			RedeemItemPopUp reward = Make<RedeemItemPopUp>();
-			RedeemCodeNotice notice = new RedeemCodeNotice(Popups(reward), null);
+			RedeemCodeNotice notice = new RedeemCodeNotice(MenuTests.Popups(reward), null);
 			List<string> answers = new List<string>();
 			notice.m_OnRedeemCodeResponse += answers.Add;
 			PlayerProfile profile = ApplicationFactory.GetLocalPlayerProfile();
@@ -306,7 +306,7 @@ namespace Fenrivel.Tests
 		{
 			LogIn();
 			RedeemItemPopUp reward = Make<RedeemItemPopUp>();
-			GoPlayUnfullfilledItemNotice notice = new GoPlayUnfullfilledItemNotice(Popups(reward), null);
+			GoPlayUnfullfilledItemNotice notice = new GoPlayUnfullfilledItemNotice(MenuTests.Popups(reward), null);
 			PlayerProfile profile = ApplicationFactory.GetLocalPlayerProfile();
 			uint diamonds = profile.m_wrenchCoin;
 			Action frames = () =>
@@ -467,16 +467,6 @@ namespace Fenrivel.Tests
 			}
 			go.SetActive(true);
 			return behaviour;
-		}
-
-		private static PopupManager Popups(params Popup[] popups)
-		{
-			GameObject go = new GameObject("PopupManager");
-			go.SetActive(false);
-			PopupManager manager = go.AddComponent<PopupManager>();
-			manager.m_popups = popups;
-			go.SetActive(true);
-			return manager;
 		}
 
 		private static LoginPanel MakeLoginPanel(PopupManager popups)
