@@ -10,35 +10,7 @@ public static class NGUIMath
 	/// <summary>World-space bounds of the widgets at or below trans; an empty box at trans.position if there are none.</summary>
 	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
 	{
-		UIWidget[] widgets = trans.GetComponentsInChildren<UIWidget>();
-		if (widgets == null || widgets.Length == 0)
-		{
-			return new Bounds(trans.position, Vector3.zero);
-		}
-		bool any = false;
-		Vector3 min = Vector3.zero;
-		Vector3 max = Vector3.zero;
-		for (int i = 0; i < widgets.Length; ++i)
-		{
-			UIWidget w = widgets[i];
-			if (w == null)
-			{
-				continue;
-			}
-			Transform wt = w.cachedTransform;
-			Vector2 size = w.relativeSize;
-			float hx = size.x * 0.5f;
-			float hy = size.y * 0.5f;
-			Include(wt.TransformPoint(new Vector3(-hx, -hy, 0f)), ref min, ref max, ref any);
-			Include(wt.TransformPoint(new Vector3(-hx, hy, 0f)), ref min, ref max, ref any);
-			Include(wt.TransformPoint(new Vector3(hx, hy, 0f)), ref min, ref max, ref any);
-			Include(wt.TransformPoint(new Vector3(hx, -hy, 0f)), ref min, ref max, ref any);
-		}
-		if (!any)
-		{
-			return new Bounds(trans.position, Vector3.zero);
-		}
-		return FromMinMax(min, max);
+		return WidgetBounds(trans, p => p, trans.position);
 	}
 
 	/// <summary>Bounds of the widgets at or below trans, in trans's local space.</summary>
@@ -50,34 +22,31 @@ public static class NGUIMath
 	/// <summary>Bounds of the widgets at or below child, in root's local space; an empty box at the origin if there are none.</summary>
 	public static Bounds CalculateRelativeWidgetBounds(Transform root, Transform child)
 	{
-		UIWidget[] widgets = child.GetComponentsInChildren<UIWidget>();
+		return WidgetBounds(child, root.InverseTransformPoint, Vector3.zero);
+	}
+
+	/// <summary>The widgets' corners (world points mapped by toSpace) boxed; an empty box at emptyCenter if there are none.</summary>
+	static Bounds WidgetBounds(Transform trans, System.Func<Vector3, Vector3> toSpace, Vector3 emptyCenter)
+	{
 		bool any = false;
 		Vector3 min = Vector3.zero;
 		Vector3 max = Vector3.zero;
-		if (widgets != null)
+		foreach (UIWidget w in trans.GetComponentsInChildren<UIWidget>())
 		{
-			for (int i = 0; i < widgets.Length; ++i)
+			if (w == null)
 			{
-				UIWidget w = widgets[i];
-				if (w == null)
-				{
-					continue;
-				}
-				Transform wt = w.cachedTransform;
-				Vector2 size = w.relativeSize;
-				float hx = size.x * 0.5f;
-				float hy = size.y * 0.5f;
-				Include(root.InverseTransformPoint(wt.TransformPoint(new Vector3(-hx, -hy, 0f))), ref min, ref max, ref any);
-				Include(root.InverseTransformPoint(wt.TransformPoint(new Vector3(-hx, hy, 0f))), ref min, ref max, ref any);
-				Include(root.InverseTransformPoint(wt.TransformPoint(new Vector3(hx, hy, 0f))), ref min, ref max, ref any);
-				Include(root.InverseTransformPoint(wt.TransformPoint(new Vector3(hx, -hy, 0f))), ref min, ref max, ref any);
+				continue;
 			}
+			Transform wt = w.cachedTransform;
+			Vector2 size = w.relativeSize;
+			float hx = size.x * 0.5f;
+			float hy = size.y * 0.5f;
+			Include(toSpace(wt.TransformPoint(new Vector3(-hx, -hy, 0f))), ref min, ref max, ref any);
+			Include(toSpace(wt.TransformPoint(new Vector3(-hx, hy, 0f))), ref min, ref max, ref any);
+			Include(toSpace(wt.TransformPoint(new Vector3(hx, hy, 0f))), ref min, ref max, ref any);
+			Include(toSpace(wt.TransformPoint(new Vector3(hx, -hy, 0f))), ref min, ref max, ref any);
 		}
-		if (!any)
-		{
-			return new Bounds(Vector3.zero, Vector3.zero);
-		}
-		return FromMinMax(min, max);
+		return any ? new Bounds((min + max) * 0.5f, max - min) : new Bounds(emptyCenter, Vector3.zero);
 	}
 
 	static void Include(Vector3 p, ref Vector3 min, ref Vector3 max, ref bool any)
@@ -91,10 +60,5 @@ public static class NGUIMath
 		}
 		min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
 		max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
-	}
-
-	static Bounds FromMinMax(Vector3 min, Vector3 max)
-	{
-		return new Bounds((min + max) * 0.5f, max - min);
 	}
 }
