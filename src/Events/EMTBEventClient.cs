@@ -35,38 +35,17 @@ namespace Fenrivel.Events
 
 		public void EventRecieved(EMTBEventType eventType, int intValue)
 		{
-			Fire(eventType, d =>
-			{
-				EventMonoBehavior.OnEventWithIntArgument cb = d as EventMonoBehavior.OnEventWithIntArgument;
-				if (cb != null)
-				{
-					cb(intValue);
-				}
-			});
+			Fire(eventType, d => (d as EventMonoBehavior.OnEventWithIntArgument)?.Invoke(intValue));
 		}
 
 		public void EventRecieved(EMTBEventType eventType, int intValue, float floatValue)
 		{
-			Fire(eventType, d =>
-			{
-				EventMonoBehavior.OnEventWithIntFloatArgument cb = d as EventMonoBehavior.OnEventWithIntFloatArgument;
-				if (cb != null)
-				{
-					cb(intValue, floatValue);
-				}
-			});
+			Fire(eventType, d => (d as EventMonoBehavior.OnEventWithIntFloatArgument)?.Invoke(intValue, floatValue));
 		}
 
 		public void EventRecieved(EMTBEventType eventType, Vector3 vectorValue)
 		{
-			Fire(eventType, d =>
-			{
-				EventMonoBehavior.OnEventWithVector3Argument cb = d as EventMonoBehavior.OnEventWithVector3Argument;
-				if (cb != null)
-				{
-					cb(vectorValue);
-				}
-			});
+			Fire(eventType, d => (d as EventMonoBehavior.OnEventWithVector3Argument)?.Invoke(vectorValue));
 		}
 
 		public void EventRecieved(EMTBEventType eventType, float floatValue)
