@@ -14,6 +14,8 @@ namespace Fenrivel.Host
 
 		private const string IDLE = "TrickLayer.Idle";
 
+		private static readonly int PLAY_TRICK = Animator.StringToHash("PlayTrick");
+
 		private Animator _animator;
 
 		void Awake()
@@ -25,7 +27,7 @@ namespace Fenrivel.Host
 		void Update()
 		{
 			AnimatorStateInfo state = _animator.GetCurrentAnimatorStateInfo(LAYER);
-			int trick = _animator.GetInteger(Animator.StringToHash("PlayTrick"));
+			int trick = _animator.GetInteger(PLAY_TRICK);
 			if (state.IsName(IDLE) && trick > 0)
 			{
 				_animator.Play("TrickLayer." + (ETrick)trick, LAYER);
