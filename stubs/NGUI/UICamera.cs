@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera (not the real library): holds event settings and finds UI cameras by layer; it does not read or dispatch input (the host sends OnClick/OnPress/OnHover with GameObject.SendMessage).
+// Stand-in for NGUI's UICamera (not the real library): holds event settings and finds UI cameras by layer; it does not read or dispatch input (the host sends OnClick/OnPress with GameObject.SendMessage).
 using System.Collections.Generic;
 using UnityEngine;
 

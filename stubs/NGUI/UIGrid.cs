@@ -4,19 +4,12 @@ using UnityEngine;
 
 /// <summary>
 /// Arranges the direct children in a grid starting at (0, 0): columns go right (+x) and rows go
-/// down (-y). Horizontal fills a row of maxPerLine cells before starting the next (0 = a single
-/// row); Vertical fills columns instead. Inactive children are skipped when hideInactive is set.
+/// down (-y), filling a row of maxPerLine cells before starting the next (0 = a single row)
+/// (NGUI's Horizontal arrangement). Inactive children are skipped when hideInactive is set.
 /// With sorted, children are placed in order of name; otherwise in transform order.
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
@@ -78,14 +71,7 @@ public class UIGrid : MonoBehaviour
 		{
 			Transform t = children[i];
 			float z = t.localPosition.z;
-			if (arrangement == Arrangement.Horizontal)
-			{
-				t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
-			}
-			else
-			{
-				t.localPosition = new Vector3(cellWidth * y, -cellHeight * x, z);
-			}
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
 				x = 0;

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Button drawn by one UISprite (target; by default the first UISprite at or below this object).
 /// isEnabled=false shows disabledSprite, true shows normalSprite (hoverSprite if highlighted).
-/// It reacts to the OnHover(bool) and OnPress(bool) messages the host sends. A look whose
+/// It reacts to the OnPress(bool) message the host sends. A look whose
 /// sprite name is not set leaves the target's sprite as it is.
 /// </summary>
 public class UIImageButton : MonoBehaviour
@@ -79,14 +79,6 @@ public class UIImageButton : MonoBehaviour
 		if (sprite != null && !string.IsNullOrEmpty(spriteName))
 		{
 			sprite.spriteName = spriteName;
-		}
-	}
-
-	void OnHover(bool isOver)
-	{
-		if (enabled && isEnabled)
-		{
-			Show(isOver ? hoverSprite : normalSprite);
 		}
 	}
 

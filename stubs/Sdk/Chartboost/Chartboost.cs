@@ -5,15 +5,12 @@ namespace ChartboostSDK
 {
 	public enum CBLocation
 	{
-		Default,
 		MainMenu,
 		LevelComplete
 	}
 
 	public enum CBImpressionError
 	{
-		Internal,
-		InternetUnavailable,
 		NoAdFound
 	}
 

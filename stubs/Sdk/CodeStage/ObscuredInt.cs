@@ -29,16 +29,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value._value;
 		}
 
-		public static ObscuredInt operator ++(ObscuredInt value)
-		{
-			return new ObscuredInt(value._value + 1);
-		}
-
-		public static ObscuredInt operator --(ObscuredInt value)
-		{
-			return new ObscuredInt(value._value - 1);
-		}
-
 		public bool Equals(ObscuredInt other)
 		{
 			return _value == other._value;
@@ -87,16 +77,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override string ToString()
 		{
 			return _value.ToString();
-		}
-
-		public string ToString(string format)
-		{
-			return _value.ToString(format);
-		}
-
-		public string ToString(IFormatProvider provider)
-		{
-			return _value.ToString(provider);
 		}
 
 		public string ToString(string format, IFormatProvider provider)

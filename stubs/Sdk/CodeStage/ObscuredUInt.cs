@@ -29,16 +29,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value._value;
 		}
 
-		public static ObscuredUInt operator ++(ObscuredUInt value)
-		{
-			return new ObscuredUInt(value._value + 1);
-		}
-
-		public static ObscuredUInt operator --(ObscuredUInt value)
-		{
-			return new ObscuredUInt(value._value - 1);
-		}
-
 		public bool Equals(ObscuredUInt other)
 		{
 			return _value == other._value;
@@ -87,16 +77,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override string ToString()
 		{
 			return _value.ToString();
-		}
-
-		public string ToString(string format)
-		{
-			return _value.ToString(format);
-		}
-
-		public string ToString(IFormatProvider provider)
-		{
-			return _value.ToString(provider);
 		}
 
 		public string ToString(string format, IFormatProvider provider)

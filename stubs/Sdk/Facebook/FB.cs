@@ -28,11 +28,6 @@ namespace Facebook.Unity
 			Implementation.LogInWithReadPermissions(permissions, callback);
 		}
 
-		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
-		{
-			Implementation.LogInWithPublishPermissions(permissions, callback);
-		}
-
 		public static void LogOut()
 		{
 			Implementation.LogOut();
@@ -45,12 +40,7 @@ namespace Facebook.Unity
 
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			Implementation.AppRequest(message, null, null, to, filters, excludeIds, maxRecipients, data, title, callback);
-		}
-
-		public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
-		{
-			Implementation.AppRequest(message, actionType, objectId, to, null, null, null, data, title, callback);
+			Implementation.AppRequest(message, to, filters, excludeIds, maxRecipients, data, title, callback);
 		}
 
 		public static void ActivateApp()
@@ -89,11 +79,6 @@ namespace Facebook.Unity
 		}
 
 		public void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
-		{
-			LogIn(permissions, callback);
-		}
-
-		public void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			LogIn(permissions, callback);
 		}
@@ -151,7 +136,7 @@ namespace Facebook.Unity
 			}
 		}
 
-		public void AppRequest(string message, OGActionType? actionType, string objectId, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
+		public void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
 		{
 			UnityEngine.Debug.Log("[Facebook stand-in] app request \"" + message + "\" -> " + NoAppRequestError);
 			if (callback != null)

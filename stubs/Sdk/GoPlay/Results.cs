@@ -7,7 +7,6 @@ namespace GoPlaySDK
 	public enum Error
 	{
 		None,
-		Unknown,
 		MissingCredentials,
 		WrongPassword,
 		UserNameTaken,

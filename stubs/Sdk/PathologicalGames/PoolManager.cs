@@ -17,19 +17,6 @@ namespace PathologicalGames
 	{
 		private readonly Dictionary<string, SpawnPool> _pools = new Dictionary<string, SpawnPool>();
 
-		public SpawnPool this[string poolName]
-		{
-			get
-			{
-				SpawnPool pool;
-				if (!TryGetValue(poolName, out pool))
-				{
-					throw new KeyNotFoundException("No spawn pool named " + poolName + ".");
-				}
-				return pool;
-			}
-		}
-
 		/// <summary>
 		/// A new pool on a new GameObject named poolName. If a live pool of that name exists it is returned instead
 		/// (with a warning); a destroyed one is replaced.

@@ -5,16 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode
-	{
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		Default = 0,
-		ClampForever = 8,
-		Clamp = 1
-	}
-
 	/// <summary>An animation asset: a name and a length (1 second for the stand-in).</summary>
 	public sealed class AnimationClip : Object
 	{
@@ -40,8 +30,6 @@ namespace UnityEngine
 		internal bool m_Enabled;
 
 		internal double m_StartTime;
-
-		public WrapMode wrapMode { get; set; }
 	}
 
 	/// <summary>Legacy animation player: tracks which clip plays and for how long (game time).</summary>
@@ -50,8 +38,6 @@ namespace UnityEngine
 		private AnimationClip m_Clip;
 
 		private bool m_PlayAutomatically = true;
-
-		private WrapMode m_WrapMode;
 
 		private AnimationClip[] m_Animations = new AnimationClip[0];
 
@@ -86,7 +72,6 @@ namespace UnityEngine
 			AnimationState s = new AnimationState();
 			s.m_Clip = c;
 			s.m_Name = name;
-			s.wrapMode = m_WrapMode;
 			States[name] = s;
 			return s;
 		}

@@ -132,16 +132,6 @@ namespace UnityEngine
 			World.RefreshActivation(this);
 		}
 
-		[Obsolete("Use SetActive")]
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in m_Transform.m_Children.ToArray())
-			{
-				t.m_GameObject.SetActiveRecursively(state);
-			}
-			SetActive(state);
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return m_Tag == tag;

@@ -215,17 +215,10 @@ namespace UnityEngine
 			Rotate(eulerAngles, Space.Self);
 		}
 
+		/// <summary>Rotates about the local axes (Space.Self, the only space the game names).</summary>
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = m_LocalRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
+			localRotation = m_LocalRotation * Quaternion.Euler(eulerAngles);
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle)

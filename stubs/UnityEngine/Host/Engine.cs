@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.Host
 {
@@ -103,12 +102,6 @@ namespace UnityEngine.Host
 		}
 
 		// ---- frames -----------------------------------------------------------------------
-
-		/// <summary>Number of frames run since start-up or the last Reset.</summary>
-		public static int FrameCount
-		{
-			get { return Time.s_FrameCount; }
-		}
 
 		/// <summary>Number of WWW requests still in flight.</summary>
 		public static int PendingWebRequests
@@ -248,12 +241,6 @@ namespace UnityEngine.Host
 			World.BroadcastToAll(t => t.OnApplicationPause, paused, true);
 		}
 
-		/// <summary>Sends OnApplicationFocus(focused) to every active script.</summary>
-		public static void SendApplicationFocus(bool focused)
-		{
-			World.BroadcastToAll(t => t.OnApplicationFocus, focused, true);
-		}
-
 		/// <summary>Sends OnApplicationQuit to every active script (what Unity does when the player quits).</summary>
 		public static void SendApplicationQuit()
 		{
@@ -346,28 +333,6 @@ namespace UnityEngine.Host
 		public static void SetDeviceOrientation(DeviceOrientation orientation)
 		{
 			Input.SetDeviceOrientation(orientation);
-		}
-
-		// ---- network ----------------------------------------------------------------------
-
-		/// <summary>
-		/// Reads a JSON object {"host.name": "127.0.0.1:PORT", ...} into WWW.HostMap (adding to or
-		/// replacing existing entries).
-		/// </summary>
-		public static void LoadHostMap(string path)
-		{
-			JObject root = JObject.Parse(File.ReadAllText(path));
-			foreach (JProperty p in root.Properties())
-			{
-				if (p.Value.Type == JTokenType.String)
-				{
-					WWW.HostMap[p.Name] = (string)p.Value;
-				}
-				else if (p.Value.Type == JTokenType.Null)
-				{
-					WWW.HostMap.Remove(p.Name);
-				}
-			}
 		}
 	}
 }

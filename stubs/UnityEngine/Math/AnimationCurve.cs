@@ -25,11 +25,6 @@ namespace UnityEngine
 			m_Keys = new Keyframe[0];
 		}
 
-		public Keyframe this[int index]
-		{
-			get { return m_Keys[index]; }
-		}
-
 		void SetKeys(Keyframe[] keys)
 		{
 			if (keys == null)

@@ -40,63 +40,6 @@ namespace UnityEngine
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return r;
-					case 1: return g;
-					case 2: return b;
-					case 3: return a;
-					default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: r = value; break;
-					case 1: g = value; break;
-					case 2: b = value; break;
-					case 3: a = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
-				}
-			}
-		}
-
-		public static Color operator +(Color a, Color b)
-		{
-			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		}
-
-		public static Color operator -(Color a, Color b)
-		{
-			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-		}
-
-		public static Color operator *(Color a, Color b)
-		{
-			return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		}
-
-		/// <summary>Scales all four channels, alpha included.</summary>
-		public static Color operator *(Color a, float f)
-		{
-			return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-		}
-
-		public static Color operator *(float f, Color a)
-		{
-			return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-		}
-
-		public static Color operator /(Color a, float f)
-		{
-			return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-		}
-
 		/// <summary>Approximate: true when the channels differ by a vector shorter than 1e-5.</summary>
 		public static bool operator ==(Color lhs, Color rhs)
 		{

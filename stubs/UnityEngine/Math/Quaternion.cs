@@ -8,13 +8,10 @@ namespace UnityEngine
 	/// A rotation, following Unity's conventions: left-handed space with y up, angles in
 	/// degrees, Euler angles applied z first, then x, then y (about the fixed axes), and
 	/// q * v rotating the vector v. A positive angle about y turns forward towards right.
-	/// == is true when the two rotations are nearly the same quaternion.
 	/// </summary>
 	[Serializable]
 	public struct Quaternion : IEquatable<Quaternion>
 	{
-		public const float kEpsilon = 0.000001f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -29,32 +26,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
 
 		/// <summary>
 		/// The Euler angles in degrees, each in [0, 360): rotating z degrees about z, then x about
@@ -213,17 +184,6 @@ namespace UnityEngine
 				point.x + rotation.w * tx + (qy * tz - qz * ty),
 				point.y + rotation.w * ty + (qz * tx - qx * tz),
 				point.z + rotation.w * tz + (qx * ty - qy * tx));
-		}
-
-		/// <summary>True when the two quaternions are nearly identical (dot above 1 - 1e-6).</summary>
-		public static bool operator ==(Quaternion lhs, Quaternion rhs)
-		{
-			return Dot(lhs, rhs) > 1f - kEpsilon;
-		}
-
-		public static bool operator !=(Quaternion lhs, Quaternion rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		/// <summary>Rotation from three orthonormal axes (the columns of the rotation matrix).</summary>

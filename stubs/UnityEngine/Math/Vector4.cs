@@ -5,8 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A 4D vector (mesh tangents, homogeneous points). == compares approximately
-	/// (difference shorter than 1e-5); Equals compares exactly.
+	/// A 4D vector (mesh tangents, homogeneous points). Equals compares exactly.
 	/// </summary>
 	[Serializable]
 	public struct Vector4 : IEquatable<Vector4>
@@ -38,85 +37,10 @@ namespace UnityEngine
 		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
 		public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-				}
-			}
-		}
-
-		public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
-
-		public static Vector4 operator +(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-		}
-
-		public static Vector4 operator -(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-		}
-
-		public static Vector4 operator -(Vector4 a)
-		{
-			return new Vector4(-a.x, -a.y, -a.z, -a.w);
-		}
-
-		public static Vector4 operator *(Vector4 a, float d)
-		{
-			return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		}
-
-		public static Vector4 operator *(float d, Vector4 a)
-		{
-			return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		}
-
-		public static Vector4 operator /(Vector4 a, float d)
-		{
-			return new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
-		}
-
-		/// <summary>Approximate: true when the difference is shorter than 1e-5.</summary>
-		public static bool operator ==(Vector4 a, Vector4 b)
-		{
-			return (a - b).sqrMagnitude < kEpsilon * kEpsilon;
-		}
-
-		public static bool operator !=(Vector4 a, Vector4 b)
-		{
-			return !(a == b);
-		}
-
 		/// <summary>w becomes 0.</summary>
 		public static implicit operator Vector4(Vector3 v)
 		{
 			return new Vector4(v.x, v.y, v.z, 0f);
-		}
-
-		/// <summary>Drops w.</summary>
-		public static implicit operator Vector3(Vector4 v)
-		{
-			return new Vector3(v.x, v.y, v.z);
 		}
 
 		public bool Equals(Vector4 other)

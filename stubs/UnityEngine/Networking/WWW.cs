@@ -20,7 +20,7 @@ namespace UnityEngine
 	/// </summary>
 	public class WWW : IDisposable, IYieldWait
 	{
-		/// <summary>Host name → "127.0.0.1:PORT" (or "localhost:PORT"); see Engine.LoadHostMap.</summary>
+		/// <summary>Host name → "127.0.0.1:PORT" (or "localhost:PORT"), filled by StandInServers.</summary>
 		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>Seconds before a request fails with "timed out".</summary>

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
 	public enum QueryTriggerInteraction
 	{
-		UseGlobal = 0,
-		Ignore = 1,
-		Collide = 2
+		UseGlobal = 0
 	}
 
 	public class PhysicMaterial : Object

@@ -63,12 +63,6 @@ namespace UnityEngine
 			}
 		}
 
-		[Obsolete("Creating materials from shader source is not supported; the string is used as the shader name")]
-		public Material(string contents)
-		{
-			m_Shader = Shader.Find(contents);
-		}
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }

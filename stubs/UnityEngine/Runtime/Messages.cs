@@ -29,8 +29,6 @@ namespace UnityEngine
 
 		public MethodInfo OnApplicationPause;
 
-		public MethodInfo OnApplicationFocus;
-
 		public MethodInfo OnApplicationQuit;
 	}
 
@@ -62,7 +60,6 @@ namespace UnityEngine
 			table.OnDestroy = FindLifecycle(type, "OnDestroy", null);
 			table.OnLevelWasLoaded = FindLifecycle(type, "OnLevelWasLoaded", typeof(int));
 			table.OnApplicationPause = FindLifecycle(type, "OnApplicationPause", typeof(bool));
-			table.OnApplicationFocus = FindLifecycle(type, "OnApplicationFocus", typeof(bool));
 			table.OnApplicationQuit = FindLifecycle(type, "OnApplicationQuit", null);
 			s_Tables[type] = table;
 			return table;
