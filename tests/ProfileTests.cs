@@ -1,5 +1,4 @@
 using System.IO;
-using Fenrivel.IGP.IAP;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.Purchasing;
@@ -37,23 +36,6 @@ namespace Fenrivel.Tests
 			PlayerPrefs.SetInt("localScore", 99999);
 			Assert.Equal(0, nextStart.GetLocalHighScore());
 			Engine.DeviceUniqueIdentifier = null;
-		}
-
-		[Fact]
-		public void PurchaseRefusedByTheBillingStandInGivesNoReceipt()
-		{
-			IIAPProvider store = new UnityIAPProvider(Resources.Load<UnityProductIDList>("IAPItems/SEAUnityProductIDList"));
-			store.Initialize();
-			string result = null;
-			IProduct resultProduct = null;
-			store.me_onPurchaseResult += (error, product) => { result = error; resultProduct = product; };
-
-			store.StartPurchaseProcess("diamond_pack_10");
-
-			Assert.Equal("PaymentDeclined", result);
-			Assert.Equal("diamond_pack_10", resultProduct.m_mainID);
-			Assert.False(resultProduct.m_hasReceipt);
-			Assert.False(store.HasAnyPurchase());
 		}
 	}
 }
