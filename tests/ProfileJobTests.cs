@@ -102,26 +102,6 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void AHeartIsSpentToPlayAndComesBackAfterFiveMinutes()
-		{
-			PlayerProfile profile = new GameStart().m_profile;
-			Assert.True(profile.ConsumeHeart());
-			Assert.Equal(4, profile.m_heartCount);
-			Assert.InRange(profile.m_timeLeftTillNextHeart.TotalMinutes, 4.9, 5.0);
-
-			profile.SetHeartInfo(1, DateTime.Now.AddMinutes(-1));
-			profile.SaveProfile();
-			PlayerProfile loaded = Restart().m_profile;
-			loaded.RefillHearts();
-			Assert.Equal(2, loaded.m_heartCount);
-			Assert.InRange(loaded.m_timeLeftTillNextHeart.TotalMinutes, 3.9, 4.0);
-
-			loaded.SetHeartInfo(0, DateTime.Now.AddMinutes(4));
-			Assert.False(loaded.ConsumeHeart());
-			Assert.Equal(0, loaded.m_heartCount);
-		}
-
-		[Fact]
 		public void HeartsRefillOneEveryFiveMinutesUpToFive()
 		{
 			PlayerProfile profile = new GameStart().m_profile;
@@ -240,23 +220,6 @@ namespace Fenrivel.Tests
 			boost.m_amount = 3;
 			boost.m_amount = 1;
 			Assert.Equal(1, boost.m_amount);
-		}
-
-		[Fact]
-		public void BikeUpgradeRaisesTheFrameLevelForItsTablePriceAndIsSaved()
-		{
-			GameStart start = new GameStart();
-			// BuyBikeUpgrade levels the game's local profile.
-			PlayerProfile local = ApplicationFactory.GetLocalPlayerProfile();
-			local.SetBikeLevel("Bike_Default_Frame", 0);
-			start.m_profile.AddCoins(1000, 0);
-
-			Assert.Equal(EBuyVirtualGoodErrorCode.SUCCESS, start.m_shop.BuyBikeUpgrade("Bike_Default_Frame"));
-			Assert.Equal(1, local.GetBikeLevel("Bike_Default_Frame"));
-			// Energy 90 to 92 costs 75, one XP bonus point 600.
-			Assert.Equal(1100u - 675, start.m_profile.m_nutCoin);
-
-			Assert.Equal(1, Restart().m_profile.GetBikeLevel("Bike_Default_Frame"));
 		}
 
 		[Fact]

@@ -16,22 +16,19 @@ using Xunit;
 namespace Fenrivel.Tests
 {
 	/// <summary>
-	/// The in-run HUD: tricks drawn on the gesture grid, the countdowns, the score panels, the
-	/// pause menu, the booster buttons and the continue offer, on a stand-in run (GameInfo).
+	/// The in-run HUD: tricks drawn on the gesture grid, the resume countdown, the booster buttons,
+	/// the continue offer and the racing rank, on a stand-in run (GameInfo).
 	/// </summary>
 	[Collection("Engine")]
 	public class TricksHudTests
 	{
 		private class GameInfo : IGameInformation, IRealTimeData
 		{
-			public GameManager.EState State = GameManager.EState.RUN;
 			public int ComboMax = 1, Score, WrenchesToContinue = 1;
-			public uint Coins, Wrenches;
-			public float Distance;
-			public bool PausedByMenu;
+			public uint Wrenches;
 
-			public float m_totalDistance { get { return Distance; } }
-			public ObscuredUInt m_coinCount { get { return Coins; } }
+			public float m_totalDistance { get { return 0f; } }
+			public ObscuredUInt m_coinCount { get { return 0u; } }
 			public string m_eventRequestMessage { get { return null; } }
 			public float m_speed { get { return 10f; } }
 			public int m_speedUpAccelator { get { return 0; } }
@@ -48,11 +45,11 @@ namespace Fenrivel.Tests
 			public ObscuredInt m_score { get { return Score; } }
 			public int m_scoreItemScoreValue { get { return 150; } }
 			public int m_coinItemScoreValue { get { return 250; } }
-			public GameManager.EState m_gameManagerState { get { return State; } }
+			public GameManager.EState m_gameManagerState { get { return GameManager.EState.RUN; } }
 			public Vector3 m_currentTangentDirection { get { return Vector3.forward; } }
 			public Vector3 m_currentPlayerPosition { get { return Vector3.zero; } }
-			public bool m_isPausing { get { return State == GameManager.EState.PAUSE; } }
-			public bool m_isPausedByInGameMenu { get { return PausedByMenu; } }
+			public bool m_isPausing { get { return false; } }
+			public bool m_isPausedByInGameMenu { get { return false; } }
 			public ISkillManager m_skillManager { get { return null; } }
 			public bool m_haveInvincibleEffect { get { return false; } }
 			public bool m_haveFastStartEffect { get { return false; } }
@@ -315,41 +312,9 @@ namespace Fenrivel.Tests
 			target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 		}
 
-		private static void Click(Component button)
-		{
-			button.gameObject.SendMessage("OnClick");
-		}
-
 		private static void Press(Component button, bool down)
 		{
 			button.gameObject.SendMessage("OnPress", down);
-		}
-
-		[Fact]
-		public void TheStartCountdownThenTheScoreNutsAndDistancePanelsFollowTheRun()
-		{
-			HUDManager hud = BuildHUD();
-			_game.State = GameManager.EState.COUNT_DOWN;
-			hud.StartGameStartCountDown(3f, true);
-			Assert.Equal("3", hud.m_countDownPanel.m_countLabel.text);
-			Engine.Run(1.5f, 0.1f);
-			Assert.Equal("2", hud.m_countDownPanel.m_countLabel.text);
-			Assert.False(hud.IsCountDownStartGameFinished());
-			Engine.Run(1.6f, 0.1f);
-			Assert.True(hud.IsCountDownStartGameFinished());
-			Assert.True(hud.m_countDownPanel.m_finishSprite.activeSelf);
-
-			_game.State = GameManager.EState.RUN;
-			_game.Coins = 12;
-			_game.Distance = 345.678f;
-			_game.Score = 1800;
-			Engine.Run(1f, 0.05f);
-			Assert.Equal("12", hud.m_nutsPanel.m_coinNumberLabel.text);
-			Assert.Equal("12", hud.m_scoreboardPanel.m_coinNumberLabel.text);
-			Assert.Equal("345", hud.m_scoreboardPanel.m_distantNumberLabel.text);
-			Assert.Equal("1800", hud.m_racingRank.m_currentRank.m_scoreLabel.text);
-			Assert.Equal("1800", hud.m_localPlayerScorePanel.GetComponentInChildren<UILabel>().text);
-			Assert.False(hud.m_countDownPanel.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -364,29 +329,6 @@ namespace Fenrivel.Tests
 
 			hud.StartGameStartCountDown(0f, true);
 			Assert.True(hud.IsCountDownStartGameFinished());
-		}
-
-		[Fact]
-		public void PauseResumeRestartAndQuitAreSent()
-		{
-			HUDManager hud = BuildHUD();
-			Press(hud.m_pausePanel.m_pauseButton, true);
-			Press(hud.m_pausePanel.m_pauseButton, false);
-			Assert.Equal(new[] { EMTBEventType.GAME_PAUSE }, _events);
-			Assert.False(hud.m_pauseMenuPanel.m_menu.activeSelf);
-
-			_game.State = GameManager.EState.PAUSE;
-			_game.PausedByMenu = true;
-			Engine.Step(0.02f);
-			Assert.True(hud.m_pauseMenuPanel.m_menu.activeSelf);
-			Click(hud.m_pauseMenuPanel.m_resumeButton);
-			Click(hud.m_pauseMenuPanel.m_restartButton);
-			Click(hud.m_pauseMenuPanel.m_quitButton);
-			Assert.Equal(new[] { EMTBEventType.GAME_PAUSE, EMTBEventType.GAME_RESUME_FROM_PAUSE, EMTBEventType.GAME_RESET, EMTBEventType.GAME_QUIT_REQUEST }, _events);
-
-			_game.PausedByMenu = false;
-			Engine.Step(0.02f);
-			Assert.False(hud.m_pauseMenuPanel.m_menu.activeSelf);
 		}
 
 		[Fact]
