@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Fenrivel.Level;
 using Fenrivel.Events.Trigger;
+using Fenrivel.Items;
 
 namespace Fenrivel.Host
 {
@@ -15,6 +16,8 @@ namespace Fenrivel.Host
 	/// and right, trick and junction, all from the category's connection to itself, and one plain
 	/// entry group from the connection of each other category asked for; with <see cref="m_tutorial"/>
 	/// also a plain TUTORIAL group for the tutorial's road.
+	/// The elephant ground's entry block and the entry blocks from it carry an
+	/// <see cref="ElephantGroundTrigger"/> over their road, starting and stopping the elephants.
 	/// </summary>
 	public static class PlaceholderBlockBuilder
 	{
@@ -155,6 +158,19 @@ namespace Fenrivel.Host
 			return new ObstacleMapping[] { mapping };
 		}
 
+		/// <summary>
+		/// A nut prefab of the given type (a blue or red nut for LevelConstructor.m_blueCoinPrefab
+		/// or m_redCoinPrefab), picked up through its trigger sphere.
+		/// </summary>
+		public static Transform BuildCoin(ItemCoin.ENutCoinType coinType)
+		{
+			GameObject coin = NewTemplate("Coin_" + coinType);
+			coin.AddComponent<SphereCollider>().isTrigger = true;
+			coin.AddComponent<ItemCoin>().m_coinType = coinType;
+			MarkAsPrefab(coin);
+			return coin.transform;
+		}
+
 		public static GameObject BuildGroup(BlockInfo.EBlockCategory category, BlockInfo.EBlockType blockType, EDifficultyScore difficulty,
 		                                    BlockInfo.EConnectionType begin, BlockInfo.EConnectionType end)
 		{
@@ -210,6 +226,13 @@ namespace Fenrivel.Host
 				{
 					AddTrigger<TrickEvent>(block.transform, "TrickEvent_" + triggers[i], RoadPosition(0.2f + 0.3f * i, turn, slope)).m_eventTrigger = triggers[i];
 				}
+			}
+			BlockInfo.EConnectionType elephantGround = GetConnection(BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT);
+			if(category == BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT ? begin != elephantGround : begin == elephantGround)
+			{
+				ElephantGroundTrigger trigger = AddTrigger<ElephantGroundTrigger>(block.transform, "ElephantGround", RoadPosition(0.5f, turn, slope));
+				trigger.m_start = category == BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT;
+				trigger.GetComponent<BoxCollider>().size = new Vector3(6.0f, 4.0f + Mathf.Abs(slope) * BLOCK_LENGTH, BLOCK_LENGTH);
 			}
 			if(blockType == BlockInfo.EBlockType.JUNCTION)
 			{
