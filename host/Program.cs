@@ -15,7 +15,8 @@ namespace Fenrivel.Host
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [--tricks] [--tutorial] [--collisions] [command; ...]
 	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
-	/// (printed after each frame it changes), tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
+	/// (printed after each frame it changes), set OBJECT Component.[member.]field VALUE (as the editor's inspector),
+	/// tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
 	/// --tricks: trick blocks carry their trick triggers, --tutorial: a new profile's first run plays the tutorial,
 	/// --collisions: riders meet the obstacles (OnCollisionEnter) and a trick block comes every 20 s, not in every block. Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
@@ -218,6 +219,17 @@ namespace Fenrivel.Host
 					return true;
 				case "watch":
 					s_Watches.Add((w[1], w[2], new string[1]));
+					return true;
+				case "set":
+					string[] names = w[2].Split('.');
+					object target = names.Skip(1).SkipLast(1).Aggregate((object)GameObject.Find(w[1])?.GetComponent(names[0]), Member);
+					System.Reflection.FieldInfo field = target?.GetType().GetField(names[^1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+					if (field == null)
+					{
+						Console.WriteLine("[host] no field " + w[2] + " on " + w[1]);
+						return false;
+					}
+					field.SetValue(target, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, w[3]) : Convert.ChangeType(w[3], field.FieldType, CultureInfo.InvariantCulture));
 					return true;
 				case "tree":
 					foreach (Transform root in w.Length > 1 ? new[] { GameObject.Find(w[1])?.transform }.Where(t => t != null) : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
