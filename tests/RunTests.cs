@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -56,6 +57,36 @@ namespace Fenrivel.Tests
 			Assert.True(Watched(run.Output, path + "m_firstInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
 			Assert.True(Watched(run.Output, path + "m_lastInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
 			Assert.Equal(new[] { "FOREST_FLAT", "FOREST_UPHILL" }, Watched(run.Output, "GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory"));
+		}
+
+		[Fact]
+		public void APowerUpIsPlacedAndRiddenThroughItsEffectLastingTheBoostersLongerTime()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-powerups"), "--scene", "NewMainMenuScene", "--seed", "6", "--collisions");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "null", "10", "null" }, Watched(run.Output, "ItemFastForward._duration"));
+			Match on = Regex.Match(run.Output, @"m_IsFastForward = True at ([0-9.]+) s"), off = Regex.Match(run.Output, @"m_IsFastForward = False at ([0-9.]+) s", RegexOptions.RightToLeft);
+			Assert.Equal(10.0, double.Parse(off.Groups[1].Value, CultureInfo.InvariantCulture) - double.Parse(on.Groups[1].Value, CultureInfo.InvariantCulture), 1);
+			Assert.DoesNotContain("Exception", run.Output);
+		}
+
+		[Fact]
+		public void BlueAndRedNutsCountTwoAndThree()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "set GameManager SkillManager.m_debugCoinSkillLevel ESL_4\nwatch GameManager GameManager.m_coinCount\nwait 20\n", "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			int[] coins = Watched(run.Output, "GameManager.m_coinCount").Select(int.Parse).ToArray();
+			Assert.Equal(new[] { 1, 2, 3 }, Enumerable.Range(1, coins.Length - 1).Select(i => coins[i] - coins[i - 1]).Distinct().OrderBy(d => d));
+		}
+
+		[Fact]
+		public void ElephantsChargeOnTheElephantGroundAndStopAfterIt()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-elephants"), "--scene", "GameScene", "--seed", "2", "--step", "0.1", "--seconds", "200");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "GameManager._elephenSpawner.m_isSpawning"));
+			Assert.Equal(new[] { "null", "9", "null" }, Watched(run.Output, "ElephentBehaviour.m_speed"));
+			Assert.DoesNotContain("Exception", run.Output);
 		}
 
 		[Fact]

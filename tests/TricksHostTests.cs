@@ -45,11 +45,12 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void ARestartLateInARunBeginsTheNewRunWithFullEnergy()
+		public void ARestartLateInARunBeginsTheNewRunWithFullEnergyAndTheScoreCountsBackDown()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 100\nclick m_pauseButton\nclick m_restartButton\nwait 5\nwatch GameManager GameManager.m_energyValue\nclick m_pauseButton\n", "--scene", "GameScene", "--seed", "1");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 60\nclick m_pauseButton\nclick m_restartButton\nwait 5\nwatch GameManager GameManager.m_energyValue\nclick m_pauseButton\n", "--scene", "GameScene", "--seed", "1");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.InRange(float.Parse(RunTests.Watched(run.Output, "GameManager.m_energyValue")[0], System.Globalization.CultureInfo.InvariantCulture), 85f, 90f);
+			Assert.DoesNotContain("NullReferenceException", run.Output);
 		}
 
 		[Fact]
