@@ -47,8 +47,10 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void ARestartLateInARunBeginsTheNewRunWithFullEnergyAndTheScoreCountsBackDown()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 60\nclick m_pauseButton\nclick m_restartButton\nwait 5\nwatch GameManager GameManager.m_energyValue\nclick m_pauseButton\n", "--scene", "GameScene", "--seed", "1");
+			// By 100 s seed 1 rides a later environment pattern; the restart goes back to the first.
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 100\nclick m_pauseButton\nclick m_restartButton\nwait 5\nwatch GameManager GameManager.m_energyValue\nwatch GameManager GameManager.m_gameManagerState\nclick m_pauseButton\n", "--scene", "GameScene", "--seed", "1");
 			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal("RUN", RunTests.Watched(run.Output, "GameManager.m_gameManagerState")[0]);
 			Assert.InRange(float.Parse(RunTests.Watched(run.Output, "GameManager.m_energyValue")[0], System.Globalization.CultureInfo.InvariantCulture), 85f, 90f);
 			Assert.DoesNotContain("NullReferenceException", run.Output);
 		}

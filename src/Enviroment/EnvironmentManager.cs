@@ -819,8 +819,8 @@ ECT_VOCALNO,
 			_currentPatternDifficulty = 0;
 			_nextPatternDifficulty = 0;
 
-			// m_startGameLevel is used as an entry index inside pack 0, pattern 0. The random
-			// pattern index is not cleared here, so a pattern chosen in the previous run is kept.
+			// m_startGameLevel is used as an entry index inside pack 0, pattern 0.
+			_currentRandomPatternIdx = 0;
 			_currentEnvironmentPatternEntryIndex = m_startGameLevel;
 
 			EnvironmentPatternInfo.PatternInfoEntry entry;
