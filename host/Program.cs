@@ -194,6 +194,24 @@ namespace Fenrivel.Host
 						Click(go);
 					}
 					return true;
+				case "select":
+				case "slide":
+					GameObject widget = GameObject.Find(w[1]);
+					if (widget == null)
+					{
+						Console.WriteLine("[host] no active object " + w[1]);
+						return false;
+					}
+					if (w[0] == "select")
+					{
+						widget.GetComponent<UIPopupList>().selection = string.Join(' ', w.Skip(2));
+					}
+					else
+					{
+						widget.GetComponent<UISlider>().sliderValue = Num(w[2]);
+					}
+					Frame();
+					return true;
 				case "key":
 					KeyCode key = Enum.Parse<KeyCode>(w[1], true);
 					if (w[2] != "up")

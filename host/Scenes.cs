@@ -28,7 +28,8 @@ namespace Fenrivel.Host
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
 		/// array element each; any other component is added), "pos=x,y,z" (its local position),
 		/// "/Root[/path]" (that object of the scene instead of a placeholder), "*Name" (the host's art
-		/// of that name, see Art). For a field holding assets it is their Resources paths (a folder:
+		/// of that name, see Art); "under=/Root/path" in a root's types places it under that object, and a type named again
+		/// adds another component of it, whose fields are set as "Type2.field=value". For a field holding assets it is their Resources paths (a folder:
 		/// all its assets); for an AnimationCurve "T0 V0 T1 V1", a straight line. For other fields
 		/// it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with. Roots wake and start in their order, so
@@ -37,12 +38,14 @@ namespace Fenrivel.Host
 		/// </summary>
 		private static readonly (string Name, string[] Roots)[] Table =
 		{
-			("ChoosingLanguageScene", new[] { Ui, "ChoosingLanguageHUD: ChoosingLanguageHUD | _hudParent=off; _englishButton=in _hudParent; _malayButton=in _hudParent" }),
+			("ChoosingLanguageScene", new[] { Ui, "MusicMenu: AudioSource MusicMenu", "ChoosingLanguageHUD: ChoosingLanguageHUD | _hudParent=off; _englishButton=in _hudParent; _malayButton=in _hudParent" }),
 			("SplashScene", new[] { Ui, "SplashScreenHUD: SplashScreenHUD | m_firstTweenAlpha=off; m_secondTweenAlpha=off" }),
-			("TitleScene", new[] { Ui, "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
-			("NewMainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "ItemBuyHUD: ItemBuyHUD prefab @HUDPopup | _buyButton=+ButtonCallBack", "TrickCard: TrickCard prefab",
+			("TitleScene", new[] { Ui, "MusicMenu: AudioSource MusicMenu", "LoginPanel: LoginPanel | _fbLoginButtons=in _goPlayLoginButtonPanel; _gpLoginButtons=in _goPlayLoginButtonPanel; _popUpManager.m_popups=+GTokenLoginPopup" }),
+			("NewMainMenuScene", new[] { Ui, "MusicMenu: AudioSource MusicMenu", "UIAudioManager: AudioSource AdjustAudioAccrodToAudioSetting UIAudioManager | m_audioSource=/UIAudioManager; m_audioType=SOUND_EFFECT; _audioSource=/UIAudioManager", "ItemBuyHUD: ItemBuyHUD prefab @HUDPopup | _buyButton=+ButtonCallBack", "TrickCard: TrickCard prefab",
 				"RankRow: NewMainMenuRankHUD prefab", "OutfitBuyHUD: OutfitBuyHUD prefab | _buyButton._imageButton=+UISprite",
-				"PopupManager#PopupManager: PopupManager | m_popups=+NotEnoughCoinsPopUp +AnimationPopup +ItemShopPopup +MessagePopUp +GetOutfitPopup +SettingMainMenuPopup +GameCenterPopUp +BikeUpgradePopup +TrickLearnConfirmPopup +TrickGetPopUp +GetBroosterRewardPopup +RedeemItemPopUp +RedeemCodeSubmitPopup +GoPlayAddFriendPopUp +GameLoginMessagePopup +GameLoginWarningPopup +GameReviewPopup; m_popups._heartsTextStringKey=NextProteinBarTime; m_popups._coinsTextStringKey=NotEnoughCoins; m_popups._diamondsTextStringKey=NotEnoughDiamonds; m_popups._itemBuyHUDPrefab=/ItemBuyHUD; m_popups.m_newMainMenuHUD=/NewMainMenuHUD; m_popups._currentLevelSkillLabel=+TweenAlpha; m_popups._nextLevelSkillLabel=+TweenAlpha",
+				"PopupManager#PopupManager: PopupManager | m_popups=+NotEnoughCoinsPopUp +AnimationPopup +ItemShopPopup +MessagePopUp +GetOutfitPopup +SettingMainMenuPopup +GameCenterPopUp +BikeUpgradePopup +TrickLearnConfirmPopup +TrickGetPopUp +GetBroosterRewardPopup +RedeemItemPopUp +RedeemCodeSubmitPopup +GoPlayAddFriendPopUp +GameLoginMessagePopup +GameLoginWarningPopup +GameReviewPopup +SpecialOfferPopUp; m_popups._heartsTextStringKey=NextProteinBarTime; m_popups._coinsTextStringKey=NotEnoughCoins; m_popups._diamondsTextStringKey=NotEnoughDiamonds; m_popups._itemBuyHUDPrefab=/ItemBuyHUD; m_popups.m_newMainMenuHUD=/NewMainMenuHUD; m_popups._currentLevelSkillLabel=+TweenAlpha; m_popups._nextLevelSkillLabel=+TweenAlpha; m_popups._alwaysShowControlScreenCheckBox=+ButtonCallBack; m_popups.m_restoreTransaction=/RestoreTransactionButton",
+				"ChangeLanguageButton: UIButton UIButtonMessage under=/PopupManager/SettingMainMenuPopup | target=/PopupManager/SettingMainMenuPopup; functionName=OnChangeLanguageClick", "RestoreTransactionButton: ButtonCallBack UIButtonMessage under=/PopupManager/SettingMainMenuPopup | target=/PopupManager/SettingMainMenuPopup; functionName=OnRestoreTransactionClick",
+				"SpecialContent: NewMainMenuSpecialContent | _popupManager=/PopupManager; _firstShowDisableAdPlayCount=1; _disableAd=IAPItems/Diamonds/RemoveAds; _starterPack=none", "SpecialPromotionButton: ButtonCallBack SpecialPromotionButton | _popupManager=/PopupManager; _starterPack=none", "AdDisableButton: AdDisableButton | _popupManager=/PopupManager",
 				"RightButtons: NewMainMenuRightButtonsPanel | _bikeShopButton=+ButtonCallBack; _outfitterButton=+ButtonCallBack",
 				"ModelHUD: NewMainMenuModelHUD | _humanGO=+CharacterCustomization; _bikeGO=+BikeCustomization; _bikeCheckBox.mChecked=False; _humanCheckBox.mChecked=False; _rightButtonPanel=/RightButtons; _newMainMenuHUD=/NewMainMenuHUD; _customizeSerialization._characterCustomization=/ModelHUD/_humanGO; _customizeSerialization._bikeCustomization=/ModelHUD/_bikeGO",
 				"HeartBar: NewMainMenuHeartBar | _countLightList=+UISprite +UISprite +UISprite +UISprite +UISprite", "CoinBar: NewMainMenuCoinBar", "DiamondBar: NewMainMenuDiamondBar", "AddFriend: NewMainMenuAddFriendButton | _popupManager=/PopupManager", "ResetCountdown: NewMainMenuResetCountdownHUD",
@@ -62,18 +65,22 @@ namespace Fenrivel.Host
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=*tutorialOff",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: UIRoot HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu; m_racingRank.m_numberOneSymbol=+UISprite; m_gestureHUD=+GestureRegconizer; m_gestureHUD.m_prefabGesturePoint=+BoxCollider; m_gestureHUD.m_progressBar=*progressBar; m_trickButtonPanel=none", "GestureManager: GestureManager | m_gestureHUD=/HUDManager/m_gestureHUD; m_gestureRegconizer=/HUDManager/m_gestureHUD", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
 				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
-			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
+			("NewScoreSummary", new[] { Ui, "UIAudioManager: AudioSource AdjustAudioAccrodToAudioSetting UIAudioManager | m_audioSource=/UIAudioManager; m_audioType=SOUND_EFFECT; _audioSource=/UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
 			("NewRankScene", new[] { Ui, "NewRankHUD: NewRankHUD | _rankHUDPrefab._explosionDrop=off; _playerRankHUD=+Rigidbody; _playerRankHUD._destroyWhenOutsideScreen=False; _friendPos=+Transform +Transform +Transform +Transform +Transform; _newRankInfoHUD._nextButton=+ButtonCallBack; _newRankInfoHUD._bragButton=+ButtonCallBack" }),
-			("CustomizationScene", new[] { Ui, "UIAudioManager: UIAudioManager", "VirtualGoodHud: VirtualGoodHud prefab | m_outfitPanel=/OutfitPanel; m_equipBuyButton.m_virtualGoodHud=/VirtualGoodHud; m_equipBuyButton.m_uiImageButton=+UISprite", "ColorButton: UISprite ButtonCallBack prefab",
+			("CustomizationScene", new[] { Ui, "MusicMenu: AudioSource MusicMenu", "UIAudioManager: AudioSource AdjustAudioAccrodToAudioSetting UIAudioManager | m_audioSource=/UIAudioManager; m_audioType=SOUND_EFFECT; _audioSource=/UIAudioManager", "VirtualGoodHud: VirtualGoodHud prefab | m_outfitPanel=/OutfitPanel; m_equipBuyButton.m_virtualGoodHud=/VirtualGoodHud; m_equipBuyButton.m_uiImageButton=+UISprite", "ColorButton: UISprite ButtonCallBack prefab",
 				"PopupManager#PopupManager: PopupManager | m_popups=+SimpleCustomizeConfirmPopup +AdvanceCustomizeConfirmPopup +VirtualEconomicConfirmBuyColorPopup +VirtualEconomicGoToIAPPopup",
 				"ModelPanel: ModelPanel | _bikeCustomization=+BikeCustomization; _characterCustomization=+CharacterCustomization",
 				"OutfitPanel: OutfitPanel | _prefabVirtualGoodHud=/VirtualGoodHud; _customizationTabManager.m_characterTabManager._defaultTab=+UIPartTabButton; _customizationTabManager.m_characterTabManager._defaultTab._modelPart=SHIRT; _customizationTabManager.m_bikeTabManager._defaultTab=+UIPartTabButton; _customizationTabManager.m_bikeTabManager._defaultTab._modelPart=BIKE_FRAME",
 				"ColorTabs: BoxCollider ColorTabButton ColorTabManager | m_colorMask=RED; _enable=True; _active=True; m_virtualEconomicHUD=/VirtualEconomicHUD",
 				"ColorPanel: ColorPanel | _colorTabManager=/ColorTabs; _outfitPanel=/OutfitPanel; _modelPanel=/ModelPanel; _popupManager=/PopupManager; _colorButtonPrefab=/ColorButton",
 				"VirtualEconomicHUD: VirtualEconomicHUD | _popupManager=/PopupManager; _colorPanel=/ColorPanel; _modelPanel=/ModelPanel; _outfitPanel=/OutfitPanel; _customizeSerialization._characterCustomization=/ModelPanel/_characterCustomization; _customizeSerialization._bikeCustomization=/ModelPanel/_bikeCustomization" }),
-			("MainMenuScene", new[] { Ui, "UIAudioManager: UIAudioManager", "BundleVersionChecker#BundleVersionChecker: BundleVersionChecker", "LoadingSceneHUD: LoadingSceneHUD",
-				"PopupManager#PopupManager: PopupManager | m_popups=+SummaryLastWeekWinnerHUD +NewVersionNoticeHUD +SettingMainMenuPopup; m_popups._leaderboardRowHUDs=+FacebookLeaderboardRowHUD +FacebookLeaderboardRowHUD +FacebookLeaderboardRowHUD",
+			("MainMenuScene", new[] { Ui, "MusicMenu: AudioSource MusicMenu", "UIAudioManager: AudioSource AdjustAudioAccrodToAudioSetting UIAudioManager | m_audioSource=/UIAudioManager; m_audioType=SOUND_EFFECT; _audioSource=/UIAudioManager", "BundleVersionChecker#BundleVersionChecker: BundleVersionChecker", "LoadingSceneHUD: LoadingSceneHUD",
+				"PopupManager#PopupManager: PopupManager | m_popups=+SummaryLastWeekWinnerHUD +NewVersionNoticeHUD +SettingMainMenuPopup; m_popups._leaderboardRowHUDs=+FacebookLeaderboardRowHUD +FacebookLeaderboardRowHUD +FacebookLeaderboardRowHUD; m_popups._alwaysShowControlScreenCheckBox=+ButtonCallBack; m_popups.m_restoreTransaction=/RestoreTransactionButton",
+				"ChangeLanguageButton: UIButton UIButtonMessage under=/PopupManager/SettingMainMenuPopup | target=/PopupManager/SettingMainMenuPopup; functionName=OnChangeLanguageClick", "RestoreTransactionButton: ButtonCallBack UIButtonMessage under=/PopupManager/SettingMainMenuPopup | target=/PopupManager/SettingMainMenuPopup; functionName=OnRestoreTransactionClick",
 				"MainMenuHUD: MainMenuHUD | m_popupManager=/PopupManager; m_loadingSceneHUD=/LoadingSceneHUD; _doSummaryLastWeek=True",
+				"FriendRootHUD: FriendRootHUD | m_popUpManager=/PopupManager; m_friendLeaderboardHUD.m_topScoreRowHUDs=+FriendLeaderboardRowHUD +FriendLeaderboardRowHUD +FriendLeaderboardRowHUD +FriendLeaderboardRowHUD; m_friendRankRacing._racingTrack._backgroundSpriteTransform=*racingTrack; m_friendRankRacing._racingTrack._normalizePoints=*racingPoints; m_background=+UISprite; m_facebookLoginCallback=/FacebookLoginButton; m_facebookLoginImageButton=/FacebookLoginButton; m_facebookLogoutCallback=/FacebookLogoutButton; m_facebookLogoutImageButton=/FacebookLogoutButton",
+				"FacebookLoginButton: ButtonCallBack UIImageButton UIButtonMessage UIButtonMessage under=/FriendRootHUD | target=/FriendRootHUD; functionName=OnFacebookLoginPress; UIButtonMessage2.target=/MainMenuHUD/m_profilePanel; UIButtonMessage2.functionName=OnFBLoginClick",
+				"FacebookLogoutButton: ButtonCallBack UIImageButton UIButtonMessage UIButtonMessage under=/FriendRootHUD | target=/FriendRootHUD; functionName=OnFacebookLogoutPress; UIButtonMessage2.target=/MainMenuHUD/m_profilePanel; UIButtonMessage2.functionName=OnFBLogoutClick",
 				"ShopButton: ShopButton", "SlotScreenButton: SlotScreenButton", "CustomizationButton: CharacterCustomizationScreenButton", "AddCoinsButton: AddCoinsButton", "ResetPlayerButton: ResetPlayerButton" }),
 			("ShopScene", new[] { Ui }),
 			("SlotScene", new[] { Ui }),
@@ -90,6 +97,8 @@ namespace Fenrivel.Host
 			["startupGroup"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlockGroup() },
 			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),
 			["trickGap"] = () => new object[] { RoadGround.m_collisions ? 20f : 0f },
+			["racingTrack"] = () => { Transform track = new GameObject("_backgroundSpriteTransform").transform; track.localScale = new Vector3(1000f, 300f, 1f); return new object[] { track }; },
+			["racingPoints"] = () => new object[] { Vector3.zero, Vector3.one },
 			["progressBar"] = () => { UISlider bar = new GameObject("m_progressBar").AddComponent<UISlider>(); new GameObject("Foreground", typeof(UISprite)).transform.parent = bar.transform; return new object[] { bar }; },
 		};
 
@@ -140,6 +149,7 @@ namespace Fenrivel.Host
 			s_Built.Clear();
 			List<(Component, Dictionary<string, string>)> fills = new List<(Component, Dictionary<string, string>)>();
 			List<GameObject> off = new List<GameObject>();
+			List<(GameObject, string)> moves = new List<(GameObject, string)>();
 			foreach (string spec in roots)
 			{
 				string[] parts = spec.Split('|');
@@ -159,15 +169,24 @@ namespace Fenrivel.Host
 					Engine.MarkAsPrefab(go);
 				}
 				Apply(go, types, null);
-				foreach (string typeName in types.Where(t => char.IsLetter(t[0])).Except(new[] { "off", "prefab", "ortho" }))
+				List<string> seen = new List<string>();
+				foreach (string typeName in types.Where(t => char.IsLetter(t[0]) && !t.Contains('=')).Except(new[] { "off", "prefab", "ortho" }))
 				{
 					Type type = Find(typeName);
-					Component c = type == null ? null : go.GetComponent(type) ?? go.AddComponent(type);
+					int n = seen.Count(t => t == typeName);
+					seen.Add(typeName);
+					Component c = type == null ? null : n > 0 ? go.AddComponent(type) : go.GetComponent(type) ?? go.AddComponent(type);
 					if (c != null)
 					{
 						Dress(go, type);
-						fills.Add((c, set));
+						string again = typeName + (n + 1) + ".";
+						fills.Add((c, n == 0 ? set : set.Where(e => e.Key.StartsWith(again)).ToDictionary(e => e.Key.Substring(again.Length), e => e.Value)));
 					}
+				}
+				string under = types.FirstOrDefault(t => t.StartsWith("under="));
+				if (under != null)
+				{
+					moves.Add((go, under.Substring(6)));
 				}
 				s_Built.Add(go);
 				if (types.Contains("off"))
@@ -178,6 +197,12 @@ namespace Fenrivel.Host
 			foreach ((Component c, Dictionary<string, string> set) in fills)
 			{
 				Fill(c, c.gameObject, "", 0, set);
+			}
+			foreach ((GameObject go, string path) in moves)
+			{
+				GameObject parent = (GameObject)Ref(path, typeof(GameObject));
+				go.transform.SetParent(parent.transform, false);
+				go.layer = parent.layer;
 			}
 			foreach (GameObject go in s_Built.Except(off))
 			{

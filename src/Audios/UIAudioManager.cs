@@ -1,9 +1,13 @@
+using Fenrivel.Factory;
+using Fenrivel.Setting;
 using UnityEngine;
 
 namespace Fenrivel.Audios
 {
 	/// <summary>
-	/// Plays the menu sounds on one AudioSource; the scene object is named "UIAudioManager".
+	/// Plays the menu sounds on one AudioSource; the scene object is named "UIAudioManager". The
+	/// callers play without asking the audio setting: a sound muted there is not played (the
+	/// high-score music follows the music setting, the rest the sound-effect setting).
 	/// </summary>
 	public class UIAudioManager : MonoBehaviour
 	{
@@ -46,7 +50,7 @@ namespace Fenrivel.Audios
 
 		public void PlayHighScoreMusic()
 		{
-			Play(_highScoreMusic);
+			Play(_highScoreMusic, true);
 		}
 
 		public void PlayScoreCountSound()
@@ -67,9 +71,10 @@ namespace Fenrivel.Audios
 			}
 		}
 
-		private void Play(AudioClip clip)
+		private void Play(AudioClip clip, bool music = false)
 		{
-			if (clip != null && _audioSource != null)
+			MTBAudioSettingContainer audioSetting = ApplicationFactory.GetAudioSetting();
+			if (clip != null && _audioSource != null && !(music ? audioSetting.m_muteMusic : audioSetting.m_muteSoundEffect))
 			{
 				_audioSource.PlayOneShot(clip);
 			}

@@ -115,9 +115,16 @@ namespace Fenrivel.HUD.NewMainMenuHUD.ItemShop
 		}
 
 
+		/// <summary>
+		/// Like the complete path, nothing happens before Setting received a PopupManager (a
+		/// purchase started by the remove-ads offer while the shop was never opened).
+		/// </summary>
 		private void OnPurchaseInAppPurchaseStop(IProduct purchaseableItem)
 		{
-			_popupManager.ShowPopup(typeof(ItemShopPopup), _shopType, _popupManager, _onOpenDiamondsShopAction, _onOpenGetOutfittPopup);
+			if (_popupManager != null)
+			{
+				_popupManager.ShowPopup(typeof(ItemShopPopup), _shopType, _popupManager, _onOpenDiamondsShopAction, _onOpenGetOutfittPopup);
+			}
 		}
 
 
