@@ -170,7 +170,7 @@ namespace Fenrivel.Host
 				}
 				Apply(go, types, null);
 				List<string> seen = new List<string>();
-				foreach (string typeName in types.Where(t => char.IsLetter(t[0]) && !t.Contains('=')).Except(new[] { "off", "prefab", "ortho" }))
+				foreach (string typeName in types.Where(t => char.IsLetter(t[0]) && !t.Contains('=') && !new[] { "off", "prefab", "ortho" }.Contains(t)))
 				{
 					Type type = Find(typeName);
 					int n = seen.Count(t => t == typeName);
