@@ -28,9 +28,9 @@ namespace Fenrivel.Host
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
 		/// array element each; any other component is added), "pos=x,y,z" (its local position),
 		/// "/Root[/path]" (that object of the scene instead of a placeholder), "*Name" (the host's art
-		/// of that name, see Art); "under=/Root/path" in a root's types places it under that object, and a type named again
-		/// adds another component of it, whose fields are set as "Type2.field=value". For a field holding assets it is their Resources paths (a folder:
-		/// all its assets); for an AnimationCurve "T0 V0 T1 V1", a straight line. For other fields
+		/// of that name, see Art). "under=/Root/path" among a root's types places it under that
+		/// object; a type named twice adds a second component, whose fields are "Type2.field=value".
+		/// For a field holding assets it is their Resources paths (a folder: all its assets); for an AnimationCurve "T0 V0 T1 V1", a straight line. For other fields
 		/// it is the value. A placeholder for a field named "...Prefab..." is a prefab template.
 		/// The first scene is the one the player starts with. Roots wake and start in their order, so
 		/// GameScene's LevelConstructor and Player come before GameManager, which uses them; its

@@ -144,7 +144,7 @@ namespace Fenrivel.Tests
 		{
 			string data = HostTests.NewDataFolder();
 			string output = Example(data, "outfitter");
-			Assert.Contains("\"NotEnoughCoins\"", After(output, "tree NotEnoughCoinsPopUp"));
+			Assert.Contains("\"Not enough coins. Get more?\"", After(output, "tree NotEnoughCoinsPopUp"));
 			Assert.Contains("\"Owned\"", After(output, "tree Outfitter"));
 			Assert.Contains("\"Diamond\":1,", Saved(data));
 			Assert.Contains("\"HELMET\":\"Rider_Collector_Helmet_Male\"", Saved(data));
@@ -179,6 +179,46 @@ namespace Fenrivel.Tests
 			Assert.Contains("\"Coin\":300,", Saved(data));
 			Assert.Contains("\"1\"", After(output, "tree _broosterButtons"));
 			Assert.Contains("\"200\"", After(output, "tree CoinBar"));
+		}
+
+		[Fact]
+		public void TheSettingsSaveTheControlScreenBoxAndTheListsChoicesAndMuteTheSourcesAlsoAfterARestart()
+		{
+			string data = HostTests.NewDataFolder();
+			string output = Example(data, "controls");
+			Assert.Contains("\"InputType\":1,\"IsSetInputForFirstTime\":true,\"IsSetAlwaysShowControlScreen\":false", Saved(data, "inputSetting.json"));
+			Assert.Contains("\"GraphicLevel\":0", Saved(data, "graphicSetting.json"));
+			Assert.Contains("[host] UIAudioManager AudioSource.mute = True", output);
+			Assert.DoesNotContain("[scene] ChoosingControlScene", output);
+			string next = Run(data, "watch MusicMenu AudioSource.mute\nwatch UIAudioManager AudioSource.mute\nwait 0.5\nclick _settingButtons\nwait 0.5\nclick _alwaysShowControlScreenCheckBox\nclick m_okButtonPress\nclick _readyButton\nclick _playButton\nuntil-scene ChoosingControlScene 5\n");
+			Assert.Contains("[host] MusicMenu AudioSource.mute = True at 0.0 s", next);
+			Assert.Contains("[host] UIAudioManager AudioSource.mute = True at 0.0 s", next);
+		}
+
+		[Fact]
+		public void TheLanguageIsChangedFromTheSettingsAndTheUpgradeAndBoosterLabelsAreInMalay()
+		{
+			string output = Example(HostTests.NewDataFolder(), "language");
+			Assert.Contains("_itemName (UILabel) \"Tenaga 2\"", output);
+			Assert.Contains("_descUpper (UILabel) \"Mulakan larian dengan pecutan.\"", output);
+		}
+
+		[Fact]
+		public void AfterTheFirstRunTheMenuOffersToRemoveAdsAndTheUnpaidPurchaseIsDeclined()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-offer"), "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			Assert.Contains("_titleLabel (UILabel) \"Remove Ads\"", run.Output);
+			Assert.Contains("removeadvert declined", After(run.Output, "click SpecialOfferPopUp/_buyButton"));
+		}
+
+		[Fact]
+		public void TheOlderMainMenusFriendsPanelShowsTheFriendAndItsLogOutLogsThePlayerOut()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "mainmenu-friends"));
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			Assert.Contains("m_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree m_friendLeaderboardHUD"));
+			Assert.Contains("m_logInCompleted = False", After(run.Output, "click FacebookLogoutButton"));
 		}
 	}
 }
