@@ -59,6 +59,13 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void BackOnTheTitleALogInStillRuns()
+		{
+			string output = Run(HostTests.NewDataFolder(), "wait 1\nkey Escape tap\nuntil-scene TitleScene 5\nwait 2\nclick _fbLoginButtons[0]\nuntil-object _enterGameButton 30\n");
+			Assert.Contains("[scene] TitleScene", output);
+		}
+
+		[Fact]
 		public void PlaySpendsAHeartAndGoesToTheControlChoice()
 		{
 			string output = Example(HostTests.NewDataFolder(), "play");

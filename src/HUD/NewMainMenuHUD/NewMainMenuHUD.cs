@@ -573,6 +573,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         {
             me_onNewMainMenuStateChange = null;
             _mainMenuLeaderboardHUD.OnDestroy();
+            ApplicationFactory.GetGameOnlineManager().SetGameLogInPopupManager(null);
         }
     }
 }
