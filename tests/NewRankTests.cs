@@ -16,16 +16,17 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void LoggedInARunPassingAFriendOpensTheNewRankScreenThenTheMenusBoardHoldsThePlayerAboveHer()
+		public void LoggedInARunPassingAFriendOpensTheNewRankScreenWithTheRankOfTheMenusBoardWhichHoldsThePlayerAboveHer()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "run-racing", "after-run-friends"), "--seconds", "400");
+			string script = HostTests.Examples("menu-friends", "run-racing", "after-run-friends").Replace("friend Ann 20000\n", "friend Ann 20000\nfriend Cara 900000\n");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), script, "--seconds", "400");
 			Assert.True(run.Code == 0, run.Output);
 			string board = run.Output.Substring(run.Output.IndexOf("> tree NewRankHUD"));
-			Assert.Contains("_rankHUDPrefab(Clone) (PlayerNewRankHUD)\n      _profilePicture (UITexture)\n      _rankLabel (UILabel) \"2\"", board.Replace("\r", ""));
+			Assert.Contains("_rankHUDPrefab(Clone) (PlayerNewRankHUD)\n      _profilePicture (UITexture)\n      _rankLabel (UILabel) \"3\"", board.Replace("\r", ""));
 			Assert.Contains("_surpassedNumber (UILabel) \"1\"", board);
-			Assert.Contains("_rankNumber (UILabel) \"1\"", board);
+			Assert.Contains("_rankNumber (UILabel) \"2\"", board);
 			string menu = run.Output.Substring(run.Output.IndexOf("> tree _uiGrid", run.Output.IndexOf("> click _nextButton")));
-			Assert.Matches("_nameLabel \\(UILabel\\) \"facebook_s...\"(.|\\n)*_rankLabel \\(UILabel\\) \"1\"(.|\\n)*_nameLabel \\(UILabel\\) \"Ann\"(.|\\n)*_rankLabel \\(UILabel\\) \"2\"", menu);
+			Assert.Matches("_nameLabel \\(UILabel\\) \"facebook_s...\"(.|\\n)*_rankLabel \\(UILabel\\) \"2\"(.|\\n)*_nameLabel \\(UILabel\\) \"Ann\"(.|\\n)*_rankLabel \\(UILabel\\) \"3\"", menu);
 		}
 	}
 }

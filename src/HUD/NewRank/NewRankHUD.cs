@@ -69,9 +69,9 @@ namespace Fenrivel.HUD.NewRank
             // the screen can still animate.
             if (_facebookManager.m_isLogin)
             {
-                // Value throws if the current user has no weekly score, so a logged-in player is
-                // assumed to have one.
-                _currentScore = _facebookLeaderboardManager.GetCurrentUserScore(ELeaderboardTimestamp.THIS_WEEK).Value;
+                // Value throws if the current user has no score on the board listed below, so a
+                // logged-in player is assumed to have one.
+                _currentScore = _facebookLeaderboardManager.GetCurrentUserScore(_facebookLeaderboardManager.m_leaderboardType == ELeaderboardType.FB_WEEKLY ? ELeaderboardTimestamp.THIS_WEEK : ELeaderboardTimestamp.GLOBAL_THIS_MONTH).Value;
                 _scores = _facebookLeaderboardManager.GetCurrentScores();
 
                 OnlineScoreObj? previousResult = _facebookLeaderboardManager.GetPreviousUserScore(ELeaderboardTimestamp.THIS_WEEK);
