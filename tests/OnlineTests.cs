@@ -280,7 +280,7 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void ARedeemCodeGivesItsDiamondsOnceAndAnUnknownCodeIsInvalid()
+		public void ARedeemCodeGivesItsDiamondsOnceSavedAndAnUnknownCodeIsInvalid()
 		{
 			LogIn();
 			RedeemItemPopUp reward = Make<RedeemItemPopUp>();
@@ -299,6 +299,7 @@ namespace Fenrivel.Tests
 			Assert.Equal(new[] { "Success", "Used", "Invalid" }, answers);
 			Assert.Equal(diamonds + 50, profile.m_wrenchCoin);
 			Assert.True(reward.m_show);
+			Until(() => (uint?)JObject.Parse(Server("/getPlayerProfile", Session("GPfriend") + "&profile_id=" + _me))["Diamond"] == diamonds + 50, "the saved diamonds");
 		}
 
 		[Fact]

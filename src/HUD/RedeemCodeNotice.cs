@@ -52,6 +52,7 @@ namespace Fenrivel.HUD
 				{
 					int diamonds = Convert.ToInt32(answer["Diamond"]);
 					ApplicationFactory.GetLocalPlayerProfile().AddCoins(0, (uint)diamonds);
+					ApplicationFactory.GetLocalPlayerProfile().SaveProfile();
 					_pendingDiamonds.Add(diamonds);
 				}
 			}
