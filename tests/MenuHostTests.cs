@@ -136,7 +136,7 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void TheItemShopSellsAHeartForDiamondsRefusesWhenShortAndCreditsNoUnpaidDiamonds()
+		public void TheItemShopSellsAHeartForDiamondsRefusesWhenShortAndCreditsNoUnpaidDiamondsLeavingTheShopOpen()
 		{
 			string data = HostTests.NewDataFolder();
 			string output = Example(data, "itemshop");
@@ -144,6 +144,7 @@ namespace Fenrivel.Tests
 			Assert.Contains("\"HeartCount\":6,", Saved(data));
 			Assert.Contains("declined", output);
 			Assert.Contains("_countLabel (UILabel) \"3\"", After(output, "tree DiamondBar"));
+			Assert.Contains("\"Diamond Shop\"", After(output, "tree ItemShopPopup"));
 		}
 
 		[Fact]

@@ -63,9 +63,11 @@ namespace Fenrivel.Tests
 				Engine.Step(0.02f);
 
 				go.SendMessage("OnClick");
+				Engine.Step(0.02f);
 				Assert.False(ApplicationFactory.ShouldDisableAd());
 				StandInStore.PayNextPurchase();
 				go.SendMessage("OnClick");
+				Engine.Step(0.02f);
 				Assert.True(ApplicationFactory.ShouldDisableAd());
 				Assert.True(ApplicationFactory.GetIAPManager().GetProduct(ApplicationFactory.REMOVE_AD_ID).m_hasReceipt);
 			}

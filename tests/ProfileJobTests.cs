@@ -305,15 +305,18 @@ namespace Fenrivel.Tests
 			};
 
 			store.StartPurchaseProcess("diamond_pack_50");
+			Engine.Step(0.02f);
 			Assert.Equal(5u, profile.m_wrenchCoin);
 
 			StandInStore.PayNextPurchase();
 			store.StartPurchaseProcess("diamond_pack_50");
+			Engine.Step(0.02f);
 			Assert.Equal(5u + 55, profile.m_wrenchCoin);
 			Assert.False(profile.m_adDisabled);
 
 			StandInStore.PayNextPurchase();
 			store.StartPurchaseProcess(ApplicationFactory.REMOVE_AD_ID);
+			Engine.Step(0.02f);
 			Assert.True(profile.m_adDisabled);
 			Assert.True(store.HasAnyPurchase());
 

@@ -49,6 +49,7 @@ namespace Fenrivel.Tests
 			store.me_onPurchaseResult += (error, product) => { result = error; resultProduct = product; };
 
 			store.StartPurchaseProcess("diamond_pack_10");
+			Engine.Step(0.02f);
 
 			Assert.Equal("PaymentDeclined", result);
 			Assert.Equal("diamond_pack_10", resultProduct.m_mainID);

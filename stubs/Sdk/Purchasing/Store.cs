@@ -234,12 +234,45 @@ namespace UnityEngine.Purchasing
 		}
 
 		/// <summary>
-		/// Declines with PaymentDeclined, unless a test has called StandInStore.PayNextPurchase: then the product
-		/// gets a transaction id and a stand-in receipt and goes to ProcessPurchase.
+		/// Answers later, as a store does, from its next Update in the frame loop: declines with PaymentDeclined,
+		/// unless a test has called StandInStore.PayNextPurchase: then the product gets a transaction id and a
+		/// stand-in receipt and goes to ProcessPurchase.
 		/// </summary>
 		public void InitiatePurchase(Product product)
 		{
-			if (!StandInStore.TakePaidPurchase())
+			bool paid = StandInStore.TakePaidPurchase();
+			if (_pump == null)
+			{
+				GameObject go = new GameObject("Unity IAP stand-in");
+				UnityEngine.Object.DontDestroyOnLoad(go);
+				_pump = go.AddComponent<Pump>();
+			}
+			_pump.m_pending.Add(() => Answer(product, paid));
+		}
+
+		private static Pump _pump;
+
+		/// <summary>
+		/// Runs the answers held since its last Update.
+		/// </summary>
+		private sealed class Pump : MonoBehaviour
+		{
+			public readonly List<Action> m_pending = new List<Action>();
+
+			private void Update()
+			{
+				List<Action> due = new List<Action>(m_pending);
+				m_pending.Clear();
+				foreach (Action action in due)
+				{
+					action();
+				}
+			}
+		}
+
+		private void Answer(Product product, bool paid)
+		{
+			if (!paid)
 			{
 				Debug.Log("[Unity IAP stand-in] purchase of " + product.definition.id + " declined: no billing");
 				_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
