@@ -9,7 +9,8 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 	/// <summary>
 	/// Face-up cards of the tricks that may go into a slot: unlocked tricks the player owns or that
 	/// are free, less those already in a slot. Picking one puts it in the slot being changed
-	/// (slot 0 unless a slot was chosen), saves the profile and goes back to the trick shop.
+	/// (slot 0 unless a slot was chosen), saves the profile and goes back to the trick shop, whose slot
+	/// panel then shows it.
 	/// </summary>
 	public class TrickInventoryPanel : MonoBehaviour
 	{
@@ -79,6 +80,10 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 			profile.SaveProfile();
 			_slot = 0;
 			_newMainMenu.ChangeState(ENewMainMenuState.TRICKSHOP);
+			// The slot panel fills its cards in OnEnable and stays on through the inventory, so it is
+			// turned off and on again to show the new trick.
+			_trickSlotPanel.gameObject.SetActive(false);
+			_trickSlotPanel.gameObject.SetActive(true);
 		}
 	}
 }
