@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Fenrivel.Tests
 {
-	/// <summary>The new-rank screen from the host, on its own board when no one is logged in, and after a run that passed a friend.</summary>
+	/// <summary>The new-rank screen from the host, on its own board when no one is logged in, after a run that passed a friend, and none after a run that passed nobody.</summary>
 	public class NewRankTests
 	{
 		[Fact]
@@ -27,6 +27,15 @@ namespace Fenrivel.Tests
 			Assert.Contains("_rankNumber (UILabel) \"2\"", board);
 			string menu = run.Output.Substring(run.Output.IndexOf("> tree _uiGrid", run.Output.IndexOf("> click _nextButton")));
 			Assert.Matches("_nameLabel \\(UILabel\\) \"facebook_s...\"(.|\\n)*_rankLabel \\(UILabel\\) \"2\"(.|\\n)*_nameLabel \\(UILabel\\) \"Ann\"(.|\\n)*_rankLabel \\(UILabel\\) \"3\"", menu);
+		}
+
+		[Fact]
+		public void LoggedInARunPassingNobodyGoesFromTheSummaryToTheMainMenu()
+		{
+			string script = HostTests.Examples("start", "run-racing") + "until-scene NewScoreSummary 250\nwait 5\nclick m_closeButton\nwait 1\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 3\n";
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), script, "--seconds", "400");
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			Assert.DoesNotContain("[scene] NewRankScene", run.Output);
 		}
 	}
 }

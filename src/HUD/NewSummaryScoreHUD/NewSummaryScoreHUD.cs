@@ -392,7 +392,9 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 
 		void OnNextButton()
 		{
-			Application.LoadLevel(DoWeOutrankPeople() ? SceneCollection.NewRankScene : SceneCollection.NewMainMenuScene);
+			// The new-rank screen needs someone on its board now below the player's new score; a missing
+			// previous rank alone counts as outranking.
+			Application.LoadLevel(DoWeOutrankPeople() && _onlineLeaderboardManager.GetCurrentScores()[_onlineLeaderboardManager.GetCurrentScores().Count - 1].m_score < _scoreSummary.m_finalScore ? SceneCollection.NewRankScene : SceneCollection.NewMainMenuScene);
 		}
 
 		void OnEveryplayButton()
