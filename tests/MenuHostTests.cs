@@ -59,6 +59,13 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void BackOnTheTitleALogInStillRuns()
+		{
+			string output = Run(HostTests.NewDataFolder(), "wait 1\nkey Escape tap\nuntil-scene TitleScene 5\nwait 2\nclick _fbLoginButtons[0]\nuntil-object _enterGameButton 30\n");
+			Assert.Contains("[scene] TitleScene", output);
+		}
+
+		[Fact]
 		public void PlaySpendsAHeartAndGoesToTheControlChoice()
 		{
 			string output = Example(HostTests.NewDataFolder(), "play");
@@ -129,7 +136,7 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void TheItemShopSellsAHeartForDiamondsRefusesWhenShortAndCreditsNoUnpaidDiamonds()
+		public void TheItemShopSellsAHeartForDiamondsRefusesWhenShortAndCreditsNoUnpaidDiamondsLeavingTheShopOpen()
 		{
 			string data = HostTests.NewDataFolder();
 			string output = Example(data, "itemshop");
@@ -137,6 +144,7 @@ namespace Fenrivel.Tests
 			Assert.Contains("\"HeartCount\":6,", Saved(data));
 			Assert.Contains("declined", output);
 			Assert.Contains("_countLabel (UILabel) \"3\"", After(output, "tree DiamondBar"));
+			Assert.Contains("\"Diamond Shop\"", After(output, "tree ItemShopPopup"));
 		}
 
 		[Fact]
