@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.Host;
 using Xunit;
@@ -59,10 +60,15 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
-		public void BackOnTheTitleALogInStillRuns()
+		public void ARunIsSavedToTheServerAndAfterALogOutAndAResetALogInBackOnTheTitleBringsItBack()
 		{
-			string output = Run(HostTests.NewDataFolder(), "wait 1\nkey Escape tap\nuntil-scene TitleScene 5\nwait 2\nclick _fbLoginButtons[0]\nuntil-object _enterGameButton 30\n");
-			Assert.Contains("[scene] TitleScene", output);
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("start", "cloud-profile"), "--seed", "1", "--seconds", "600");
+			Assert.True(run.Code == 0, run.Output);
+			string[] levels = RunTests.Watched(run.Output, "NewMainMenuCoinBar._playerProfile.m_currentLevel").Where(v => v != "null").ToArray();
+			string[] xp = RunTests.Watched(run.Output, "NewMainMenuCoinBar._playerProfile.m_currentXP").Where(v => v != "null").ToArray();
+			Assert.Equal(new[] { "1", "2", "1", "2" }, levels);
+			Assert.Equal("0", xp[2]);
+			Assert.Equal(xp[1], xp[3]);
 		}
 
 		[Fact]
