@@ -21,8 +21,6 @@ namespace GoPlaySDK
 	{
 		internal const string GameIdValue = "standin-game";
 
-		private static Pump _pump;
-
 		private readonly UserSession _session = new UserSession();
 		private string _accountKey;
 
@@ -146,7 +144,7 @@ namespace GoPlaySDK
 			GetUnFullFilledExchangesResult result = new GetUnFullFilledExchangesResult();
 			if (!_session.HasLoggedIn)
 			{
-				NextFrame(() => Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.NotLoggedIn, "Not logged in.")));
+				StandIns.NextFrame.Run(() => Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.NotLoggedIn, "Not logged in.")));
 				return;
 			}
 			foreach (Exchange exchange in GoPlayStandIn.Exchanges)
@@ -156,7 +154,7 @@ namespace GoPlaySDK
 					result.Exchanges.Add(exchange);
 				}
 			}
-			NextFrame(() => Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.None, null)));
+			StandIns.NextFrame.Run(() => Raise(OnGetUnFullFilledExchanges, result.Fill<GetUnFullFilledExchangesResult>(Error.None, null)));
 		}
 
 		public void FullFillExchange(string transactionId)
@@ -210,35 +208,6 @@ namespace GoPlaySDK
 		private static string NameKey(string userName)
 		{
 			return "name:" + userName.ToLowerInvariant();
-		}
-
-		private static void NextFrame(Action action)
-		{
-			if (_pump == null)
-			{
-				GameObject go = new GameObject("GoPlay stand-in");
-				UnityEngine.Object.DontDestroyOnLoad(go);
-				_pump = go.AddComponent<Pump>();
-			}
-			_pump.m_pending.Add(action);
-		}
-
-		/// <summary>
-		/// Runs the answers held for the next frame.
-		/// </summary>
-		private sealed class Pump : MonoBehaviour
-		{
-			public readonly List<Action> m_pending = new List<Action>();
-
-			private void Update()
-			{
-				List<Action> due = new List<Action>(m_pending);
-				m_pending.Clear();
-				foreach (Action action in due)
-				{
-					action();
-				}
-			}
 		}
 
 		private static void Raise(Action<IResult> handler, IResult result)

@@ -241,33 +241,7 @@ namespace UnityEngine.Purchasing
 		public void InitiatePurchase(Product product)
 		{
 			bool paid = StandInStore.TakePaidPurchase();
-			if (_pump == null)
-			{
-				GameObject go = new GameObject("Unity IAP stand-in");
-				UnityEngine.Object.DontDestroyOnLoad(go);
-				_pump = go.AddComponent<Pump>();
-			}
-			_pump.m_pending.Add(() => Answer(product, paid));
-		}
-
-		private static Pump _pump;
-
-		/// <summary>
-		/// Runs the answers held since its last Update.
-		/// </summary>
-		private sealed class Pump : MonoBehaviour
-		{
-			public readonly List<Action> m_pending = new List<Action>();
-
-			private void Update()
-			{
-				List<Action> due = new List<Action>(m_pending);
-				m_pending.Clear();
-				foreach (Action action in due)
-				{
-					action();
-				}
-			}
+			StandIns.NextFrame.Run(() => Answer(product, paid));
 		}
 
 		private void Answer(Product product, bool paid)
