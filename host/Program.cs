@@ -12,12 +12,13 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
-	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [--tricks] [--tutorial] [--collisions] [command; ...]
-	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s],
+	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [--tricks] [--tutorial] [--collisions] [--platform NAME] [command; ...]
+	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s], tilt X Y Z,
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
 	/// (printed after each frame it changes), tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
 	/// --tricks: trick blocks carry their trick triggers, --tutorial: a new profile's first run plays the tutorial,
-	/// --collisions: riders meet the obstacles (OnCollisionEnter) and a trick block comes every 20 s, not in every block. Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
+	/// --collisions: riders meet the obstacles (OnCollisionEnter) and a trick block comes every 20 s, not in every block,
+	/// --platform: Application.platform (Android by default; WindowsPlayer plays on the keyboard). Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program
 	{
@@ -55,6 +56,7 @@ namespace Fenrivel.Host
 					case "--tricks": PlaceholderBlockBuilder.m_tricks = true; break;
 					case "--tutorial": PlaceholderBlockBuilder.m_tutorial = true; break;
 					case "--collisions": RoadGround.m_collisions = true; break;
+					case "--platform": Engine.Platform = Enum.Parse<RuntimePlatform>(args[++i]); break;
 					default: script.AddRange(args[i].Split(';')); break;
 				}
 			}
@@ -212,6 +214,9 @@ namespace Fenrivel.Host
 					return true;
 				case "drag":
 					Touch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), w.Length > 5 ? Num(w[5]) : 0.3f);
+					return true;
+				case "tilt":
+					Engine.SetAcceleration(new Vector3(Num(w[1]), Num(w[2]), Num(w[3])));
 					return true;
 				case "friend":
 					Befriend(w[1], w[2]);

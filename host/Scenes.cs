@@ -23,10 +23,10 @@ namespace Fenrivel.Host
 
 		/// <summary>
 		/// Scene → root objects, "Name[#Tag]: Types [off] [prefab] [@Layer] | field=value; placeholder.field=value"
-		/// ("off": the root starts inactive; "prefab": it is a template, never active). For a
+		/// ("off": the root starts inactive; "prefab": it is a template, never active; "pos=x,y,z": its position). For a
 		/// field holding objects the value is words: "off" (starts inactive), "none" (left empty), "in F" (placed under
 		/// the placeholder of field F), "+T" (a subtype of the field's type is used instead, one
-		/// array element each; any other component is added), "pos=x,y,z" (its local position),
+		/// array element each; any other component is added), "pos=x,y,z" (its local position), "scale=x,y,z" (its local scale),
 		/// "/Root[/path]" (that object of the scene instead of a placeholder), "*Name" (the host's art
 		/// of that name, see Art). For a field holding assets it is their Resources paths (a folder:
 		/// all its assets); for an AnimationCurve "T0 V0 T1 V1", a straight line. For other fields
@@ -61,7 +61,7 @@ namespace Fenrivel.Host
 				"Player#Player: Rigidbody BikeCustomization CharacterCustomization CustomizeSerialization Player PlayerInputManager | _characterCustomization=/Player; _bikeCustomization=/Player; _gameManager=/GameManager; _hudManager=/HUDManager; m_PlayerAnimator=+TrickLayerController; _jumpAndDuckButtons=/JumpAndDuckButtons; _thumbstickHUD=/ThumbstickHUD; m_FrontWheel=+MeshRenderer; m_frontWheelHitParticleFXPrefab=+ParticleSystem; m_rearWheelHitParticleFXPrefab=+ParticleSystem", "AutoPlayer: Rigidbody AutoPlayer | m_FrontWheel=+MeshRenderer",
 				"GameManager#GameManager: SkillManager GameManager | m_levelConstructor=/LevelConstructor; m_player=/Player; m_autoPlayer=/AutoPlayer; m_dynamicCamera=/PlayerMainCamera; m_loadingSceneHUD=/LoadingSceneHUD; _difficultyFileName=test_difficulty_data; _environmentFileName=test_environment_data; _patternPackFileName=test_pattern_pack; m_tutorialDisabled=*tutorialOff",
 				"PlayerMainCamera#PlayerMainCamera: Camera DynamicCamera | m_target=/Player", "AutoPlayerPic#AutoPlayerPic:", "HUDManager: UIRoot HUDManager | m_pauseMenuPanel.m_resumeButton=in m_menu; m_pauseMenuPanel.m_restartButton=in m_menu; m_pauseMenuPanel.m_quitButton=in m_menu; m_racingRank.m_numberOneSymbol=+UISprite; m_gestureHUD=+GestureRegconizer; m_gestureHUD.m_prefabGesturePoint=+BoxCollider; m_gestureHUD.m_progressBar=*progressBar; m_trickButtonPanel=none", "GestureManager: GestureManager | m_gestureHUD=/HUDManager/m_gestureHUD; m_gestureRegconizer=/HUDManager/m_gestureHUD", "LoadingSceneHUD: LoadingSceneHUD | m_loadingPanel.mAlpha=0", "PopupManager#PopupManager: PopupManager", "UIAnchorBottomCenter#UIAnchorBottomCenter:",
-				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
+				"UIAnchorCenter#UIAnchorCenter:", "UIAnchorRight#UIAnchorRight:", "ThumbstickHUD#ThumbstickHUD: ThumbstickHUD pos=-1.2,-0.5,0 | _innerCenterWidget=scale=0.3,0.3,1", "JumpAndDuckButtons#JumpAndDuckButtons: JumpAndDuckButtons" }),
 			("NewScoreSummary", new[] { Ui, "UIAudioManager: UIAudioManager", "ScreenTracker: ScreenTracker", "NewSummaryScoreHUD: NewSummaryScoreHUD | _scoreRunANimationCurve=0 0 1 1; _xpBonusSprites=+UISprite +UISprite; _coinBonusSprites=+UISprite; _broosterInfoList=Boosters; m_popupManager.m_popups=+LevelUpRewardPopUp +BragPopup; _animation._tweenSequence._tweens=+TweenScale +TweenAlpha" }),
 			("NewRankScene", new[] { Ui, "NewRankHUD: NewRankHUD | _rankHUDPrefab._explosionDrop=off; _playerRankHUD=+Rigidbody; _playerRankHUD._destroyWhenOutsideScreen=False; _friendPos=+Transform +Transform +Transform +Transform +Transform; _newRankInfoHUD._nextButton=+ButtonCallBack; _newRankInfoHUD._bragButton=+ButtonCallBack" }),
 			("CustomizationScene", new[] { Ui, "UIAudioManager: UIAudioManager", "VirtualGoodHud: VirtualGoodHud prefab | m_outfitPanel=/OutfitPanel; m_equipBuyButton.m_virtualGoodHud=/VirtualGoodHud; m_equipBuyButton.m_uiImageButton=+UISprite", "ColorButton: UISprite ButtonCallBack prefab",
@@ -159,7 +159,7 @@ namespace Fenrivel.Host
 					Engine.MarkAsPrefab(go);
 				}
 				Apply(go, types, null);
-				foreach (string typeName in types.Where(t => char.IsLetter(t[0])).Except(new[] { "off", "prefab", "ortho" }))
+				foreach (string typeName in types.Where(t => char.IsLetter(t[0]) && !t.Contains('=')).Except(new[] { "off", "prefab", "ortho" }))
 				{
 					Type type = Find(typeName);
 					Component c = type == null ? null : go.GetComponent(type) ?? go.AddComponent(type);
@@ -212,7 +212,7 @@ namespace Fenrivel.Host
 			}
 		}
 
-		/// <summary>Adds the "+T" components that are not <paramref name="main"/>'s kind, and sets the "@Layer" and "pos=".</summary>
+		/// <summary>Adds the "+T" components that are not <paramref name="main"/>'s kind, and sets the "@Layer", "pos=" and "scale=".</summary>
 		private static void Apply(GameObject go, string[] words, Type main)
 		{
 			foreach (string w in words)
@@ -237,10 +237,17 @@ namespace Fenrivel.Host
 				{
 					Array.ForEach(go.GetComponents<Collider>(), c => c.isTrigger = true);
 				}
-				else if (w.StartsWith("pos="))
+				else if (w.StartsWith("pos=") || w.StartsWith("scale="))
 				{
-					float[] p = w.Substring(4).Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
-					go.transform.localPosition = new Vector3(p[0], p[1], p[2]);
+					float[] p = w.Substring(w.IndexOf('=') + 1).Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+					if (w[0] == 'p')
+					{
+						go.transform.localPosition = new Vector3(p[0], p[1], p[2]);
+					}
+					else
+					{
+						go.transform.localScale = new Vector3(p[0], p[1], p[2]);
+					}
 				}
 			}
 		}

@@ -22,15 +22,39 @@ namespace Fenrivel.Tests
 		{
 			string data = HostTests.NewDataFolder();
 			var run = HostTests.RunHost(data, "until-object _doNotShowScreenCheckBox 5\nclick _doNotShowScreenCheckBox\nclick _closePopUpButtonCallBack\n" +
-				"click _chooseGamePadButtonCallback\nuntil-scene GameScene 5\nwatch Player Player.GetComponent(PlayerPhoneHUDInput)\nwait 0.5\n", "--scene", "ChoosingControlScene");
+				"click _chooseGamePadButtonCallback\nuntil-scene GameScene 5\nwatch Player Player.GetComponent(PlayerPhoneHUDInput)\nwait 0.5\n" +
+				"watch Player Player.m_isMovingOffsetRight\nwatch Player Player.m_isMovingOffsetLeft\nwait 5\ndrag 400 180 400 180 1\nwait 0.5\ndrag 100 180 100 180 1\nwait 0.5\n", "--scene", "ChoosingControlScene");
 			Assert.True(run.Code == 0, run.Output);
 			string saved = File.ReadAllText(Path.Combine(data, "inputSetting.json"));
 			Assert.Contains("\"InputType\":1", saved);
 			Assert.Contains("\"IsSetAlwaysShowControlScreen\":false", saved);
 			Assert.Equal(new[] { "Player (Fenrivel.PlayerInput.PlayerPhoneHUDInput)" }, Watched(run.Output, "Player.GetComponent(PlayerPhoneHUDInput)"));
+			// the thumbstick's centre is at (208,180): a touch held right of it steers right, left of it left
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetRight"));
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetLeft"));
 			var next = HostTests.RunHost(data, "wait 0.5\nclick _readyButton\nclick _playButton\nuntil-scene GameScene 5\n", "--scene", "NewMainMenuScene");
 			Assert.True(next.Code == 0, next.Output);
 			Assert.DoesNotContain("[scene] ChoosingControlScene", next.Output);
+		}
+
+		[Fact]
+		public void TheTiltControlSteersTheWayTheDeviceIsTilted()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "until-object _chooseTiltAndTouchButtonCallback 5\nclick _chooseTiltAndTouchButtonCallback\nuntil-scene GameScene 5\n" +
+				"watch Player Player.m_isMovingOffsetRight\nwatch Player Player.m_isMovingOffsetLeft\nwait 5\ntilt 0.4 0 -0.9\nwait 1\ntilt -0.4 0 -0.9\nwait 1\ntilt 0 0 -1\nwait 1\n", "--scene", "ChoosingControlScene");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetRight"));
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetLeft"));
+		}
+
+		[Fact]
+		public void OnADesktopTheArrowKeysSteer()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch Player Player.m_isMovingOffsetRight\nwatch Player Player.m_isMovingOffsetLeft\nwait 5\n" +
+				"key RightArrow down\nwait 1\nkey RightArrow up\nkey LeftArrow down\nwait 1\nkey LeftArrow up\nwait 1\n", "--scene", "GameScene", "--platform", "WindowsPlayer");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetRight"));
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetLeft"));
 		}
 
 		[Fact]
