@@ -11,7 +11,7 @@ namespace Fenrivel.Host
 	/// along a straight road 20 long or a quarter turn; a junction has one EndPosition per
 	/// branch, left first, each holding its branch's Points; with <see cref="m_tricks"/> a trick
 	/// block has TrickEvent triggers (enter the trick area, start at the lip, end at the landing)
-	/// on the road. For every category asked for there are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
+	/// across the road. For every category asked for there are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
 	/// and right, trick and junction, all from the category's connection to itself, and one plain
 	/// entry group from the connection of each other category asked for; with <see cref="m_tutorial"/>
 	/// also a plain TUTORIAL group for the tutorial's road.
@@ -21,6 +21,8 @@ namespace Fenrivel.Host
 		public const string OBSTACLE_NAME = "Barrier";
 		public const float BLOCK_LENGTH = 20.0f;
 		private const float TURN_RADIUS = 15.0f;
+		/// <summary>The road's width (SplinePoint.m_width) and a rider's height: a trigger's box spans them.</summary>
+		private static readonly Vector3 TRIGGER_SIZE = new Vector3(6.0f, 4.0f, 1.0f);
 
 		/// <summary>Whether trick blocks get their triggers (the host's --tricks).</summary>
 		public static bool m_tricks;
@@ -267,7 +269,9 @@ namespace Fenrivel.Host
 		{
 			GameObject trigger = AddChild(parent, name, position, Quaternion.identity);
 			trigger.layer = LayerMask.NameToLayer("TriggerEvent");
-			trigger.AddComponent<BoxCollider>().isTrigger = true;
+			BoxCollider box = trigger.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = TRIGGER_SIZE;
 			return trigger.AddComponent<T>();
 		}
 

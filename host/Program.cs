@@ -17,7 +17,7 @@ namespace Fenrivel.Host
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
 	/// (printed after each frame it changes), tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
 	/// --tricks: trick blocks carry their trick triggers, --tutorial: a new profile's first run plays the tutorial,
-	/// --collisions: riders meet the obstacles (OnCollisionEnter) and a trick block comes every 20 s, not in every block,
+	/// --collisions: riders meet the obstacles (OnCollisionEnter),
 	/// --platform: Application.platform (Android by default; WindowsPlayer plays on the keyboard). Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
 	/// </summary>
 	internal static class Program

@@ -6,8 +6,8 @@ namespace Fenrivel.Host
 {
 	/// <summary>
 	/// What the stand-in engine's missing physics would do for a rider: the road's ground keeps
-	/// the body from sinking under the road spline, and a trigger collider coming within reach
-	/// gets OnTriggerEnter with the rider's collider once per approach. With <see cref="m_collisions"/>
+	/// the body from sinking under the road spline, and a trigger collider whose box meets the
+	/// rider's collider gets OnTriggerEnter with it once per approach. With <see cref="m_collisions"/>
 	/// a solid collider on the level's ground or obstacle layers coming within the rider's collider
 	/// radius (unless the rider is on the protected layer) sends the rider OnCollisionEnter once
 	/// per approach, its contact on the collider's box facing where the rider came from, and
@@ -15,8 +15,6 @@ namespace Fenrivel.Host
 	/// </summary>
 	public class RoadGround : MonoBehaviour
 	{
-		private const float REACH = 1.5f;
-
 		/// <summary>Whether riders meet solid colliders (the host's --collisions).</summary>
 		public static bool m_collisions;
 
@@ -36,9 +34,10 @@ namespace Fenrivel.Host
 				transform.position = new Vector3(body.position.x, ground, body.position.z);
 				body.velocity = new Vector3(body.velocity.x, Mathf.Max(0f, body.velocity.y), body.velocity.z);
 			}
+			Bounds rider = player.m_PlayerCollider.bounds;
 			foreach (Collider c in FindObjectsOfType<Collider>())
 			{
-				bool near = c.isTrigger && c.attachedRigidbody != body && (c.transform.position - transform.position).sqrMagnitude < REACH * REACH;
+				bool near = c.isTrigger && c.attachedRigidbody != body && c.bounds.Intersects(rider);
 				if (near && _touching.Add(c))
 				{
 					c.SendMessage("OnTriggerEnter", player.m_PlayerCollider, SendMessageOptions.DontRequireReceiver);

@@ -89,7 +89,7 @@ namespace Fenrivel.Host
 			["startupBlock"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlock() },
 			["startupGroup"] = () => new object[] { PlaceholderBlockBuilder.BuildStartupBlockGroup() },
 			["obstacles"] = () => PlaceholderBlockBuilder.BuildObstacleTable(),
-			["trickGap"] = () => new object[] { RoadGround.m_collisions ? 20f : 0f },
+			["trickGap"] = () => new object[] { 20f },
 			["progressBar"] = () => { UISlider bar = new GameObject("m_progressBar").AddComponent<UISlider>(); new GameObject("Foreground", typeof(UISprite)).transform.parent = bar.transform; return new object[] { bar }; },
 		};
 
