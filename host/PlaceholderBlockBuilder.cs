@@ -8,7 +8,7 @@ namespace Fenrivel.Host
 	/// <summary>
 	/// Builds blank placeholder block prefabs (the block art is missing), laid out as the level
 	/// reads them: BeginPosition, EndPosition, Point, SafeLoc, Coin, Item and Obstacle children
-	/// along a straight road 20 long or a quarter turn; a junction has one EndPosition per
+	/// along a straight road BLOCK_LENGTH long or a quarter turn; a junction has one EndPosition per
 	/// branch, left first, each holding its branch's Points; with <see cref="m_tricks"/> a trick
 	/// block has TrickEvent triggers (enter the trick area, start at the lip, end at the landing)
 	/// across the road. For every category asked for there are groups of one block: plain (SCORE_0), with obstacles (SCORE_1, SCORE_2), turning left
@@ -19,8 +19,17 @@ namespace Fenrivel.Host
 	public static class PlaceholderBlockBuilder
 	{
 		public const string OBSTACLE_NAME = "Barrier";
-		public const float BLOCK_LENGTH = 20.0f;
-		private const float TURN_RADIUS = 15.0f;
+		/// <summary>A bar across the road: on the ground it is jumped, at head height ducked under.</summary>
+		public const string BAR_NAME = "Bar";
+		private static readonly Vector3 BAR_SIZE = new Vector3(6.0f, 0.5f, 0.5f);
+		private const float HEAD_BAR_HEIGHT = 0.4f;
+		/// <summary>
+		/// A block's length; a turn's arc is as long. The rider rides in the second block kept on the
+		/// road (GameManager drops the first once the rider is past it), so with blocks this long a
+		/// friend's ghost, put 30 units from the road's start, starts ahead of the rider.
+		/// </summary>
+		public const float BLOCK_LENGTH = 12.0f;
+		private const float TURN_RADIUS = BLOCK_LENGTH * 2.0f / Mathf.PI;
 		/// <summary>The road's width (SplinePoint.m_width) and a rider's height: a trigger's box spans them.</summary>
 		private static readonly Vector3 TRIGGER_SIZE = new Vector3(6.0f, 4.0f, 1.0f);
 
@@ -95,24 +104,42 @@ namespace Fenrivel.Host
 		/// <summary>
 		/// The groups for LevelConstructor.m_tutorialBlockGroupList: one TUTORIAL block for each
 		/// teaching step (turning, jumping, ducking), its checkpoint opened by a START trigger that
-		/// teaches the control and closed by an END trigger, then the ECPN_FINISH END.
+		/// teaches the control and closed by an END trigger, the jumping block with a bar on the road
+		/// and the ducking one with a bar at head height just past the START; with <see cref="m_tricks"/> an ECPN_TRICK
+		/// block whose checkpoint holds a trick area; then the ECPN_FINISH END.
 		/// </summary>
 		public static GameObject[] BuildTutorialBlockGroups()
 		{
-			TriggerCheckPointEvent.ECheckPointName[] names = { TriggerCheckPointEvent.ECheckPointName.ECPN_TURNING, TriggerCheckPointEvent.ECheckPointName.ECPN_JUMPING,
-				TriggerCheckPointEvent.ECheckPointName.ECPN_DUCKING, TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH };
-			ETutorialSteps[] steps = { ETutorialSteps.START_TEACH_TURNING, ETutorialSteps.START_TEACH_JUMPING, ETutorialSteps.START_TEACH_DUCKING, ETutorialSteps.INVALID };
-			GameObject[] groups = new GameObject[names.Length];
-			for(int i = 0; i < names.Length; ++i)
+			List<TriggerCheckPointEvent.ECheckPointName> names = new List<TriggerCheckPointEvent.ECheckPointName> { TriggerCheckPointEvent.ECheckPointName.ECPN_TURNING,
+				TriggerCheckPointEvent.ECheckPointName.ECPN_JUMPING, TriggerCheckPointEvent.ECheckPointName.ECPN_DUCKING, TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH };
+			if(m_tricks)
 			{
+				names.Insert(3, TriggerCheckPointEvent.ECheckPointName.ECPN_TRICK);
+			}
+			GameObject[] groups = new GameObject[names.Count];
+			for(int i = 0; i < names.Count; ++i)
+			{
+				ETutorialSteps step = names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_TURNING ? ETutorialSteps.START_TEACH_TURNING :
+					names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_JUMPING ? ETutorialSteps.START_TEACH_JUMPING :
+					names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_DUCKING ? ETutorialSteps.START_TEACH_DUCKING : ETutorialSteps.INVALID;
 				groups[i] = BuildGroup(BlockInfo.EBlockCategory.TUTORIAL, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0, BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT);
-				for(int end = steps[i] == ETutorialSteps.INVALID ? 1 : 0; end < 2; ++end)
+				Transform block = groups[i].GetComponent<BlockGroup>().m_blockMemberList[0].transform;
+				for(int end = names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH ? 1 : 0; end < 2; ++end)
 				{
-					TriggerCheckPointEvent trigger = AddTrigger<TriggerCheckPointEvent>(groups[i].GetComponent<BlockGroup>().m_blockMemberList[0].transform,
-					                                                                    "CheckPoint_" + names[i] + "_" + end, RoadPosition(0.2f + 0.6f * end, 0.0f, 0.0f));
+					TriggerCheckPointEvent trigger = AddTrigger<TriggerCheckPointEvent>(block, "CheckPoint_" + names[i] + "_" + end, RoadPosition(0.2f + 0.6f * end, 0.0f, 0.0f));
 					trigger.m_checkPointName = names[i];
 					trigger.m_eventTrigger = end == 0 ? EEventTrigger.START : EEventTrigger.END;
-					trigger.m_tutorialStep = end == 0 ? steps[i] : ETutorialSteps.INVALID;
+					trigger.m_tutorialStep = end == 0 ? step : ETutorialSteps.INVALID;
+				}
+				if(step == ETutorialSteps.START_TEACH_JUMPING || step == ETutorialSteps.START_TEACH_DUCKING)
+				{
+					float height = step == ETutorialSteps.START_TEACH_DUCKING ? HEAD_BAR_HEIGHT + 0.5f * BAR_SIZE.y : 0.0f;
+					ObstacleMarkPos mark = AddChild(block, BlockInfo.SPLINE_OBSTACLE_OBJECT_NAME, RoadPosition(0.45f, 0.0f, 0.0f) + Vector3.up * height, Quaternion.identity).AddComponent<ObstacleMarkPos>();
+					mark.m_obstacleName = BAR_NAME;
+				}
+				if(names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_TRICK)
+				{
+					AddTrickTriggers(block, 0.0f, 0.0f, 0.3f, 0.2f);
 				}
 			}
 			return groups;
@@ -145,16 +172,21 @@ namespace Fenrivel.Host
 		/// </summary>
 		public static ObstacleMapping[] BuildObstacleTable()
 		{
-			GameObject barrier = NewTemplate(OBSTACLE_NAME);
-			barrier.AddComponent<BoxCollider>();
+			return new ObstacleMapping[] { BuildObstacle(OBSTACLE_NAME, Vector3.one), BuildObstacle(BAR_NAME, BAR_SIZE) };
+		}
+
+		static ObstacleMapping BuildObstacle(string name, Vector3 size)
+		{
+			GameObject barrier = NewTemplate(name);
+			barrier.AddComponent<BoxCollider>().size = size;
 			ObstacleInfo obstacleInfo = barrier.AddComponent<ObstacleInfo>();
 			obstacleInfo.m_collideResult = ObstacleInfo.ECollideResult.ECR_HURT;
 			obstacleInfo.m_destroyable = true;
 			MarkAsPrefab(barrier);
 			ObstacleMapping mapping = new ObstacleMapping();
-			mapping.m_name = OBSTACLE_NAME;
+			mapping.m_name = name;
 			mapping.m_prefabs = new GameObject[] { barrier };
-			return new ObstacleMapping[] { mapping };
+			return mapping;
 		}
 
 		public static GameObject BuildGroup(BlockInfo.EBlockCategory category, BlockInfo.EBlockType blockType, EDifficultyScore difficulty,
@@ -207,22 +239,18 @@ namespace Fenrivel.Host
 
 			if(m_tricks && blockType == BlockInfo.EBlockType.TRICK)
 			{
-				EEventTrigger[] triggers = { EEventTrigger.ENTER_TRICK_AREA, EEventTrigger.START, EEventTrigger.END };
-				for(int i = 0; i < triggers.Length; ++i)
-				{
-					AddTrigger<TrickEvent>(block.transform, "TrickEvent_" + triggers[i], RoadPosition(0.2f + 0.3f * i, turn, slope)).m_eventTrigger = triggers[i];
-				}
+				AddTrickTriggers(block.transform, turn, slope, 0.2f, 0.3f);
 			}
 			if(blockType == BlockInfo.EBlockType.JUNCTION)
 			{
 				for(int side = -1; side <= 1; side += 2)
 				{
 					Transform branchEnd = AddChild(block.transform, BlockInfo.END_POSITION_OBJECT_NAME,
-					                               new Vector3(side * 10.0f, 0.0f, 25.0f), Quaternion.Euler(0.0f, side * 90.0f, 0.0f)).transform;
+					                               new Vector3(side * 0.5f * BLOCK_LENGTH, 0.0f, 1.25f * BLOCK_LENGTH), Quaternion.Euler(0.0f, side * 90.0f, 0.0f)).transform;
 					for(int i = 0; i < 3; ++i)
 					{
 						float angle = Mathf.PI / 6.0f * i;
-						Vector3 position = new Vector3(side * 10.0f * (1.0f - Mathf.Cos(angle)), 0.0f, 15.0f + 10.0f * Mathf.Sin(angle));
+						Vector3 position = new Vector3(side * 0.5f * BLOCK_LENGTH * (1.0f - Mathf.Cos(angle)), 0.0f, BLOCK_LENGTH * (0.75f + 0.5f * Mathf.Sin(angle)));
 						AddChild(branchEnd, BlockInfo.SPLINE_POINT_OBJECT_NAME, position, Quaternion.identity).AddComponent<SplinePoint>();
 					}
 				}
@@ -233,6 +261,19 @@ namespace Fenrivel.Host
 			}
 			MarkAsPrefab(block);
 			return block;
+		}
+
+		/// <summary>
+		/// A trick area's TrickEvent triggers (enter the area, start at the lip, end at the landing)
+		/// at fractions from, from + step and from + 2 step of the block.
+		/// </summary>
+		static void AddTrickTriggers(Transform block, float turn, float slope, float from, float step)
+		{
+			EEventTrigger[] triggers = { EEventTrigger.ENTER_TRICK_AREA, EEventTrigger.START, EEventTrigger.END };
+			for(int i = 0; i < triggers.Length; ++i)
+			{
+				AddTrigger<TrickEvent>(block, "TrickEvent_" + triggers[i], RoadPosition(from + step * i, turn, slope)).m_eventTrigger = triggers[i];
+			}
 		}
 
 		/// <summary>

@@ -9,7 +9,7 @@ namespace Fenrivel.Host
 	/// the body from sinking under the road spline, and a trigger collider whose box meets the
 	/// rider's collider gets OnTriggerEnter with it once per approach. With <see cref="m_collisions"/>
 	/// a solid collider on the level's ground or obstacle layers coming within the rider's collider
-	/// radius (unless the rider is on the protected layer) sends the rider OnCollisionEnter once
+	/// radius of its centre (lower while ducking; unless the rider is on the protected layer) sends the rider OnCollisionEnter once
 	/// per approach, its contact on the collider's box facing where the rider came from, and
 	/// OnCollisionExit when it leaves.
 	/// </summary>
@@ -57,7 +57,7 @@ namespace Fenrivel.Host
 		private void Collide(Collider c, Rigidbody body, BasePlayer player)
 		{
 			Bounds b = c.bounds;
-			Vector3 position = transform.position;
+			Vector3 position = player.m_PlayerCollider.bounds.center;
 			bool solid = !c.isTrigger && c.enabled && c.attachedRigidbody != body && player.m_levelInfo != null &&
 				((1 << c.gameObject.layer) & (player.m_levelInfo.m_obstacleMask | player.m_levelInfo.m_groundMask)) != 0 &&
 				player.m_PlayerCollider.gameObject.layer != LayerMask.NameToLayer("InvinciblePlayer");

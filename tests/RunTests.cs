@@ -79,7 +79,7 @@ namespace Fenrivel.Tests
 			Assert.True(run.Code == 0, run.Output);
 			Assert.True(Watched(run.Output, path + "m_firstInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
 			Assert.True(Watched(run.Output, path + "m_lastInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
-			Assert.Equal(new[] { "FOREST_FLAT", "FOREST_UPHILL" }, Watched(run.Output, "GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory"));
+			Assert.Equal(new[] { "FOREST_FLAT", "FOREST_UPHILL", "FOREST_DOWNHILL" }, Watched(run.Output, "GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory"));
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Fenrivel.Tests
@@ -37,11 +38,16 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void TheRacingRankAndTheGhostChaseTheFriendsScoreUntilThePlayerPassesItToTheTop()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "run-racing"));
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "run-racing"), "--seed", "1");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "20000" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
 			Assert.Equal(new[] { "ES_INITIALIZING", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_AUTOPLAYER_RUN", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_DONE" }, RunTests.Watched(run.Output, "GameManager.m_autoPlayerManager.GetState()"));
 			Assert.Equal(new[] { "RACING", "SURPASS", "REACHING_TOP" }, RunTests.Watched(run.Output, "WhilePlayRacingRank._state"));
+			// the ghost starts ahead of the player on the road, with the friend's picture (the default one) over it
+			string start = run.Output.Substring(0, Regex.Match(run.Output, @"AutoPlayer\.m_nodeIdx = \d").Index);
+			Assert.True(int.Parse(RunTests.Watched(run.Output, "AutoPlayer.m_nodeIdx")[1]) > int.Parse(RunTests.Watched(start, "Player.m_nodeIdx").Last()), run.Output);
+			Assert.Equal("null", RunTests.Watched(run.Output, "AutoPlayerPicture._picture.mainTexture")[0]);
+			Assert.NotEqual("null", RunTests.Watched(run.Output, "AutoPlayerPicture._picture.mainTexture")[1]);
 		}
 
 		[Fact]

@@ -27,5 +27,15 @@ namespace Fenrivel.Tests
 			Assert.Equal(new[] { "False" }, RunTests.Watched(next.Output, "GameManager.m_tutorialManager.m_isPlayingTutorial"));
 			Assert.Equal(new[] { "COUNT_DOWN", "RUN" }, RunTests.Watched(next.Output, "GameManager.m_gameManagerState"));
 		}
+
+		[Fact]
+		public void WithTricksTheTutorialsTrickStepOpensATrickAreaWithTheTutorialsTrickAndPlaysTheDrawnTrick()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-tutorial-tricks"), "--scene", "ChoosingControlScene", "--seed", "1", "--tutorial", "--tricks");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "ECPN_TURNING", "ECPN_JUMPING", "ECPN_DUCKING", "ECPN_TRICK", "ECPN_SUCCESS" }, Regex.Matches(run.Output, @"Design Tutorial:(\w+)").Select(m => m.Groups[1].Value));
+			Assert.Equal("TRICK6", RunTests.Watched(run.Output, "GestureHUD._currentPattern.m_trick")[1]);
+			Assert.Equal(new[] { "ETSS_NORMAL", "ETSS_WAIT_FOR_TRICK_INPUT", "ETSS_PLAYING_TRICK", "ETSS_NORMAL" }, RunTests.Watched(run.Output, "GameManager._timeScaleState"));
+		}
 	}
 }
