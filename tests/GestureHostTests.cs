@@ -5,13 +5,13 @@ namespace Fenrivel.Tests
 {
 	/// <summary>
 	/// The trick gesture HUD of the host's GameScene: a trick block's trigger freezes time and opens
-	/// the HUD (with seed 1 its first pattern is TRICK7, points 2-4-6, drawn on screen from (833,531)
-	/// to (447,183)); the drawn pattern grants the trick's coin bonus and the trick plays in slow
+	/// the HUD, also for a rider swiped to a side lane (with seed 1 the first trick block, 20 s in, opens at
+	/// 31.3 s; its first pattern is TRICK7, points 2-4-6, drawn on screen from (833,531) to (447,183)); the drawn pattern grants the trick's coin bonus and the trick plays in slow
 	/// motion, then time runs normally and the run goes on; a wrong one fails the trick.
 	/// </summary>
 	public class GestureHostTests
 	{
-		private const string Watches = "watch GameManager GameManager._timeScaleState\nwatch m_gestureHUD GestureHUD._gestureState\nwatch GameManager GameManager.m_coinCount\nwait 16.5\n";
+		private const string Watches = "watch GameManager GameManager._timeScaleState\nwatch m_gestureHUD GestureHUD._gestureState\nwatch GameManager GameManager.m_coinCount\nwait 10\ndrag 700 300 300 300 0.2\nwait 21.4\n";
 
 		[Fact]
 		public void ADrawnPatternInATrickAreaIsRecognisedAndItsBonusGranted()

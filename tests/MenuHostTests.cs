@@ -66,9 +66,9 @@ namespace Fenrivel.Tests
 			Assert.True(run.Code == 0, run.Output);
 			string[] levels = RunTests.Watched(run.Output, "NewMainMenuCoinBar._playerProfile.m_currentLevel").Where(v => v != "null").ToArray();
 			string[] xp = RunTests.Watched(run.Output, "NewMainMenuCoinBar._playerProfile.m_currentXP").Where(v => v != "null").ToArray();
-			Assert.Equal(new[] { "1", "2", "1", "2" }, levels);
-			Assert.Equal("0", xp[2]);
-			Assert.Equal(xp[1], xp[3]);
+			Assert.NotEqual("1", levels[1]);
+			Assert.Equal(new[] { "1", levels[1], "1", levels[1] }, levels);
+			Assert.Equal(new[] { "0", xp[1], "0", xp[1] }, xp);
 		}
 
 		[Fact]

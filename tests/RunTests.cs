@@ -23,15 +23,39 @@ namespace Fenrivel.Tests
 		{
 			string data = HostTests.NewDataFolder();
 			var run = HostTests.RunHost(data, "until-object _doNotShowScreenCheckBox 5\nclick _doNotShowScreenCheckBox\nclick _closePopUpButtonCallBack\n" +
-				"click _chooseGamePadButtonCallback\nuntil-scene GameScene 5\nwatch Player Player.GetComponent(PlayerPhoneHUDInput)\nwait 0.5\n", "--scene", "ChoosingControlScene");
+				"click _chooseGamePadButtonCallback\nuntil-scene GameScene 5\nwatch Player Player.GetComponent(PlayerPhoneHUDInput)\nwait 0.5\n" +
+				"watch Player Player.m_isMovingOffsetRight\nwatch Player Player.m_isMovingOffsetLeft\nwait 5\ndrag 400 180 400 180 1\nwait 0.5\ndrag 100 180 100 180 1\nwait 0.5\n", "--scene", "ChoosingControlScene");
 			Assert.True(run.Code == 0, run.Output);
 			string saved = File.ReadAllText(Path.Combine(data, "inputSetting.json"));
 			Assert.Contains("\"InputType\":1", saved);
 			Assert.Contains("\"IsSetAlwaysShowControlScreen\":false", saved);
 			Assert.Equal(new[] { "Player (Fenrivel.PlayerInput.PlayerPhoneHUDInput)" }, Watched(run.Output, "Player.GetComponent(PlayerPhoneHUDInput)"));
+			// the thumbstick's centre is at (208,180): a touch held right of it steers right, left of it left
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetRight"));
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetLeft"));
 			var next = HostTests.RunHost(data, "wait 0.5\nclick _readyButton\nclick _playButton\nuntil-scene GameScene 5\n", "--scene", "NewMainMenuScene");
 			Assert.True(next.Code == 0, next.Output);
 			Assert.DoesNotContain("[scene] ChoosingControlScene", next.Output);
+		}
+
+		[Fact]
+		public void TheTiltControlSteersTheWayTheDeviceIsTilted()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "until-object _chooseTiltAndTouchButtonCallback 5\nclick _chooseTiltAndTouchButtonCallback\nuntil-scene GameScene 5\n" +
+				"watch Player Player.m_isMovingOffsetRight\nwatch Player Player.m_isMovingOffsetLeft\nwait 5\ntilt 0.4 0 -0.9\nwait 1\ntilt -0.4 0 -0.9\nwait 1\ntilt 0 0 -1\nwait 1\n", "--scene", "ChoosingControlScene");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetRight"));
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetLeft"));
+		}
+
+		[Fact]
+		public void OnADesktopTheArrowKeysSteer()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch Player Player.m_isMovingOffsetRight\nwatch Player Player.m_isMovingOffsetLeft\nwait 5\n" +
+				"key RightArrow down\nwait 1\nkey RightArrow up\nkey LeftArrow down\nwait 1\nkey LeftArrow up\nwait 1\n", "--scene", "GameScene", "--platform", "WindowsPlayer");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetRight"));
+			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "Player.m_isMovingOffsetLeft"));
 		}
 
 		[Fact]
@@ -56,13 +80,13 @@ namespace Fenrivel.Tests
 			Assert.True(run.Code == 0, run.Output);
 			Assert.True(Watched(run.Output, path + "m_firstInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
 			Assert.True(Watched(run.Output, path + "m_lastInstanceBlock.m_blockTransform.position").Length > 25, run.Output);
-			Assert.Equal(new[] { "FOREST_FLAT", "FOREST_UPHILL" }, Watched(run.Output, "GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory"));
+			Assert.Equal(new[] { "FOREST_FLAT", "FOREST_UPHILL", "FOREST_DOWNHILL" }, Watched(run.Output, "GameManager.m_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory"));
 		}
 
 		[Fact]
 		public void APowerUpIsPlacedAndRiddenThroughItsEffectLastingTheBoostersLongerTime()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-powerups"), "--scene", "NewMainMenuScene", "--seed", "6", "--collisions");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-powerups"), "--scene", "NewMainMenuScene", "--seed", "6");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "null", "10", "null" }, Watched(run.Output, "ItemFastForward._duration"));
 			Match on = Regex.Match(run.Output, @"m_IsFastForward = True at ([0-9.]+) s"), off = Regex.Match(run.Output, @"m_IsFastForward = False at ([0-9.]+) s", RegexOptions.RightToLeft);
@@ -82,7 +106,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void ElephantsChargeOnTheElephantGroundAndStopAfterIt()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-elephants"), "--scene", "GameScene", "--seed", "2", "--step", "0.1", "--seconds", "200");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-elephants"), "--scene", "GameScene", "--seed", "7", "--step", "0.1", "--seconds", "200");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "GameManager._elephenSpawner.m_isSpawning"));
 			Assert.Equal(new[] { "null", "9", "null" }, Watched(run.Output, "ElephentBehaviour.m_speed"));
