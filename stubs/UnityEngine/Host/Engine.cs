@@ -316,23 +316,5 @@ namespace UnityEngine.Host
 		{
 			Input.SetAcceleration(acceleration);
 		}
-
-		/// <summary>Sets the value Input.GetAxis/GetAxisRaw return for the axis.</summary>
-		public static void SetAxis(string axisName, float value)
-		{
-			Input.SetAxis(axisName, value);
-		}
-
-		/// <summary>Presses or releases a virtual button (Input.GetButton/Down/Up).</summary>
-		public static void SetButton(string buttonName, bool down)
-		{
-			Input.SetButton(buttonName, down);
-		}
-
-		/// <summary>Sets Input.deviceOrientation.</summary>
-		public static void SetDeviceOrientation(DeviceOrientation orientation)
-		{
-			Input.SetDeviceOrientation(orientation);
-		}
 	}
 }

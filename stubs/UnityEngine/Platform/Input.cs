@@ -36,19 +36,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum DeviceOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		FaceUp = 5,
-		FaceDown = 6
-	}
-
 	/// <summary>
-	/// Input state for the current frame. GetKeyDown/GetKeyUp (and the mouse/button forms) are true
+	/// Input state for the current frame. GetKeyDown/GetKeyUp (and the mouse forms) are true
 	/// only during the frame that follows the change made by the host.
 	/// </summary>
 	public static class Input
@@ -101,10 +90,6 @@ namespace UnityEngine
 
 		private static readonly EdgeSet<int> s_Mouse = new EdgeSet<int>();
 
-		private static readonly EdgeSet<string> s_Buttons = new EdgeSet<string>();
-
-		private static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-
 		private static Touch[] s_Touches = new Touch[0];
 
 		private static Vector3 s_MousePosition;
@@ -112,8 +97,6 @@ namespace UnityEngine
 		private static Vector3 s_Acceleration = new Vector3(0f, 0f, -1f);
 
 		private static bool s_MultiTouchEnabled = true;
-
-		private static DeviceOrientation s_DeviceOrientation = DeviceOrientation.LandscapeLeft;
 
 		private static string s_InputString = "";
 
@@ -153,27 +136,11 @@ namespace UnityEngine
 			s_Acceleration = a;
 		}
 
-		internal static void SetAxis(string name, float value)
-		{
-			s_Axes[name] = value;
-		}
-
-		internal static void SetButton(string name, bool down)
-		{
-			s_Buttons.Set(name, down);
-		}
-
-		internal static void SetDeviceOrientation(DeviceOrientation o)
-		{
-			s_DeviceOrientation = o;
-		}
-
 		/// <summary>Start of a frame: the changes made since the last frame become this frame's down/up events.</summary>
 		internal static void NextFrame()
 		{
 			s_Keys.NextFrame();
 			s_Mouse.NextFrame();
-			s_Buttons.NextFrame();
 			s_InputString = s_PendingInputString;
 			s_PendingInputString = "";
 		}
@@ -182,13 +149,10 @@ namespace UnityEngine
 		{
 			s_Keys.Clear();
 			s_Mouse.Clear();
-			s_Buttons.Clear();
-			s_Axes.Clear();
 			s_Touches = new Touch[0];
 			s_MousePosition = Vector3.zero;
 			s_Acceleration = new Vector3(0f, 0f, -1f);
 			s_MultiTouchEnabled = true;
-			s_DeviceOrientation = DeviceOrientation.LandscapeLeft;
 			s_InputString = "";
 			s_PendingInputString = "";
 		}
@@ -258,16 +222,10 @@ namespace UnityEngine
 		// ---- axes and buttons -------------------------------------------------------------
 
 		/// <summary>
-		/// The value the host set with Engine.SetAxis; otherwise "Horizontal"/"Vertical" follow the
-		/// arrow and WASD keys (-1, 0 or 1).
+		/// "Horizontal"/"Vertical" follow the arrow and WASD keys (-1, 0 or 1).
 		/// </summary>
 		public static float GetAxis(string axisName)
 		{
-			float v;
-			if (axisName != null && s_Axes.TryGetValue(axisName, out v))
-			{
-				return v;
-			}
 			if (axisName == "Horizontal")
 			{
 				return KeyAxis(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D);
