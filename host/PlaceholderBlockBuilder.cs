@@ -33,6 +33,8 @@ namespace Fenrivel.Host
 		/// </summary>
 		public const float BLOCK_LENGTH = 12.0f;
 		private const float TURN_RADIUS = BLOCK_LENGTH * 2.0f / Mathf.PI;
+		/// <summary>A tutorial step's blocks: a plain one, the START's, and two on to its END.</summary>
+		private const int STEP_BLOCKS = 4;
 		/// <summary>The road's width (SplinePoint.m_width) and a rider's height: a trigger's box spans them.</summary>
 		private static readonly Vector3 TRIGGER_SIZE = new Vector3(6.0f, 4.0f, 1.0f);
 
@@ -105,11 +107,14 @@ namespace Fenrivel.Host
 		}
 
 		/// <summary>
-		/// The groups for LevelConstructor.m_tutorialBlockGroupList: one TUTORIAL block for each
+		/// The groups for LevelConstructor.m_tutorialBlockGroupList: a group of TUTORIAL blocks for each
 		/// teaching step (turning, jumping, ducking), its checkpoint opened by a START trigger that
-		/// teaches the control and closed by an END trigger, the jumping block with a bar on the road
+		/// teaches the control and closed by an END trigger, the jumping step with a bar on the road
 		/// and the ducking one with a bar at head height just past the START; with <see cref="m_tricks"/> an ECPN_TRICK
-		/// block whose checkpoint holds a trick area; then the ECPN_FINISH END.
+		/// group whose checkpoint holds a trick area; then the ECPN_FINISH END.
+		/// A step's group is laid out for the check point retry: a retry rebuilds the road from the block
+		/// behind the rider at the START (the level keeps one), so the group begins with a plain block before the
+		/// START's block, and its END sits STEP_BLOCKS blocks on, past the road a hurt rider rides in the retry's 1 s delay.
 		/// </summary>
 		public static GameObject[] BuildTutorialBlockGroups()
 		{
@@ -126,10 +131,16 @@ namespace Fenrivel.Host
 					names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_JUMPING ? ETutorialSteps.START_TEACH_JUMPING :
 					names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_DUCKING ? ETutorialSteps.START_TEACH_DUCKING : ETutorialSteps.INVALID;
 				groups[i] = BuildGroup(BlockInfo.EBlockCategory.TUTORIAL, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0, BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT);
-				Transform block = groups[i].GetComponent<BlockGroup>().m_blockMemberList[0].transform;
-				for(int end = names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH ? 1 : 0; end < 2; ++end)
+				List<GameObject> members = groups[i].GetComponent<BlockGroup>().m_blockMemberList;
+				bool finish = names[i] == TriggerCheckPointEvent.ECheckPointName.ECPN_FINISH;
+				while(!finish && members.Count < STEP_BLOCKS)
 				{
-					TriggerCheckPointEvent trigger = AddTrigger<TriggerCheckPointEvent>(block, "CheckPoint_" + names[i] + "_" + end, RoadPosition(0.2f + 0.6f * end, 0.0f, 0.0f));
+					members.Add(BuildBlock(BlockInfo.EBlockCategory.TUTORIAL, BlockInfo.EBlockType.FLAT, EDifficultyScore.SCORE_0, BlockInfo.EConnectionType.FOREST_FLAT, BlockInfo.EConnectionType.FOREST_FLAT));
+				}
+				Transform block = members[finish ? 0 : 1].transform;
+				for(int end = finish ? 1 : 0; end < 2; ++end)
+				{
+					TriggerCheckPointEvent trigger = AddTrigger<TriggerCheckPointEvent>(end == 0 ? block : members[members.Count - 1].transform, "CheckPoint_" + names[i] + "_" + end, RoadPosition(0.2f + 0.6f * end, 0.0f, 0.0f));
 					trigger.m_checkPointName = names[i];
 					trigger.m_eventTrigger = end == 0 ? EEventTrigger.START : EEventTrigger.END;
 					trigger.m_tutorialStep = end == 0 ? step : ETutorialSteps.INVALID;
