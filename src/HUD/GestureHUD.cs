@@ -678,7 +678,9 @@ namespace Fenrivel.HUD
 				_animationDuration -= _irealTimeData.m_realTimeDelta;
 				if(_animationDuration <= 0.0f)
 				{
-					if(_successTricks.Count < _gameInfo.m_trickComboMax)
+					// A session opened by ShowHUD(trick) alone (the tutorial's trick) has no picked
+					// patterns for a combo, so its one trick ends it.
+					if(_successTricks.Count < _gameInfo.m_trickComboMax && (_advanceMode || _pickPattern != null))
 					{
 						PrepareHUDForNextTrickPlay();
 					}
