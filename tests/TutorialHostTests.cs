@@ -36,6 +36,18 @@ namespace Fenrivel.Tests
 			Assert.Equal(new[] { "ECPN_TURNING", "ECPN_JUMPING", "ECPN_DUCKING", "ECPN_TRICK", "ECPN_SUCCESS" }, Regex.Matches(run.Output, @"Design Tutorial:(\w+)").Select(m => m.Groups[1].Value));
 			Assert.Equal("TRICK6", RunTests.Watched(run.Output, "GestureHUD._currentPattern.m_trick")[1]);
 			Assert.Equal(new[] { "ETSS_NORMAL", "ETSS_WAIT_FOR_TRICK_INPUT", "ETSS_PLAYING_TRICK", "ETSS_NORMAL" }, RunTests.Watched(run.Output, "GameManager._timeScaleState"));
+			Assert.DoesNotContain("Exception", run.Output);
+		}
+
+		[Fact]
+		public void AJumpMadeTooEarlyHitsTheBarAndIsRetriedAtTheJumpingCheckPointThenTheTutorialFinishes()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-tutorial-retry"), "--scene", "ChoosingControlScene", "--seed", "1", "--tutorial", "--collisions");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "PAUSE", "RUN", "DELAY_FOR_NEXT_STATE", "RUN", "PAUSE", "RUN", "PAUSE", "RUN", "PAUSE", "END", "null" }, RunTests.Watched(run.Output, "GameManager.m_gameManagerState"));
+			Assert.Equal(new[] { "False", "True", "False", "True", "null" }, RunTests.Watched(run.Output, "TriggerCheckPointEvent._isTriggered"));
+			Assert.Contains("Design Tutorial:ECPN_SUCCESS", run.Output);
+			Assert.DoesNotContain("Exception", run.Output);
 		}
 	}
 }
