@@ -13,7 +13,7 @@ namespace Fenrivel.Host
 	/// Plays the Unity player's part: loads the first scene, runs frames on a fixed step and feeds
 	/// the player's actions from the command line or a script.
 	/// Usage: host [--data DIR] [--script FILE] [--seconds N] [--step S] [--seed N] [--scene FIRST] [--tricks] [--tutorial] [--collisions] [--platform NAME] [command; ...]
-	/// Commands: click OBJECT [n-th], type OBJECT TEXT, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s], tilt X Y Z,
+	/// Commands: click OBJECT [n-th], type OBJECT TEXT, select OBJECT ITEM, slide OBJECT VALUE, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s], tilt X Y Z,
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
 	/// (printed after each frame it changes), set OBJECT Component.[member.]field VALUE (as the editor's inspector),
 	/// tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
@@ -182,6 +182,8 @@ namespace Fenrivel.Host
 					return true;
 				case "click":
 				case "type":
+				case "select":
+				case "slide":
 					GameObject go = w[0] == "click" && w.Length > 2 ? Nth(w[1], int.Parse(w[2])) : GameObject.Find(w[1]);
 					if (go == null)
 					{
@@ -192,28 +194,20 @@ namespace Fenrivel.Host
 					{
 						go.GetComponent<UIInput>().text = string.Join(' ', w.Skip(2));
 					}
+					else if (w[0] == "select")
+					{
+						go.GetComponent<UIPopupList>().selection = string.Join(' ', w.Skip(2));
+						Frame();
+					}
+					else if (w[0] == "slide")
+					{
+						go.GetComponent<UISlider>().sliderValue = Num(w[2]);
+						Frame();
+					}
 					else
 					{
 						Click(go);
 					}
-					return true;
-				case "select":
-				case "slide":
-					GameObject widget = GameObject.Find(w[1]);
-					if (widget == null)
-					{
-						Console.WriteLine("[host] no active object " + w[1]);
-						return false;
-					}
-					if (w[0] == "select")
-					{
-						widget.GetComponent<UIPopupList>().selection = string.Join(' ', w.Skip(2));
-					}
-					else
-					{
-						widget.GetComponent<UISlider>().sliderValue = Num(w[2]);
-					}
-					Frame();
 					return true;
 				case "key":
 					KeyCode key = Enum.Parse<KeyCode>(w[1], true);
