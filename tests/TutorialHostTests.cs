@@ -49,5 +49,14 @@ namespace Fenrivel.Tests
 			Assert.Contains("Design Tutorial:ECPN_SUCCESS", run.Output);
 			Assert.DoesNotContain("Exception", run.Output);
 		}
+
+		[Fact]
+		public void WithTheTiltControlATiltAndSwipesGoOnFromTheTeachingSteps()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-tutorial-tilt"), "--scene", "ChoosingControlScene", "--seed", "1", "--tutorial");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.Equal(new[] { "COUNT_DOWN", "RUN", "PAUSE", "RUN", "PAUSE", "RUN", "PAUSE", "RUN" }, RunTests.Watched(run.Output, "GameManager.m_gameManagerState"));
+			Assert.Equal(new[] { "True", "False" }, RunTests.Watched(run.Output, "GameManager.m_tutorialManager.m_isPlayingTutorial"));
+		}
 	}
 }

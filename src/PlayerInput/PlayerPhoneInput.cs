@@ -7,8 +7,9 @@ namespace Fenrivel.PlayerInput
 {
 	/// <summary>
 	/// Tilt input: tilting the phone sideways (accelerometer x) steers; outside a trick a swipe
-	/// up jumps, down ducks and sideways side-steps. The first touch also drives the HUD, as the
-	/// other inputs do, for the trick gestures.
+	/// up jumps, down ducks and sideways side-steps. Neither acts in the in-game menu's pause or a
+	/// countdown; a tutorial step's pause waits for them. The first touch also drives the HUD, as
+	/// the other inputs do, for the trick gestures.
 	/// </summary>
 	public class PlayerPhoneInput : MonoBehaviour, IPlayerInput
 	{
@@ -31,7 +32,7 @@ namespace Fenrivel.PlayerInput
 
 		void Update()
 		{
-			bool canRide = !_player.IsDuringTrick() && !_gameManager.m_isPausing;
+			bool canRide = !_player.IsDuringTrick() && !_gameManager.m_isPausedByInGameMenu && !_gameManager.m_isCountingDown;
 			float tilt = canRide ? Input.acceleration.x : 0.0f;
 			_player.MoveOffSetX(tilt > TILT_DEAD_ZONE ? EOffSetX.RIGHT : (tilt < -TILT_DEAD_ZONE ? EOffSetX.LEFT : EOffSetX.NONE));
 
