@@ -16,7 +16,7 @@ namespace Fenrivel.Host
 	/// Commands: click OBJECT [n-th], type OBJECT TEXT, select OBJECT ITEM, slide OBJECT VALUE, key KEY down|up|tap, touch X Y, drag X1 Y1 X2 Y2 [s], tilt X Y Z,
 	/// wait S, until-scene NAME [s], until-object OBJECT [s], friend NAME SCORE, watch OBJECT Component.member[.member|.M()|.M(text)...]
 	/// (printed after each frame it changes), set OBJECT Component.[member.]field VALUE (as the editor's inspector),
-	/// tree [OBJECT], load SCENE (a scene no screen loads), quit. --step: seconds a frame, --seed: Random's seed,
+	/// tree [OBJECT], load SCENE (the older menu, which no screen loads, and back), quit. --step: seconds a frame, --seed: Random's seed,
 	/// --tricks: trick blocks carry their trick triggers, --tutorial: a new profile's first run plays the tutorial,
 	/// --collisions: riders meet the obstacles (OnCollisionEnter),
 	/// --platform: Application.platform (Android by default; WindowsPlayer plays on the keyboard). Exit code 1: a command failed; 2: the time ran out (or the game quit) before the script's end.
