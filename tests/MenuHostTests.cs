@@ -175,6 +175,13 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void OnAMenuStartedOnTheBikeTheRiderTabAndThenTheBikeTabBringBackTheBikeShop()
+		{
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 0.5\nclick _humanCheckBox\nwait 0.2\nclick _bikeCheckBox\nwait 0.2\ntree RightButtons\n", "--scene", "NewMainMenuScene", "--seed", "1");
+			Assert.Contains("_bikeShopButton", After(run.Output, "tree RightButtons"));
+		}
+
+		[Fact]
 		public void ACardOfTheBasicDeckIsLearntForItsPrice()
 		{
 			string data = HostTests.NewDataFolder();

@@ -4,6 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Toggle. Setting isChecked to a different value calls onStateChange(newValue); the OnClick
 /// message the host sends flips the state. A new checkbox starts checked, as NGUI's did.
+/// Boxes sharing a radioButtonRoot are one group: checking one unchecks the others, and a click
+/// leaves a checked box of a group checked.
 /// </summary>
 public class UICheckbox : MonoBehaviour
 {
@@ -11,6 +13,9 @@ public class UICheckbox : MonoBehaviour
 
 	/// <summary>Called with the new state whenever isChecked changes.</summary>
 	public OnStateChange onStateChange;
+
+	/// <summary>The group's root, or null for a box on its own.</summary>
+	public Transform radioButtonRoot;
 
 	[SerializeField]
 	bool mChecked = true;
@@ -28,6 +33,16 @@ public class UICheckbox : MonoBehaviour
 			{
 				return;
 			}
+			if (value && radioButtonRoot != null)
+			{
+				foreach (UICheckbox other in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
+				{
+					if (other != this && other.radioButtonRoot == radioButtonRoot)
+					{
+						other.isChecked = false;
+					}
+				}
+			}
 			mChecked = value;
 			if (onStateChange != null)
 			{
@@ -38,7 +53,7 @@ public class UICheckbox : MonoBehaviour
 
 	void OnClick()
 	{
-		if (enabled)
+		if (enabled && (radioButtonRoot == null || !mChecked))
 		{
 			isChecked = !isChecked;
 		}
