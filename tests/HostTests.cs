@@ -30,6 +30,14 @@ namespace Fenrivel.Tests
 			}
 		}
 
+		/// <summary>The host's output for a run that stopped well and printed no exception.</summary>
+		internal static string RunClean(string data, string script, params string[] options)
+		{
+			var run = RunHost(data, script, options);
+			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
+			return run.Output;
+		}
+
 		/// <summary>The host's example scripts of those names, one after another.</summary>
 		internal static string Examples(params string[] names)
 		{

@@ -15,11 +15,9 @@ namespace Fenrivel.Tests
 	[Collection("Engine")]
 	public class MenuHostTests
 	{
-		private static string Run(string data, string script)
+		private static string Run(string data, string script, params string[] options)
 		{
-			var run = HostTests.RunHost(data, script, "--scene", "NewMainMenuScene");
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			return run.Output;
+			return HostTests.RunClean(data, script, new[] { "--scene", "NewMainMenuScene" }.Concat(options).ToArray());
 		}
 
 		private static string Example(string data, string job)
@@ -112,24 +110,22 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void LoggedInAFriendsRowOpensHerProfileTheResetCountsDownAndAddFriendSendsAnAppRequest()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends"));
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree _uiGrid"));
-			Assert.Matches("\"Resets in \\d+d \\d+h \\d+m \\d+s\"", After(run.Output, "tree ResetCountdown"));
-			Assert.Contains("_scoreLabel (UILabel) \"20,000\"", After(run.Output, "tree Profile"));
-			Assert.Contains("_state = LEADERBOARD at", After(run.Output, "key Escape"));
-			Assert.Contains("[Facebook stand-in] app request", After(run.Output, "click AddFriend"));
+			string output = HostTests.RunClean(HostTests.NewDataFolder(), HostTests.Examples("menu-friends"));
+			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(output, "tree _uiGrid"));
+			Assert.Matches("\"Resets in \\d+d \\d+h \\d+m \\d+s\"", After(output, "tree ResetCountdown"));
+			Assert.Contains("_scoreLabel (UILabel) \"20,000\"", After(output, "tree Profile"));
+			Assert.Contains("_state = LEADERBOARD at", After(output, "key Escape"));
+			Assert.Contains("[Facebook stand-in] app request", After(output, "click AddFriend"));
 		}
 
 		[Fact]
 		public void ARedeemCodeFromTheSettingsCreditsItsDiamondsOnceIsRefusedWhenUsedAndLogOutGoesToTheTitle()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("start", "menu-redeem"));
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			Assert.Contains("_countLabel (UILabel) \"55\"", After(run.Output, "tree DiamondBar"));
-			Assert.Contains("_itemName (UILabel) \"50 Diamonds\"", After(run.Output, "tree RedeemItemPopUp"));
-			Assert.Contains("m_warningLabel (UILabel) \"This code has already been used.\"", After(run.Output, "tree GameLoginWarningPopup"));
-			Assert.Contains("[scene] TitleScene", After(run.Output, "click m_facebookLogoutButton"));
+			string output = HostTests.RunClean(HostTests.NewDataFolder(), HostTests.Examples("start", "menu-redeem"));
+			Assert.Contains("_countLabel (UILabel) \"55\"", After(output, "tree DiamondBar"));
+			Assert.Contains("_itemName (UILabel) \"50 Diamonds\"", After(output, "tree RedeemItemPopUp"));
+			Assert.Contains("m_warningLabel (UILabel) \"This code has already been used.\"", After(output, "tree GameLoginWarningPopup"));
+			Assert.Contains("[scene] TitleScene", After(output, "click m_facebookLogoutButton"));
 		}
 
 		[Fact]
@@ -177,8 +173,8 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void OnAMenuStartedOnTheBikeTheRiderTabAndThenTheBikeTabBringBackTheBikeShop()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), "wait 0.5\nclick _humanCheckBox\nwait 0.2\nclick _bikeCheckBox\nwait 0.2\ntree RightButtons\n", "--scene", "NewMainMenuScene", "--seed", "1");
-			Assert.Contains("_bikeShopButton", After(run.Output, "tree RightButtons"));
+			string output = Run(HostTests.NewDataFolder(), "wait 0.5\nclick _humanCheckBox\nwait 0.2\nclick _bikeCheckBox\nwait 0.2\ntree RightButtons\n", "--seed", "1");
+			Assert.Contains("_bikeShopButton", After(output, "tree RightButtons"));
 		}
 
 		[Fact]
@@ -227,19 +223,17 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void AfterTheFirstRunTheMenuOffersToRemoveAdsAndTheUnpaidPurchaseIsDeclined()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-offer"), "--scene", "GameScene", "--seed", "1");
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			Assert.Contains("_titleLabel (UILabel) \"Remove Ads\"", run.Output);
-			Assert.Contains("removeadvert declined", After(run.Output, "click SpecialOfferPopUp/_buyButton"));
+			string output = HostTests.RunClean(HostTests.NewDataFolder(), HostTests.Examples("run-offer"), "--scene", "GameScene", "--seed", "1");
+			Assert.Contains("_titleLabel (UILabel) \"Remove Ads\"", output);
+			Assert.Contains("removeadvert declined", After(output, "click SpecialOfferPopUp/_buyButton"));
 		}
 
 		[Fact]
 		public void TheOlderMainMenusFriendsPanelShowsTheFriendAndItsLogOutLogsThePlayerOut()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "mainmenu-friends"));
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			Assert.Contains("m_nameLabel (UILabel) \"Ann\"", After(run.Output, "tree m_friendLeaderboardHUD"));
-			Assert.Contains("m_logInCompleted = False", After(run.Output, "click FacebookLogoutButton"));
+			string output = HostTests.RunClean(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "mainmenu-friends"));
+			Assert.Contains("m_nameLabel (UILabel) \"Ann\"", After(output, "tree m_friendLeaderboardHUD"));
+			Assert.Contains("m_logInCompleted = False", After(output, "click FacebookLogoutButton"));
 		}
 	}
 }

@@ -36,12 +36,11 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void TheGameServicesPopupOpensTheAchievementsThenTheLeaderboard()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-gameservices"), "--scene", "NewMainMenuScene");
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			string achievements = run.Output.Substring(run.Output.IndexOf("> click _achievementButtonCallback"));
+			string output = HostTests.RunClean(HostTests.NewDataFolder(), HostTests.Examples("menu-gameservices"), "--scene", "NewMainMenuScene");
+			string achievements = output.Substring(output.IndexOf("> click _achievementButtonCallback"));
 			Assert.Contains("achievements UI", achievements.Substring(0, achievements.IndexOf("> click _leaderboardButtonCallback")));
-			Assert.Contains("leaderboard UI com.lorroria.xcitemountainbike.101 TODAY", run.Output.Substring(run.Output.IndexOf("> click _leaderboardButtonCallback")));
-			Assert.DoesNotContain("GameCenterPopUp (", run.Output.Substring(run.Output.IndexOf("> tree GameCenterPopUp")));
+			Assert.Contains("leaderboard UI com.lorroria.xcitemountainbike.101 TODAY", output.Substring(output.IndexOf("> click _leaderboardButtonCallback")));
+			Assert.DoesNotContain("GameCenterPopUp (", output.Substring(output.IndexOf("> tree GameCenterPopUp")));
 		}
 
 		[Fact]

@@ -33,9 +33,8 @@ namespace Fenrivel.Tests
 		public void LoggedInARunPassingNobodyGoesFromTheSummaryToTheMainMenu()
 		{
 			string script = HostTests.Examples("start", "run-racing") + "until-scene NewScoreSummary 250\nwait 5\nclick m_closeButton\nwait 1\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 3\n";
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), script, "--seconds", "400");
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			Assert.DoesNotContain("[scene] NewRankScene", run.Output);
+			string output = HostTests.RunClean(HostTests.NewDataFolder(), script, "--seconds", "400");
+			Assert.DoesNotContain("[scene] NewRankScene", output);
 		}
 	}
 }

@@ -12,9 +12,7 @@ namespace Fenrivel.Tests
 	{
 		private static string Run(string data, string scene, string script)
 		{
-			var run = HostTests.RunHost(data, script, "--scene", scene);
-			Assert.True(run.Code == 0 && !run.Output.Contains("Exception"), run.Output);
-			return run.Output;
+			return HostTests.RunClean(data, script, "--scene", scene);
 		}
 
 		[Fact]
