@@ -169,7 +169,7 @@ namespace Fenrivel.AWS {
 				if (iamIndex > 0 && iamIndex < amazonDotComIndex) {
 					serviceNamespace = "iam";
 					region = "us-east-1";
-				} else if (s3DashIndex > 0 && s3DashIndex < amazonDotComIndex) { // https://s3-ap-northeast-1.amazonaws.com/<BUCKETNAME>
+				} else if (s3DashIndex > 0 && s3DashIndex < amazonDotComIndex && s3DashIndex != s3ExternalDotAmazonIndex) { // https://s3-ap-northeast-1.amazonaws.com/<BUCKETNAME>
 					serviceNamespace = "s3";
 					// Takes the text between "s3-" and ".amazonaws.com" as the region.
 					region = _endPointURL.Substring(s3DashIndex + 3, amazonDotComIndex - s3DashIndex - 3);
