@@ -231,7 +231,7 @@ namespace Fenrivel.Tests
 		{
 			Start();
 			string onS3 = Path.Combine(_folder, "standin", "s3", "ap-southeast-1", "fenrivel-game", "assets", "news.txt");
-			string local = Path.Combine(Engine.DataPath, "AssetLocalStorage", "assets", "news.txt");
+			string local = Path.Combine(Engine.PersistentDataPath, "AssetLocalStorage", "assets", "news.txt");
 			string content = File.ReadAllText(onS3);
 			Func<string> read = () =>
 			{

@@ -75,8 +75,8 @@ namespace Fenrivel.AssetOnServer
         {
             _isInitialize = false;
             _saveProcessQueue = new Queue<AssetSaveProcess>();
-            // Assets are stored under Application.dataPath in the AssetLocalStorage folder.
-            m_storagePath = Application.dataPath + Path.DirectorySeparatorChar + "AssetLocalStorage";
+            // Assets are stored under Application.persistentDataPath in the AssetLocalStorage folder.
+            m_storagePath = Application.persistentDataPath + Path.DirectorySeparatorChar + "AssetLocalStorage";
             if (Application.platform == RuntimePlatform.WindowsPlayer ||
                 Application.platform == RuntimePlatform.WindowsWebPlayer ||
                 Application.platform == RuntimePlatform.WindowsEditor ||
