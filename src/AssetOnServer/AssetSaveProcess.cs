@@ -52,10 +52,12 @@ namespace Fenrivel.AssetOnServer {
 			// A failed save can be retried; a queued, running or finished save is not started
 			// again.
 			if (m_state == ESaveProcessState.IDLE || m_state == ESaveProcessState.FAIL_SAVING) {
-				if (ThreadPool.QueueUserWorkItem(new WaitCallback(SaveProcess))) {
-					// State is set after queuing, so a fast worker's SAVING or later state can be
-					// overwritten by QUEUED_THREAD.
-					m_state = ESaveProcessState.QUEUED_THREAD;
+				// State is set before queuing, so the worker's SAVING or later state is never
+				// overwritten by QUEUED_THREAD.
+				ESaveProcessState previousState = m_state;
+				m_state = ESaveProcessState.QUEUED_THREAD;
+				if (!ThreadPool.QueueUserWorkItem(new WaitCallback(SaveProcess))) {
+					m_state = previousState;
 				}
 			}
 		}
