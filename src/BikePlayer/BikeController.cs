@@ -636,12 +636,14 @@ namespace Fenrivel.BikePlayer
 
 
 			// The forward push keeps growing until the capsule at the candidate spot no longer
-			// overlaps an obstacle. The loop has no iteration limit.
+			// overlaps an obstacle, or the spot reaches the road's last node.
 			while (Physics.CheckCapsule(front, end, _playerCollider.radius, (int)_levelInfo.m_obstacleMask))
 			{
 				resumeOffSetZ += 2f * (_playerCollider.radius + 2f * _player.m_wheelRadius + 0.1f);
 				MoveSplineForward(m_RoadSpeed, _currentSplineTangent, resumeOffSetZ / m_RoadSpeed,
 					newSpline, newStartIndex, newNormalizedSplinePos, out newStartIndex, out newNormalizedSplinePos, out newSpline);
+				if (newStartIndex >= newSpline.m_nodeCount - 1)
+					break;
 
 				newTangent = newSpline.GetTangent(newStartIndex, newNormalizedSplinePos).normalized;
 				rightDir = Vector3.Cross(Vector3.up, newTangent);
@@ -902,10 +904,9 @@ namespace Fenrivel.BikePlayer
 			while (newNormalizeSplinePos > 1f)
 			{
 				newIndex++;
-				// This compares against m_currentRoadSpline rather than newRoadSpline. After a
-				// handover inside this loop, the bound therefore still comes from the old road's
-				// node count.
-				if (newIndex < m_currentRoadSpline.m_nodeCount)
+				// This compares against newRoadSpline, so after a handover inside this loop the
+				// bound comes from the new road's node count.
+				if (newIndex < newRoadSpline.m_nodeCount)
 				{
 					// Reaching the last node while a next road is queued moves the bike onto that
 					// road at node 0. The queued road is consumed, so the handover happens only
@@ -928,8 +929,8 @@ namespace Fenrivel.BikePlayer
 				else
 				{
 					// Running past the last node with no next road clamps to parameter 0 of the
-					// overflow index. FixedUpdate then sees an index at or past nodeCount - 1 and
-					// stops the bike.
+					// last node. FixedUpdate then sees index nodeCount - 1 and stops the bike.
+					newIndex = newRoadSpline.m_nodeCount - 1;
 					newNormalizeSplinePos = 0f;
 					break;
 				}
@@ -974,6 +975,7 @@ namespace Fenrivel.BikePlayer
 					newTangent = m_currentRoadSpline.GetTangent(newIndex, newNormalizedSplinePos);
 					break;
 				}
+				startPos = actualPos;
 				startIndex++;
 			}
 		}
