@@ -1052,7 +1052,7 @@ namespace Fenrivel.BikePlayer
 			{
 				currentVelocity.y = 0.0f;
 			}
-			GetComponent<Rigidbody>().useGravity = true;
+			GetComponent<Rigidbody>().useGravity = false;
 			GetComponent<Rigidbody>().velocity = currentVelocity;
 			_playerEnergy.Pause();
 		}
