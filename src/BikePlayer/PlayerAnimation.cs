@@ -246,9 +246,8 @@ namespace Fenrivel.BikePlayer
                 currentState.nameHash == _inAirBoolHash)
                 _playerAnimator.SetBool(_jumpBoolHash, false);
 
-            // Land is cleared only when the rider is already off the ground again in the Land
-            // state.
-            if (currentState.nameHash == _landStateHash && !_basePlayer.m_IsGrounded)
+            // Land is cleared once the Land state is reached.
+            if (currentState.nameHash == _landStateHash)
                 _playerAnimator.SetBool(_landBoolHash, false);
 
             if (currentState.nameHash == _airborneStateHash)
