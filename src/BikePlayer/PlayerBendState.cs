@@ -49,9 +49,8 @@ namespace Fenrivel.BikePlayer
             m_IsBending = false;
             _obstacleLayerMask = 1 << levelInfo.m_obstacleLayerIndex;
             _capsuleTransform = _playerCapsule.transform;
-            // The radius is scaled by the magnitude of the whole lossy scale, not by a single
-            // axis. A uniform scale of 1 gives a factor of about 1.73.
-            _playerCapsuleRadius = _playerCapsule.radius * _capsuleTransform.lossyScale.magnitude;
+            // The radius is scaled by the larger of the two horizontal axes of the lossy scale.
+            _playerCapsuleRadius = _playerCapsule.radius * Mathf.Max(Mathf.Abs(_capsuleTransform.lossyScale.x), Mathf.Abs(_capsuleTransform.lossyScale.z));
         }
         #endregion Constructor
 
@@ -60,7 +59,7 @@ namespace Fenrivel.BikePlayer
         {
             _bendingInputEnd = false;
             
-            if (!m_IsBending)
+            if (!m_IsBending && !_stopBending)
             {
                 // The standing height is cached only on the first press. A re-press mid-bend must
                 // not capture the already-shrunk height.
@@ -105,11 +104,13 @@ namespace Fenrivel.BikePlayer
             get 
             {
                 Vector3 playerCapsuleUp = _capsuleTransform.up;
-                Vector3 centerPos = _capsuleTransform.TransformPoint(_playerCapsule.center);
-                // The endpoints lie a full cached height either side of the centre, so the probe
-                // is taller than the standing capsule.
-                Vector3 p1 = centerPos + _cachHeight * playerCapsuleUp;
-                Vector3 p2 = centerPos - _cachHeight * playerCapsuleUp;
+                Vector3 standingCenter = _playerCapsule.center;
+                standingCenter.y += 0.5f * (_cachHeight - _playerCapsule.height);
+                Vector3 centerPos = _capsuleTransform.TransformPoint(standingCenter);
+                // The endpoints are the sphere centres of the standing capsule around its centre.
+                float halfSegment = Mathf.Max(0.0f, 0.5f * _cachHeight * Mathf.Abs(_capsuleTransform.lossyScale.y) - _playerCapsuleRadius);
+                Vector3 p1 = centerPos + halfSegment * playerCapsuleUp;
+                Vector3 p2 = centerPos - halfSegment * playerCapsuleUp;
                 return Physics.CheckCapsule(p1, p2, _playerCapsuleRadius, _obstacleLayerMask);
             }
         }
