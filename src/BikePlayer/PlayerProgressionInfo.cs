@@ -124,7 +124,7 @@ namespace Fenrivel.BikePlayer
 				passiveSkillPricePerPoint = PRICE_PER_COIN_BONUS_POINT;
 				break;
 			case EUpgradeType.EUK_TIRELESS:
-				passiveSkillPricePerPoint = PRICE_PER_COIN_BONUS_POINT;
+				passiveSkillPricePerPoint = PRICE_PER_TIRE_BONUS_POINT;
 				break;
 			case EUpgradeType.EUK_TRICK_TIME:
 				passiveSkillPricePerPoint = PRICE_PER_TRICK_BONUS_POINT;
