@@ -79,6 +79,9 @@ namespace Fenrivel.BikePlayer
 		void OnEnable(){
 			for(int i=0; i < _skinnedMappings.Length; ++i){
 				
+				if(!_skinnedMappings[i].IsValid){
+					continue;
+				}
 				SkinnedMeshRenderer ragdollSkin = _skinnedMappings[i].m_ragdollSkin;
 				SkinnedMeshRenderer playerSkin = _skinnedMappings[i].m_playerSkin;
 				
