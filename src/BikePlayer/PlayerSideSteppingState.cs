@@ -48,9 +48,9 @@ namespace Fenrivel.BikePlayer
 			if(currentLaneObject != null)
 			{
 				if(direction == ESideStepDir.LEFT && currentLaneObject.m_leftLane != null){
-					newOffSetX = currentLaneObject.m_leftLane.transform.position.x - _bikeController.m_player.transform.position.x;
+					newOffSetX = _bikeController.m_OffsetX + currentLaneObject.m_leftLane.transform.position.x - _bikeController.m_player.transform.position.x;
 				}else if(direction == ESideStepDir.RIGHT && currentLaneObject.m_rightLane != null){
-					newOffSetX = currentLaneObject.m_rightLane.transform.position.x - _bikeController.m_player.transform.position.x;
+					newOffSetX = _bikeController.m_OffsetX + currentLaneObject.m_rightLane.transform.position.x - _bikeController.m_player.transform.position.x;
 				}
 			}
 			else
