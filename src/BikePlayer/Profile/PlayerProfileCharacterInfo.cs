@@ -227,6 +227,9 @@ namespace Fenrivel.BikePlayer.Profile
 			
 			// Reset Json
 			_characterDict.Clear();
+			_unsaveChangedCharacter.Clear();
+			_currentCharacter = null;
+			CreateCharacter("Raider");
 			
 			// Character flag
 			m_awsDataStatus = EProfileAWSDataFlag.NONE;
@@ -267,11 +270,21 @@ namespace Fenrivel.BikePlayer.Profile
 			// load or conflict resolution.
 			informDict["user_id"] = m_userId;
 			informDict["access_token"] = _gameOnlineManager.GetSessionToken();
-			// Only the current selection and the riders marked as changed are sent. No callback is
-			// given, so the result of the request is not observed here.
-			_awsElasticBeanStalk.API("/saveCharacters", informDict, jsonDict, null);
-			// The change set is emptied as soon as the request is issued. A later save sends only
-			// edits made after this point.
+			// Only the current selection and the riders marked as changed are sent. The callback
+			// observes the result of the request.
+			HashSet<string> sentCharacters = new HashSet<string>(_unsaveChangedCharacter);
+			_awsElasticBeanStalk.API("/saveCharacters", informDict, jsonDict, res => {
+				OnSave(res);
+				if (!string.IsNullOrEmpty(res.m_error)) {
+					foreach (string name in sentCharacters) {
+						if (_characterDict.ContainsKey(name)) {
+							_unsaveChangedCharacter.Add(name);
+						}
+					}
+				}
+			});
+			// The change set is emptied as soon as the request is issued. If the request fails,
+			// the sent riders that still exist are marked unsaved again.
 			_unsaveChangedCharacter.Clear();
 		}
 		
@@ -362,6 +375,7 @@ namespace Fenrivel.BikePlayer.Profile
 			// Everything is cleared first, so the JSON replaces the whole roster rather than
 			// merging into it.
 			_characterDict.Clear();
+			_unsaveChangedCharacter.Clear();
 			
 			// Read player character from jsonDict
 			if (jsonDict.ContainsKey("CurrentCharacter"))
@@ -449,6 +463,8 @@ namespace Fenrivel.BikePlayer.Profile
 			if (_characterDict.TryGetValue(currentName, out seriInfo) && !_characterDict.ContainsKey(newName))
 			{
 				_characterDict.Remove(currentName);
+				_unsaveChangedCharacter.Remove(currentName);
+				_unsaveChangedCharacter.Add(newName);
 				// The same appearance object moves to the new key, and only the dictionary entry
 				// changes.
 				_characterDict.Add(newName, seriInfo);
@@ -472,6 +488,7 @@ namespace Fenrivel.BikePlayer.Profile
 		public void DeleteCharacter(string name)
 		{
 			_characterDict.Remove(name);
+			_unsaveChangedCharacter.Remove(name);
 			if (name == _currentCharacter)
 			{
 				// Select new play character
