@@ -255,6 +255,7 @@ namespace Fenrivel.BikePlayer.Profile
             m_currentScoreLevel     = 1;
             _playerMoney.m_playerNutCoin   = 0;
             _playerMoney.m_playerWrenchCoin = 0;
+            _pendingTransactionNutCoin = 0;
 
             _activatedBroosters.Clear();
             _selectedBroosters.Clear();
