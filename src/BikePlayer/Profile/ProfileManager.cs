@@ -88,8 +88,8 @@ namespace Fenrivel.BikePlayer.Profile
 				_profileDict.Add(_gameOnlineManager.m_gameUserID, _localProfile);
 			}			
 			
-			// This handler is added on every log-in and never removed on log-out, so repeated
-			// log-ins add it more than once.
+			// This handler is removed before it is added, so repeated log-ins attach it only once.
+			_localProfile.me_onFinishLoadProfileAWS -= this.OnFinishLoadProfile;
 			_localProfile.me_onFinishLoadProfileAWS += this.OnFinishLoadProfile;
 			_localProfile.LoadProfileFromAWS(_gameOnlineManager.m_gameUserID, EProfileAWSDataFlag.ALL, true);
 
@@ -148,6 +148,7 @@ namespace Fenrivel.BikePlayer.Profile
 				}
 				
 				_profileDict.Remove(userId);
+				_toLoadProfile.Remove(userId);
 			}			
 		}
 	}
