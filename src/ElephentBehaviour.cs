@@ -36,7 +36,7 @@ namespace Fenrivel
         private ParticleSystem _runSmoke;
 
         /// <summary>
-        /// Horizontal radius of the collider, from its x and z extents times the x scale. The
+        /// Horizontal radius of the collider, from its world-space x and z extents. The
         /// setter scales uniformly from the world-space bounds, which already include the current
         /// scale.
         /// </summary>
@@ -46,7 +46,7 @@ namespace Fenrivel
             {
                 Vector3 extents = _cachCollider.bounds.extents;
                 extents.y = 0;
-                return extents.magnitude * _cachTransform.localScale.x;
+                return extents.magnitude;
             }
             set
             {
