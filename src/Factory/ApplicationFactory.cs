@@ -193,15 +193,20 @@ namespace Fenrivel.Factory
         }
       
         /// <summary>
-        /// Each call makes a new banner and replaces the stored reference. The device is added as a
-        /// test device on the request.
+        /// Each call makes a new banner and replaces the stored reference. In development builds the
+        /// device is added as a test device on the request.
         /// </summary>
         public static void ShowAdmobBanner()
         {
             string deviceID = SystemInfo.deviceUniqueIdentifier;
 
             _banner = new BannerView(_config.m_adMobConfig.m_bannerAdID, AdSize.SmartBanner, AdPosition.Top);
-            AdRequest request = new AdRequest.Builder().AddTestDevice(deviceID).Build();
+            AdRequest.Builder builder = new AdRequest.Builder();
+            if (Debug.isDebugBuild)
+            {
+                builder.AddTestDevice(deviceID);
+            }
+            AdRequest request = builder.Build();
             _banner.LoadAd(request);
 
             _banner.AdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) =>

@@ -14,6 +14,12 @@ namespace UnityEngine
 
 	public static class Debug
 	{
+		/// <summary>The host runs as a release player, not a development build.</summary>
+		public static bool isDebugBuild
+		{
+			get { return false; }
+		}
+
 		private static void Write(LogType type, string text)
 		{
 			Action<LogType, string> sink = Engine.Log;
