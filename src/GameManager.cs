@@ -1253,7 +1253,7 @@ namespace Fenrivel
 			
 			m_levelConstructor.m_itemPlacementManager.Serialize(jsonData);
 			
-			using (var stream = new FileStream(filePath, FileMode.OpenOrCreate))
+			using (var stream = new FileStream(filePath, FileMode.Create))
 			{
 				using (StreamWriter sw = new StreamWriter(stream))
 				{
