@@ -46,7 +46,7 @@ namespace Fenrivel.HUD
 
 			_currentSpecialLabelAlphaTween = _currentLevelSkillLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
 			_nextSpecialLabelAlphaTween = _nextLevelSkillLabel.gameObject.GetComponent(typeof(TweenAlpha)) as TweenAlpha;
-			_currentSpecialLabelAlphaTween.onFinished += OnAlphaTweenFinished;
+			_nextSpecialLabelAlphaTween.onFinished += OnAlphaTweenFinished;
 
 			_upgradeButtonCallBack.m_OnPress += OnUpgradeButtonClick;
 			_closeButtonCallBack.m_OnPress += OnClosePopupClick;
@@ -143,8 +143,8 @@ namespace Fenrivel.HUD
 		}
 
 		/// <summary>
-		/// Both labels share _specialBonusIdx, so the current list needs at least as many entries
-		/// as the next list; e.g. 3 next skills cycles 1, 2, 0.
+		/// Both labels share _specialBonusIdx, wrapped to each list's length; e.g. 3 next skills
+		/// cycles 1, 2, 0.
 		/// </summary>
 		public void OnAlphaTweenFinished (UITweener tweener)
 		{
@@ -160,12 +160,15 @@ namespace Fenrivel.HUD
 			}
 			
 			_nextLevelSkillLabel.text = _nextSpecialSkillList[_specialBonusIdx];
-			_currentLevelSkillLabel.text = _currentSpecialSkillList[_specialBonusIdx];
 			_nextSpecialLabelAlphaTween.Reset();
 			_nextSpecialLabelAlphaTween.Play (true);
 			
-			_currentSpecialLabelAlphaTween.Reset();
-			_currentSpecialLabelAlphaTween.Play (true);
+			if (_currentSpecialSkillList.Count > 1)
+			{
+				_currentLevelSkillLabel.text = _currentSpecialSkillList[_specialBonusIdx % _currentSpecialSkillList.Count];
+				_currentSpecialLabelAlphaTween.Reset();
+				_currentSpecialLabelAlphaTween.Play (true);
+			}
 		}
 	}
 }
