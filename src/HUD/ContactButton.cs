@@ -13,6 +13,7 @@ namespace Fenrivel.HUD
 		/// </summary>
 		private IEnumerator OpenFacebookPage()
 		{
+			leftApp = false;
 			Application.OpenURL("fb://page/PAGE_ID");
 			// A one-second wait gives the OS time to pause the game; if no pause came within that
 			// time, the browser fallback opens.
