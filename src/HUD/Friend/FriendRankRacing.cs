@@ -105,7 +105,7 @@ namespace Fenrivel.HUD.Friend {
 			racingInfos = new RacingInfo[scores.Count];
 			if( scores.Count > 2 ) {
 				// Score spread between first and last; scores are read as sorted best first, and
-				// equal first and last scores divide by zero.
+				// equal first and last scores give every entry a zero fraction.
 				Single maxScore = scores[0].m_score - scores[scores.Count-1].m_score;
 				Single previousNormalizePosDistance = 1.0f - ( 0.5f * m_reserveGap ) - ( randomValue * UnityEngine.Random.value );
 				Single previousUIDistance = previousNormalizePosDistance;
@@ -114,7 +114,7 @@ namespace Fenrivel.HUD.Friend {
 				for( Int32 i = 0;i < scores.Count;i++ ) {
 					// Fraction of the spread each entry is behind the leader, e.g. scores 100, 60,
 					// 0 give 0, 0.4, 1.
-					percentage = ( scores[0].m_score - scores[i].m_score ) / maxScore;
+					percentage = maxScore != 0.0f ? ( scores[0].m_score - scores[i].m_score ) / maxScore : 0.0f;
 					Single normalizePosDistance = previousNormalizePosDistance - ( combinationSpaceForFriendAndPlayer * percentage );
 					Single uiDistance = _racingTrack.NormalizedDistanceToUIDistance( previousUIDistance - normalizePosDistance );
 					if( uiDistance < m_minXDistanceUI ) {
@@ -139,7 +139,7 @@ namespace Fenrivel.HUD.Friend {
 
 				// Relative gap between the two scores, clamped to 0..1; e.g. 150 and 50 give
 				// 2*100/200 = 1.
-				Single friendScoreRatio = 2.0f * ( scores[0].m_score - scores[1].m_score ) / ( (float)scores[0].m_score + (float)scores[1].m_score );
+				Single friendScoreRatio = ( (float)scores[0].m_score + (float)scores[1].m_score ) == 0.0f ? 0.0f : 2.0f * ( scores[0].m_score - scores[1].m_score ) / ( (float)scores[0].m_score + (float)scores[1].m_score );
 				friendScoreRatio = Mathf.Clamp01( friendScoreRatio );
 				Single playerNormalizeDistance = friendScoreRatio * ( 0.1f * UnityEngine.Random.value + 0.9f ) * combinationSpaceForFriendAndPlayer;
 				// to prevent these two points become too close, make UI point distance bigger or equal to m_minXDistance
@@ -172,6 +172,8 @@ namespace Fenrivel.HUD.Friend {
 			// Clearing the flag makes Update rebuild the layout after the next login with ready
 			// scores.
 			_isInitializeRacingInfo = false;
+			_thisWeekRacingInfos = null;
+			_lastWeekRacingInfos = null;
 			Hide();
 		}
 
@@ -193,7 +195,7 @@ namespace Fenrivel.HUD.Friend {
 			for( Int32 i = 0;i < _friendRacingRankHUDPool.Length;i++ ) {
 				// Pool entries past the available infos are hidden so stale markers from the other
 				// week do not remain.
-				if( i < racingInfos.Length ) {
+				if( racingInfos != null && i < racingInfos.Length ) {
 					_friendRacingRankHUDPool[i].gameObject.SetActive( true );
 					_friendRacingRankHUDPool[i].m_rank = racingInfos[i].m_rank;
 					_friendRacingRankHUDPool[i].m_profilePicture = racingInfos[i].m_profilePicture;
