@@ -526,8 +526,8 @@ namespace Fenrivel.HUD
 				_cachTransform = transform;
 				
 				Vector3 pointLocalScale = m_prefabGesturePoint.transform.localScale;
-				int pointCountPerRow = areaID.GetLength(0);
-				int pointCountPerStep = areaID.GetLength(1);
+				int pointCountPerRow = areaID.GetLength(1);
+				int pointCountPerStep = areaID.GetLength(0);
 				float gap = 80f;
 
 				// For a 3x3 grid with step (193,174): x = -193, y = 0.4*(348+80) = 171.2.
