@@ -214,9 +214,8 @@ namespace Fenrivel.HUD.IGP.VirtualEconomic
 		
 		//Main function: Assign from character in profile to data
 		public void AssignPlayerProfileToModelSkin(BikePlayer.Profile.PlayerProfile playerProfile) {
-			// Reads the stored field, not the parameter, so the profile given at Initialize is the
-			// one applied.
-			_customizationSerialization.SetSkinToCurrentCharacterInPlayerProfile(_playerProfile);
+			// Reads the passed profile, so the profile given by the caller is the one applied.
+			_customizationSerialization.SetSkinToCurrentCharacterInPlayerProfile(playerProfile);
 			_genderDragButton.m_currentModelGender = _characterCustomization.m_currentGender;
 		}
 		
