@@ -30,9 +30,10 @@ namespace Fenrivel.HUD.IGP.VirtualEconomic
 
         public void Set(System.Action buttonAction, string actionButtonMessage, string bodyMessage, string headerMessage)
         {
+            _actionButtonCallback.m_OnClick -= _buttonAction;
             _buttonAction = buttonAction;
-            // Added on each Set and removed only once the hide tween finishes, so the action is
-            // attached only while the popup is shown.
+            // Added on each Set, replacing any earlier action, and removed once the hide tween finishes,
+            // so the action is attached only while the popup is shown.
             _actionButtonCallback.m_OnClick += _buttonAction;
             _actionButtonLabel.text = actionButtonMessage;
             _bodyMessage.text = bodyMessage;
@@ -45,8 +46,7 @@ namespace Fenrivel.HUD.IGP.VirtualEconomic
 
             if (m_show == false)
             {
-                // Removes only the last action given, so calling Set twice before the popup closes
-                // leaves the first one attached.
+                // Removes the last action given; any earlier one was already removed by Set.
                 _actionButtonCallback.m_OnClick -= _buttonAction;
             }
         }
