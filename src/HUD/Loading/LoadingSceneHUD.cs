@@ -95,12 +95,18 @@ namespace Fenrivel.HUD.Loading
             // cached mask is restored after fade-out.
             if (UICamera.current != null)
             {
-                _cachEventMask = UICamera.current.eventReceiverMask;
+                if (UICamera.current.eventReceiverMask != 0)
+                {
+                    _cachEventMask = UICamera.current.eventReceiverMask;
+                }
                 UICamera.current.eventReceiverMask = 0;
             }
             else
             {
-                _cachEventMask = _cachCamera.eventReceiverMask;
+                if (_cachCamera.eventReceiverMask != 0)
+                {
+                    _cachEventMask = _cachCamera.eventReceiverMask;
+                }
                 _cachCamera.eventReceiverMask = 0;
             }
         }
