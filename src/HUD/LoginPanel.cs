@@ -156,10 +156,12 @@ namespace Fenrivel.HUD
 
         /// <summary>
         /// Unsubscribes from the button callbacks. The me_onPopupMainLoginPanel subscription made
-        /// in Awake is not removed here.
+        /// in Awake is removed here as well.
         /// </summary>
         private void OnDestroy()
         {
+            _gameOnlineManager.me_onPopupMainLoginPanel -= OnGTokenClick;
+
             for (int i = 0; i < _fbLoginButtons.Length; i++)
             {
                 _fbLoginButtons[i].m_OnClick -= OnFacebookLoginClick;
