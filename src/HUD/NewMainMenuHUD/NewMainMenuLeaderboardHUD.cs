@@ -257,7 +257,9 @@ namespace Fenrivel.HUD.NewMainMenuHUD {
         }
 
         void OnLogout () {
-            _loginButton.gameObject.SetActive(false);
+            _loginButton.gameObject.SetActive(true);
+            _topLeaderboardGO.SetActive(false);
+            _message.text = GameLocalizationManager.GetTranslateText("LoginGuide");
             _addFriendButtonTransform.gameObject.SetActive(false);
             UpdateMessage();
             UpdateLeaderboardHUD(_tabs.m_currentSeason);
