@@ -168,7 +168,10 @@ namespace Fenrivel.HUD.NewMainMenuHUD {
                     localCamera.cachedCamera.orthographicSize * localCamera.cachedCamera.aspect, 0, 0);
 
                 float targetXPos = outfitBound.max.x + 0.5f * (worldSpaceScreenBoundary.x - outfitBound.max.x);
-                Vector3 localSpaceTargetPos = _referenceTransform.InverseTransformPoint(new Vector3(targetXPos, 0, 0));
+                Vector3 worldSpaceTargetPos = new Vector3(targetXPos, 0, 0);
+                Vector3 localSpaceTargetPos = _referenceTransform.parent != null
+                    ? _referenceTransform.parent.InverseTransformPoint(worldSpaceTargetPos)
+                    : worldSpaceTargetPos;
 
                 Vector3 referencePos = _referenceTransform.localPosition;
                 referencePos.x = Mathf.Round(localSpaceTargetPos.x);
