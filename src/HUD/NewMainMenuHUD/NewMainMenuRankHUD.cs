@@ -210,6 +210,13 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         {
             SetBackground(background);
 
+            // A request still pending for another user is dropped, so the new user's picture is requested.
+            if (_isRequesting && _playerProfile.m_userID != playerProfile.m_userID)
+            {
+                _isRequesting = false;
+                _onlinePictureCollection.me_onResquestProfilePictureSuccess -= OnResquestProfilePictureSuccess;
+            }
+
             _fbScore = scoreObj;
             _playerProfile = playerProfile;
             // Reset to the default first, so a reused row doesn't keep the previous user's picture
