@@ -288,7 +288,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD.Outfitter
         {
             System.Action callback1 = OnOpenDiamondsShop;
             _popupManager.ShowPopup(typeof(NotEnoughCoinsPopUp),
-                HUD.NewMainMenuHUD.ItemShop.ItemShopPopup.EItemShopType.EIST_DIAMONDS, callback1); //Diamond
+                NotEnoughCoinsPopUp.EPopupType.EPT_DIAMONDS, callback1); //Diamond
         }
 
         void OnOpenCoinsShop()
