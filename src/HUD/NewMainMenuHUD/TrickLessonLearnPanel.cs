@@ -290,8 +290,9 @@ namespace Fenrivel.HUD.NewMainMenuHUD
                 if (trickCard.m_trick == trick)
                 {
                     trickCard.BeginMoveToCenter();
-                    // Adds a tween-finished handler on every selection and never removes it, so a
-                    // card picked more than once holds several handlers.
+                    // Removes any earlier tween-finished handler before adding it, so a card picked
+                    // more than once holds a single handler.
+                    trickCard.m_finishedTween -= CardFinishedTween;
                     trickCard.m_finishedTween += CardFinishedTween;
                     break;
                 }
