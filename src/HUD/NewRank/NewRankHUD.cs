@@ -265,15 +265,14 @@ namespace Fenrivel.HUD.NewRank
 
 
             // Counts how many list entries lie in the passed range, both ends included. Sample
-            // data: 6 - 2 + 1 = 5. If first is -1 (the new score beats nobody), the range runs
-            // from -1 and the count is off by one.
-            int surpassNumber = (lastSurpassFriendRankIndex - firstSurpassFriendRankIndex) + 1;
+            // data: 6 - 2 + 1 = 5. If first is -1 (the new score beats nobody), the count is 0.
+            int surpassNumber = firstSurpassFriendRankIndex == -1 ? 0 : (lastSurpassFriendRankIndex - firstSurpassFriendRankIndex) + 1;
             newRankInfoHUD.Setting(currentScore, surpassNumber);
-            // Integer division. With fewer passed friends than _totalShowFriends this is 0, so
-            // every badge except the last gets an empty Random.Range(a, a), which returns a.
-            int offsetIndexCount = surpassNumber / _totalShowFriends;
-            PlayerNewRankHUD[] friendsHUD = new PlayerNewRankHUD[surpassNumber];
-            // One badge is made per passed friend, not capped at _totalShowFriends, and friendPos
+            // Integer division by the number of badges shown. With fewer passed friends than
+            // _totalShowFriends this is 1, so each badge shows its own friend.
+            int offsetIndexCount = surpassNumber / Mathf.Max(1, Mathf.Min(surpassNumber, _totalShowFriends));
+            PlayerNewRankHUD[] friendsHUD = new PlayerNewRankHUD[Mathf.Min(surpassNumber, _totalShowFriends)];
+            // One badge is made per passed friend, capped at _totalShowFriends, and friendPos
             // must have at least that many entries.
             for (int i = 0; i < friendsHUD.Length; i++)
             {
