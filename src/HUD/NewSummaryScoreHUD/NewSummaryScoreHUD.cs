@@ -114,6 +114,7 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 		private UIAudioManager _uiAudioManager;
 		private EState _nextStateAfterDelay;
 		private EState _state;
+		private bool _rewardGranted;
 
 		void Awake()
 		{
@@ -431,6 +432,7 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 		{
 			bool doWeLevelUp = false;
 			int preLevel = _playerProfile.m_currentLevel;
+			_rewardGranted = true;
 
 			// A brand-new player (level 1, no experience) sends the level-1 analytics event once
 			// before the first experience is added.
@@ -447,9 +449,9 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 			{
 				// With no new high score, the level-up music plays here; with one, the high-score
 				// sound has already played.
-				if (!DoWeGetNewHighScore())
+				if (!DoWeGetNewHighScore() && _uiAudioManager != null)
 				{
-					// Unlike the later high-score sound, _uiAudioManager is not null-checked here.
+					// Like the later high-score sound, _uiAudioManager is null-checked here.
 					_uiAudioManager.PlayHighScoreMusic();
 				}
 
@@ -517,7 +519,7 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 					// and only when there is a score to count.
 					if (_currentDuration == 0.0f)
 					{
-						if (_finalBasicScoreValue > 0)
+						if (_finalBasicScoreValue > 0 && _uiAudioManager != null)
 						{
 							_uiAudioManager.PlayScoreCountSound();
 						}
@@ -552,7 +554,7 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 						_state = _nextStateAfterDelay;
 						if (_state == EState.ES_LEVEL_BONUS_SCORE)
 						{
-							if (_levelBonusRatio > 0.0f && _finalBasicScoreValue > 0)
+							if (_levelBonusRatio > 0.0f && _finalBasicScoreValue > 0 && _uiAudioManager != null)
 							{
 								_uiAudioManager.PlayShortScoreCountSound();
 							}
@@ -590,9 +592,9 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 					}
 					break;
 				case EState.ES_SHOW_BUTTONS:
-					// Buttons and the booster charge wait until the level-up reward popup is
-					// closed.
-					if (!m_popupManager.IsShow(typeof(LevelUpRewardPopUp)))
+					// Buttons and the booster charge wait until the run's XP is granted and the
+					// level-up reward popup is closed.
+					if (_rewardGranted && !m_popupManager.IsShow(typeof(LevelUpRewardPopUp)))
 					{
 						if (Everyplay.IsRecordingSupported() && Everyplay.IsRecording())
 						{
