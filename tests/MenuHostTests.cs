@@ -138,6 +138,14 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void SettingsClosedOnTheCreditsShowTheGraphicsPanelAgainWhenReopened()
+		{
+			string output = Run(HostTests.NewDataFolder(), "watch SettingMainMenuPopup SettingMainMenuPopup.m_graphicSettingHUD.activeSelf\nwait 0.5\nclick _settingButtons\nwait 0.5\n" +
+				"click m_creditButtonPress\nclick m_cancleButtonPress\nwait 0.5\nclick _settingButtons\nwait 0.5\n");
+			Assert.Equal(new[] { "null", "True", "False", "null", "True" }, RunTests.Watched(output, "SettingMainMenuPopup.m_graphicSettingHUD.activeSelf"));
+		}
+
+		[Fact]
 		public void TheItemShopSellsAHeartForDiamondsRefusesWhenShortAndCreditsNoUnpaidDiamondsLeavingTheShopOpen()
 		{
 			string data = HostTests.NewDataFolder();

@@ -219,6 +219,7 @@ namespace Fenrivel.HUD.Setting
 			gameObject.SetActive(true);
 			
 			m_creditHUD.SetActive(false);
+			m_graphicSettingHUD.SetActive(true);
 			m_inputSettingHUD.SetActive(true);
 			m_soundSettingHUD.SetActive(true);
 
