@@ -354,8 +354,8 @@ namespace Fenrivel.HUD.WhilePlayHUD
         }
 
         /// <summary>
-        /// Only hides the bar and reports the failure; the state stays ACTIVATED, so Update keeps
-        /// sending the event every frame after time runs out.
+        /// Only hides the bar and reports the failure; callers reset the pattern and state
+        /// themselves.
         /// </summary>
         public void OnTrickFailed()
         {
@@ -457,6 +457,7 @@ namespace Fenrivel.HUD.WhilePlayHUD
                     if(Time.realtimeSinceStartup > _trickActivateDurationLeft)
                     {
                         OnTrickFailed();
+                        Reset();
                     }
                     break;
                 case EState.WAIT_FOR_DEACTIVATED:
