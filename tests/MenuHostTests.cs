@@ -113,7 +113,7 @@ namespace Fenrivel.Tests
 			string output = HostTests.RunClean(HostTests.NewDataFolder(), HostTests.Examples("menu-friends"));
 			Assert.Contains("_nameLabel (UILabel) \"Ann\"", After(output, "tree _uiGrid"));
 			Assert.Matches("\"Resets in \\d+d \\d+h \\d+m \\d+s\"", After(output, "tree ResetCountdown"));
-			Assert.Contains("_scoreLabel (UILabel) \"20,000\"", After(output, "tree Profile"));
+			Assert.Contains("_scoreLabel (UILabel) \"30,000\"", After(output, "tree Profile"));
 			Assert.Contains("_state = LEADERBOARD at", After(output, "key Escape"));
 			Assert.Contains("[Facebook stand-in] app request", After(output, "click AddFriend"));
 		}

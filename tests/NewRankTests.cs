@@ -18,7 +18,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void LoggedInARunPassingAFriendOpensTheNewRankScreenWithTheRankOfTheMenusBoardWhichHoldsThePlayerAboveHer()
 		{
-			string script = HostTests.Examples("menu-friends", "run-racing", "after-run-friends").Replace("friend Ann 20000\n", "friend Ann 20000\nfriend Cara 900000\n");
+			string script = HostTests.Examples("menu-friends", "run-racing", "after-run-friends").Replace("friend Ann 30000\n", "friend Ann 30000\nfriend Cara 900000\n");
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), script, "--seconds", "400");
 			Assert.True(run.Code == 0, run.Output);
 			string board = run.Output.Substring(run.Output.IndexOf("> tree NewRankHUD"));

@@ -104,6 +104,15 @@ namespace Fenrivel.Tests
 		}
 
 		[Fact]
+		public void ThePickupsOfABlockPlacedBeforeItsFirstFrameShowWhenTheRiderReachesIt()
+		{
+			// seed 1: the road's first score block is placed with its pickups at the start and reached at 8 s
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), "watch GameManager GameManager.m_scoreItemScore\nwait 10\n", "--scene", "GameScene", "--seed", "1");
+			Assert.True(run.Code == 0, run.Output);
+			Assert.True(Watched(run.Output, "GameManager.m_scoreItemScore").Length > 1, run.Output);
+		}
+
+		[Fact]
 		public void ElephantsChargeOnTheElephantGroundAndStopAfterIt()
 		{
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-elephants"), "--scene", "GameScene", "--seed", "7", "--step", "0.1", "--seconds", "200");

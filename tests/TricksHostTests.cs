@@ -40,7 +40,7 @@ namespace Fenrivel.Tests
 		{
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("menu-friends", "run-racing"), "--seed", "1");
 			Assert.True(run.Code == 0, run.Output);
-			Assert.Equal(new[] { "20000" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
+			Assert.Equal(new[] { "30000" }, RunTests.Watched(run.Output, "WhilePlayRacingRank.m_nextRank.m_score"));
 			Assert.Equal(new[] { "ES_INITIALIZING", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_AUTOPLAYER_RUN", "ES_WAIT", "ES_NO_AUTOPLAYER", "ES_DONE" }, RunTests.Watched(run.Output, "GameManager.m_autoPlayerManager.GetState()"));
 			Assert.Equal(new[] { "RACING", "SURPASS", "REACHING_TOP" }, RunTests.Watched(run.Output, "WhilePlayRacingRank._state"));
 			// the ghost starts ahead of the player on the road, with the friend's picture (the default one) over it

@@ -115,7 +115,8 @@ namespace Fenrivel.Items
 			}
 			else
 			{
-				gameObject.SetActive(false);
+				// Destroyed, not hidden: the block shows its hidden items again when it is activated.
+				Destroy(gameObject);
 			}
 		}
 	}

@@ -351,7 +351,7 @@ namespace Fenrivel.Level
 
         private void ActivateAllGameAgents()
         {
-            Component[] itemList = (Component[])GetComponentsInChildren(typeof(Items.ItemBase));
+            Component[] itemList = (Component[])GetComponentsInChildren(typeof(Items.ItemBase), true);
 
             foreach (Component item in itemList)
             {
