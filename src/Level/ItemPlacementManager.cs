@@ -208,6 +208,9 @@ namespace Fenrivel.Level {
                 }
             }
 
+            if (_gameInformaiton == null) {
+                return;
+            }
             // Only forward time is added to the wrench timer, so a play time that drops back to a
             // lower value cannot reduce the accumulated time.
             float playTimeDelta = _gameInformaiton.m_playedTime - _lastPlayTime;
