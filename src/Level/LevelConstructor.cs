@@ -839,10 +839,11 @@ namespace Fenrivel.Level
 					_timeForNextAirBoard = _gameInformation.m_playedTime + BOARD_INTERVAL_TIME;
 					foreach(AirBoardMarkPos airboardPositioning in instanceBlockInfo.m_airboardPoints)
 					{
-						for(int i = 0;i < airboardPositioning.transform.childCount;++i)
+						while(airboardPositioning.transform.childCount > 0)
 						{
-							airboardPositioning.transform.GetChild(i).SetParent(null);
-							airboardPositioning.gameObject.SetActive(false);
+							Transform oldChild = airboardPositioning.transform.GetChild(0);
+							oldChild.SetParent(null);
+							oldChild.gameObject.SetActive(false);
 						}
 						// Pooled boards are reused round-robin, and the index wraps at the end of
 						// the pool.
@@ -863,10 +864,11 @@ namespace Fenrivel.Level
 					
 					foreach(AirBoardMarkPos billboardPositioning in instanceBlockInfo.m_billboardPoints)
 					{
-						for(int i = 0;i < billboardPositioning.transform.childCount;++i)
+						while(billboardPositioning.transform.childCount > 0)
 						{
-							billboardPositioning.transform.GetChild(i).SetParent(null);
-							billboardPositioning.gameObject.SetActive(false);
+							Transform oldChild = billboardPositioning.transform.GetChild(0);
+							oldChild.SetParent(null);
+							oldChild.gameObject.SetActive(false);
 						}	
 
 						TextureSwapper swapper 
@@ -1304,7 +1306,8 @@ namespace Fenrivel.Level
 					List<int> randomIndexList = CreateObstacleRandomIndexList();
 					foreach (ObstacleMarkPos obstaclePositioning in instanceBlockInfo.m_obstaclePointsForInvincibleEffect)
 					{
-						PlaceObstacle(obstaclePositioning, randomIndexList);
+						GameObject go = PlaceObstacle(obstaclePositioning, randomIndexList);
+						instanceBlockInfo.m_obstaclesForInvincible.Add(go);
 					}
 				}
 			}	
