@@ -275,6 +275,10 @@ namespace Fenrivel.Online {
 		}
 
 		void OnGetProfilePictureFromGameOnlineManager( string userID, Texture2D profilePicture ) {
+			if ( m_isBeingDestroy ) {
+				return;
+			}
+
 			_profilePictureCollection[ userID ] = profilePicture;
 		}
 		/// <summary>
@@ -520,7 +524,7 @@ namespace Fenrivel.Online {
 			return _goPlayManager.IsLogIn() && _facebookManager.m_isLogin;
 		}
 
-		public virtual bool IsAnyThirdPartyLogin(){
+		public override bool IsAnyThirdPartyLogin(){
 			return _goPlayManager.IsLogIn() || _facebookManager.m_isLogin;
 		}
 
