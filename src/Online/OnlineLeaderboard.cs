@@ -384,6 +384,7 @@ namespace Fenrivel.Online
 				}else
 				{
 					FBRequestError err = new FBRequestError(res.m_text, "Publish Score Fail", FBRequestError.GetHttpErrorCode());
+					_isRequestingLeaderboard = false;
 					OnFinishLoadScores(err);
 				}
 			}
