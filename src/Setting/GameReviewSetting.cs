@@ -76,7 +76,7 @@ namespace Fenrivel.Setting
 		{
 			Dictionary<string, object> graphicSetting = reviewSetting.Serialize();
 			
-			using(FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
+			using(FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write))
 			using (StreamWriter sw = new StreamWriter(fs))
 			{
 				sw.WriteLine(JsonWriter.Serialize(graphicSetting));
