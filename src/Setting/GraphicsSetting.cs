@@ -60,7 +60,7 @@ namespace Fenrivel.Setting
 		}
 		
 		/// <summary>
-		/// Returns MEDIUM when the file does not exist. An existing file must hold a JSON object.
+		/// Returns MEDIUM when the file does not exist or holds no JSON object.
 		/// </summary>
 		public static GraphicsSetting Deserialize(string path)
 		{
@@ -75,7 +75,7 @@ namespace Fenrivel.Setting
 					jsonObj = JsonReader.Deserialize(sw.ReadToEnd()) as Dictionary<string, object>;
 				}
 				
-				if (jsonObj.ContainsKey("GraphicLevel"))
+				if (jsonObj != null && jsonObj.ContainsKey("GraphicLevel"))
 				{
 					// The value is unboxed directly to int, so the JSON reader must return an int
 					// for this key.
