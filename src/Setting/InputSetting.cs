@@ -89,7 +89,7 @@ namespace Fenrivel.Setting
 			obj.Add("IsSetInputForFirstTime", inputSetting._isSetInputForFirstTime);
 			obj.Add("IsSetAlwaysShowControlScreen", inputSetting.m_alwaysShowControlScreen);
 			
-			using(FileStream fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write))
+			using(FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
 			using (StreamWriter sw = new StreamWriter(fs))
 			{
 				sw.WriteLine(JsonWriter.Serialize(obj));
