@@ -111,12 +111,12 @@ namespace Fenrivel.Setting
 				
 				if(newVolume != _baseSoundEffectVolume)
 				{
-					// The event receives the base effect volume, not the master-scaled one that
-					// the music and master paths pass.
+					// The event receives the master-scaled effect volume, as the music and
+					// master paths pass.
 					_baseSoundEffectVolume = Mathf.Clamp01(newVolume);
 					if(me_onSoundEffectVolumeChange != null)
 					{
-						me_onSoundEffectVolumeChange(_baseSoundEffectVolume);
+						me_onSoundEffectVolumeChange(m_soundEffectVolume);
 					}
 				}
 			}
@@ -218,7 +218,7 @@ namespace Fenrivel.Setting
 			audioSetting.Add ("MuteMusic", audioSettings._muteMusic);
 			audioSetting.Add ("MuteSoundEffect", audioSettings._muteSoundEffect);
 			
-			using(FileStream fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write))
+			using(FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
 			using (StreamWriter sw = new StreamWriter(fs))
 			{
 				sw.WriteLine(JsonWriter.Serialize(audioSetting));
