@@ -56,12 +56,17 @@ namespace Fenrivel.Setting {
         }
 
 		/// <summary>
-		/// Copies only the file path and the Facebook panel flag; the other settings keep their
-		/// current values.
+		/// Copies the file path and every setting value from the given instance.
 		/// </summary>
 		public void CopySetting(OtherSetting setting) {
 			m_filePath = setting.m_filePath;
 			m_showFBLoginPanel = setting.m_showFBLoginPanel;
+			m_selectedLanguage = setting.m_selectedLanguage;
+			m_showAnalyticsPermissionPanel = setting.m_showAnalyticsPermissionPanel;
+			m_everyplayEnabled = setting.m_everyplayEnabled;
+			m_advanceTrickMode = setting.m_advanceTrickMode;
+			m_playCount = setting.m_playCount;
+			m_enableAnalytics = setting.m_enableAnalytics;
 		}
 		
 		public OtherSetting Clone() {
