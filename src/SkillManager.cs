@@ -138,13 +138,13 @@ namespace Fenrivel
 
 		void Start ()
 		{
-			// Start runs after Awake, so these assignments reset every level read from the save
-			// file back to ESL_0.
-			m_trickSkillLevel = ESkillLevel.ESL_0;
-			m_coinSkillLevel = ESkillLevel.ESL_0;
-			m_magnetSkillLevel = ESkillLevel.ESL_0;
-			m_invincibleSkillLevel = ESkillLevel.ESL_0;
-            m_fastForwardSkillLevel = ESkillLevel.ESL_0;
+			// Start runs after Awake, so only levels the save file did not set are defaulted
+			// to ESL_0.
+			if( _trickSkillLevel == ESkillLevel.ESL_INVALID ) m_trickSkillLevel = ESkillLevel.ESL_0;
+			if( _coinSkillLevel == ESkillLevel.ESL_INVALID ) m_coinSkillLevel = ESkillLevel.ESL_0;
+			if( _magnetSkillLevel == ESkillLevel.ESL_INVALID ) m_magnetSkillLevel = ESkillLevel.ESL_0;
+			if( _invincibleSkillLevel == ESkillLevel.ESL_INVALID ) m_invincibleSkillLevel = ESkillLevel.ESL_0;
+            if( _fastForwardSkillLevel == ESkillLevel.ESL_INVALID ) m_fastForwardSkillLevel = ESkillLevel.ESL_0;
 		}
 
 		/// <summary>

@@ -687,11 +687,12 @@ namespace Fenrivel.Tests
 			Assert.Equal(100, ratio[ItemCoin.ENutCoinType.ENCT_2]);
 			Engine.Step(DT);
 			skills.GetCoinSkillInfo(out multiply, ratio);
-			Assert.Equal(0, ratio[ItemCoin.ENutCoinType.ENCT_2]);
+			Assert.Equal(100, ratio[ItemCoin.ENutCoinType.ENCT_2]);
 			Assert.Equal(1, multiply);
 
 			UnityEngine.Object.Destroy(go);
 			Engine.Step(DT);
+			Assert.Contains("\"SkillCoin\":3", File.ReadAllText(Path.Combine(Engine.PersistentDataPath, "skills.json")));
 			Assert.Contains("\"PurchasedTricks\":[2]", File.ReadAllText(Path.Combine(Engine.PersistentDataPath, "skills.json")));
 		}
 	}
