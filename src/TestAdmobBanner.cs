@@ -78,11 +78,13 @@ public class TestAdmobBanner : MonoBehaviour{
 	/// </summary>
 	private string GetAndroidDeviceID() {
 		string res = "UnusedID";
+#if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
 		AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
 		AndroidJavaClass secure = new AndroidJavaClass("android.provider.Settings$Secure");
 		res = secure.CallStatic<string> ("getString", contentResolver, "android_id");
+#endif
 		Debug.Log("Fenrivel GetAndroidDeviceID = " + res);		
 		return res;
 	}
