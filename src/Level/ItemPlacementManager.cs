@@ -264,11 +264,11 @@ namespace Fenrivel.Level {
             Transform newTransform = null;
             if (scoreItemPrefab != null) {
                 newTransform = _itemPool.Spawn(scoreItemPrefab);
-                ItemScore newCoin = newTransform.GetComponent(typeof(ItemScore)) as ItemScore;
-                newCoin.Initialize(this, _itemPool);
-                newCoin.enabled = true;
-                newCoin.m_gameDifficultyInfo = _gameInformaiton.m_difficultyInfo;
-                newCoin.Reset();
+                ItemScore newScoreItem = newTransform.GetComponent(typeof(ItemScore)) as ItemScore;
+                newScoreItem.Initialize(this, _itemPool);
+                newScoreItem.enabled = true;
+                newScoreItem.m_gameDifficultyInfo = _gameInformaiton.m_difficultyInfo;
+                newScoreItem.Reset();
             }
             return newTransform;
         }
@@ -294,10 +294,10 @@ namespace Fenrivel.Level {
             // The weight table is built on the first coin and kept for the life of this component,
             // so coin weights are read from the skill manager only once.
             if (_coinsRatio == null) {
-                int drawWeight;
+                int coinMultiply;
                 _coinsRatio = new Dictionary<ItemCoin.ENutCoinType, int>();
                 _coinRandomMaxNumber = 0;
-                _gameInformaiton.m_skillManager.GetCoinSkillInfo(out drawWeight, _coinsRatio);
+                _gameInformaiton.m_skillManager.GetCoinSkillInfo(out coinMultiply, _coinsRatio);
 
                 // The total weight is the exclusive upper bound for the draw below. If it is zero,
                 // Random.Range returns 0, the walk never goes below zero and no coin type is
@@ -484,9 +484,8 @@ namespace Fenrivel.Level {
                     newEnergyItem3.localPosition = leftPos;
                 }
 
-                ItemBase newItem = newEnergyItem.gameObject.GetComponent(typeof(ItemEnergy)) as ItemBase;
-                if (newItem != null) {
-                    ItemEnergy energyItem = (ItemEnergy)newItem;
+                ItemEnergy energyItem = newEnergyItem.gameObject.GetComponent(typeof(ItemEnergy)) as ItemEnergy;
+                if (energyItem != null) {
                     energyItem.m_energyTimes = 1.0f;
                 }
 
@@ -553,8 +552,8 @@ namespace Fenrivel.Level {
                     newItem.rotation = Quaternion.LookRotation(forwardDir);
                 }
 
-                ItemBase magnetItem = newItem.GetComponent(typeof(ItemBase)) as ItemBase;
-                if (magnetItem) {
+                ItemBase powerUpItem = newItem.GetComponent(typeof(ItemBase)) as ItemBase;
+                if (powerUpItem) {
                     PlayerProfile profile = ApplicationFactory.GetLocalPlayerProfile();
                     // Power-up duration is 5, doubled to 10 when the power-up-time booster is
                     // available or active.
@@ -564,14 +563,14 @@ namespace Fenrivel.Level {
                         duration = 10f;
                     }
 
-                    if (magnetItem.GetItemType() == ItemBase.EItemtype.ESIT_ARMOR) {
-                        ItemArmor armorItem = (ItemArmor)magnetItem;
+                    if (powerUpItem.GetItemType() == ItemBase.EItemtype.ESIT_ARMOR) {
+                        ItemArmor armorItem = (ItemArmor)powerUpItem;
                         armorItem.Initialize(this, _itemPool, duration);
-                    } else if (magnetItem.GetItemType() == ItemBase.EItemtype.ESIT_MAGNET) {
-                        ItemMagnet magnetItemTmp = (ItemMagnet)magnetItem;
-                        magnetItemTmp.Initialize(this, _itemPool, duration);
-                    } else if (magnetItem.GetItemType() == ItemBase.EItemtype.ESIT_FAST_FORWARD) {
-                        ItemFastForward fastForwardItem = (ItemFastForward)magnetItem;
+                    } else if (powerUpItem.GetItemType() == ItemBase.EItemtype.ESIT_MAGNET) {
+                        ItemMagnet magnetItem = (ItemMagnet)powerUpItem;
+                        magnetItem.Initialize(this, _itemPool, duration);
+                    } else if (powerUpItem.GetItemType() == ItemBase.EItemtype.ESIT_FAST_FORWARD) {
+                        ItemFastForward fastForwardItem = (ItemFastForward)powerUpItem;
                         fastForwardItem.Initialize(this, _itemPool, duration);
                     }
                 }
