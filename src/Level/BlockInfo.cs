@@ -128,13 +128,13 @@ namespace Fenrivel.Level
 
         public void AdjustGameObjectPoints()
         {
-            Component[] splineChildArray = (Component[])GetComponentsInChildren(typeof(SplinePoint));
+            Component[] splineChildArray = GetComponentsInChildren(typeof(SplinePoint));
             foreach (SplinePoint child in splineChildArray)
             {
                 child.AdjustPosition();
             }
 
-            splineChildArray = (Component[])GetComponentsInChildren(typeof(ObstacleMarkPos));
+            splineChildArray = GetComponentsInChildren(typeof(ObstacleMarkPos));
             foreach (ObstacleMarkPos child in splineChildArray)
             {
                 child.AdjustPosition();
@@ -144,7 +144,7 @@ namespace Fenrivel.Level
         public void ResetBlock()
         {
             // TriggerEventBehaviour의 이벤트 리셋
-            Component[] triggerEvent = (Component[])gameObject.GetComponentsInChildren(typeof(TriggerEventBehaviour));
+            Component[] triggerEvent = gameObject.GetComponentsInChildren(typeof(TriggerEventBehaviour));
             // Triggers are reset so they fire again when this block is reused further down the
             // track.
             for (int i = 0; i < triggerEvent.Length; i++)
@@ -158,20 +158,20 @@ namespace Fenrivel.Level
             }
 
             // ObstacleInfo가 Reset되어야 하면, 삭제한다.
-            Component[] obstacleList = (Component[])gameObject.GetComponentsInChildren(typeof(ObstacleInfo));
+            Component[] obstacleList = gameObject.GetComponentsInChildren(typeof(ObstacleInfo));
             for (int i = 0; i < obstacleList.Length; i++)
             {
-                ObstacleInfo eventBehaviour = obstacleList[i] as ObstacleInfo;
+                ObstacleInfo obstacleInfo = obstacleList[i] as ObstacleInfo;
 
                 // Only obstacles added at runtime by the placement manager are removed. Obstacles
                 // built into the prefab stay.
-                if (eventBehaviour != null && eventBehaviour.m_spawnedByObstaclePlacementManager)
+                if (obstacleInfo != null && obstacleInfo.m_spawnedByObstaclePlacementManager)
                 {
                     // Destroy takes effect only at the end of the frame. Unparenting first removes
                     // the obstacle from this block at once, so child searches later in the same
                     // frame no longer find it.
-                    eventBehaviour.gameObject.transform.parent = null;
-                    Destroy(eventBehaviour.gameObject);
+                    obstacleInfo.gameObject.transform.parent = null;
+                    Destroy(obstacleInfo.gameObject);
                 }
             }
         }
@@ -341,7 +341,7 @@ namespace Fenrivel.Level
 
         private void DeactivateAllGameAgents()
         {
-            Component[] itemList = (Component[])GetComponentsInChildren(typeof(Items.ItemBase));
+            Component[] itemList = GetComponentsInChildren(typeof(Items.ItemBase));
 
             foreach (Component item in itemList)
             {
@@ -351,7 +351,7 @@ namespace Fenrivel.Level
 
         private void ActivateAllGameAgents()
         {
-            Component[] itemList = (Component[])GetComponentsInChildren(typeof(Items.ItemBase), true);
+            Component[] itemList = GetComponentsInChildren(typeof(Items.ItemBase), true);
 
             foreach (Component item in itemList)
             {
