@@ -387,8 +387,7 @@ namespace Fenrivel.Level
 			}
 			else
 			{
-				EnvironmentInfo evi = _environmentManager.GetCurrentEnvironmentInfo();
-				_prefabBlockManager.SelectEnvironmentBlocks(evi.m_environmentRandomMap);
+				_prefabBlockManager.SelectEnvironmentBlocks(_environmentManager.GetCurrentEnvironmentInfo().m_environmentRandomMap);
 			}
 
 			_prefabBlockManager.Reset();
@@ -960,8 +959,7 @@ namespace Fenrivel.Level
 					List<Transform> blockTransforms = instanceBlockInfo.GetEndTransformList();
 					for(int i = 0;i < blockTransforms.Count;++i)
 					{
-						Transform transformOfBlock = blockTransforms[i];
-						BlockPath blockPath = new BlockPath(_pool, transformOfBlock, _graphicsSetting);
+						BlockPath blockPath = new BlockPath(_pool, blockTransforms[i], _graphicsSetting);
 						blockPath.m_maximumNumOfInstanceBlocks = (int)NUM_ACTIVE_BLOCKS;
 						blockPath.m_parentPath = _mainBlockPath;
 						blockPath.m_active = true;
@@ -1102,11 +1100,11 @@ namespace Fenrivel.Level
 		
 		void RefreshActiveSplinePoints()
 		{
-			int _currentBlockIndex = GetBlockIndexFromPointIndex(m_currentPointIndex);
+			int blockIndex = GetBlockIndexFromPointIndex(m_currentPointIndex);
 			
-			if(_currentBlockIndex != this._currentBlockIndex)
+			if(blockIndex != this._currentBlockIndex)
 			{	
-				this._currentBlockIndex = _currentBlockIndex;
+				this._currentBlockIndex = blockIndex;
 			}
 
 			if(_beginCurrentSplinePoint != null)

@@ -6,7 +6,7 @@ namespace Fenrivel.Objectives
 	{
         public ObjectiveNuts(IGameInformation gameInfomation, ObjectiveInfo objectiveInfo) : base(gameInfomation, objectiveInfo) {}
 
-        private int GetNutCount() {
+        private int GetGoalNutCount() {
             return _objectiveInfo.m_intValue;
         }
 
@@ -17,11 +17,11 @@ namespace Fenrivel.Objectives
 			{
 				// Converting to float before dividing keeps the fraction: 30 of 120 nuts gives
 				// 0.25.
-				result = Mathf.Min((float)(uint)_gameInfomation.m_coinCount / GetNutCount(), 1f);
+				result = Mathf.Min((float)(uint)_gameInfomation.m_coinCount / GetGoalNutCount(), 1f);
 			}
 			else
 			{
-                result = Mathf.Min((float)_objectiveInfo.m_intProgressValue / (float)GetNutCount(), 1f);
+                result = Mathf.Min((float)_objectiveInfo.m_intProgressValue / (float)GetGoalNutCount(), 1f);
 			}
 			return result;
 		}
