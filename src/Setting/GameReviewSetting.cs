@@ -39,12 +39,12 @@ namespace Fenrivel.Setting
 		
 		private Dictionary<string, object> Serialize()
 		{
-			Dictionary<string, object> graphicSetting = new Dictionary<string, object>
+			Dictionary<string, object> reviewSettingDict = new Dictionary<string, object>
 				{ 
 					{ "Remind"  , m_remindTimestamp.ToString() },
 					{ "DontShowAgain", m_dontShowAgain }
 				};
-			return graphicSetting;
+			return reviewSettingDict;
 		}
 		
 		private void Deserialize(Dictionary<string, object> jsonDict)
@@ -74,12 +74,12 @@ namespace Fenrivel.Setting
 
 		public static void Serialize(string filePath, GameReviewSetting reviewSetting)
 		{
-			Dictionary<string, object> graphicSetting = reviewSetting.Serialize();
+			Dictionary<string, object> reviewSettingDict = reviewSetting.Serialize();
 			
 			using(FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write))
 			using (StreamWriter sw = new StreamWriter(fs))
 			{
-				sw.WriteLine(JsonWriter.Serialize(graphicSetting));
+				sw.WriteLine(JsonWriter.Serialize(reviewSettingDict));
 			}
 		}
 
@@ -97,9 +97,9 @@ namespace Fenrivel.Setting
 			
 			Dictionary<string, object> jsonObj;
 			using(FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
-			using (StreamReader sw = new StreamReader(fs))
+			using (StreamReader reader = new StreamReader(fs))
 			{
-				jsonObj = JsonReader.Deserialize(sw.ReadToEnd()) as Dictionary<string, object>;
+				jsonObj = JsonReader.Deserialize(reader.ReadToEnd()) as Dictionary<string, object>;
 			}
 			
 			if (jsonObj != null)

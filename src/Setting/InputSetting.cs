@@ -113,9 +113,9 @@ namespace Fenrivel.Setting
 			
 			string jsonContent;
 			using(FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
-			using (StreamReader sw = new StreamReader(fs))
+			using (StreamReader reader = new StreamReader(fs))
 			{
-				jsonContent = sw.ReadToEnd();
+				jsonContent = reader.ReadToEnd();
 			}
 			
 			Dictionary<string, object> jsonObj  = JsonReader.Deserialize(jsonContent) as Dictionary<string, object>;

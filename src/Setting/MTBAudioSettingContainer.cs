@@ -237,9 +237,9 @@ namespace Fenrivel.Setting
 			{
 				Dictionary<string, object> jsonObj ;
 				using(FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
-				using (StreamReader sw = new StreamReader(fs))
+				using (StreamReader reader = new StreamReader(fs))
 				{
-					jsonObj = JsonReader.Deserialize(sw.ReadToEnd()) as Dictionary<string, object>;
+					jsonObj = JsonReader.Deserialize(reader.ReadToEnd()) as Dictionary<string, object>;
 				}          
 				
 				if (jsonObj.ContainsKey("MasterVolume"))
