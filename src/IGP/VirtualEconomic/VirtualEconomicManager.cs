@@ -267,17 +267,17 @@ namespace Fenrivel.IGP.VirtualEconomic
         private void InitializeVirtualGoodSet(IIAPProvider iapManager, Dictionary<EColorMask, VirtualGoodColor> defaultFreeGoodColor, VirtualGoodColor[] allVirtualGoodColor,
             CustomizeAssetCollection cac)
         {
-            Dictionary<string, CustomizationSetInfo> inSetDict = cac.m_customSetDict;
+            Dictionary<string, CustomizationSetInfo> customSetDict = cac.m_customSetDict;
 
             _modelSetGood = new Dictionary<string, VirtualGoodSetInfo>();
             _modelSetGoodByCategory = new Dictionary<EModelCategory, Dictionary<string, VirtualGoodSetInfo>>();
             _defaultFreeGoodSet = new Dictionary<EModelCategory, VirtualGoodSetInfo>();
 
             int totalLen = 0;
-            foreach (KeyValuePair<string, CustomizationSetInfo> outSetInfo in inSetDict)
+            foreach (KeyValuePair<string, CustomizationSetInfo> setPair in customSetDict)
             {
-                CustomizationSetInfo inSetInfo = outSetInfo.Value;
-                VirtualGoodSetInfo goodSet = new VirtualGoodSetInfo(inSetInfo, defaultFreeGoodColor, allVirtualGoodColor, iapManager);
+                CustomizationSetInfo setInfo = setPair.Value;
+                VirtualGoodSetInfo goodSet = new VirtualGoodSetInfo(setInfo, defaultFreeGoodColor, allVirtualGoodColor, iapManager);
 
                 // Set ids must be unique across all categories, since Add throws on a duplicate.
                 _modelSetGood.Add(goodSet.m_setID, goodSet);
@@ -401,20 +401,20 @@ namespace Fenrivel.IGP.VirtualEconomic
             {
                 // Humanoid sets are searched before bike sets; both categories must exist or the
                 // indexer throws.
-                Dictionary<string, VirtualGoodSetInfo> curInSetInfo = m_modelSetGoodByCategory[EModelCategory.HUMANOID];
-                foreach (KeyValuePair<string, VirtualGoodSetInfo> outSetInfo in curInSetInfo)
+                Dictionary<string, VirtualGoodSetInfo> humanoidSets = m_modelSetGoodByCategory[EModelCategory.HUMANOID];
+                foreach (KeyValuePair<string, VirtualGoodSetInfo> setPair in humanoidSets)
                 {
-                    if (outSetInfo.Value.ContainThisVirtualGoodPart(vg.m_id))
+                    if (setPair.Value.ContainThisVirtualGoodPart(vg.m_id))
                     {
-                        return outSetInfo.Value;
+                        return setPair.Value;
                     }
                 }
-                Dictionary<string, VirtualGoodSetInfo> curOutSetInfo = m_modelSetGoodByCategory[EModelCategory.BIKE];
-                foreach (KeyValuePair<string, VirtualGoodSetInfo> outSetInfo in curOutSetInfo)
+                Dictionary<string, VirtualGoodSetInfo> bikeSets = m_modelSetGoodByCategory[EModelCategory.BIKE];
+                foreach (KeyValuePair<string, VirtualGoodSetInfo> setPair in bikeSets)
                 {
-                    if (outSetInfo.Value.ContainThisVirtualGoodPart(vg.m_id))
+                    if (setPair.Value.ContainThisVirtualGoodPart(vg.m_id))
                     {
-                        return outSetInfo.Value;
+                        return setPair.Value;
                     }
                 }
             }
