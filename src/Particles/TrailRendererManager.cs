@@ -18,9 +18,8 @@ namespace Fenrivel.Particles{
 
 		void Start() {
 			InitializeEventClient();
-			GameObject temp = GameObject.Find("Player");
 			// Assumes an object named "Player" with a Player component exists when Start runs.
-			_player = temp.GetComponent(typeof(Fenrivel.BikePlayer.Player)) as Fenrivel.BikePlayer.Player;		//not nice to search by name but can't pass to constructor
+			_player = GameObject.Find("Player").GetComponent(typeof(Fenrivel.BikePlayer.Player)) as Fenrivel.BikePlayer.Player;		//not nice to search by name but can't pass to constructor
 			_dumpedTrailRendererInstanceList = new List<GameObject>();
 			_emitTrail = false;
 
@@ -98,11 +97,11 @@ namespace Fenrivel.Particles{
 			// _trailMaterial keeps pointing at the last created trail's material after a drop, so
 			// a fading trail keeps its scale updated.
 			if ( _trailMaterial != null ) {
-				Vector2 temp = _trailMaterial.mainTextureScale;
+				Vector2 textureScale = _trailMaterial.mainTextureScale;
 				// Scale grows linearly with speed; at minimum speed it is 120, and at twice that
 				// speed it is 240.
-				temp.x = _player.m_Speed * MAX_SCALE_AT_DEFAULT_SPEED / _player.m_minimumSpeed;
-				_trailMaterial.mainTextureScale = temp;
+				textureScale.x = _player.m_Speed * MAX_SCALE_AT_DEFAULT_SPEED / _player.m_minimumSpeed;
+				_trailMaterial.mainTextureScale = textureScale;
 			}
 		}
 	}
