@@ -138,13 +138,13 @@ namespace Fenrivel.Online
         {
             if(string.IsNullOrEmpty(res.m_error))
             {
-                var jsonList = JsonFx.Json.JsonReader.Deserialize(res.m_text) as System.Collections.Generic.Dictionary<string, object>;
+                var jsonDict = JsonFx.Json.JsonReader.Deserialize(res.m_text) as System.Collections.Generic.Dictionary<string, object>;
 
                 object userRankInfoRaw;
 
                 // The rank is read from a Rank object nested inside the response under the same
                 // Rank key; a response without either level leaves the stored rank unchanged.
-                if(jsonList.TryGetValue(KEY_RANK, out userRankInfoRaw))
+                if(jsonDict.TryGetValue(KEY_RANK, out userRankInfoRaw))
                 {
                     var userRankInfo = (System.Collections.Generic.Dictionary<string, object>)userRankInfoRaw;
                     object userRankRaw;

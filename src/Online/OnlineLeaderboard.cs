@@ -401,10 +401,10 @@ namespace Fenrivel.Online
 			_isRequestingLeaderboard = false;
 			if(string.IsNullOrEmpty(res.m_error))
 			{
-				var decodedScoreObjList = JsonFx.Json.JsonReader.Deserialize(res.m_text) as Dictionary<string, object>;
+				var scoreJsonDict = JsonFx.Json.JsonReader.Deserialize(res.m_text) as Dictionary<string, object>;
 
 
-				OnGotScores(decodedScoreObjList);
+				OnGotScores(scoreJsonDict);
 			}else
 			{
 				FBRequestError err = new FBRequestError(res.m_error, "AWS:Leaderboard", FBRequestError.GetHttpErrorCode());
