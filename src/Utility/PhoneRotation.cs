@@ -76,10 +76,10 @@ namespace Fenrivel.Utility
 				// Dividing by timeScale keeps the easing speed the same in slow motion; a zero
 				// timeScale freezes the angle instead of dividing by zero.
 				_currentRadian = Mathf.Lerp(_currentRadian, _targetRadian, 2.0f * _sensitivity * Time.deltaTime / Time.timeScale);
-				_currentRadian = (float)0.001 * Mathf.Round(_currentRadian * 1000f);  //to round off float
+				_currentRadian = 0.001f * Mathf.Round(_currentRadian * 1000f);  //to round off float
 				// Degrees come from radians times 57.29578 and keep two decimals, e.g. 0.5 rad
 				// becomes 28.65.
-				_currentDegree = (float)0.01 * Mathf.Round(_currentRadian * 57.29578f * 100f);
+				_currentDegree = 0.01f * Mathf.Round(_currentRadian * 57.29578f * 100f);
             }
         }
     }
