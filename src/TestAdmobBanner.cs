@@ -22,8 +22,8 @@ public class TestAdmobBanner : MonoBehaviour{
 		// Only one interstitial is ever requested. Once the ad object exists, later presses are
 		// ignored, even after it has been shown.
 		if (_interstitialAd == null) {
-			string iOSDeviceID = SystemInfo.deviceUniqueIdentifier;
-			Debug.Log("Fenrivel SetInterstitail !!!!  DeviceID = " + iOSDeviceID);
+			string deviceID = SystemInfo.deviceUniqueIdentifier;
+			Debug.Log("Fenrivel SetInterstitail !!!!  DeviceID = " + deviceID);
 			
 			// Initialize an InterstitialAd.
 			_interstitialAd = new InterstitialAd ("ca-app-pub-0000000000000000/0000000000");
@@ -91,9 +91,9 @@ public class TestAdmobBanner : MonoBehaviour{
 
 	private void RequestBanner() {
 		if (_bannerView == null) {
-			string iOSDeviceID = SystemInfo.deviceUniqueIdentifier;
+			string deviceID = SystemInfo.deviceUniqueIdentifier;
 			
-			Debug.Log("Fenrivel SetUpBanner !!!!  DeviceID = " + iOSDeviceID);
+			Debug.Log("Fenrivel SetUpBanner !!!!  DeviceID = " + deviceID);
 			
 			// Create a 320x50 banner at the top of the screen
 			_bannerView = new BannerView("ca-app-pub-0000000000000000/1111111111", AdSize.Banner, AdPosition.Top);
@@ -107,8 +107,7 @@ public class TestAdmobBanner : MonoBehaviour{
 			// Register for ad events.
 			_bannerView.AdFailedToLoad += (sender, args) => {
 				
-				AdFailedToLoadEventArgs tmp = (AdFailedToLoadEventArgs)args;
-				Debug.Log("Fenrivel FailedLoad Sender = " + sender.ToString() + " ARGS = " + tmp.Message);
+				Debug.Log("Fenrivel FailedLoad Sender = " + sender.ToString() + " ARGS = " + args.Message);
 				
 			}; 
 			
