@@ -273,7 +273,7 @@ namespace Fenrivel.Host
 			{
 				ElephantGroundTrigger trigger = AddTrigger<ElephantGroundTrigger>(block.transform, "ElephantGround", RoadPosition(0.5f, turn, slope));
 				trigger.m_start = category == BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT;
-				trigger.GetComponent<BoxCollider>().size = new Vector3(6.0f, 4.0f + Mathf.Abs(slope) * BLOCK_LENGTH, BLOCK_LENGTH);
+				trigger.GetComponent<BoxCollider>().size = new Vector3(TRIGGER_SIZE.x, TRIGGER_SIZE.y + Mathf.Abs(slope) * BLOCK_LENGTH, BLOCK_LENGTH);
 			}
 			if(blockType == BlockInfo.EBlockType.JUNCTION)
 			{
@@ -343,7 +343,7 @@ namespace Fenrivel.Host
 		static T AddTrigger<T>(Transform parent, string name, Vector3 position) where T : Component
 		{
 			GameObject trigger = AddChild(parent, name, position, Quaternion.identity);
-			trigger.layer = LayerMask.NameToLayer("TriggerEvent");
+			trigger.layer = LayerMask.NameToLayer(LevelConstructor.TRIGGER_EVENT_LAYER_STR);
 			BoxCollider box = trigger.AddComponent<BoxCollider>();
 			box.isTrigger = true;
 			box.size = TRIGGER_SIZE;
