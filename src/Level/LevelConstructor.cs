@@ -55,21 +55,21 @@ namespace Fenrivel.Level
 		{
 			get
 			{
-				int index_high;
-				int index_low;
+				int highGraphicsCount;
+				int lowerGraphicsCount;
 				InstanceBlockInfo last_block = _mainBlockPath.m_lastInstanceBlock;
 				if(last_block != null && 
 				   last_block.m_blockCategory == BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT)
 				{
-					index_low = 4;
-					index_high = 9;
+					lowerGraphicsCount = 4;
+					highGraphicsCount = 9;
 				}
 				else
 				{
-					index_low = 9;
-					index_high = 12;
+					lowerGraphicsCount = 9;
+					highGraphicsCount = 12;
 				}
-				return (_graphicsSetting.m_currentGraphicLevel == EGraphicLevel.HIGH)?index_high:index_low;
+				return (_graphicsSetting.m_currentGraphicLevel == EGraphicLevel.HIGH)?highGraphicsCount:lowerGraphicsCount;
 			}
 		}
 		
@@ -81,20 +81,20 @@ namespace Fenrivel.Level
 		{
 			get
 			{
-				int index_high;
-				int index_low;
+				int highGraphicsCount;
+				int lowerGraphicsCount;
 
 				if(_environmentManager.GetCurrentEnvironmentInfo().m_environmentCategory == BlockInfo.EBlockCategory.GRASS_FIELD_ELEPHANT)
 				{
-					index_low = 3;
-					index_high = 6;
+					lowerGraphicsCount = 3;
+					highGraphicsCount = 6;
 				}
 				else
 				{
-					index_low = 6;
-					index_high = 10;
+					lowerGraphicsCount = 6;
+					highGraphicsCount = 10;
 				}
-				return (_graphicsSetting.m_currentGraphicLevel == EGraphicLevel.HIGH)?index_high:index_low;
+				return (_graphicsSetting.m_currentGraphicLevel == EGraphicLevel.HIGH)?highGraphicsCount:lowerGraphicsCount;
 			}
 		}
 
