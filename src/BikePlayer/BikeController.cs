@@ -994,8 +994,8 @@ namespace Fenrivel.BikePlayer
 		public void LateUpdate()
 		{
 			// Adds the spline-centre displacement since the last call, so sideways offset and jump
-			// height never count toward distance ridden. Lines 474-475 and 712-713 reset the
-			// previous position on placement, so a respawn adds no jump to the total.
+			// height never count toward distance ridden. The placement code resets the previous
+			// position, so a respawn adds no jump to the total.
 			var distFromLastPos = (_currentSplineWorldPos - _prevSplineWorldPos).magnitude;
 			m_totalRoadDistance += distFromLastPos;
 			_prevSplineWorldPos = _currentSplineWorldPos;

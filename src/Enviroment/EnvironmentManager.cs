@@ -67,7 +67,7 @@ ECT_VOCALNO,
 		};
 
 		/// <summary>
-		/// Not read anywhere in the shown code; the column order actually used comes from the
+		/// Not read anywhere; the column order actually used comes from the
 		/// header row of the pack XML.
 		/// </summary>
 		private enum EEnvironmentPatternType

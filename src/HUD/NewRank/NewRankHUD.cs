@@ -164,8 +164,7 @@ namespace Fenrivel.HUD.NewRank
 
             // The backward scan finds the lowest-placed entry that still beats the new score
             // (nextRankIndex) and the lowest-placed entry at or above the old score
-            // (lastSurpassFriendRankIndex). In the sample data, last = 4 because the old score 0
-            // is reached first by index 6, hmm—no: 0 <= 0 at index 6 gives last = 6.
+            // (lastSurpassFriendRankIndex). In the sample data last = 6 (0 <= 0 first at index 6).
             for(int i = _scores.Count - 1; i >= 0 ; i--)
             {
                 if(nextRankIndex == -1)
