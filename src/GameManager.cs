@@ -697,7 +697,7 @@ namespace Fenrivel
 			_scoreItemScoreValue = PlayerProgressionInfo.GetScoreItemScoreValueFromUpgrade(_playerProfile.m_currentScoreLevel);
 			// Each coin is worth a fixed 250 points in the score. Only the score item value
 			// depends on the upgrade level.
-			_coinItemScoreValue = 250;
+			_coinItemScoreValue = PlayerProgressionInfo.COIN_ITEM_SCORE;
 		}
 		
 		/// <summary>

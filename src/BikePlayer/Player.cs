@@ -94,7 +94,7 @@ namespace Fenrivel.BikePlayer
 		/// </summary>
 		public float GetBaseEnergy()
 		{
-			float baseEnergy = 90f;
+			float baseEnergy = PlayerEnergy.INITIAL_ENERGY;
 
 			if (_bikeCustomization == null)
 				_bikeCustomization = gameObject.GetComponentInChildren(typeof(Fenrivel.Customization.BikeCustomization)) as Fenrivel.Customization.BikeCustomization;
@@ -229,9 +229,9 @@ namespace Fenrivel.BikePlayer
 				{
 					// The skill value is a percentage. For example, a value of 40 gives 2.5 × 1.4
 					// = 3.5.
-					return 2.5f * (1+value * 0.01f);
+					return PlayerProgressionInfo.TRICK_TIME_BASE * (1+value * 0.01f);
 				}
-				return 2.5f;
+				return PlayerProgressionInfo.TRICK_TIME_BASE;
 			}
 		}
 		
