@@ -17,7 +17,7 @@ namespace Fenrivel
         private Collider _cachCollider;
         private Transform _cachTransform;
         private Rigidbody _cachRigidBody;
-        private int _groundLayerIndex;
+        private int _groundLayerMask;
 
         public Vector3 m_moveDirection;
         public float m_speed;
@@ -64,7 +64,7 @@ namespace Fenrivel
             _cachRigidBody = GetComponent<Rigidbody>();
 
             // Holds a layer mask, not a layer index, despite its name.
-            _groundLayerIndex = 1 << LayerMask.NameToLayer("PlayerGround");
+            _groundLayerMask = 1 << LayerMask.NameToLayer("PlayerGround");
 
             _audioSetting = ApplicationFactory.GetAudioSetting();
             m_screamingAudioSource.mute = _audioSetting.m_muteSoundEffect;
@@ -88,7 +88,7 @@ namespace Fenrivel
             
             // Casts down from 2 units above the elephant to rest its collider on the
             // "PlayerGround" layer; if nothing is hit, the spawn height is kept.
-            if (Physics.Raycast(_cachTransform.position + 2 * Vector3.up, Vector3.down, out hitInfo, 5 * (1 + elephantRadius), _groundLayerIndex))
+            if (Physics.Raycast(_cachTransform.position + 2 * Vector3.up, Vector3.down, out hitInfo, 5 * (1 + elephantRadius), _groundLayerMask))
             {
                 _cachTransform.position = _cachTransform.position - _cachCollider.bounds.center + hitInfo.point + Vector3.up * elephantRadius;
             }

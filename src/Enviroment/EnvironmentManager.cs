@@ -220,8 +220,8 @@ ECT_VOCALNO,
 		{
 			// The difficulty, random pattern and entry indices are not range checked here. Calling
 			// this before LoadPackXML and Reset, or with an index past the end, throws.
-			System.Collections.Generic.List<EnvironmentPatternInfo> partternList = _patternsByDifficulty[_currentPatternDifficulty];
-			EnvironmentPatternInfo environmentPattern = partternList[_currentRandomPatternIdx];
+			System.Collections.Generic.List<EnvironmentPatternInfo> patternList = _patternsByDifficulty[_currentPatternDifficulty];
+			EnvironmentPatternInfo environmentPattern = patternList[_currentRandomPatternIdx];
 			entry = environmentPattern.m_patternEntryList[_currentEnvironmentPatternEntryIndex];
 		}
 
@@ -271,9 +271,9 @@ ECT_VOCALNO,
 			// out-of-range pattern index still throws.
 			if(_currentPatternDifficulty < _patternsByDifficulty.Count)
 			{
-				System.Collections.Generic.List<EnvironmentPatternInfo> partternList = 
+				System.Collections.Generic.List<EnvironmentPatternInfo> patternList = 
 																_patternsByDifficulty[_currentPatternDifficulty];
-				return partternList[_currentRandomPatternIdx];
+				return patternList[_currentRandomPatternIdx];
 			}
 			else
 			{

@@ -40,7 +40,7 @@ namespace Fenrivel.Factory
         private static GameSettingManager _gameSettingManager;
         private static MonoCallback _monoCallBack;
         private static OnlineLeaderboardManager _facebookLeaderboardManager;
-        private static AWSElasticBeanStalk _awsElasticBleanStalk;
+        private static AWSElasticBeanStalk _awsElasticBeanStalk;
         private static GameServiceManager _gameServiceManager;
         private static LocalScore _localScore;
         private static TrickDataManager _trickDataManager;
@@ -86,10 +86,10 @@ namespace Fenrivel.Factory
 
             GameObject.DontDestroyOnLoad(facebookManager);
 
-            // The player's money starts from the nuts price for stage 1 and a count of 5.
-            uint thisStagePrice = VirtualEconomicManager.GetNutsPrice(1);
-            uint nutsCount = 5;
-            PlayerVirtualMoney playerVirtualMoney = new PlayerVirtualMoney(thisStagePrice, nutsCount);
+            // The player starts with the nuts price for stage 1 in nuts and 5 wrenches.
+            uint startingNutCoin = VirtualEconomicManager.GetNutsPrice(1);
+            uint startingWrenchCoin = 5;
+            PlayerVirtualMoney playerVirtualMoney = new PlayerVirtualMoney(startingNutCoin, startingWrenchCoin);
             // The same money and purchase info objects go to both the profile manager and the
             // purchase manager, so both work on shared state.
             PurchaseSerializeInfo purchaseSerializeInfo = new PurchaseSerializeInfo();
@@ -176,12 +176,12 @@ namespace Fenrivel.Factory
 
             AWSMonoBehaviour awsMonoBehaviour           = (AWSMonoBehaviour)directAwsGo.GetComponent(typeof(AWSMonoBehaviour));
 
-            _awsElasticBleanStalk                       = new AWSElasticBeanStalk(config, awsMonoBehaviour);
+            _awsElasticBeanStalk                       = new AWSElasticBeanStalk(config, awsMonoBehaviour);
 
             AWSAuthorizeErrorHandler awsErrorHandler    = (AWSAuthorizeErrorHandler)directAwsGo.GetComponent(typeof(AWSAuthorizeErrorHandler));
             // The error handler is given the Elastic Beanstalk client so it can act on authorize
             // failures.
-            awsErrorHandler.Initialize(_awsElasticBleanStalk);
+            awsErrorHandler.Initialize(_awsElasticBeanStalk);
 
             _awsCredentials                             = new AWSCredentials(config.m_accessKey, config.m_secretKey);
             _awss3                                      = new AWSS3(config.m_defaultRegion, _awsCredentials, awsMonoBehaviour);
@@ -302,7 +302,7 @@ namespace Fenrivel.Factory
 
         public static AWSElasticBeanStalk GetAWSElasticBeanStalk()
         {
-            return _awsElasticBleanStalk;
+            return _awsElasticBeanStalk;
         }
         public static AssetOnServerManager GetAssetOnServerManager()
         {

@@ -124,14 +124,14 @@ namespace Fenrivel.HUD
         // Update is called once per frame
         private void Update()
         {
-            GameOnlineManager gomeOnlineManager = Fenrivel.Factory.ApplicationFactory.GetGameOnlineManager();
-            if (gomeOnlineManager != null)
+            GameOnlineManager gameOnlineManager = Fenrivel.Factory.ApplicationFactory.GetGameOnlineManager();
+            if (gameOnlineManager != null)
             {
                 // The state only changes when login completion flips, so panels and tweens are not
                 // retriggered every frame.
                 if (_state == EState.ES_HIDE)
                 {
-                    if (!gomeOnlineManager.m_logInCompleted)
+                    if (!gameOnlineManager.m_logInCompleted)
                     {
                         _loginButtonPanel.SetActive(true);
                         _state = EState.ES_SHOW;
@@ -140,7 +140,7 @@ namespace Fenrivel.HUD
                 }
                 else if (_state == EState.ES_SHOW)
                 {
-                    if (gomeOnlineManager.m_logInCompleted)
+                    if (gameOnlineManager.m_logInCompleted)
                     {
                         _loginButtonPanel.SetActive(false);
                         _state = EState.ES_HIDE;
@@ -150,7 +150,7 @@ namespace Fenrivel.HUD
 
                 // Runs every frame: the login buttons stay usable only while the server is online
                 // and no third-party login is active.
-                EnableLoginButtons(gomeOnlineManager.IsServerOnline() && !gomeOnlineManager.IsAnyThirdPartyLogin());
+                EnableLoginButtons(gameOnlineManager.IsServerOnline() && !gameOnlineManager.IsAnyThirdPartyLogin());
             }
         }
 

@@ -14,9 +14,9 @@ namespace Fenrivel.HUD
 		protected UIPanel pm_uiParentPanel;
 		protected Transform pm_cachTransform;
 		
-		private int _cachLayer;
+		private int _cachEventReceiverMask;
 		private UICamera _uiCamera;
-		private int _hudPopupLayer;
+		private int _hudPopupLayerMask;
 
 		private bool _isInitialize;
 		private bool _isTweening;
@@ -38,11 +38,11 @@ namespace Fenrivel.HUD
 			}
 		}
 
-		protected int pm_hudPopupLayer
+		protected int pm_hudPopupLayerMask
 		{
 			get
 			{
-				return _hudPopupLayer;
+				return _hudPopupLayerMask;
 			}
 		}
 
@@ -69,9 +69,8 @@ namespace Fenrivel.HUD
 				pm_popUpManager = popupManager;
 				_onHidePopup = onHidePopup;
 				_isInitialize = true;
-				// A layer bit mask, not a layer index; it is stored into the camera's
-				// eventReceiverMask.
-				_hudPopupLayer = (1 << LayerMask.NameToLayer("HUDPopup"));
+				// Stored into the camera's eventReceiverMask.
+				_hudPopupLayerMask = (1 << LayerMask.NameToLayer("HUDPopup"));
 				pm_uiParentPanel = NGUITools.FindInParents<UIPanel>(this.gameObject);
 				// Starts invisible and at zero scale, so the first Show tweens in from nothing.
 				pm_uiParentPanel.alpha = 0;
@@ -163,8 +162,8 @@ namespace Fenrivel.HUD
 
 				// Keeps the previous mask so Hide can put it back; calling Show again while shown
 				// would overwrite it with the popup mask.
-				_cachLayer = _uiCamera.eventReceiverMask;
-				_uiCamera.eventReceiverMask = pm_hudPopupLayer;
+				_cachEventReceiverMask = _uiCamera.eventReceiverMask;
+				_uiCamera.eventReceiverMask = pm_hudPopupLayerMask;
 			}
 		}
 
@@ -196,9 +195,9 @@ namespace Fenrivel.HUD
 				}
 				// Restores the mask only if it still holds the popup mask; anything that changed
 				// it since is left alone.
-				if (_uiCamera.eventReceiverMask == pm_hudPopupLayer)
+				if (_uiCamera.eventReceiverMask == pm_hudPopupLayerMask)
 				{
-					_uiCamera.eventReceiverMask = _cachLayer;
+					_uiCamera.eventReceiverMask = _cachEventReceiverMask;
 					
 					Factory.ApplicationFactory.GetNGUIHelper().EnableUIRecieveMask(true);
 				}

@@ -660,8 +660,8 @@ namespace Fenrivel.BikePlayer.Profile
 
             if( jsonDict.ContainsKey( "HealthLevel" ) )
             {
-                int oxygenLevel = Convert.ToInt32( jsonDict[ "HealthLevel" ] );
-                m_currentEnergyLevel = Math.Max( oxygenLevel, 1 );
+                int healthLevel = Convert.ToInt32( jsonDict[ "HealthLevel" ] );
+                m_currentEnergyLevel = Math.Max( healthLevel, 1 );
             }
 
             if( jsonDict.ContainsKey( "TrickTimeLevel" ) )

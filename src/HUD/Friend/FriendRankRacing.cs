@@ -106,7 +106,7 @@ namespace Fenrivel.HUD.Friend {
 			if( scores.Count > 2 ) {
 				// Score spread between first and last; scores are read as sorted best first, and
 				// equal first and last scores give every entry a zero fraction.
-				Single maxScore = scores[0].m_score - scores[scores.Count-1].m_score;
+				Single scoreSpread = scores[0].m_score - scores[scores.Count-1].m_score;
 				Single previousNormalizePosDistance = 1.0f - ( 0.5f * m_reserveGap ) - ( randomValue * UnityEngine.Random.value );
 				Single previousUIDistance = previousNormalizePosDistance;
 				Single percentage = 0.0f;
@@ -114,7 +114,7 @@ namespace Fenrivel.HUD.Friend {
 				for( Int32 i = 0;i < scores.Count;i++ ) {
 					// Fraction of the spread each entry is behind the leader, e.g. scores 100, 60,
 					// 0 give 0, 0.4, 1.
-					percentage = maxScore != 0.0f ? ( scores[0].m_score - scores[i].m_score ) / maxScore : 0.0f;
+					percentage = scoreSpread != 0.0f ? ( scores[0].m_score - scores[i].m_score ) / scoreSpread : 0.0f;
 					Single normalizePosDistance = previousNormalizePosDistance - ( combinationSpaceForFriendAndPlayer * percentage );
 					Single uiDistance = _racingTrack.NormalizedDistanceToUIDistance( previousUIDistance - normalizePosDistance );
 					if( uiDistance < m_minXDistanceUI ) {

@@ -13,7 +13,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         public event System.Action<bool> me_onRewardVideoAvailable;
         private AdNetwork.AdNetworkCenter _adnetworkCenter;
         private Setting.MTBAudioSettingContainer _audioSetting;
-        private bool _restoreMuseMusic;
+        private bool _restoreMuteMusic;
         private NGUIHelper _nguiHelper;
 
         public NewMainMenuVideoAdCenter(Setting.MTBAudioSettingContainer audioSetting, NGUIHelper nguiHelper)
@@ -40,7 +40,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         {
             UnityEngine.Debug.Log("Fenrivel NewMainMenuVideoAdCenter:OnDisplayRewardVideo");
             // Stores the mute state before the ad so closing it restores the player's own setting.
-            _restoreMuseMusic = _audioSetting.m_muteMusic;
+            _restoreMuteMusic = _audioSetting.m_muteMusic;
             _audioSetting.m_muteMusic = true;
             _nguiHelper.EnableUIRecieveMask(false);
         }
@@ -49,7 +49,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         {
             UnityEngine.Debug.Log("Fenrivel NewMainMenuVideoAdCenter:OnCloseInterstitial");
             _nguiHelper.EnableUIRecieveMask(true);
-            _audioSetting.m_muteMusic = _restoreMuseMusic;
+            _audioSetting.m_muteMusic = _restoreMuteMusic;
         }
 
         
@@ -58,7 +58,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         {
             UnityEngine.Debug.Log("Fenrivel NewMainMenuVideoAdCenter:OnCloseRewardVideo");
             _nguiHelper.EnableUIRecieveMask(true);
-            _audioSetting.m_muteMusic = _restoreMuseMusic;
+            _audioSetting.m_muteMusic = _restoreMuteMusic;
 
             if (me_onRewardVideoAvailable != null)
             {

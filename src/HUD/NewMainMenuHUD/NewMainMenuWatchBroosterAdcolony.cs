@@ -15,7 +15,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
 
         private Config.AdcolonyConfig _config;
         private NGUIHelper _nguiHelper;
-        private bool _restoreMuseMusic;
+        private bool _restoreMuteMusic;
 
         public NewMainMenuWatchBroosterAdcolony(Setting.MTBAudioSettingContainer audioSetting, NGUIHelper nguiHelper, Config.AdcolonyConfig config)
         {
@@ -55,14 +55,14 @@ namespace Fenrivel.HUD.NewMainMenuHUD
         /// </summary>
         private void OnVideoStarted()
         {
-            _restoreMuseMusic = _audioSetting.m_muteMusic;
+            _restoreMuteMusic = _audioSetting.m_muteMusic;
             _audioSetting.m_muteMusic = true;
         }
 
         private void OnVideoFinished
         (bool ad_was_shown)
         {
-            _audioSetting.m_muteMusic = _restoreMuseMusic;
+            _audioSetting.m_muteMusic = _restoreMuteMusic;
             return;
         }
 

@@ -177,7 +177,7 @@ namespace Fenrivel.HUD.Setting
 		private void AttachUIEvent()
 		{
 			m_musicVolume.onValueChange += OnMusicVolumeChange;
-			m_soundEffectVolume.onValueChange += OnSoundEffectVolumneChange;
+			m_soundEffectVolume.onValueChange += OnSoundEffectVolumeChange;
 			m_graphicSettingPopup.onSelectionChange += OnGraphicsSettingChange;
 			m_musicCheckBox.onStateChange += OnTurnMusic;
 			m_soundEffectCheckBox.onStateChange += OnMuteSoundEffect;
@@ -188,7 +188,7 @@ namespace Fenrivel.HUD.Setting
 		private void DetachUIEvent()
 		{
 			m_musicVolume.onValueChange -= OnMusicVolumeChange;
-			m_soundEffectVolume.onValueChange -= OnSoundEffectVolumneChange;
+			m_soundEffectVolume.onValueChange -= OnSoundEffectVolumeChange;
 			m_graphicSettingPopup.onSelectionChange -= OnGraphicsSettingChange;
 			m_musicCheckBox.onStateChange -= OnTurnMusic;
 			m_soundEffectCheckBox.onStateChange -= OnMuteSoundEffect;
@@ -274,7 +274,7 @@ namespace Fenrivel.HUD.Setting
 			_gameSetting.m_audioSetting.m_masterVolume = volume;
 		}
 		
-		private void OnSoundEffectVolumneChange(float volume)
+		private void OnSoundEffectVolumeChange(float volume)
 		{
 			_gameSetting.m_audioSetting.m_baseSoundEffectVolume = volume;
 		}

@@ -49,7 +49,7 @@ namespace Fenrivel.HUD.WhilePlayHUD
         public List<GameObject> m_trickPrefabs  {get;  set;}
         public bool m_touchScreenVersion {get; set;}
         
-        private float _trickActivateDurationLeft = 0.0f;
+        private float _trickActivateDeadline = 0.0f;
         private FKUIButton _leftButton;
         private FKUIButton _rightButton;
         private FKUIButton _centerButton;
@@ -427,9 +427,8 @@ namespace Fenrivel.HUD.WhilePlayHUD
             
             SendEvent(EMTBEventType.TRICK_INPUT_ACTIVATED);
             
-            // Despite the name this is an absolute deadline in real time, not a remaining
-            // duration.
-            _trickActivateDurationLeft = Time.realtimeSinceStartup + INITIAL_TRICK_ACTIVATE_DURATION;
+            // An absolute deadline in real time, not a remaining duration.
+            _trickActivateDeadline = Time.realtimeSinceStartup + INITIAL_TRICK_ACTIVATE_DURATION;
         }
         
         void Update () 
@@ -449,12 +448,12 @@ namespace Fenrivel.HUD.WhilePlayHUD
                 case EState.ACTIVATED:
                     // Remaining fraction of the window, clamped at zero, e.g. 1.0 s left of 2.5 s
                     // gives 0.4 on the bar.
-                    float progress = _trickActivateDurationLeft - Time.realtimeSinceStartup;
+                    float progress = _trickActivateDeadline - Time.realtimeSinceStartup;
                     progress = Mathf.Max(0.0f, progress);
                     progress = progress / INITIAL_TRICK_ACTIVATE_DURATION;
                     _trickExpireProgressBar.sliderValue = progress;
                     
-                    if(Time.realtimeSinceStartup > _trickActivateDurationLeft)
+                    if(Time.realtimeSinceStartup > _trickActivateDeadline)
                     {
                         OnTrickFailed();
                         Reset();

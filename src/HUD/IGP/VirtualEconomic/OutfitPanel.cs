@@ -212,32 +212,32 @@ namespace Fenrivel.HUD.IGP.VirtualEconomic
 		void ClearAndCreateVirtualGoodList(VirtualEconomicManager vm, TabCustomizeInfo tabInfo) {
 			ClearVirtualGoodList();
 
-			string crrentIDEqipped					= null;
+			string currentEquippedID					= null;
 			List<string> elementList				= null;
 			EModelCategory modelCategory			= _customizationHUDData.m_currentModelCategory;
 			if (tabInfo.m_isSet) {
-				crrentIDEqipped						= _customizationHUDData.GetUsedCustomizeSetID(modelCategory);
+				currentEquippedID						= _customizationHUDData.GetUsedCustomizeSetID(modelCategory);
 				elementList							= _customizationHUDData.m_availableGoodSetInfo[modelCategory];
 			} else {
 				string dataKey;
 				CustomSerializeInfo currentInfo			= _customizationHUDData.m_currentSerializeInfo;
 				currentInfo.TryGetElementKey(tabInfo.m_part, out dataKey);
 				// Throws NullReferenceException if no good matches the stored element key.
-				crrentIDEqipped							= vm.GetVirtualGoodPartByElementID(dataKey).m_id;
+				currentEquippedID							= vm.GetVirtualGoodPartByElementID(dataKey).m_id;
 				elementList								= _customizationHUDData.m_availableGoodParts[tabInfo.m_part];
 			}
 			Transform gridTransform				= _virtualGoodGrid.transform;
 			// The equipped good is created first so it sits at the head of the grid; the loop
 			// skips it to avoid a duplicate.
-			if (CanWeUseThisGoodID(vm, crrentIDEqipped)) {
+			if (CanWeUseThisGoodID(vm, currentEquippedID)) {
 				//First one is always the current used item
 
-				CreateVirtualGoodHud(_prefabVirtualGoodHud, gridTransform, vm, crrentIDEqipped, true, ref _listVirtualGoodHud);
+				CreateVirtualGoodHud(_prefabVirtualGoodHud, gridTransform, vm, currentEquippedID, true, ref _listVirtualGoodHud);
 			}
 
 			//Create virtual good
 			for (int i = 0; i < elementList.Count; ++i) {
-				if (elementList[i] != crrentIDEqipped && CanWeUseThisGoodID(vm, elementList[i])) {
+				if (elementList[i] != currentEquippedID && CanWeUseThisGoodID(vm, elementList[i])) {
 					CreateVirtualGoodHud(_prefabVirtualGoodHud, gridTransform, vm, elementList[i], false, ref _listVirtualGoodHud);
 				}
 			}
