@@ -424,8 +424,7 @@ namespace Fenrivel.BikePlayer
 
         private int GetSplineNodeIndexByDistance(float headStartDistance)
         {
-            var currentIndex = m_currentRoadSpline.GetNodeIndexByDistance(headStartDistance);
-            return currentIndex;
+            return m_currentRoadSpline.GetNodeIndexByDistance(headStartDistance);
 		}
 
         public void StartOnRoad(RoadSpline roadSpline, float splineSpeed, Vector3 basePos, float startOffset)
@@ -1095,7 +1094,7 @@ namespace Fenrivel.BikePlayer
 
 		public void OnGUI()
 		{
-			GUILayout.BeginArea(new Rect(0f, 0.5f * Screen.height, (float)Screen.width, 0.5f * Screen.height));
+			GUILayout.BeginArea(new Rect(0f, 0.5f * Screen.height, Screen.width, 0.5f * Screen.height));
 			GUI.color = Color.green;
 			this._bikeInAirState.OnGUI();
 			GUILayout.Label(string.Format("Height From Ground : {0}\nCan Jump : {1}", m_HeightFromGround, m_CanJump), new GUILayoutOption[0]);

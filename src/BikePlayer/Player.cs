@@ -108,7 +108,7 @@ namespace Fenrivel.BikePlayer
 				{
 					if( upgradeElemList[i].m_key == EUpgradeType.EUK_ENERGY)
 					{
-						baseEnergy = (float)(upgradeElemList[i].m_value);
+						baseEnergy = upgradeElemList[i].m_value;
 						break;
 					}
 				}
@@ -133,7 +133,7 @@ namespace Fenrivel.BikePlayer
 					if( upgradeElemList[i].m_key != EUpgradeType.EUK_ENERGY)
 					{
 						upgradeType = upgradeElemList[i].m_key;
-						value = (float)(upgradeElemList[i].m_value);
+						value = upgradeElemList[i].m_value;
 						break;
 					}
 				}
@@ -644,7 +644,7 @@ namespace Fenrivel.BikePlayer
 				}
 				ParticleSystem particleSystem = particleEffectObject.GetComponent( typeof(ParticleSystem)) as ParticleSystem;
 				// Without a ParticleSystem, the spawned effect is removed after 1 second.
-				if( (bool)particleSystem )
+				if( particleSystem )
 				{
 					Destroy( particleEffectObject , particleSystem.duration );
 				}

@@ -211,7 +211,6 @@ namespace Fenrivel.Factory
 
             _banner.AdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) =>
             {
-                AdFailedToLoadEventArgs test = args;
             };
 
             _banner.AdLoaded += (object sender, EventArgs args) =>

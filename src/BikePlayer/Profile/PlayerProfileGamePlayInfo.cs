@@ -594,22 +594,17 @@ namespace Fenrivel.BikePlayer.Profile
             Dictionary< string, object > result = new Dictionary<string, object>();
 
             result.Add( "BikeLevelList", _bikeLevelDict );
-            int currentLevel = m_currentLevel;
-            result.Add( "Level", currentLevel );
-            int currentXP = m_currentXP;
-            result.Add( "XP", currentXP );
+            result.Add( "Level", m_currentLevel );
+            result.Add( "XP", m_currentXP );
 
             // The saved value includes coins reserved for unused boosts, so boosts only selected
             // are not taken from the balance yet.
             result.Add( "Coin", m_nutCoinWithoutPendingTransaction );
             result.Add( "Diamond", m_wrenchCoin );
 
-            int scoreLevel = m_currentScoreLevel;
-            result.Add( "ScoreLevel", scoreLevel );
-            int energyLevel = m_currentEnergyLevel;
-            result.Add( "HealthLevel", energyLevel );
-            int trickTimeLevel = m_currentTrickTimeLevel;
-            result.Add( "TrickTimeLevel", trickTimeLevel );
+            result.Add( "ScoreLevel", m_currentScoreLevel );
+            result.Add( "HealthLevel", m_currentEnergyLevel );
+            result.Add( "TrickTimeLevel", m_currentTrickTimeLevel );
 
             Dictionary< string, object > specialInfo = new Dictionary< string, object >();
             specialInfo.Add( "AdDisabled", m_adDisabled );
@@ -672,8 +667,7 @@ namespace Fenrivel.BikePlayer.Profile
 
             if( jsonDict.ContainsKey( "XP" ) )
             {
-                int xp = Convert.ToInt32( jsonDict[ "XP" ] );
-                m_currentXP = xp;
+                m_currentXP = Convert.ToInt32( jsonDict[ "XP" ] );
             }
 
             // These defaults apply when "SpecialInfo" or any of its keys is missing, so values

@@ -93,7 +93,7 @@ namespace Fenrivel.HUD.NewMainMenuHUD
             {
                 _userName = value;
                 // Only the label is shortened. m_userName still returns the full name.
-                string ret = (string)_userName.Clone();
+                string ret = _userName;
 
                 if (ret.Length > _nameMaxLength)
                 {

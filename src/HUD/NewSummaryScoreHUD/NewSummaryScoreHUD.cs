@@ -602,7 +602,6 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
 						}
 						
 						_buttonsPanel.gameObject.SetActive(true);
-						_buttonsPanel.gameObject.SetActive(true);
 						DoBroosterTransaction();
 
 						_state = EState.ES_DONE;

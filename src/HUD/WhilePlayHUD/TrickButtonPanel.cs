@@ -206,8 +206,7 @@ namespace Fenrivel.HUD.WhilePlayHUD
             List<Vector3> targetPositions = new List<Vector3>();
             foreach (TrickTarget targetTrick in _rightTrickTargetList)
             {
-                Vector3 targetPosition = targetTrick.transform.position;
-                targetPositions.Add(targetPosition);
+                targetPositions.Add(targetTrick.transform.position);
             }   
             _comboSplineRenderer.SetComboPoints(targetPositions);
             
@@ -236,7 +235,7 @@ namespace Fenrivel.HUD.WhilePlayHUD
         /// </summary>
         private void DestroyHitTarget(GameObject hitTrickTarget)
         {
-            UIWidget uiWidget = (UIWidget)hitTrickTarget.GetComponent(typeof(UIWidget)) as UIWidget;
+            UIWidget uiWidget = hitTrickTarget.GetComponent(typeof(UIWidget)) as UIWidget;
             if(uiWidget != null)
             {
                 NGUITools.SetActive(hitTrickTarget, false);
@@ -386,8 +385,8 @@ namespace Fenrivel.HUD.WhilePlayHUD
                     DestroyHitTarget(trickTarget.gameObject);
                 }
                 
-                UIPanel uiMainPanel = (UIPanel)gameObject.GetComponent(typeof(UIPanel)) as UIPanel;
-                UIWidget uiWidget = (UIWidget)_currentTrickPanel.GetComponent(typeof(UIWidget)) as UIWidget;
+                UIPanel uiMainPanel = gameObject.GetComponent(typeof(UIPanel)) as UIPanel;
+                UIWidget uiWidget = _currentTrickPanel.GetComponent(typeof(UIWidget)) as UIWidget;
                 uiMainPanel.RemoveWidget(uiWidget);
                 NGUITools.Destroy(_currentTrickPanel.gameObject);
                 _leftTrickTargetList.Clear();

@@ -38,7 +38,7 @@ namespace Fenrivel.HUD.WhilePlayHUD
                     
         private void OnActivated()
         {
-            UISprite uiSprite = (UISprite)gameObject.GetComponent(typeof(UISprite)) as UISprite;
+            UISprite uiSprite = gameObject.GetComponent(typeof(UISprite)) as UISprite;
             
             if(uiSprite != null)
             {
@@ -48,7 +48,7 @@ namespace Fenrivel.HUD.WhilePlayHUD
 
         private void OnDeactivated()
         {
-            UISprite uiSprite = (UISprite)gameObject.GetComponent(typeof(UISprite)) as UISprite;
+            UISprite uiSprite = gameObject.GetComponent(typeof(UISprite)) as UISprite;
             
             if(uiSprite != null)
             {
