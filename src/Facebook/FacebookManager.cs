@@ -139,9 +139,9 @@ namespace Fenrivel.Facebook
             }
         }
 
-        public void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string actionType = "", FacebookDelegate<IAppRequestResult> callback = null)
+        public void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            FB.AppRequest(message, to, filters, excludeIds, maxRecipients, data, actionType, callback);
+            FB.AppRequest(message, to, filters, excludeIds, maxRecipients, data, title, callback);
         }
 
         public void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, Dictionary<string, string> formData = null)

@@ -46,7 +46,7 @@ namespace Fenrivel.HUD.Friend
 				// This filter limits the invite picker to friends who are not yet app users.
 				filters.Add("app_non_users");
 				
-				_facebookManager.AppRequest("Invite you to play Xcited Mountain Bike" , filters: filters , actionType: "Invite" );
+				_facebookManager.AppRequest("Invite you to play Xcited Mountain Bike" , filters: filters , title: "Invite" );
 			}
 		}
 
