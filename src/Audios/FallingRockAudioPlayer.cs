@@ -25,8 +25,8 @@ namespace Fenrivel.Audios {
 		/// sound.
 		/// </summary>
 		private void OnCollisionEnter(Collision collisionInfo) {
-			int lPLayerGroundLayerValue = LayerMask.NameToLayer("PlayerGround");
-			if (collisionInfo.collider.gameObject.layer == lPLayerGroundLayerValue) {
+			int playerGroundLayer = LayerMask.NameToLayer("PlayerGround");
+			if (collisionInfo.collider.gameObject.layer == playerGroundLayer) {
 				_audioSource.clip = _impactAudio;
 				_audioSource.Play();
 			}

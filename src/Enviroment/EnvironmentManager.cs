@@ -99,16 +99,16 @@ ECT_VOCALNO,
 		public float m_playedTimeForCurrentEnvironment 
 		{
 			get {
-				float _returnTime = 0.0f;
+				float returnTime = 0.0f;
 				if(_tutorialModeOn == false)
 				{
-					_returnTime = _gameInformation.m_playedTime - _lastEnvironmentChangedPlaytime;
+					returnTime = _gameInformation.m_playedTime - _lastEnvironmentChangedPlaytime;
 				}
 				else
 				{
-					_returnTime = _cachPlayedTimeForCurrentEnvironment;
+					returnTime = _cachPlayedTimeForCurrentEnvironment;
 				}
-				return _returnTime;
+				return returnTime;
 			}
 		}
 		private float _lastEnvironmentChangedPlaytime;

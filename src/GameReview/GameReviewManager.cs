@@ -104,17 +104,17 @@ namespace Fenrivel.GameReview
                 // The popup prefab is instantiated once and reused by later shows.
                 if (!popupManager.HavePopupType(typeof(GameReviewPopup)))
                 {
-                    var popupPref = Instantiate(_config.m_popupPref) as GameReviewPopup;
+                    var popupObject = Instantiate(_config.m_popupPref) as GameReviewPopup;
 
                     var scenePopupTransform = popupManager.transform;
-                    var popupTransform = popupPref.transform;
+                    var popupTransform = popupObject.transform;
 
                     popupTransform.parent = scenePopupTransform;
                     popupTransform.localScale = Vector3.one;
                     popupTransform.localPosition = new Vector3(0, 0, -1);
                     popupTransform.localRotation = Quaternion.identity;
 
-                    popupManager.AddPopup(popupPref);
+                    popupManager.AddPopup(popupObject);
                 }
 
                 var reviewPopup = popupManager.ShowPopup(typeof(GameReviewPopup)) as GameReviewPopup;

@@ -67,14 +67,14 @@ namespace Fenrivel.HUD {
 				_cachPosYet = true;
                 _referencePos = referencePos;
 				Vector3 pos = _nguiCamera.WorldToViewportPoint(_referenceTransform.position);
-				Transform _3dCameraTransform = _3dCamera.transform;
+				Transform cameraTransform = _3dCamera.transform;
 				// Distance along the camera forward axis, so the object keeps its current depth
 				// from the 3D camera.
-				float dotResult = Vector3.Dot(_3dCameraTransform.forward, _thisTransform.position - _3dCameraTransform.position);
+				float dotResult = Vector3.Dot(cameraTransform.forward, _thisTransform.position - cameraTransform.position);
 				pos.z = dotResult;
-				Vector3 _3dPos = _3dCamera.ViewportToWorldPoint(pos);
-				if (_thisTransform.position != _3dPos) {
-					_thisTransform.position = _3dPos;
+				Vector3 worldPos = _3dCamera.ViewportToWorldPoint(pos);
+				if (_thisTransform.position != worldPos) {
+					_thisTransform.position = worldPos;
 				}
 			}
 		}

@@ -55,9 +55,9 @@ namespace Fenrivel.HUD {
 		/// With no UICheckbox on the login toggle, the popup acts as login only.
 		/// </summary>
 		private bool IsInLogInState() {
-			UICheckbox isLoginCheckbox = _loginToggleButtonCallback.GetComponent<UICheckbox>();
-			if (isLoginCheckbox != null) {
-				return isLoginCheckbox.isChecked;
+			UICheckbox loginCheckbox = _loginToggleButtonCallback.GetComponent<UICheckbox>();
+			if (loginCheckbox != null) {
+				return loginCheckbox.isChecked;
 			}
 			return true;
 		}

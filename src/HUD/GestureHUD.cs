@@ -595,8 +595,8 @@ namespace Fenrivel.HUD
 		private void Start () 
 		{
 			InitializeEventClient();
-			OtherSetting temp = Factory.ApplicationFactory.GetOtherSetting();
-			_advanceMode = temp.m_advanceTrickMode;
+			OtherSetting otherSetting = Factory.ApplicationFactory.GetOtherSetting();
+			_advanceMode = otherSetting.m_advanceTrickMode;
 		}
 
 		/// <summary>

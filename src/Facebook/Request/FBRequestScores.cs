@@ -97,7 +97,7 @@ namespace Fenrivel.Facebook.Request
                 // The rank only changes when the score drops below the previous one, so the list
                 // must arrive sorted from high to low. Equal scores share a rank and the next
                 // lower score takes its position: 900, 800, 800, 700 rank as 1, 2, 2, 4.
-                int myRank                  = 1;
+                int rank                  = 1;
                 int lastScore               = int.MinValue;
                 
                 for (int i = 0; i < array.Length; i++)
@@ -105,16 +105,16 @@ namespace Fenrivel.Facebook.Request
                     Dictionary<string, object> dict = array[i] as Dictionary<string, object>;
                     
                     int score                       = System.Convert.ToInt32(dict["score"]);
-                    Dictionary<string, object> temp = dict["user"] as Dictionary<string, object>;
-                    string name                     = temp["name"] as string;
-                    string id                       = temp["id"] as string;
+                    Dictionary<string, object> user = dict["user"] as Dictionary<string, object>;
+                    string name                     = user["name"] as string;
+                    string id                       = user["id"] as string;
                      
-                    if ((lastScore > score) && (myRank != (i + 1)))
+                    if ((lastScore > score) && (rank != (i + 1)))
                     {
-                        myRank = i + 1;
+                        rank = i + 1;
                     }
                     // Rows are made without a picture, and pictures are left for later loading.
-                    OnlineScoreObj thisRow = new OnlineScoreObj(score, myRank, id, name, null);
+                    OnlineScoreObj thisRow = new OnlineScoreObj(score, rank, id, name, null);
                     lastScore = score;
 
                     _noProfilePictureScores.Add(thisRow);

@@ -118,17 +118,17 @@ namespace Fenrivel.HUD.Friend
 			
 			for(int i = 0 ; i < m_topScoreRowHUDs.Length ; i++)
 			{
-				FriendLeaderboardRowHUD HUD = m_topScoreRowHUDs[i];
+				FriendLeaderboardRowHUD rowHUD = m_topScoreRowHUDs[i];
 				// Rows beyond the number of scores are hidden, so fewer friends than rows leaves
 				// no empty rows.
 				if(i < scores.Count)
 				{
-					HUD.gameObject.SetActive(true);
-					AssignScoreToRow(HUD , scores[i]);
+					rowHUD.gameObject.SetActive(true);
+					AssignScoreToRow(rowHUD , scores[i]);
 				}
 				else
 				{
-					HUD.gameObject.SetActive(false);
+					rowHUD.gameObject.SetActive(false);
 				}
 			}
 			

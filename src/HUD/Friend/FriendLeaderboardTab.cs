@@ -41,9 +41,9 @@ namespace Fenrivel.HUD.Friend {
 		/// Toggles both week views together; which tab is selected is shown only by the tab
 		/// backgrounds.
 		/// </summary>
-		public void Show( Boolean Show ) {
-			_thisWeekGO.SetActive( Show );
-			_lastWeekGO.SetActive( Show );
+		public void Show( Boolean show ) {
+			_thisWeekGO.SetActive( show );
+			_lastWeekGO.SetActive( show );
 		}
 
 		void OnDestroy() {

@@ -82,12 +82,12 @@ namespace Fenrivel.HUD.Friend {
 				}
 			}
 			if( i > 0 ) {
-				Vector3 InputA = GetBackgroundUIPos( i-1 );
-				Vector3 inputB = GetBackgroundUIPos( i );
+				Vector3 segmentStart = GetBackgroundUIPos( i-1 );
+				Vector3 segmentEnd = GetBackgroundUIPos( i );
 				// Example: fractions 0.3 and 1 with input 0.65 give percent 0.5, the segment
 				// midpoint.
 				Single percent = ( normalizeDistance - _normalizeDistance[i-1] ) / ( _normalizeDistance[i] - _normalizeDistance[i-1] );
-				return Vector3.Lerp( InputA,inputB,percent );
+				return Vector3.Lerp( segmentStart,segmentEnd,percent );
 			} else {
 				// A fraction of 0 lands on the first point; the Int32 overload is chosen because i
 				// is an Int32.
@@ -105,10 +105,10 @@ namespace Fenrivel.HUD.Friend {
 				}
 			}
 			if( i > 0 ) {
-				Vector3 InputA = GetWorldPos( i-1 );
-				Vector3 inputB = GetWorldPos( i );
+				Vector3 segmentStart = GetWorldPos( i-1 );
+				Vector3 segmentEnd = GetWorldPos( i );
 				Single percent = ( normalizeDistance - _normalizeDistance[i-1] ) / ( _normalizeDistance[i] - _normalizeDistance[i-1] );
-				return Vector3.Lerp( InputA,inputB,percent );
+				return Vector3.Lerp( segmentStart,segmentEnd,percent );
 			} else {
 				return GetWorldPos( i );
 			}
@@ -143,12 +143,12 @@ namespace Fenrivel.HUD.Friend {
 			return Vector3.Scale( normalizeBackgroundPos,_backgroundSpriteTransform.localScale );
 		}
 		public Vector3 BackgroundUIPosToNormalizePos( Vector3 backgroundPos ) {
-			Vector3 originalBackgroundScalePos = _backgroundSpriteTransform.localScale;
+			Vector3 inverseBackgroundScale = _backgroundSpriteTransform.localScale;
 			// Zero scale axes map to 0 instead of dividing by zero.
-			originalBackgroundScalePos.x = originalBackgroundScalePos.x != 0.0f ? 1.0f / originalBackgroundScalePos.x : 0.0f;
-			originalBackgroundScalePos.y = originalBackgroundScalePos.y != 0.0f ? 1.0f / originalBackgroundScalePos.y : 0.0f;
-			originalBackgroundScalePos.z = originalBackgroundScalePos.z != 0.0f ? 1.0f / originalBackgroundScalePos.z : 0.0f;
-			return Vector3.Scale( backgroundPos,originalBackgroundScalePos );
+			inverseBackgroundScale.x = inverseBackgroundScale.x != 0.0f ? 1.0f / inverseBackgroundScale.x : 0.0f;
+			inverseBackgroundScale.y = inverseBackgroundScale.y != 0.0f ? 1.0f / inverseBackgroundScale.y : 0.0f;
+			inverseBackgroundScale.z = inverseBackgroundScale.z != 0.0f ? 1.0f / inverseBackgroundScale.z : 0.0f;
+			return Vector3.Scale( backgroundPos,inverseBackgroundScale );
 		}
 		public Single NormalizedDistanceToUIDistance( Single normalizeDistance ) {
 			return Mathf.Clamp01( normalizeDistance ) * m_totalUIBackgroundDistance;

@@ -134,13 +134,13 @@ namespace Fenrivel.HUD.MainMenu
 				data.Add("timestamp", System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
 			}
 			data.Add("uid", _gameOnlineManager.m_gameUserID);
-			string logResponse = JsonWriter.Serialize(data);
+			string json = JsonWriter.Serialize(data);
 			string path = GetWeeklyTimestampSavePath();
 			using (FileStream fs = new FileStream(path, FileMode.Create))
 			{
 				using (StreamWriter sw = new StreamWriter(fs))
 				{
-					sw.WriteLine(logResponse);
+					sw.WriteLine(json);
 				}
 			}
 		}

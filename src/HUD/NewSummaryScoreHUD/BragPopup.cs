@@ -162,13 +162,13 @@ namespace Fenrivel.HUD.NewSummaryScoreHUD
             screenShot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             screenShot.Apply();
 
-            SocialShareSheet _shareSheet = new SocialShareSheet();
-            _shareSheet.AttachImage(screenShot);
-            _shareSheet.Text = string.Format("I just score {0}. Can you beat mine?", _scoreNumberLabel.text);
-            _shareSheet.ExcludedShareOptions = null;
+            SocialShareSheet shareSheet = new SocialShareSheet();
+            shareSheet.AttachImage(screenShot);
+            shareSheet.Text = string.Format("I just score {0}. Can you beat mine?", _scoreNumberLabel.text);
+            shareSheet.ExcludedShareOptions = null;
             // (0,0) is the point the share view is anchored to where a popover is used.
             NPBinding.UI.SetPopoverPoint(new Vector2(0.0f, 0.0f));
-            NPBinding.Sharing.ShowView(_shareSheet, (eShareResult result) =>
+            NPBinding.Sharing.ShowView(shareSheet, (eShareResult result) =>
             { 
                 Debug.Log("Share Result = " + result);
                 // Hides with the animation once the share view closes, whatever the result.

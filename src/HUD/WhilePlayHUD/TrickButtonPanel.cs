@@ -93,11 +93,11 @@ namespace Fenrivel.HUD.WhilePlayHUD
             }
             
             Component[] uiPanels = GetComponentsInChildren(typeof(UIPanel));
-            foreach (UIPanel uiPanels_ in uiPanels)
+            foreach (UIPanel uiPanel in uiPanels)
             {
-                if(uiPanels_.name == "TrickButtonPanel")
+                if(uiPanel.name == "TrickButtonPanel")
                 {
-                    _buttonPanel = uiPanels_;
+                    _buttonPanel = uiPanel;
                 }
             }
             

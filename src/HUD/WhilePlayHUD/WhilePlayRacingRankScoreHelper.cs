@@ -15,10 +15,10 @@ namespace Fenrivel.HUD.WhilePlayHUD
         private FacebookManager _facebookManager = null;
         private ReadOnlyCollection<OnlineScoreObj> _scores;
         
-        public WhilePlayRacingRankScoreHelper(IGameInformation gameInfo, OnlineLeaderboardManager leadboardManager, FacebookManager facebookManager)
+        public WhilePlayRacingRankScoreHelper(IGameInformation gameInfo, OnlineLeaderboardManager leaderboardManager, FacebookManager facebookManager)
         {
             _gameInfo = gameInfo;
-            _leaderboardManager = leadboardManager;
+            _leaderboardManager = leaderboardManager;
             _facebookManager = facebookManager;
             
             _onlinePictureCollection = ApplicationFactory.GetOnlineLeaderboardManager().m_profilePictureCollection;

@@ -75,10 +75,10 @@ namespace Fenrivel.HUD.WhilePlayHUD
                         }
                         else
                         {
-                            Texture2D missingFriend;
-                            if (_leaderboardManager.m_profilePictureCollection.TryGetProfilePicture(next.Value.m_userID, out missingFriend))
+                            Texture2D cachedPicture;
+                            if (_leaderboardManager.m_profilePictureCollection.TryGetProfilePicture(next.Value.m_userID, out cachedPicture))
                             {
-                                m_nextRank.m_profilePicture = missingFriend;
+                                m_nextRank.m_profilePicture = cachedPicture;
                             }
                             else
                             {
