@@ -630,6 +630,11 @@ namespace Fenrivel.Tests
 			Engine.Run(2f, DT);
 			Assert.True(ghost.m_isMoving);
 			Assert.Equal(_player.m_Speed, ghost.m_Speed, 0);
+			// The player's trick, sent as the trick manager sends it, plays on the player alone.
+			int playTrick = Animator.StringToHash("PlayTrick");
+			EMTBEvent.SendEvent(EMTBEventType.PLAY_TRICK, (int)Fenrivel.Trick.ETrick.TRICK7);
+			Assert.Equal((int)Fenrivel.Trick.ETrick.TRICK7, _player.m_PlayerAnimator.GetInteger(playTrick));
+			Assert.Equal(0, ghost.m_PlayerAnimator.GetInteger(playTrick));
 
 			_game.m_scoreItemScore = 6000 - (int)(uint)_game.m_coinCount * 250 / value;
 			Engine.Step(DT);

@@ -102,8 +102,8 @@ namespace Fenrivel.BikePlayer
             _eventMonoBehav.RegisterCallBackForIntEvent(Jump, Events.EMTBEventType.JUMP);
             _eventMonoBehav.RegisterCallBackForIntEvent(Landing, Events.EMTBEventType.BIKE_LAND);
             _eventMonoBehav.RegisterCallBackForIntEvent(OnHurt, Events.EMTBEventType.PLAYER_HURT);
-            // PlayTrick treats its int payload as the trick number, not as an instance ID. Every
-            // listener therefore picks up every trick event.
+            // PlayTrick's int payload is the trick number, not an instance ID, so CanPlayTrickAnim
+            // keeps the trick to the Player, the one rider that plays tricks.
             _eventMonoBehav.RegisterCallBackForIntEvent(PlayTrick, Events.EMTBEventType.PLAY_TRICK);
 
             _prevPlayingTrickAnim = false;
@@ -197,7 +197,7 @@ namespace Fenrivel.BikePlayer
 
         public bool CanPlayTrickAnim()
         {
-            return true;
+            return _basePlayer is Player;
         }
 
         private void PlayTrick(int trickNumber)
