@@ -30,6 +30,10 @@ namespace Fenrivel.Tests
 			Assert.Equal(EInputType.HUD, loaded.m_inputSetting.m_inputType);
 			Assert.Equal("Malay", loaded.m_otherSetting.m_selectedLanguage);
 			Assert.False(loaded.m_otherSetting.m_showFBLoginPanel);
+
+			// An input file left empty loads the default input.
+			File.WriteAllText(loaded.m_inputSetting.m_filePath, "");
+			Assert.Equal(EInputType.TILTING, new GameSetting(folder).m_inputSetting.m_inputType);
 		}
 	}
 }

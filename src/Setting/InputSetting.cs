@@ -97,7 +97,7 @@ namespace Fenrivel.Setting
 		}
 		
 		/// <summary>
-		/// Missing keys keep their defaults. An existing file must hold a JSON object.
+		/// Missing keys keep their defaults, as do all of them when the file holds no JSON object.
 		/// </summary>
 		public static InputSetting Deserialize(string path)
 		{
@@ -119,6 +119,10 @@ namespace Fenrivel.Setting
 			}
 			
 			Dictionary<string, object> jsonObj  = JsonReader.Deserialize(jsonContent) as Dictionary<string, object>;
+			if (jsonObj == null)
+			{
+				return inputSetting;
+			}
 			
 			if(jsonObj.ContainsKey("InputType"))
 			{
