@@ -59,7 +59,7 @@ namespace Fenrivel.HUD
 
 		    if (_nextSessionForShow == 0)
 		    {
-		        _nextSessionForShow = _showAfterPlayGames;
+		        _nextSessionForShow = _playerProfile.m_playCount + _showAfterPlayGames;
 		    }
 
 			BRINERIOAdmobInterstitial brinerio = GetAdmobInterstitial();
@@ -143,7 +143,7 @@ namespace Fenrivel.HUD
 
 		private void ShowAd()
 		{
-			if (ApplicationFactory.ShouldDisableAd() == false)
+			if (ApplicationFactory.ShouldDisableAd() == false && _playerProfile.m_playCount >= _nextSessionForShow)
 			{
 				_nguiHelper.EnableUIRecieveMask (false);
 				// Moves the next threshold on by the interval, e.g. 1 becomes 2.
