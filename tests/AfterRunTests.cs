@@ -26,7 +26,7 @@ namespace Fenrivel.Tests
 		{
 			string data = HostTests.NewDataFolder();
 			var run = HostTests.RunHost(data, "until-scene NewScoreSummary 250\nwatch LevelUpRewardPopUp LevelUpRewardPopUp.m_show\nwatch m_coinCountLabel UILabel.text\nwatch NewSummaryScoreHUD NewSummaryScoreHUD._playerProfile.m_nutCoin\nwait 5\n" +
-				"click m_closeButton\nwait 1\nclick _onBragButtonCallBack\nwait 3\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 3\n", "--scene", "GameScene", "--seed", "3", "--seconds", "300");
+				"click m_closeButton\nwait 1\nclick _onBragButtonCallBack\nwait 3\nclick _onNextButtonCallBack\nuntil-scene NewMainMenuScene 3\n", "--scene", "GameScene", "--seed", "5", "--seconds", "300");
 			return (data, run.Code, run.Output);
 		});
 

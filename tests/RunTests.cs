@@ -89,6 +89,9 @@ namespace Fenrivel.Tests
 			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-powerups"), "--scene", "NewMainMenuScene", "--seed", "6");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "null", "10", "null" }, Watched(run.Output, "ItemFastForward._duration"));
+			// The chance ramps up from 30 s of play, so the item is placed well after that.
+			Assert.True(double.Parse(Regex.Match(run.Output, @"_duration = 10 at ([0-9.]+) s").Groups[1].Value, CultureInfo.InvariantCulture) -
+				double.Parse(Regex.Match(run.Output, @"_duration = null at ([0-9.]+) s").Groups[1].Value, CultureInfo.InvariantCulture) > 45, run.Output);
 			Match on = Regex.Match(run.Output, @"m_IsFastForward = True at ([0-9.]+) s"), off = Regex.Match(run.Output, @"m_IsFastForward = False at ([0-9.]+) s", RegexOptions.RightToLeft);
 			Assert.Equal(10.0, double.Parse(off.Groups[1].Value, CultureInfo.InvariantCulture) - double.Parse(on.Groups[1].Value, CultureInfo.InvariantCulture), 1);
 			Assert.DoesNotContain("Exception", run.Output);
@@ -115,7 +118,7 @@ namespace Fenrivel.Tests
 		[Fact]
 		public void ElephantsChargeOnTheElephantGroundAndStopAfterIt()
 		{
-			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-elephants"), "--scene", "GameScene", "--seed", "7", "--step", "0.1", "--seconds", "200");
+			var run = HostTests.RunHost(HostTests.NewDataFolder(), HostTests.Examples("run-elephants"), "--scene", "GameScene", "--seed", "9", "--step", "0.1", "--seconds", "200");
 			Assert.True(run.Code == 0, run.Output);
 			Assert.Equal(new[] { "False", "True", "False" }, Watched(run.Output, "GameManager._elephenSpawner.m_isSpawning"));
 			Assert.Equal(new[] { "null", "9", "null" }, Watched(run.Output, "ElephentBehaviour.m_speed"));

@@ -515,10 +515,10 @@ namespace Fenrivel.Level {
                 return isItemPlaced;
             }
 
-            // The chance grows with the cube of time since the last placement, scaled by the
-            // min-to-max window. With a 30 to 60 window and 45 seconds elapsed, the ratio is 1.5
-            // and the chance is over 100, so every roll passes. At 15 seconds the chance is 12.5.
-            float probability = (_gameInformaiton.m_playedTime - _baseItemPlacedPlaytimeStamp) / (m_maximumPlayTimeForPlaceItem - m_minimumPlayTimeForPlaceItem);
+            // The chance grows with the cube of the time past the minimum, scaled by the
+            // min-to-max window. With a 30 to 60 window and 45 seconds elapsed, the ratio is 0.5
+            // and the chance is 12.5; from 60 seconds it is 100 or more, so every roll passes.
+            float probability = (_gameInformaiton.m_playedTime - _baseItemPlacedPlaytimeStamp - m_minimumPlayTimeForPlaceItem) / (m_maximumPlayTimeForPlaceItem - m_minimumPlayTimeForPlaceItem);
             probability = probability * probability * probability * 100.0f;
             // All five rolls must pass, so the effective chance is the per-roll chance to the
             // fifth power. This keeps early placements rare.
